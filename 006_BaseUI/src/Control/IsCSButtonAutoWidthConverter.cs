@@ -1,0 +1,39 @@
+using System;
+using System.Windows.Data;
+using System.Globalization;
+
+namespace BaseUI.Control
+{
+    public class IsCSButtonAutoWidthConverter : IValueConverter
+    {
+        #region Convetor implementation
+        /// <summary>
+        /// A button counts as sizing itself only when both Width and MaxWidth are unset (NaN); null
+        /// and other types also give true.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value == null)
+            {
+                return true;
+            }
+            if (value.GetType() == typeof(CSButton))
+            {
+                CSButton b = (CSButton)value;
+                if (!double.IsNaN(b.Width) || !double.IsNaN(b.MaxWidth))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return null;
+        }
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace BaseUI.Utils
+{
+    public partial class HyperLinkButtonEventHandler : ResourceDictionary
+    {
+        /// <summary>
+        /// Return raises Click only; any command bound to the button is not run by this.
+        /// </summary>
+        public void Button_EnterKeyDown(object sender, KeyEventArgs e)
+        {
+            ButtonBase bt = sender as ButtonBase;
+            if (e.Key == Key.Return)
+            {
+                bt.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+            }
+        }
+    }
+}

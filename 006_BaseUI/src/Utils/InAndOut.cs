@@ -1,0 +1,9 @@
+namespace BaseUI.Utils {
+    /// <summary>
+    /// Two-way direction flag.
+    /// </summary>
+    public enum InAndOut {
+        In,
+        Out
+    }
+}

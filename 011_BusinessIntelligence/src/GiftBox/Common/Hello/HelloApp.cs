@@ -1,0 +1,9 @@
+namespace GiftBox.Common.Hello
+{
+    public enum HelloApp
+    {
+        Chrome,
+        Dropbox,
+        ZenleRen,
+    }
+}

@@ -1,0 +1,61 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace RalraLor.Common
+{
+    /// <summary>
+    /// Attached property that runs an ICommand on a button click, a TextBox text change or a
+    /// PasswordBox password change. The command is always executed with a null parameter.
+    /// </summary>
+    public static class FrameworkElementBehavior
+    {
+        public static readonly DependencyProperty UsedCommandProperty = DependencyProperty.RegisterAttached(
+                                                                                                        "UsedCommand",
+                                                                                                        typeof(ICommand),
+                                                                                                        typeof(FrameworkElementBehavior),
+                                                                                                        new PropertyMetadata(null,
+                                                                                                                                OnUsedCommandChanged));
+
+        /// <summary>
+        /// Declared but never registered, so it stays null.
+        /// </summary>
+        public static readonly DependencyProperty UsedCommandParameterProperty;
+
+        static FrameworkElementBehavior() {
+
+        }
+
+
+        public static ICommand GetUsedCommand(FrameworkElement target)
+        {
+            return (ICommand)target.GetValue(UsedCommandProperty);
+        }
+
+        public static void SetUsedCommand(FrameworkElement target, ICommand value)
+        {
+            target.SetValue(UsedCommandProperty, value);
+        }
+        /// <summary>
+        /// The command is captured when the property is set. Each later assignment adds another
+        /// handler and never removes the old one, so after N assignments one click runs N commands.
+        /// </summary>
+        static void OnUsedCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // Elements of any other type get no handler, and setting the value has no effect on
+            // them.
+            var command = GetUsedCommand(d as FrameworkElement);
+
+            if (d is ButtonBase buttonBase) 
+                buttonBase.Click += (n, r) => { command.Execute(null);  };
+
+            if (d is TextBox textBox)           
+                textBox.TextChanged += (s,t) => { command.Execute(null); };
+
+            if (d is PasswordBox passwordBox)  
+               passwordBox.PasswordChanged += (@as, by) => { command.Execute(null); };  
+        }
+
+    }
+}

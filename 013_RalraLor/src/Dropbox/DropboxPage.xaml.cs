@@ -1,0 +1,40 @@
+using System.Windows;
+using VelraLio.CustomControls.PasswordField;
+using VelraLio.CustomControls.TextField;
+using RalraLor.CydaVia;
+using RalraLor.Common;
+using RalraLor.Common.UIComponents;
+using static RalraLor.Common.LoopbackManager.LoopbackManager;
+using Windows.Foundation.Metadata;
+
+namespace RalraLor.Dropbox
+{
+    public partial class DropboxPage
+    {
+        public DropboxPage()
+        {
+            // These are static values shared by every user of WindowSizeConverter, set before
+            // InitializeComponent loads the XAML.
+            WindowSizeConverter.LargeState = 830;
+            WindowSizeConverter.MediumState = 825;
+            InitializeComponent();
+            this.DataContext = CalveVioApp.Instance.MainPageViewModel;
+        }
+
+        private void DropboxWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void DropboxWindow_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            // The background is only cleared here. Nothing in this handler restores it when the
+            // page widens again.
+            if (this.ActualWidth < 825)
+            {
+                RootPanel.Background = null;
+
+            }
+        }
+    }
+}

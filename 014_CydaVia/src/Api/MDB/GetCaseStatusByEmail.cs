@@ -1,0 +1,84 @@
+using System;
+using System.Threading.Tasks;
+using Windows.Data.Json;
+
+namespace CydaVia.Api.MDB
+{
+    /// <summary>
+    /// GetCaseStatusByEmail
+    /// </summary>
+    public class GetCaseStatusByEmail : BaseApi
+    {
+        /// <summary>
+        /// 回傳的JsonObject
+        /// </summary>
+        JsonObject ReturnObj;
+        const string ClassName = "GetCaseStatusByEmail";
+
+        /// <summary>
+        /// 驗證碼
+        /// </summary>
+        string PassCode;
+
+        /// <summary>
+        /// 查詢的mail
+        /// </summary>
+        string EMail;
+        /// <summary>
+        /// 查詢的主旨
+        /// </summary>
+        string topmail_id;
+
+        public override string GetApiUrl()
+        {
+            return GetToken.GetBaseTMSSApiUrl() + "api/QuestionForm/GetCaseStatusByEmail";
+        }
+
+        public GetCaseStatusByEmail(string EMail, string topmail_id)
+        {
+            this.EMail = EMail;
+            this.topmail_id = topmail_id;
+        }
+        public override object GetData()
+        {
+            return ReturnObj;
+        }
+
+        public override async Task Start()
+        {
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "Start");
+
+            try
+            {
+                // PassCode must be set before GetRequestJsonObject runs; each call fetches a new
+                // token first.
+                PassCode = await GetToken.GetPassCode();
+                ReturnObj = await PostHttpResponseJsonObj(GetApiUrl(), "application/json", GetRequestJsonObject().Stringify(), 30);
+
+                // GetNamedNumber throws when ReturnCode is missing or not a number, so such
+                // replies end in the catch block and are rethrown.
+                ReturnObj.GetNamedNumber("ReturnCode");
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "Start");
+                throw e;
+            }
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, "Start");
+        }
+
+        /// <summary>
+        /// Sends both the address, under the key "EMail", and topmail_id in one new object on each
+        /// call.
+        /// </summary>
+        JsonObject GetRequestJsonObject()
+        {
+            JsonObject RequestObj = new JsonObject();
+
+            RequestObj.SetNamedValue("PassCode", JsonValue.CreateStringValue(PassCode));
+            RequestObj.SetNamedValue("EMail", JsonValue.CreateStringValue(EMail));
+            RequestObj.SetNamedValue("topmail_id", JsonValue.CreateStringValue(topmail_id));
+            return RequestObj;
+        }
+    }
+}
