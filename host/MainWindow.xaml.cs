@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using Newtonsoft.Json.Linq;
+using VelraLio;
+
+namespace PluginHost
+{
+    /// <summary>
+    /// Does the shell's part: composes the plugins with MEF, gives each its ID and path, routes their
+    /// requests by path, shows each top plugin's main UI in a tab and passes language and theme on.
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        // Top plugins (assembly file names); children come from each plugin's GetChildPluginPath.
+        static readonly string[] TopPlugins = { };
+
+        readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
+        readonly Dictionary<int, string> pathById = new Dictionary<int, string>();
+        readonly string language;
+        int nextId = 1;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            string[] args = Environment.GetCommandLineArgs();
+            int i = Array.IndexOf(args, "--lang");
+            language = i > 0 && i + 1 < args.Length ? args[i + 1] : CultureInfo.CurrentUICulture.Name;
+            Loaded += (s, e) => LoadPlugins();
+            Closing += (s, e) => Broadcast("QueryStopPlugin", "StopPlugin");
+        }
+
+        void LoadPlugins()
+        {
+            foreach (string name in TopPlugins)
+            {
+                IASUSPlugin plugin = Compose(name + ".dll");
+                if (plugin == null) continue;
+                string path = "MainWindow:" + plugin.GetPluginName();
+                Attach(plugin, path);
+                object ui = plugin.GetPluginUI(0, Command("GetMainUI"), (id, result) => Log(id, result));
+                Show(path, plugin.GetPluginDisplayName(), ui);
+            }
+        }
+
+        static IASUSPlugin Compose(string file)
+        {
+            string full = Path.Combine(AppContext.BaseDirectory, Path.GetFileName(file.Replace('\\', '/')));
+            if (!File.Exists(full)) return null;
+            var container = new CompositionContainer(new AssemblyCatalog(Assembly.LoadFrom(full)));
+            return container.GetExportedValues<IASUSPlugin>().FirstOrDefault();
+        }
+
+        void Attach(IASUSPlugin plugin, string path)
+        {
+            int id = nextId++;
+            plugin.SetPluginID(id);
+            plugin.SetPluginCOMMPath(path);
+            byPath[path] = plugin;
+            pathById[id] = path;
+            plugin.EventReceivePluginData += Log;
+            plugin.EventRequestPluginData += RequestData;
+            plugin.EventReceivePluginUI += (uiId, ui) => Show(pathById[uiId], null, ui);
+            plugin.EventRequestPluginUI += RequestUI;
+            plugin.EventAppLoadingPageShow += (style, text) => Dispatcher.Invoke(() =>
+            {
+                LoadingText.Text = text;
+                LoadingText.Visibility = style == 0 ? Visibility.Collapsed : Visibility.Visible;
+            });
+            plugin.Initial();
+            plugin.SetPluginData(0, Command("BriveriaDeviceStatus", new JObject { ["SMode"] = 0, ["Device"] = "BRIVERIA2018" }));
+
+            var children = new List<IASUSPlugin>();
+            foreach (JToken child in plugin.GetChildPluginPath()?["Parameters"] ?? new JArray())
+            {
+                IASUSPlugin c = Compose((string)child["PluginPath"]);
+                if (c == null) continue; // a child absent from this build is skipped
+                Attach(c, path + ":" + c.GetPluginName());
+                children.Add(c);
+            }
+            plugin.SetChildPlugin(children);
+            plugin.LanguageChangeCallback(this, language + "," + language);
+            plugin.UIThemeChangeCallback(0, 0);
+        }
+
+        void RequestData(int senderId, string receiverPath, JObject request, EventHandlerReceivePluginData reply)
+        {
+            if (receiverPath == "MainWindow")
+            {
+                reply?.Invoke(0, HostCommand(senderId, request));
+            }
+            else if (byPath.TryGetValue(receiverPath, out IASUSPlugin target))
+            {
+                JObject result = target.GetPluginData(senderId, request);
+                reply?.Invoke(target.GetPluginID(), result);
+            }
+        }
+
+        void RequestUI(int senderId, string receiverPath, JObject request, EventHandlerReceivePluginUI uiCallback,
+            EventHandlerReceivePluginUIResult resultCallback)
+        {
+            if (!byPath.TryGetValue(receiverPath, out IASUSPlugin target)) return;
+            object ui = target.GetPluginUI(senderId, request, resultCallback);
+            uiCallback?.Invoke(target.GetPluginID(), ui);
+        }
+
+        /// <summary>The "MainWindow" commands the plugins of this build send.</summary>
+        JObject HostCommand(int senderId, JObject request)
+        {
+            string command = (string)request?["Command"];
+            switch (command)
+            {
+                case "SetLanguage":
+                    string code = (string)request["Parameters"]?[0]?["Language"] ?? language;
+                    foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, code);
+                    break;
+                case "SwitchWebApiRegion":
+                case "SetWebApiRegion":
+                    foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, request);
+                    break;
+                case "SwitchMainUI":
+                case "NavigationByPath":
+                    Dispatcher.Invoke(() => Select(pathById.TryGetValue(senderId, out string path) ? path : null));
+                    break;
+                default:
+                    Log(senderId, request);
+                    break;
+            }
+            return Command(command, new JObject { ["Status"] = "OK" });
+        }
+
+        void Broadcast(params string[] commands)
+        {
+            foreach (string command in commands)
+                foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, Command(command));
+        }
+
+        void Show(string path, string title, object ui)
+        {
+            Dispatcher.Invoke(() =>
+            {
+                if (ui is Window window) { window.Owner = this; window.Show(); return; }
+                if (ui == null) return;
+                TabItem tab = Tabs.Items.OfType<TabItem>().FirstOrDefault(t => (string)t.Tag == path);
+                if (tab == null) Tabs.Items.Add(tab = new TabItem { Tag = path, Header = title ?? path });
+                tab.Content = ui is Page page ? new Frame { Content = page } : ui;
+                tab.IsSelected = true;
+            });
+        }
+
+        void Select(string path)
+        {
+            foreach (TabItem tab in Tabs.Items.OfType<TabItem>())
+                if (path != null && path.StartsWith((string)tab.Tag)) tab.IsSelected = true;
+        }
+
+        void Theme_Click(object sender, RoutedEventArgs e)
+        {
+            int theme = int.Parse((string)((MenuItem)sender).Tag);
+            foreach (IASUSPlugin p in byPath.Values) p.UIThemeChangeCallback(0, theme);
+        }
+
+        static void Log(int fromId, JObject data) => Console.WriteLine(fromId + ": " + data?.ToString(Newtonsoft.Json.Formatting.None));
+
+        static JObject Command(string command, JObject parameters = null) =>
+            new JObject { ["Command"] = command, ["Version"] = "1.0.0.0", ["Parameters"] = new JArray(parameters ?? new JObject()) };
+    }
+}
