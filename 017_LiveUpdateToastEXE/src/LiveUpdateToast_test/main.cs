@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using FensaBex;
+using LiveUpdateToastEXE;
 using LiveUpdateToastEXE.BackgroundTask;
 using Microsoft.Toolkit.Uwp.Notifications;
 using Windows.Data.Xml.Dom;
