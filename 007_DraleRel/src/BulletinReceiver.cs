@@ -71,6 +71,7 @@ namespace DraleRel
         {
             UWPLog.WriteLog("BulletinReceiver.Initial start:  " + appName + " " + appVersion + " " + cacheFileFolderPath + " ");
             InitialStatus(appName, appVersion, cacheFileFolderPath, SMode);
+            SetFilter(deviceModel, FilterOperation.AddModel);
             UWPLog.WriteLog("BulletinReceiver.Initial finished");
         }
 

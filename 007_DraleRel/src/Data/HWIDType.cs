@@ -58,8 +58,7 @@ namespace DraleRel.Data
         /// </summary>
         public async Task<bool> CheckHWID()
         {
-            // _init stays true after UnInitDevice or InitDevice, so if DeviceInfoCol is null at
-            // that point the loop below throws.
+            // The device list is queried once, unless InitDevice already did it.
             if (!_init)
             {
                 _init = true;
@@ -157,19 +156,20 @@ namespace DraleRel.Data
         public static void UnInitDevice()
         {
             DeviceInfoCol = null;
+            _init = false;
         }
 
         /// <summary>
-        /// Sets _init but leaves DeviceInfoCol alone, so a later CheckHWID skips the query and uses
-        /// whatever collection is already stored.
+        /// Queries the device list ahead of time, with the hardware IDs CheckHWID reads, so a
+        /// later CheckHWID uses it without querying again.
         /// </summary>
         public static async Task InitDevice()
         {
             _init = true;
-            DeviceInformationCollection n = await DeviceInformation.FindAllAsync();
-            if (n.Count > 0)
+            DeviceInfoCol = await DeviceInformation.FindAllAsync("", new string[] { REQUESTED_PROPERTIES }, DeviceInformationKind.Device);
+            if (DeviceInfoCol.Count > 0)
             {
-                UWPLog.WriteLog(String.Format("deviceInfoCol.Count  = {0}", n.Count), "DraleRel");
+                UWPLog.WriteLog(String.Format("deviceInfoCol.Count  = {0}", DeviceInfoCol.Count), "DraleRel");
             }
         }
     }

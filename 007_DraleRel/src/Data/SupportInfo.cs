@@ -57,10 +57,9 @@ namespace DraleRel.Data
 
                 if (jo.GetNamedValue("AnnObjectInfos").ValueType != JsonValueType.Null)
                 {
-                    // On an array value GetNamedObject throws, so only an object value gives an
-                    // ObjectInfoClass.
+                    // An array value holds the rule as its first object.
                     if (t == JsonValueType.Array)
-                        AnnObjectInfos = new ObjectInfoClass(jo.GetNamedObject("AnnObjectInfos"));
+                        AnnObjectInfos = new ObjectInfoClass(jo.GetNamedArray("AnnObjectInfos").GetObjectAt(0));
                     else if (t == JsonValueType.Object)
                     {
                         AnnObjectInfos = new ObjectInfoClass(jo.GetNamedObject("AnnObjectInfos"));

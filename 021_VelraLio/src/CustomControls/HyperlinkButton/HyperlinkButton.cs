@@ -25,7 +25,8 @@ namespace VelraLio.CustomControls.HyperlinkButton
             {
                 try
                 {
-                    Process.Start(NavigateUri.ToString());
+                    // .NET (Core) starts no shell by default, so ask for it as .NET Framework did.
+                    Process.Start(new ProcessStartInfo(NavigateUri.ToString()) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {
