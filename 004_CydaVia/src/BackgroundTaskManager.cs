@@ -64,6 +64,9 @@ namespace CydaVia
         private const string TimerTriggerUpdateWNSForRelayEntryPoint = "UpdateWNSPushIdBGForRelayTask.UpdateWNSPushIdBGForRelayTask";
         private const string TimerTriggerUpdateWNSForRelayTaskName = "TimerTriggerUpdateWNSPushIdBGForRelay";
 
+        private const string UpdateMsgCenterTaskEntryPoint = "PushNotificationBGTask.UpdateMsgCenterBGTask";
+        private const string UpdateMsgCenterTaskName = "LorneTor_UpdateMsgCenterBGTask";
+
         private const string GaltenoBackgroundTaskEntryPoint = "GaltenoBackgroundTask.GaltenoRebootBackgroundTask";
         private const string GaltenoBackgroundTaskName = "GaltenoRebootBackgroundTask";
 
@@ -247,6 +250,11 @@ namespace CydaVia
             AddBackgroundTask(BRIVERIAHallTaskName, new TimeTrigger(1 * 60, true));
         }
 
+        public void AddUpdateMsgCenterTask(IBackgroundTrigger trigger)
+        {
+            AddBackgroundTask(UpdateMsgCenterTaskName, trigger);
+        }
+
         public void AddTimerTriggerForRelayBackgroundTask()
         {
             // Repeats every 1440 minutes, which is daily.
@@ -386,6 +394,10 @@ namespace CydaVia
                 case TimerTriggerUpdateWNSForRelayTaskName:
                     result[0] = TimerTriggerUpdateWNSForRelayTaskName;
                     result[1] = TimerTriggerUpdateWNSForRelayEntryPoint;
+                    return result;
+                case UpdateMsgCenterTaskName:
+                    result[0] = UpdateMsgCenterTaskName;
+                    result[1] = UpdateMsgCenterTaskEntryPoint;
                     return result;
                 case GaltenoBackgroundTaskName:
                     result[0] = GaltenoBackgroundTaskName;

@@ -6,6 +6,19 @@ namespace CydaVia
     public enum InAndOut
     {
         In,
-        Out
+        Out,
+        // Other spellings of entering and leaving that callers use.
+        IN = In,
+        OUT = Out,
+        InFunction = In,
+        OutFunction = Out,
+        // A call made, a value returned, and entering/leaving an inner block.
+        Called,
+        Return,
+        InnerEnter,
+        InnerLeave,
+        // Two checkpoints inside a function (first and second).
+        A,
+        B
     }
 }

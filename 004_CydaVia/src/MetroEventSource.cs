@@ -59,6 +59,15 @@ namespace CydaVia
         [Event(9, Message = "<{0}><{2}()><{1}>")]
         public void FunctionInner(string ClassName, string ParameterValue, [CallerMemberName] string FunctionName = null)
         {
+            WriteEvent(9, ClassName, ParameterValue, FunctionName);
+        }
+
+        /// <summary>
+        /// The name of the calling member, for the FunctionName argument of the events.
+        /// </summary>
+        public static string GetCaller([CallerMemberName] string caller = null)
+        {
+            return caller;
         }
 
 

@@ -1,6 +1,5 @@
 using CydaVia.Params;
 using CydaVia.Utils;
-using BriveriaWin32.SSO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

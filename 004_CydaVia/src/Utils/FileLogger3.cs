@@ -221,7 +221,7 @@ namespace CydaVia.Utils
             }
             catch (Exception ex)
             {
-                Services.MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "WriteLog");
+                MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "WriteLog");
             }
         }
 
@@ -319,7 +319,7 @@ namespace CydaVia.Utils
                         }
                         catch (Exception ex)
                         {
-                            Services.MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "ProcessExistedLogFiles");
+                            MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "ProcessExistedLogFiles");
                         }
                     }
                 }
@@ -365,7 +365,7 @@ namespace CydaVia.Utils
                         }
                         catch (Exception ex)
                         {
-                            Services.MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "PreProcessListener");
+                            MetroEventSource.Log.FunctionException(className, ex.Message, ex.StackTrace, "PreProcessListener");
                         }
                     }
 

@@ -12,7 +12,7 @@ namespace Win32Utils
             // Default interval for regions other than zh-Hans-CN; the value is passed unchanged to
             // the task manager.
             uint interval = 43200;
-            if (Params.CountryParams.RegionCode.Current == "zh-Hans-CN")
+            if (CydaVia.Params.CountryParams.RegionCode.Current == "zh-Hans-CN")
             {
                 // 7 * 24 * 60 = 10080, shorter than the default 43200.
                 interval = 7 * 24 * 60; // promotion every 7 day

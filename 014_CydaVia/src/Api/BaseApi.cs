@@ -7,16 +7,11 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using System.Runtime.InteropServices.WindowsRuntime;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using Newtonsoft.Json.Linq;
 using Windows.Data.Json;
-using Windows.Data.Xml.Dom;
-using Windows.Storage;
-using Windows.Web.Http;
-using Windows.Web.Http.Filters;
-using Windows.Web.Http.Headers;
 using CydaVia.Util;
-using System.Diagnostics.Eventing;
-using System.Diagnostics.Eventing.Reader;
 using Windows.Foundation;
 
 namespace CydaVia.Api
@@ -125,40 +120,59 @@ namespace CydaVia.Api
         }
 
         /// <summary>
-        /// Every request gets a fresh filter with no cookies and no cache reads or writes. Each
-        /// call is therefore independent of earlier responses and never answered from a local
-        /// cache.
+        /// Every request gets a fresh client with no cookies and a no-cache request header. Each
+        /// call is therefore independent of earlier responses and never answered from a cache.
         /// </summary>
-        private static HttpBaseProtocolFilter GetFilter()
+        private static HttpClient GetClient()
         {
-            var filter = new HttpBaseProtocolFilter
-            {
-                MaxVersion = HttpVersion.Http20,
-                CookieUsageBehavior = HttpCookieUsageBehavior.NoCookies,
-                CacheControl =
-                {
-                    ReadBehavior = HttpCacheReadBehavior.NoCache,
-                    WriteBehavior = HttpCacheWriteBehavior.NoCache
-                }
-            };
-            return filter;
+            var httpClient = new HttpClient(new HttpClientHandler { UseCookies = false });
+            httpClient.DefaultRequestVersion = System.Net.HttpVersion.Version20;
+            httpClient.DefaultRequestHeaders.CacheControl = new CacheControlHeaderValue { NoCache = true, NoStore = true };
+            return httpClient;
         }
 
-        protected async Task<HttpResponseMessage> HttpGet(Uri resourceUri)
+        /// <summary>
+        /// Adds each header to the request, or to the content for content headers such as
+        /// Content-Type.
+        /// </summary>
+        private static void AddHeaders(HttpRequestMessage request, Dictionary<string, string> headers)
+        {
+            if (headers == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, string> pair in headers)
+            {
+                if (!request.Headers.TryAddWithoutValidation(pair.Key, pair.Value) && request.Content != null)
+                {
+                    request.Content.Headers.Remove(pair.Key);
+                    request.Content.Headers.TryAddWithoutValidation(pair.Key, pair.Value);
+                }
+            }
+        }
+
+        protected Task<HttpResponseMessage> HttpGet(Uri resourceUri, int timeout = NormalTimeoutSec)
+        {
+            return HttpGet(resourceUri, null, timeout);
+        }
+
+        protected async Task<HttpResponseMessage> HttpGet(Uri resourceUri, Dictionary<string, string> headers, int timeout = NormalTimeoutSec)
         {
 
             // The timer starts before the client is built, so client setup counts against the
             // NormalTimeoutSec budget. Disposing the source at the end of the block stops the
             // timer.
-            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(NormalTimeoutSec)))
+            using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
             {
-                using (var httpClient = new HttpClient(GetFilter()))
+                using (var httpClient = GetClient())
                 {
                     try
                     {
                         MetroEventSource.Log.FunctionInner(className, "resourceUri: " + resourceUri.ToString(), "HttpGet");
                         var token = cts.Token;
-                        var response = await httpClient.GetAsync(resourceUri).AsTask(token);
+                        var request = new HttpRequestMessage(HttpMethod.Get, resourceUri);
+                        AddHeaders(request, headers);
+                        var response = await httpClient.SendAsync(request, token);
                         // The token only cancels the awaited send. If the timer fires just as the
                         // response arrives, this check still turns the result into an
                         // OperationCanceledException, so a caller never gets a response after the
@@ -190,8 +204,7 @@ namespace CydaVia.Api
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
                     MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "GetHttpResponseString");
                     MetroEventSource.Log.FunctionReturn(className, 0, "GetHttpResponseString");
@@ -233,8 +246,7 @@ namespace CydaVia.Api
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
                     MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "GetHttpResponseFilterJsonObject");
                     MetroEventSource.Log.FunctionReturn(className, 0, "GetHttpResponseFilterJsonObject");
@@ -264,8 +276,7 @@ namespace CydaVia.Api
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
                     MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "GetHttpResponseXML");
                     MetroEventSource.Log.FunctionReturn(className, 0, "GetHttpResponseXML");
@@ -286,17 +297,16 @@ namespace CydaVia.Api
         }
 
 
-        protected async Task<JsonObject> GetHttpResponseJsonObject(string urlPath)
+        protected async Task<JsonObject> GetHttpResponseJsonObject(string urlPath, int timeout = NormalTimeoutSec)
         {
             MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "GetHttpResponseJsonObject");
             try
             {
-                var response = await HttpGet(new Uri(urlPath));
+                var response = await HttpGet(new Uri(urlPath), timeout);
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
                     MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "GetHttpResponseJsonObject");
                     MetroEventSource.Log.FunctionReturn(className, 0, "GetHttpResponseJsonObject");
@@ -323,12 +333,21 @@ namespace CydaVia.Api
         /// that must keep "&amp;lt;" or the full stop "。" have to pass false, as the SOAP path
         /// does. The timeout is in seconds.
         /// </summary>
-        public async Task<HttpResponseMessage> HttpPost(Uri resourceUri, string headParams, string body, int timeout = NormalTimeoutSec, bool EncodeBody = true)
+        public Task<HttpResponseMessage> HttpPost(Uri resourceUri, string headParams, string body, int timeout = NormalTimeoutSec, bool EncodeBody = true)
+        {
+            return HttpPost(resourceUri, new Dictionary<string, string>() { { "Content-Type", headParams } }, body, timeout, EncodeBody);
+        }
+
+        /// <summary>
+        /// As above, with request headers; "Content-Type" among them is the media type of the
+        /// content (default "text/plain").
+        /// </summary>
+        public async Task<HttpResponseMessage> HttpPost(Uri resourceUri, Dictionary<string, string> headers, string body, int timeout = NormalTimeoutSec, bool EncodeBody = true)
         {
 
             using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
             {
-                using (var httpClient = new HttpClient(GetFilter()))
+                using (var httpClient = GetClient())
                 {
                     try
                     {
@@ -339,12 +358,16 @@ namespace CydaVia.Api
                         }
 
                         var token = cts.Token;
-                        // headParams is used as the media type of the content, for example
-                        // "application/json" or "text/xml". The body is always sent as UTF-8.
-                        var content = new HttpStringContent(body,
-                                                         Windows.Storage.Streams.UnicodeEncoding.Utf8, headParams);
+                        // The Content-Type header is used as the media type of the content, for
+                        // example "application/json" or "text/xml". The body is always sent as UTF-8.
+                        string mediaType = (headers != null && headers.ContainsKey("Content-Type")) ? headers["Content-Type"] : "text/plain";
+                        var content = new StringContent(body, Encoding.UTF8);
+                        content.Headers.Remove("Content-Type");
+                        content.Headers.TryAddWithoutValidation("Content-Type", mediaType);
                         MetroEventSource.Log.FunctionInner(className, content.ToString(), "HttpPost");
-                        var response = await httpClient.PostAsync(resourceUri, content).AsTask(token);
+                        var request = new HttpRequestMessage(HttpMethod.Post, resourceUri) { Content = content };
+                        AddHeaders(request, headers);
+                        var response = await httpClient.SendAsync(request, token);
                         token.ThrowIfCancellationRequested();
                         return response;
                     }
@@ -373,8 +396,7 @@ namespace CydaVia.Api
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
 
                     MetroEventSource.Log.FunctionReturn(className, 0, "PostHttpResponseMessage");
@@ -422,8 +444,7 @@ namespace CydaVia.Api
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
 
                     MetroEventSource.Log.FunctionReturn(className, 0, "PostSoapResponseMessage");
@@ -453,19 +474,23 @@ namespace CydaVia.Api
         /// The timeout defaults to NormalTimeoutSec; message-service calls can pass
         /// MessageCenterTimeoutSec for a shorter wait.
         /// </summary>
-        protected async Task<JsonObject> PostHttpResponseJsonObj(string urlPath, string headParams, string body, int timeout = NormalTimeoutSec)
+        protected Task<JsonObject> PostHttpResponseJsonObj(string urlPath, string headParams, string body, int timeout = NormalTimeoutSec)
+        {
+            return PostHttpResponseJsonObj(urlPath, new Dictionary<string, string>() { { "Content-Type", headParams } }, body, timeout);
+        }
+
+        protected async Task<JsonObject> PostHttpResponseJsonObj(string urlPath, Dictionary<string, string> headers, string body, int timeout = NormalTimeoutSec)
         {
             MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "PostHttpResponseJsonObj");
             try
             {
-                var response = await HttpPost(new Uri(urlPath), headParams, body, timeout);
+                var response = await HttpPost(new Uri(urlPath), headers, body, timeout);
 
                 MetroEventSource.Log.FunctionInner(className, "Status Code " + response.StatusCode.ToString(), "PostHttpResponseJsonObj");
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var buffer = await response.Content.ReadAsBufferAsync();
-                    var bytes = buffer.ToArray(); // read buffer and get byte array
+                    var bytes = await response.Content.ReadAsByteArrayAsync(); // read the body as a byte array
                     var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length); // convert byte array to UTF-8 string
                     MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "PostHttpResponseJsonObj");
                     MetroEventSource.Log.FunctionReturn(className, 0, "PostHttpResponseJsonObj");
@@ -483,6 +508,136 @@ namespace CydaVia.Api
                 MetroEventSource.Log.FunctionException(className, e.Message, e.StackTrace, "PostHttpResponseJsonObj");
                 MetroEventSource.Log.FunctionReturn(className, 1, "PostHttpResponseJsonObj");
                 throw e;
+            }
+        }
+
+        /// <summary>
+        /// GET with request headers; the body is returned as UTF-8 text. A non-success status
+        /// becomes HttpResponseException.
+        /// </summary>
+        protected async Task<string> GetHttpString(string urlPath, Dictionary<string, string> headers, int timeout = NormalTimeoutSec)
+        {
+            MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "GetHttpString");
+            try
+            {
+                var response = await HttpGet(new Uri(urlPath), headers, timeout);
+                var bytes = await response.Content.ReadAsByteArrayAsync();
+                var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                if (response.IsSuccessStatusCode)
+                {
+                    MetroEventSource.Log.FunctionReturn(className, 0, "GetHttpString");
+                    return responseBodyAsText;
+                }
+                MetroEventSource.Log.FunctionException("ExceptionExtensions", "throw a HttpResponseException", "", "GetHttpString");
+                throw new HttpResponseException(response.StatusCode, responseBodyAsText);
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(className, e.Message, e.StackTrace, "GetHttpString");
+                throw e;
+            }
+        }
+
+        /// <summary>
+        /// GET whose reply is parsed as a Newtonsoft JObject.
+        /// </summary>
+        protected async Task<JObject> GetHttpResponseJObject(string urlPath, int timeout = NormalTimeoutSec)
+        {
+            return JObject.Parse(await GetHttpString(urlPath, null, timeout));
+        }
+
+        protected Task<string> PostHttpResponseString(string urlPath, string headParams, string body, int timeout = NormalTimeoutSec)
+        {
+            return PostHttpResponseString(urlPath, new Dictionary<string, string>() { { "Content-Type", headParams } }, body, timeout);
+        }
+
+        /// <summary>
+        /// POST whose reply is returned as UTF-8 text. A non-success status becomes
+        /// HttpResponseException carrying the body.
+        /// </summary>
+        protected async Task<string> PostHttpResponseString(string urlPath, Dictionary<string, string> headers, string body, int timeout = NormalTimeoutSec)
+        {
+            MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "PostHttpResponseString");
+            try
+            {
+                var response = await HttpPost(new Uri(urlPath), headers, body, timeout);
+                MetroEventSource.Log.FunctionInner(className, "Status Code " + response.StatusCode.ToString(), "PostHttpResponseString");
+                var bytes = await response.Content.ReadAsByteArrayAsync();
+                var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                if (response.IsSuccessStatusCode)
+                {
+                    MetroEventSource.Log.FunctionReturn(className, 0, "PostHttpResponseString");
+                    return responseBodyAsText;
+                }
+                MetroEventSource.Log.FunctionException("ExceptionExtensions", "throw a HttpResponseException", "", "PostHttpResponseString");
+                throw new HttpResponseException(response.StatusCode, responseBodyAsText);
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(className, e.Message, e.StackTrace, "PostHttpResponseString");
+                throw e;
+            }
+        }
+
+        /// <summary>
+        /// POST whose reply is parsed as a Newtonsoft JObject.
+        /// </summary>
+        protected async Task<JObject> PostHttpResponseJObject(string urlPath, string headParams, string body, int timeout = NormalTimeoutSec)
+        {
+            return JObject.Parse(await PostHttpResponseString(urlPath, headParams, body, timeout));
+        }
+
+        /// <summary>
+        /// Uploads one file as multipart/form-data (part "file", with its file name) and parses the
+        /// reply as a JSON object. A non-success status becomes HttpResponseException carrying the
+        /// body.
+        /// </summary>
+        protected async Task<JsonObject> PostHttpMultipartUploadResponseJsonObject(string urlPath, Dictionary<string, string> headers, string fileName, byte[] data, int timeout = NormalTimeoutSec)
+        {
+            MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "PostHttpMultipartUploadResponseJsonObject");
+            try
+            {
+                using (var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeout)))
+                using (var httpClient = GetClient())
+                {
+                    var content = new MultipartFormDataContent();
+                    content.Add(new ByteArrayContent(data), "file", System.IO.Path.GetFileName(fileName));
+                    var request = new HttpRequestMessage(HttpMethod.Post, new Uri(urlPath)) { Content = content };
+                    AddHeaders(request, headers);
+                    var response = await httpClient.SendAsync(request, cts.Token);
+                    cts.Token.ThrowIfCancellationRequested();
+                    var bytes = await response.Content.ReadAsByteArrayAsync();
+                    var responseBodyAsText = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                    MetroEventSource.Log.FunctionInner(className, responseBodyAsText, "PostHttpMultipartUploadResponseJsonObject");
+                    if (response.IsSuccessStatusCode)
+                    {
+                        MetroEventSource.Log.FunctionReturn(className, 0, "PostHttpMultipartUploadResponseJsonObject");
+                        return JsonObject.Parse(responseBodyAsText);
+                    }
+                    MetroEventSource.Log.FunctionException("ExceptionExtensions", "throw a HttpResponseException", "", "PostHttpMultipartUploadResponseJsonObject");
+                    throw new HttpResponseException(response.StatusCode, responseBodyAsText);
+                }
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(className, e.Message, e.StackTrace, "PostHttpMultipartUploadResponseJsonObject");
+                throw e;
+            }
+        }
+
+        /// <summary>
+        /// HTTP trace lines, written to the API log.
+        /// </summary>
+        protected static class HttpLog
+        {
+            public enum LogLevel
+            {
+                None,
+            }
+
+            public static void Log(string message, LogLevel level, [System.Runtime.CompilerServices.CallerMemberName] string functionName = null)
+            {
+                CydaVia.Utils.FileLogger3.WriteApiLog(message, functionName);
             }
         }
 

@@ -1,6 +1,10 @@
 namespace CydaVia.Api.Akamai
 {
+    using CydaVia.Api.CountryCode;
+    using CydaVia.Api.MemberCenter;
     using CydaVia.Params;
+    using CydaVia.Params.CountryParams;
+    using CydaVia.Params.LiveChatParams;
     using CydaVia.Utils;
     using System;
     using System.Threading.Tasks;
@@ -28,13 +32,11 @@ namespace CydaVia.Api.Akamai
         private const string ClassName = "AkamaiChecker";
 
         /// <summary>
-        /// Only the declaration is here; this flag is read nowhere in this class.
+        /// Static switch for internal testing: when true, DevAkamaiLangTwo takes the place of the
+        /// network lookup in Execute.
         /// </summary>
         public static bool isAkamaiDev = false;
 
-        /// <summary>
-        /// Only the declaration is here; this value is read nowhere in this class.
-        /// </summary>
         public static string DevAkamaiLangTwo = "TW";
 
         /// <summary>
@@ -44,11 +46,88 @@ namespace CydaVia.Api.Akamai
         private static string AKAMILANG = "";
 
         /// <summary>
-        /// The body is empty, so awaiting this completes at once, never touches the callback and
-        /// never starts a chat.
+        /// Chooses which support channel to open from the location country (GetAkamaiApi) and the
+        /// signed-in account's country, and tells the callback.
         /// </summary>
         public async Task Execute(IAkamaiCallback callback)
         {
+            try
+            {
+                string akamiLangTwo;
+                // For internal test
+                if (isAkamaiDev)
+                {
+                    akamiLangTwo = DevAkamaiLangTwo;
+                }
+                else
+                {
+                    // Cached in a static field for the process lifetime, so later calls reuse the
+                    // first non-empty answer even after the network changes.
+                    akamiLangTwo = await GetAkamiLocation();
+                }
+                string akamiBCP47Code = GetBCP47CodeFromLangTwo(akamiLangTwo);
+                // LoginData.Country is a three-letter code; an unknown or unset code gives "",
+                // which maps to "en" below.
+                string LangTwo = await GetCountryCode.GetInstance().GetLang2from3(LoginData.GetInstance().Country);
+                string memberBCP47Code = GetBCP47CodeFromLangTwo(LangTwo);
+
+                MetroEventSource.Log.FunctionInner("dev", "CountryParameter.GetCurrentRegion = " + RegionCode.CurrentRegion.LangTWO, "Execute");
+                // ToString on a null location string would throw here and end up in the catch, so
+                // no callback runs.
+                MetroEventSource.Log.FunctionInner("dev", "akamiLangTwo = " + akamiLangTwo.ToString(), "Execute");
+                MetroEventSource.Log.FunctionInner("dev", "akamiBCP47Code = " + akamiBCP47Code.ToString(), "Execute");
+                MetroEventSource.Log.FunctionInner("dev", "memberLangTwo = " + LangTwo.ToString(), "Execute");
+                MetroEventSource.Log.FunctionInner("dev", "memberBCP47Code = " + memberBCP47Code, "Execute");
+                // Judgement
+                var currentRegion = RegionCode.Current;
+                // Order matters: the network location wins first, then a shared EMEA region, then
+                // a choice dialog, and the account country is used only when the location has no
+                // live chat.
+                if (CountryParameter.GetInstance().HasLiveChat(akamiBCP47Code))
+                {
+                    if (currentRegion == akamiBCP47Code)
+                    {
+                        callback.StartOnlineChat(currentRegion);
+                    }
+                    else if (RegionCode.CurrentRegion.LiveChatLocationParams.Region == LiveChatRegion.EMEARegion &&
+                        RegionCode.GetRegionFromCode(akamiBCP47Code).LiveChatLocationParams.Region == LiveChatRegion.EMEARegion)
+                    {
+                        // Both regions in EMEA: keep the current region instead of switching, even
+                        // though the codes differ.
+                        callback.StartOnlineChat(currentRegion);
+                    }
+                    else if (CountryParameter.GetInstance().HasLiveChat(memberBCP47Code) && akamiBCP47Code != memberBCP47Code)
+                    {
+                        // Offered only when both countries have live chat and they differ;
+                        // otherwise the location region is used.
+                        await callback.ShowOptionsDailog(akamiBCP47Code, memberBCP47Code);
+                    }
+                    else
+                    {
+                        callback.StartNewRegionOnlineChat(akamiBCP47Code);
+                    }
+                }
+                else
+                {
+                    if (CountryParameter.GetInstance().HasLiveChat(memberBCP47Code))
+                    {
+                        callback.StartNewRegionOnlineChat(memberBCP47Code);
+                    }
+                    else
+                    {
+                        // Neither country has live chat, so the mail (TMSS) form is used, at the
+                        // TMSS web address.
+                        callback.StartTMSS(URLGetter.GetURL("URL_WebTmssURL"));
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                // Any failure is logged and swallowed, so callback receives no call at all in that
+                // case.
+                FileLogger3.WriteApiExceptionLog(e, ClassName, "Execute");
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "Execute");
+            }
         }
 
         /// <summary>

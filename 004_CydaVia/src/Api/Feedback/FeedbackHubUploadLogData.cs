@@ -145,7 +145,7 @@ namespace CydaVia.Api.Feedback
                 // A 500 body is parsed for a server status. Both branches throw
                 // IncorrectResponseStatusException and differ only in the log text. A parse
                 // failure is logged and rethrown instead.
-                if (hre.StatusCode == System.Net.HttpStatusCode.InternalServerError)
+                if ((System.Net.HttpStatusCode)hre.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                 {
                     try
                     {

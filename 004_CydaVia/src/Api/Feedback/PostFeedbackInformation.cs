@@ -179,7 +179,7 @@ namespace CydaVia.Api.Feedback
                 JsonObject jOb = null;
                 // Only a 500 reply is read as JSON. A body that fails to parse is ignored and the
                 // original HttpResponseException is rethrown.
-                if (wee.StatusCode == System.Net.HttpStatusCode.InternalServerError)
+                if ((System.Net.HttpStatusCode)wee.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                 {
                     try
                     {

@@ -3,7 +3,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Windows.Data.Json;
 using CydaVia.Params;
-using BriveriaSSO;
 using System.Security.Cryptography;
 using System.Net.Http;
 

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Windows.Data.Json;
 using CydaVia.Params;
-using BriveriaSSO;
 using CydaVia.Utils;
 
 namespace CydaVia.Api.MDB

@@ -4,7 +4,6 @@ using System.Text;
 using System.Threading.Tasks;
 using CydaVia.Params;
 using Windows.Data.Json;
-using BriveriaSSO;
 using System.Net.Http;
 using CydaVia.Utils;
 namespace CydaVia.Api.MDB

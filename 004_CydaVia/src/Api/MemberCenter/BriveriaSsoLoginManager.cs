@@ -17,7 +17,7 @@ using Windows.Data.Json;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using Win32Utils;
-using static CydaVia.Params.CountryParams;
+using CydaVia.Params.CountryParams;
 
 namespace CydaVia.Api.MemberCenter
 {
@@ -1636,7 +1636,7 @@ namespace CydaVia.Api.MemberCenter
             {
                 try
                 {
-                    return await ApiUtility.GetResults(new GetSSOLoginURL(ticket, url));
+                    return await ApiUtility.GetResults<string>(new GetSSOLoginURL(ticket, url));
                 }
                 catch (IncorrectResponseStatusException e0)
                 {
@@ -1701,7 +1701,7 @@ namespace CydaVia.Api.MemberCenter
             {
                 try
                 {
-                    return await ApiUtility.GetResults(new GetSSOLoginURLCN(ticket, url));
+                    return await ApiUtility.GetResults<string>(new GetSSOLoginURLCN(ticket, url));
                 }
                 catch (IncorrectResponseStatusException e0)
                 {

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Windows.Data.Json;
-using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Navigation;
 using CydaVia.Params;
 using CydaVia.Params.CountryParams;
 using CydaVia.Utils;

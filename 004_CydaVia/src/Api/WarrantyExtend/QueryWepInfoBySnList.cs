@@ -4,9 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Windows.Data.Json;
-using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Navigation;
 
 namespace CydaVia.Api.WarrantyExtend
 {

@@ -50,7 +50,7 @@ namespace CydaVia.Params.CountryParams
             };
             // Puts "lk/" into the policy URL template. The trailing slash is part of the value
             // placed in the template.
-            _PremiumCarePolicyURL = string.Format(CydaVia.Util.URL.URLGetter.GetURL("URL_PremiumCarePolicyURL"), "lk/");
+            _PremiumCarePolicyURL = string.Format(URLGetter.GetURL("URL_PremiumCarePolicyURL"), "lk/");
             // This region has no _RepairSurveyURL or _RmaURL, so those keep whatever Region sets.
             _hasWepPushNotification = false;
         }

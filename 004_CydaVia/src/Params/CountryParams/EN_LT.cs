@@ -50,7 +50,7 @@ namespace CydaVia.Params.CountryParams
 
             };
             // Puts "lt/" into the policy URL template.
-            _PremiumCarePolicyURL = string.Format(CydaVia.Util.URL.URLGetter.GetURL("URL_PremiumCarePolicyURL"), "lt/");
+            _PremiumCarePolicyURL = string.Format(URLGetter.GetURL("URL_PremiumCarePolicyURL"), "lt/");
             _RepairSurveyURL = "https://esurvey.vendor.example/?id=17&code=2ad46307-0a55-4593-9356-a1e6572fd850&lang=en_US";
             _hasWepPushNotification = false;
         }

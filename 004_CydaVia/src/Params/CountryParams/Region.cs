@@ -143,5 +143,19 @@ namespace CydaVia.Params.CountryParams
         public string MMApiURL { get { return _MMApiURL; } }
         public string MessageApiURL { get { return _MessageApiURL; } }
 
+        /// <summary>
+        /// The services the region's support group provides (live chat, ICR, TMSS...). Returns the
+        /// list itself, not a copy.
+        /// </summary>
+        public List<TaldeNoService> mSupportGroupProvidedServices { get { return SupportGroupProvidedServices; } }
+        /// <summary>
+        /// ICR phone and chat parameters, looked up by the region's BCP 47 code on each read.
+        /// </summary>
+        public ICRParams.ICRLocationInfo ICRLocationParams { get { return ICRParams.ICRServiceParams.GetInstance().GetCurrentICRInfo(this.Bcp47LangCode); } }
+        /// <summary>
+        /// Live-chat phone and chat parameters, looked up by the region's BCP 47 code on each read.
+        /// </summary>
+        public LiveChatParams.LiveChatLocationInfo LiveChatLocationParams { get { return LiveChatParams.LiveChat_ServiceParams.Instance.FindCurrentLCInfo(this.Bcp47LangCode); } }
+
     }
 }

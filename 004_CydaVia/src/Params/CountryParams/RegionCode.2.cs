@@ -737,8 +737,7 @@ namespace CydaVia.Params.CountryParams
                     _RepairCenterRegionMap.Add(PH, "English / Philippines");
                     _RepairCenterRegionMap.Add(HK, "中文 / 香港");
                     _RepairCenterRegionMap.Add(NZ, "English / New Zealand");
-                    // This map alone includes ru-UA, and GetRegionFromCode has no case for that
-                    // code, so it resolves to the global region there.
+                    // This map alone includes ru-UA.
                     _RepairCenterRegionMap.Add(RU_UA, "Русский / Ukraine");
                     _RepairCenterRegionMap.Add(EN_CA, "English / Canada");
                     _RepairCenterRegionMap.Add(FR_CA, "Français / Canada");
@@ -941,6 +940,8 @@ namespace CydaVia.Params.CountryParams
                     return SK_SK.GetInstance();
                 case RegionCode.UK_UA:
                     return CydaVia.Params.CountryParams.UK_UA.GetInstance();
+                case RegionCode.RU_UA:
+                    return CydaVia.Params.CountryParams.RU_UA.GetInstance();
                 case RegionCode.RO:
                     return RO_RO.GetInstance();
                 case RegionCode.IL:

@@ -14,14 +14,16 @@ namespace CydaVia.Api.MemberCenter
     public class GetSSOLoginURL : BaseApi
     {
         private const string apiID = "sso0000006";
+        private string Ticket;
         private string OldUrl;
         private string NewUrl;
         private const string ClassName = "GetSSOLoginURL";
         /// <summary>
         /// constructor
         /// </summary>
-        public GetSSOLoginURL(string oldUrl)
+        public GetSSOLoginURL(string ticket, string oldUrl)
         {
+            this.Ticket = ticket;
             this.OldUrl = oldUrl;
         }
 
@@ -32,8 +34,8 @@ namespace CydaVia.Api.MemberCenter
 
         public override object GetData()
         {
-            // NewUrl stays null on any failure, because Start swallows exceptions, so GetData
-            // always yields a usable address.
+            // NewUrl stays null when the service returns none, so GetData always yields a usable
+            // address.
             if (!string.IsNullOrEmpty(NewUrl))
                 return NewUrl;
             else
@@ -43,7 +45,7 @@ namespace CydaVia.Api.MemberCenter
         private JsonObject GetParams()
         {
             JsonObject mJson = new JsonObject();
-            mJson.Add("Ticket", JsonValue.CreateStringValue(LoginData.GetInstance().Ticket));
+            mJson.Add("Ticket", JsonValue.CreateStringValue(Ticket));
             // The original address is passed as ReturnUrl so the service can build the login link
             // around it.
             mJson.Add("ReturnUrl", JsonValue.CreateStringValue(OldUrl));
@@ -62,19 +64,23 @@ namespace CydaVia.Api.MemberCenter
                 XElement result = await PostSoapResponseMessage(GetApiUrl(), "application/soap+xml", content);
 
                 string status = result.Descendants(ns + "ResultCode").First().Value;
-                // "0" is success here; other codes leave NewUrl unset without error.
+                // "0" is success here; other codes (e.g. "12", ticket expired) are thrown so the
+                // caller can refresh the ticket.
                 if (status == "0")
                 {
                     NewUrl = result.Descendants(ns + "ReturnData").First().Value;
                 }
-                
+                else
+                {
+                    throw new IncorrectResponseStatusException(status, result.Descendants(ns + "ResultDesc").FirstOrDefault()?.Value ?? string.Empty);
+                }
+
             }
             catch (Exception ex)
             {
-                // Exceptions are only logged, never rethrown, so callers cannot detect failure
-                // except by comparing the result with the old address.
                 await FileLogger.WriteLogAsync(FileLogger.Module_Api, "GetSSOLoginURL :" + ex.Message + ", " + ex.StackTrace);
                 MetroEventSource.Log.FunctionException(ClassName, ex.Message, ex.StackTrace, "Start");
+                throw ex;
             }
         }
     }

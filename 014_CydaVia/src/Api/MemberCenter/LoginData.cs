@@ -443,6 +443,20 @@ namespace CydaVia.Api.MemberCenter
             }
         }
 
+        public string Gender
+        {
+            get
+            {
+                return GetDataByKey("title");
+            }
+
+            //from ticket
+            set
+            {
+                SetDataByKey("title", value);
+            }
+        }
+
         public bool HasPassword
         {
             get
@@ -465,12 +479,29 @@ namespace CydaVia.Api.MemberCenter
 
     public class LoginSuccessEventArg
     {
+        public string CusID;
+        public string Ticket;
         public string NickName;
+        public bool HasPassword;
+        public bool IsProvider;
         public IRandomAccessStream UserImgStream;
         public LoginSuccessEventArg(string NickName, IRandomAccessStream UserImgStream)
         {
             this.NickName = NickName;
             this.UserImgStream = UserImgStream;
+        }
+
+        /// <summary>
+        /// SSO login result: the account, whether it signed in with a password, and whether this
+        /// app acts as the SSO provider.
+        /// </summary>
+        public LoginSuccessEventArg(string CusID, string Ticket, string NickName, bool HasPassword, IRandomAccessStream UserImgStream, bool isProvider = false)
+            : this(NickName, UserImgStream)
+        {
+            this.CusID = CusID;
+            this.Ticket = Ticket;
+            this.HasPassword = HasPassword;
+            this.IsProvider = isProvider;
         }
     }
 }

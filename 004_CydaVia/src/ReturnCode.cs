@@ -1,0 +1,10 @@
+namespace CydaVia
+{
+    /// <summary>
+    /// Return numbers written by MetroEventSource.FunctionReturn.
+    /// </summary>
+    public static class ReturnCode
+    {
+        public const int None = 0;
+    }
+}
