@@ -24,9 +24,8 @@ namespace ScreenMirroringDialog
             // because every control looks its text up with FindResource.
             InitLanguage();
 
-            // The handle is parsed in base 16 as a 32-bit value, e.g. "1A2B" becomes 0x1A2B. A
-            // value above Int32 range throws here.
-            IntPtr HandleParent = new IntPtr(Convert.ToInt32(e.Args[0], 16));
+            // The handle is parsed in base 16 as a 64-bit value, e.g. "1A2B" becomes 0x1A2B.
+            IntPtr HandleParent = new IntPtr(Convert.ToInt64(e.Args[0], 16));
             string data = string.Empty;
             PCControl.DialogType Type = PCControl.DialogType.None;
             // Keywords are matched exactly and are case-sensitive, including their existing

@@ -422,7 +422,7 @@ namespace EvvaBex.CalibrationReports
                     X1 = startX,
                     Y1 = startY,
                     X2 = (allGammaPoints[i].grayLevel * gammaSquareSize / 255.0 + gammaXOffset),
-                    Y2 = (gammaSquareSize - (allGammaPoints[i].brightness * gammaSquareSize / deltaBrightness) + gammaYOffset),
+                    Y2 = (gammaSquareSize - ((allGammaPoints[i].brightness - minBrightness) * gammaSquareSize / deltaBrightness) + gammaYOffset),
                     Stroke = Brushes.Red,
                     StrokeThickness = lineThickness
                 };
