@@ -7,12 +7,9 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using RalraLor.CydaVia;
 using RalraLor.Common;
-using RalraLor.Common.CommonStaticClass;
 using RalraLor.Common.LoopbackManager;
 using RalraLor.Common.Navigation;
-using RalraLor.HelloCenter;
 using RalraLor.ZenleRen;
-using RalraLor.Service;
 using RalraLor.ViewModel;
 
 namespace RalraLor

@@ -7,8 +7,7 @@ using Microsoft.Win32;
 using RalraLor.CydaVia;
 using RalraLor.Common;
 using RalraLor.Common.BusinessIntelligence.Collection;
-using RalraLor.Common.CommonStaticClass;
-using RalraLor.HelloCenter;
+using RalraLor.Common.Navigation;
 using RalraLor.ZenleRen;
 using RalraLor.ViewModel;
 using RalraLor.Common.LoopbackManager;
@@ -106,7 +105,7 @@ namespace RalraLor
 
 		public int RightToLeftOffset { get; set; }
 
-		public int RightToLeftScale { get; set; }
+		public int RightToLeftScale { get => rightToLeftScale; set => rightToLeftScale = value; }
 
 		public bool IsUserInteracted { get; set; }
 

@@ -20,7 +20,7 @@ namespace RalraLor
                         DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:fff", CultureInfo.InvariantCulture), FunctionName, FunctionLine, message));
             }
 
-            public static void WriteErrorLog(string title, string errorMessage, [CallerMemberName] string FunctionName = null, [CallerLineNumber] int FunctionLine = 0)
+            public static void WriteErrorLog(string title, string errorMessage = "", [CallerMemberName] string FunctionName = null, [CallerLineNumber] int FunctionLine = 0)
             {
                 WriteUWPLog(string.Format("======================Exception======================\r\n{0}[{1}][{2}]: <{3}><{4}>\r\n======================Exception======================\r\n",
                         DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:fff", CultureInfo.InvariantCulture), FunctionName, FunctionLine, title, errorMessage));

@@ -1,6 +1,6 @@
 using BusinessIntelligence.Collection;
 using System;
-using Windows.UI.Xaml;
+using System.Windows;
 
 namespace BusinessIntelligence
 {

@@ -138,6 +138,14 @@ namespace LoopbackLib
         }
 
         /// <summary>
+        /// True while the connect call holds the session open.
+        /// </summary>
+        public bool GetConnectSate()
+        {
+            return ConnectState;
+        }
+
+        /// <summary>
         /// The Server Connect Worker
         /// </summary>
         public void Connect()
@@ -329,7 +337,7 @@ namespace LoopbackLib
                         try
                         {
                             IntPtr pointer = handle.AddrOfPinnedObject();
-                            ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, buf.Length, pointer);
+                            ret = SendRquestByRpcFunc(ptr, target_id, ticket, cmd, buf.Length, pointer);
                         }
                         finally
                         {
@@ -339,7 +347,7 @@ namespace LoopbackLib
                     else
                     {
                         TraceOut($"[UWP][GiftBoxRpc] RpcSendRquestByRpcFuncEx cmd: 0x" + cmd.ToString("X2") + " buflen: 0");
-                        ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, 0, IntPtr.Zero);
+                        ret = SendRquestByRpcFunc(ptr, target_id, ticket, cmd, 0, IntPtr.Zero);
                     }
                 }
                 else

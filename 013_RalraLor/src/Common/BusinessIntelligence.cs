@@ -5,11 +5,8 @@ namespace RalraLor.Common {
     /// Numeric codes for usage analytics. The values are sent as integers, so the existing numbers
     /// must not change.
     /// </summary>
-    class BusinessIntelligence {
-        public BusinessIntelligence() { }
-
-        public class Collection {
-            public Collection() { }
+    namespace BusinessIntelligence {
+        namespace Collection {
 
             /// <summary>
             /// Subjects in the 100s are one app family and those from 1000 up another. The numbers
@@ -51,7 +48,10 @@ namespace RalraLor.Common {
                 SCREENXPERT_BRIVERIA_BRIDGE = 1160,
                 SCREENXPERT_BRIVERIA_FEATURE_SERVICE = 1170,
                 SCREENXPERT_BRIVERIA_INITIAL_SERVICE = 1180,
-                SCREENXPERT_SCREENXPERT_AGNI = 2000
+                SCREENXPERT_SCREENXPERT_AGNI = 2000,
+
+                // Dropbox offer of the wizard: reported under the wizard's own subject.
+                JALROTOR = RALRALOR
             };
 
             /// <summary>
@@ -133,6 +133,8 @@ namespace RalraLor.Common {
                 RALRALOR                = 1200,
                 RALRALOR_COMPLETE       = 1201,
                 RALRALOR_INCOMPLETE     = 1202,
+                // Dropbox offer page of the wizard: reported as the wizard's page.
+                JALROTOR                = RALRALOR,
                 // SYNC_V2
 
                 SYNCANDROID_START_PAGE      = 1300,

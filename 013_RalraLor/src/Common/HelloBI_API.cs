@@ -1,4 +1,4 @@
-using BusinessIntelligence.Collection;
+using RalraLor.Common.BusinessIntelligence.Collection;
 using RalraLor.CydaVia;
 using Newtonsoft.Json.Linq;
 using System;

@@ -31,14 +31,14 @@ namespace RalraLor.Dropbox
         }
 
         /// <summary>
-        /// Statuses not listed here have no visual state, and looking one up throws
-        /// KeyNotFoundException. CheckingFailed maps to Failed, but OnEnter still turns every
-        /// non-Completed result into Register.
+        /// Every status has a visual state. CheckingFailed maps to Failed, but OnEnter still turns
+        /// every non-Completed result into Register.
         /// </summary>
         static readonly Dictionary<DropboxAPI.Status, string> _isFinishedStatusToVisualStatesMapping
             = new Dictionary<DropboxAPI.Status, string>
             {
                 { DropboxAPI.Status.Unknown,                    VisualStates.Register },
+                { DropboxAPI.Status.NotPresent,                 VisualStates.Register },
                 { DropboxAPI.Status.InitialOrNoNetworkConnection,VisualStates.Register },
                 { DropboxAPI.Status.Completed,                  VisualStates.Completed },
                 { DropboxAPI.Status.CheckingPassed,             VisualStates.Register },

@@ -401,6 +401,12 @@ namespace RalraLor.Resources {
             }
         }
         
+        public static string s_16_124 {
+            get {
+                return ResourceManager.GetString("s_16_124", resourceCulture);
+            }
+        }
+        
         public static string s_3_13 {
             get {
                 return ResourceManager.GetString("s_3_13", resourceCulture);

@@ -31,6 +31,8 @@ namespace RalraLor.ZenleRen
         {
             NotInstalled = int.MaxValue,
             Register = 0,
+            // Registration page (installed, not yet registered): the name the pages test for.
+            Uploaded = Register,
             Completed = 1,
             CheckingFailed = 2,
         }
@@ -210,7 +212,11 @@ namespace RalraLor.ZenleRen
         {
             Error_RPC = 0,
             Error_Network = 1,
-            OK = 2
+            OK = 2,
+            // Names the pages test for: both are the Error_RPC result (service down, or the
+            // product missing from the feed).
+            Error_RPC_Disconnect = Error_RPC,
+            Error_ProductCode = Error_RPC
         }
 
         public static async Task<InstallStatus> InstallZenleRenApp()
@@ -463,11 +469,10 @@ namespace RalraLor.ZenleRen
                 Logger.WriteErrorLog("_oRegisterStatusCache value error", e.Message);
             }
 
-            // The registry read returns a boxed value whose type the shown code does not fix, so 2
-            // is compared both as int 0 and as uint 2; a boxed value only equals a value of the
-            // same type, so a boxed int 2 would not match here and would go to the Convert branch
-            // instead.
-            if (_oRegisterStatusCache == null || _oRegisterStatusCache.Equals(0) || _oRegisterStatusCache.Equals(uint.Parse("2")))
+            // The registry read returns a DWORD as a boxed uint, while SetIsFinishedStatusAsync
+            // caches a boxed int, so 0 is compared as both; a boxed value only equals a value of
+            // the same type, so a boxed int 2 would not match uint 2 and goes to the Convert branch.
+            if (_oRegisterStatusCache == null || _oRegisterStatusCache.Equals(0) || _oRegisterStatusCache.Equals(0u) || _oRegisterStatusCache.Equals(uint.Parse("2")))
             {
                 bool isZenleRenInstalled = await IsZenleRenInstalled();
                 Logger.WriteLog("ZenleRen installed: " + isZenleRenInstalled.ToString());
@@ -481,7 +486,7 @@ namespace RalraLor.ZenleRen
                 }
                 else
                 {
-                    if (_oRegisterStatusCache != null && _oRegisterStatusCache.Equals(0))
+                    if (_oRegisterStatusCache != null && (_oRegisterStatusCache.Equals(0) || _oRegisterStatusCache.Equals(0u)))
                     {
                         // A stored 0 is overwritten with int.MaxValue right away; the write
                         // further down may repeat it when the cached value changed.

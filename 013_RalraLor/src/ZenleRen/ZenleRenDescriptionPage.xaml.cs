@@ -462,7 +462,7 @@ namespace RalraLor.ZenleRen
                     case "Upgrade":
                         {
                             HelloBI_API.SendBIEvent("MAIN_ZENLEREN_BTN_Upgrade", RalraLor.Common.BusinessIntelligence.Collection.BI_BEHAVIOR.Click, RalraLor.Common.BusinessIntelligence.Collection.BI_PAGES.TALDENO_MAIN, RalraLor.Common.BusinessIntelligence.Collection.BI_SUBJECTS.TALDENO_MAIN);
-                            Process.Start("https://home.zenleren.com/root/campaign.aspx?cid=247829");
+                            Process.Start(new ProcessStartInfo("https://home.zenleren.com/root/campaign.aspx?cid=247829") { UseShellExecute = true });
                         }
                         break;
                     case "BackHome":

@@ -8,12 +8,8 @@ using System.Windows;
 using RalraLor.CydaVia;
 using RalraLor.Common;
 using RalraLor.Common.BusinessIntelligence.Collection;
-using RalraLor.Common.Configuration;
-using RalraLor.Common.Device;
-using RalraLor.Common.HWInfo;
 using RalraLor.Common.LoopbackManager;
 using RalraLor.Common.Navigation;
-using RalraLor.Common.Util;
 using RalraLor.ZenleRen;
 using RalraLor.ViewModel;
 
@@ -649,13 +645,12 @@ namespace RalraLor.ZenleRen
 
                             if (CalveVioApp.ArmVersion)
                             {
-                                // On ARM, the link is opened through the shell explicitly. The
-                                // other path relies on the default start behaviour.
+                                // The link is opened through the shell on both paths.
                                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://home.zenleren.com/root/campaign.aspx?cid=247829") { UseShellExecute = true });
                             }
                             else
                             {
-                                System.Diagnostics.Process.Start("https://home.zenleren.com/root/campaign.aspx?cid=247829");
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://home.zenleren.com/root/campaign.aspx?cid=247829") { UseShellExecute = true });
                             }
                             break;
                         }

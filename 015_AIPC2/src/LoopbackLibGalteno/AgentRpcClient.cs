@@ -273,8 +273,7 @@ namespace LoopbackLibGalteno
             return ret;
         }
         /// <summary>
-        /// Creates and closes its own handle iPtrEx, but the send itself is made on the shared
-        /// iPtr.
+        /// Sends on a handle of its own, iPtrEx, which is closed again afterwards.
         /// </summary>
         public bool RpcSendRquestByRpcFuncEx(int target_id, uint ticket, int cmd, byte[] buf)
         {
@@ -296,13 +295,13 @@ namespace LoopbackLibGalteno
                         // then marshaling must be done and a copy will exist in hBuf
                         IntPtr pBuf = hBufSrc.AddrOfPinnedObject();
 
-                        ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, buf.Length, pBuf);
+                        ret = SendRquestByRpcFunc(iPtrEx, target_id, ticket, cmd, buf.Length, pBuf);
                         hBufSrc.Free();
                     }
                     else
                     {
                         TraceOut($"[UWP][AgentRpcClient] RpcSendRquestByRpcFuncEx cmd: 0x"+ cmd.ToString("X2") + " buflen: 0");
-                        ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, 0, (IntPtr)0);
+                        ret = SendRquestByRpcFunc(iPtrEx, target_id, ticket, cmd, 0, (IntPtr)0);
                     }
                 }
                 else

@@ -14,6 +14,11 @@ namespace ABM2.Network
     {
         NO_ERROR = 0,
 
+        /// <summary>
+        /// Same code as NO_ERROR, under the name the registry replies are checked with.
+        /// </summary>
+        NONE = NO_ERROR,
+
         UNKNOWN = 1,
 
         NOT_SET_RESULT = 2,
@@ -64,6 +69,11 @@ namespace ABM2.Network
     /// </summary>
     public enum PacketType : byte
     {
+        /// <summary>
+        /// Connect and disconnect notices, which carry no packet type of their own.
+        /// </summary>
+        Unknown = 0x00,
+
         /// <summary>
         /// Communication validation.
         /// </summary>

@@ -5,13 +5,12 @@ namespace BusinessIntelligence.Collection
     using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
-    using AesUwpEncryptDecrypt;
     using JalleMex;
     using JalleMex.Collection.Recorder;
     using JalleMex.Collection.ControlConfig;
     using Windows.Storage;
     using Windows.Storage.Search;
-    using Windows.UI.Xaml;
+    using System.Windows;
     using Newtonsoft.Json;
 
     /// \~ english
@@ -524,13 +523,28 @@ namespace BusinessIntelligence.Collection
             if (appObj != null && appObj != this._appObj)
             {
                 this._appObj = appObj;
-                this._appObj.Resuming += OnResuming;
-                this._appObj.Suspending += OnSuspending;
+                // A WPF application is never suspended or resumed: the recorder closes on Exit,
+                // and deactivation and activation stand for entering and leaving the background.
+                this._appObj.Exit += (sender, e) => ForceBiRecorderClose();
 
                 //Register from high level app propagated
-                this._appObj.EnteredBackground += this.OnEnteredBackground;
-                this._appObj.LeavingBackground += this.OnLeavingBackground;
+                this._appObj.Deactivated += this.OnEnteredBackground;
+                this._appObj.Activated += this.OnLeavingBackground;
             }
+        }
+
+        /// <summary>
+        /// Keeps the control config on disk while the app is in the background, as Close does.
+        /// </summary>
+        void OnEnteredBackground(object sender, EventArgs e)
+        {
+            if (!_isConfig) return;
+            ConfigUtils.SaveConfig(Location);
+        }
+
+        void OnLeavingBackground(object sender, EventArgs e)
+        {
+            BIEventSource.Instance.FunctionInner(ClassName, "Leaving background", nameof(OnLeavingBackground));
         }
 
         /// \~ english

@@ -13,6 +13,11 @@ namespace BusinessIntelligence.Collection
         /// subject.
         /// </summary>
         UNKNOWN = 0,
+
+        /// <summary>
+        /// Marks a subject that was never set; the transmitter drops such events.
+        /// </summary>
+        NULL = -1,
         
         /// <summary>
         /// Values 1 to 4 match SUBJECT_GIFTBOX_UWP through SUBJECT_HELLO_API in GBApp_Subjects;
@@ -132,6 +137,11 @@ namespace BusinessIntelligence.Collection
         SeamlessTP =                                60000,
         BAPELIVEWALLPAPER_MAIN =                    61000,
 
+        /// <summary>
+        /// The app-optimization offer prompt (CalbeRen), in a block of its own.
+        /// </summary>
+        BI_SUBJ_ADRM =                              70000,
+
         ASUSIME_MAIN =                              90000,
         /// <summary>
         /// This value sits outside the block pattern of the other ProArt entries; it still must
@@ -173,6 +183,7 @@ namespace BusinessIntelligence.Collection
 
         Service_GiftBox =           50,
         Service =                   51,
+        TM_AdrmControl =            52,
         Reserved1_ID =              90,
         Reserved2_ID =              91,
         Reserved3_ID =              92,

@@ -1,6 +1,6 @@
 using System;
 using Windows.Storage;
-using Windows.UI.Xaml;
+using System.Windows;
 using BusinessIntelligence.Transmission;
 using System.Collections;
 using System.Threading.Tasks;
@@ -8,8 +8,6 @@ using JalleMex.Collection;
 using JalleMex.Collection.Recorder;
 using Windows.Foundation;
 using System.Collections.Generic;
-using BusinessIntelligence.Log;
-using BusinessIntelligence.Utils;
 
 namespace BusinessIntelligence.Collection
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Windows.UI.Xaml;
+using System.Windows;
 using Windows.Storage;
 using Windows.Storage.Search;
 using Windows.System.Profile;

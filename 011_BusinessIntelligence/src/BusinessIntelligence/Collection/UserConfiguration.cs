@@ -9,15 +9,6 @@ using BusinessIntelligence.Transmission;
 
 namespace BusinessIntelligence.Collection
 {
-    enum ConfigType
-    {
-        Language = 0,
-        CallerAppVersion = 1,
-        CallerServiceVersion = 2,
-        CallerOSVersion = 3,
-        DeviceID = 4,
-    }
-
     /// <summary>
     /// Process-wide settings singleton; a change to language, versions or device ID raises
     /// UserConfigurationNotifyHandler.

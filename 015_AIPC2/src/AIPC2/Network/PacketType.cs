@@ -9,6 +9,10 @@ namespace AIPC2.Network
         Request = 0xE1,
         Reply = 0xE2,
         Progress = 0xE3,
-        Update = 0xE4
+        Update = 0xE4,
+        /// <summary>
+        /// Connect and disconnect notices, which carry no packet type of their own.
+        /// </summary>
+        Result = 0xE5
     }
 }

@@ -28,5 +28,16 @@ namespace GiftBox.Backend.ProtoBufSerializer
         IRON_SOURCE_WEB_LINK = 8,
         [ProtoEnum(Name = "DRIVER")]
         DRIVER = 9,
+
+        /// <summary>
+        /// Names the store UI (AppDeals) uses: links and deals are opened, not downloaded, and
+        /// bundles and add-on content keep their status when a download starts.
+        /// </summary>
+        WebLink = WEB_LINK,
+        NgDeals = AFFILIATE_PROGRAM,
+        APPLICATION_TYPE_ASDEALS = AFFILIATE_PROGRAM,
+        APPLICATION_TYPE_APPS = WEB_APP,
+        BUNDLE = 10,
+        DLC = 11,
     }
 }

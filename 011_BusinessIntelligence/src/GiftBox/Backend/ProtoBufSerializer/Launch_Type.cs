@@ -14,5 +14,16 @@ namespace GiftBox.Backend.ProtoBufSerializer
         INSTALLED = 1,
         [ProtoEnum(Name = "NOTINSTALLED")]
         NOTINSTALLED = 2,
+
+        /// <summary>
+        /// Names the store UI (AppDeals) uses: each pair filters shown apps the same way as
+        /// INSTALLED / NOTINSTALLED.
+        /// </summary>
+        PRE_INSTALL = INSTALLED,
+        Uninstall = INSTALLED,
+        LAUNCH_PC = INSTALLED,
+        ON_DEMAND = NOTINSTALLED,
+        Install = NOTINSTALLED,
+        LAUNCH_SERVER = NOTINSTALLED,
     }
 }

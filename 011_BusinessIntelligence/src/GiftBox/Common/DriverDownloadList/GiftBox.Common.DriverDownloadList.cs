@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
@@ -41,6 +42,143 @@ namespace GiftBox.Common.DriverDownloadList
 
         [DataMemberAttribute(Order = 3, EmitDefaultValue = false)]
         public List<FileObjectData> Files { get; set; }
+    }
+
+    [DataContract]
+    public class HardwareInfo
+    {
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public string hardwareid { get; set; }
+    }
+
+    [DataContract]
+    public class DownloadUrl
+    {
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public string Global { get; set; }
+        [DataMember(Order = 2, EmitDefaultValue = false)]
+        public string China { get; set; }
+    }
+
+    /// <summary>
+    /// One downloadable file of a V2 list. The members without DataMember hold state worked out
+    /// locally after the reply is read; they never go to or come from JSON.
+    /// </summary>
+    [DataContract]
+    public class FileObjectData
+    {
+        public FileObjectData()
+        {
+            this.DownloadUrl = new DownloadUrl();
+            this.HardwareInfoList = new List<HardwareInfo>();
+            this.TargetDeviceID = "";
+            this.TargetDeviceDriverVersion = "";
+            this.TargetCanUpdate = false;
+            this.TargetIsRedPoint = false;
+            this.UpdateDeviceDriverExtSWID = "";
+        }
+
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public string Id { get; set; }
+        [DataMember(Order = 2, EmitDefaultValue = false)]
+        public string Version { get; set; }
+        [DataMember(Order = 3, EmitDefaultValue = false)]
+        public string Title { get; set; }
+        [DataMember(Order = 4, EmitDefaultValue = false)]
+        public string Description { get; set; }
+        [DataMember(Order = 5, EmitDefaultValue = false)]
+        public string FileSize { get; set; }
+        [DataMember(Order = 6, EmitDefaultValue = false)]
+        public string ReleaseDate { get; set; }
+        [DataMember(Order = 7, EmitDefaultValue = false)]
+        public uint IsRelease { get; set; }
+        [DataMember(Order = 8, EmitDefaultValue = false)]
+        public string PosType { get; set; }
+        [DataMember(Order = 9, EmitDefaultValue = false)]
+        public DownloadUrl DownloadUrl { get; set; }
+        [DataMember(Order = 10, EmitDefaultValue = false)]
+        public List<HardwareInfo> HardwareInfoList { get; set; }
+        [DataMember(Order = 11, EmitDefaultValue = false)]
+        public string INFDate { get; set; }
+        [DataMember(Order = 12, EmitDefaultValue = false)]
+        public string SWID { get; set; }
+
+        public string TargetDeviceID { get; set; }
+        public string TargetDeviceDriverVersion { get; set; }
+        public DateTime TargetDeviceDriverDate { get; set; }
+        public bool TargetCanUpdate { get; set; }
+        public string UpdateDeviceDriverVersion { get; set; }
+        public DateTime UpdateDeviceDriverDate { get; set; }
+        public bool TargetIsRedPoint { get; set; }
+        public string UpdateDeviceDriverExtSWID { get; set; }
+    }
+
+    [DataContract]
+    public class FileTypeData
+    {
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public string t_id { get; set; }
+        [DataMember(Order = 2, EmitDefaultValue = false)]
+        public string t_name { get; set; }
+        [DataMember(Order = 3, EmitDefaultValue = false)]
+        public string t_count { get; set; }
+    }
+
+    [DataContract]
+    public class FileListData
+    {
+        public FileListData()
+        {
+            this.HardwareInfoList = new List<HardwareInfo>();
+        }
+
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public string t_id { get; set; }
+        [DataMember(Order = 2, EmitDefaultValue = false)]
+        public string version { get; set; }
+        [DataMember(Order = 3, EmitDefaultValue = false)]
+        public string title { get; set; }
+        [DataMember(Order = 4, EmitDefaultValue = false)]
+        public string description { get; set; }
+        [DataMember(Order = 5, EmitDefaultValue = false)]
+        public string f_size { get; set; }
+        [DataMember(Order = 6, EmitDefaultValue = false)]
+        public string f_size_ori { get; set; }
+        [DataMember(Order = 7, EmitDefaultValue = false)]
+        public string r_date { get; set; }
+        [DataMember(Order = 8, EmitDefaultValue = false)]
+        public string f_pos_cn { get; set; }
+        [DataMember(Order = 9, EmitDefaultValue = false)]
+        public string f_pos_gl { get; set; }
+        [DataMember(Order = 10, EmitDefaultValue = false)]
+        public List<HardwareInfo> HardwareInfoList { get; set; }
+    }
+
+    /// <summary>
+    /// Reply of the first driver list command (GetDriverDownloadList). A ReturnCode or DataAmount
+    /// of 0 is not written when serialized.
+    /// </summary>
+    [DataContract]
+    public class DriverDownloadList
+    {
+        public DriverDownloadList()
+        {
+            this.FileType = new List<FileTypeData>();
+            this.FileList = new List<FileListData>();
+            this.DataAmount = 0;
+            this.ReturnCode = 0;
+        }
+
+        [DataMember(Order = 1, EmitDefaultValue = false)]
+        public List<FileTypeData> FileType { get; set; }
+        [DataMember(Order = 2, EmitDefaultValue = false)]
+        public List<FileListData> FileList { get; set; }
+        [DataMember(Order = 3, EmitDefaultValue = false)]
+        public int DataAmount { get; set; }
+        [DataMember(Order = 4, EmitDefaultValue = false)]
+        public int ReturnCode { get; set; }
+        [DataMember(Order = 5, EmitDefaultValue = false)]
+        public string ReturnMsg { get; set; }
     }
 
     /// <summary>

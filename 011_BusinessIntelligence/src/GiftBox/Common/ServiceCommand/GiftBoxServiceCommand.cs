@@ -100,6 +100,38 @@ namespace GiftBox.Common.ServiceCommand
         /// Set apart at 100 from the sequential commands; new sequential commands should stay below
         /// it.
         /// </summary>
-        CheckLiveUpdateSupport = 100
+        CheckLiveUpdateSupport = 100,
+
+        /// <summary>
+        /// Names the LoopbackManager requests use for the commands above.
+        /// </summary>
+        EnableDebugMode = SetDebugMode,
+        ReqGetASUSID = GetASUSID,
+        SetAPPReqASUSID = SetASUSID,
+        GetStoreRecommendApps = GetStoreRecommendedApp,
+        GetASUSIDHistory = GetUserHistory,
+        LaunchPathProcess = LaunchAppByPath,
+        SetOpenPageAppCenterData = SetUiViewPage,
+        SystemReborst = SystemReboot,
+        UpgradeService = GiftBoxServiceUpdate,
+        CheckChromeInstall = CheckChromePage,
+        GetDefaultBrowserNeedToReset = CheckChromeCompatibility,
+        CheckDropboxInstall = CheckDropboxPage,
+        CheckZenleRenInstall = CheckZenleRenPage,
+        DownloadOnly = DownloadApp,
+        GetDeviceUUID = GetDeviceUUID_V2,
+        APPGetStoreRecommendAppsV2 = GetStoreRecommendedAppV2,
+        APPDownloadAppV2 = DownloadAppV2,
+        APPInstallAppWithoutDownloadV2 = InstallAppWithoutDownloadV2,
+        APPGetStoreRecommendApps4EShop = GetStoreRecommendedApp4EShop,
+        CheckLiveUpdateSupported = CheckLiveUpdateSupport,
+
+        /// <summary>
+        /// Long-running commands that wait for their reply without a time limit; nothing in this
+        /// client sends them yet.
+        /// </summary>
+        RetrieveAppPurchase = 42,
+        CheckAppUpdate = 43,
+        UninstallApp = 44,
     }
 }

@@ -22,6 +22,11 @@ namespace BusinessIntelligence.Collection
         Unknown = 0,
 
         /// <summary>
+        /// Marks an action that was never set; the transmitter drops such events.
+        /// </summary>
+        NULL = -1,
+
+        /// <summary>
         /// Show queue, without board.
         /// </summary>
         View = 1,
@@ -35,6 +40,11 @@ namespace BusinessIntelligence.Collection
         /// Click queue or button in board.
         /// </summary>
         Click = 3,
+
+        /// <summary>
+        /// Same action as Click, under the name the Win32 callers use.
+        /// </summary>
+        CLICK = Click,
 
         /// <summary>
         /// Download button click after queue show.
@@ -203,6 +213,12 @@ namespace BusinessIntelligence.Collection
         /// BI Collection is not yet init.
         /// </summary>
         Uninit = 0x5,
+
+        /// <summary>
+        /// Names the Win32 callers use for Success and Uninit.
+        /// </summary>
+        BI_SUCCESS = Success,
+        BI_NOT_INITIALIZED = Uninit,
 
     }
 

@@ -2,7 +2,7 @@ using JalleMex.Collection.ControlConfig;
 using BusinessIntelligence.Collection;
 using Dapper;
 using System;
-using System.Data.SQLite;
+using Microsoft.Data.Sqlite;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -133,7 +133,7 @@ CREATE TABLE IF NOT EXISTS BIData (
                 _fileName = this.IOStaff.Location + "\\" + _projectName + this.BIDB;
                 try
                 {
-                    using (SQLiteConnection connection = new SQLiteConnection(_cnPrefix + _fileName))
+                    using (SqliteConnection connection = new SqliteConnection(_cnPrefix + _fileName))
                     {
                         // A null event returns Success with nothing written.
                         if (data == null) { return retCode; }
@@ -187,7 +187,7 @@ CREATE TABLE IF NOT EXISTS BIData (
             });
         }
 
-        private void DeleteEventDataOverAmount(SQLiteConnection connection)
+        private void DeleteEventDataOverAmount(SqliteConnection connection)
         {
             try
             {

@@ -5,13 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
-using Windows.UI.Xaml;
-using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Controls.Primitives;
-using Windows.UI.Xaml.Data;
-using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Media;
-using Windows.UI.Xaml.Navigation;
 
 using GiftBox.Common;
 using GiftBox.Common.VersionContract;
@@ -52,7 +45,7 @@ namespace LorneTor.ZalreRio.ProxyImpl
                     // leaves it attached twice, which would raise each update twice.
                     LoopbackManager.Instance.UpdateEvent -= OnLoopbackManagerUpdateEvent;
 
-                    returnVal = await LoopbackManager.Instance.Init(debug : false, enableTimeout);
+                    returnVal = await LoopbackManager.Instance.Init(isEnableDebugMode: false, enableTimeout);
 
                     // A failed Init is not final; the current RPC state is queried as a fallback,
                     // so an already live connection still counts as success.
@@ -396,6 +389,36 @@ namespace LorneTor.ZalreRio.ProxyImpl
             });
         }
   
+        /// <summary>
+        /// Whether the service session is open; any exception from the RPC manager reads as "not
+        /// connected".
+        /// </summary>
+        public bool GetConnectStatus()
+        {
+            bool retValue = false;
+            try
+            {
+                retValue = LoopbackManager.RpcMgrInstance.GetConnectSate();
+            }
+            catch (Exception)
+            {
+                retValue = false;
+            }
+
+            return retValue;
+        }
+
+        /// <summary>
+        /// Unlike GetConnectStatus, this property does not catch exceptions from the RPC manager.
+        /// </summary>
+        public bool RpcConnectStatus
+        {
+            get
+            {
+                return LoopbackManager.RpcMgrInstance.GetConnectSate();
+            }
+        }
+
         /// <summary>
         /// Check rpc status with Briveria ASM Service.
         /// </summary>
