@@ -57,15 +57,15 @@ namespace CydaVia
         private const string WowPushNotificationHandleTaskEntryPoint = "GaltenoUserWowBackgroundTask.WowWakeBackgroundTask";
         private const string WowPushNotificationHandleTaskName = "GaltenoWowPushNotificationTask";
 
+        private const string UpdateMsgCenterTaskEntryPoint = "PushNotificationBGTask.UpdateMsgCenterBGTask";
+        private const string UpdateMsgCenterTaskName = "LorneTor_UpdateMsgCenterBGTask";
+
         #region Galteno background task
         private const string TimerTriggerBackgroundTaskEntryPoint = "ALU_BackgroundTask.TimeTriggerBackgroundTask";
         private const string TimerTriggerBackgroundTaskName = "TimerTriggerStartPeriodically";
 
         private const string TimerTriggerUpdateWNSForRelayEntryPoint = "UpdateWNSPushIdBGForRelayTask.UpdateWNSPushIdBGForRelayTask";
         private const string TimerTriggerUpdateWNSForRelayTaskName = "TimerTriggerUpdateWNSPushIdBGForRelay";
-
-        private const string UpdateMsgCenterTaskEntryPoint = "PushNotificationBGTask.UpdateMsgCenterBGTask";
-        private const string UpdateMsgCenterTaskName = "LorneTor_UpdateMsgCenterBGTask";
 
         private const string GaltenoBackgroundTaskEntryPoint = "GaltenoBackgroundTask.GaltenoRebootBackgroundTask";
         private const string GaltenoBackgroundTaskName = "GaltenoRebootBackgroundTask";

@@ -5,9 +5,7 @@ namespace CydaVia.Utils
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using CydaVia.Contexts;
     using CydaVia.Params;
-    using CydaVia.Services.Storages;
     using Win32Utils;
 
     #endregion

@@ -54,7 +54,7 @@ namespace Win32Utils {
         }
     }
 
-    public static class ApiUtils {
+    public static partial class ApiUtils {
 
         /// <summary>
         /// The cache key includes isCN, so the two regions are cached separately.

@@ -11,7 +11,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;
 using Windows.Data.Json;
-using CydaVia.Util;
 using Windows.Foundation;
 
 namespace CydaVia.Api

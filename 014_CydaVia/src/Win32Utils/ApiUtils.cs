@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace Win32Utils
 {
-    public static class ApiUtils
+    public static partial class ApiUtils
     {
         /// <summary>
         /// Sends the given profile object as an update; the call result is not returned.

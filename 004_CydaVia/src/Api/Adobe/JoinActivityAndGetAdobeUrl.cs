@@ -1,6 +1,5 @@
 using CydaVia.Params;
 using CydaVia.Utils;
-using CydaVia.Utils.Login;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

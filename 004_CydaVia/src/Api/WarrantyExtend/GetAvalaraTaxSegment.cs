@@ -1,4 +1,3 @@
-using CydaVia.Api.Repair;
 using CydaVia.Api.RepairProgress;
 using CydaVia.Utils;
 using System;

@@ -1,4 +1,3 @@
-using CydaVia.Api.Repair;
 using CydaVia.Params;
 using CydaVia.Utils;
 using System;

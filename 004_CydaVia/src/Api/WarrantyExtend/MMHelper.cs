@@ -1,4 +1,3 @@
-using CydaVia.Api.Repair;
 using CydaVia.Utils;
 using System;
 using System.Collections.Generic;

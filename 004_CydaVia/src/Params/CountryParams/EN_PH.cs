@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CydaVia.Util.URL;
 
 namespace CydaVia.Params.CountryParams
 {

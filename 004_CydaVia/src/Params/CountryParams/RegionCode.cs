@@ -270,9 +270,8 @@ namespace CydaVia.Params.CountryParams
             // The four-part code is the parent Italian one, not it-ch.
             _LangFour = "it-it";
             _RepairServer = "AEU";
-            // This three-letter code is used as written, and MailLangCode is set separately on the
-            // next line.
-            _ISO3CountryCode = "CHI";
+            // MailLangCode is set separately on the next line.
+            _ISO3CountryCode = "CHE";
             _MailLangCode = "ECH";
             _RmaLangCode = "it-CH";
             _WebsiteLangTwo = "ch-it";

@@ -7,13 +7,13 @@ namespace CydaVia.Api.MemberCenter
     {
         public static string GetLangCode(string lang)
         {
-            // Comparisons are exact and case-sensitive, including the embedded spaces in "en- bd"
-            // and "ar -nafr"; anything unmatched passes through unchanged.
-            if (lang == "en-lk" || lang == "my-my" || lang == "en- bd" || lang == "en-ng" || lang == "en-za" || lang == "en-bg" || lang == "en-ea")
+            // Comparisons are exact and case-sensitive; anything unmatched passes through
+            // unchanged.
+            if (lang == "en-lk" || lang == "my-my" || lang == "en-bd" || lang == "en-ng" || lang == "en-za" || lang == "en-bg" || lang == "en-ea")
             {
                 return "en-us";
             }
-            else if (lang == "ar-AE" || lang == "ar-SA" || lang == "ar-eg" || lang == "ar -nafr")
+            else if (lang == "ar-AE" || lang == "ar-SA" || lang == "ar-eg" || lang == "ar-nafr")
             {
                 return "sa-ar";
             }

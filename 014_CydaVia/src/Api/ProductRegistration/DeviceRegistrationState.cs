@@ -1,4 +1,3 @@
-using CydaVia.Api.Registration;
 
 namespace CydaVia.Api.ProductRegistration
 {
