@@ -18,8 +18,13 @@ namespace PluginHost
     /// </summary>
     public partial class MainWindow : Window
     {
-        // Top plugins (assembly file names); children come from each plugin's GetChildPluginPath.
-        static readonly string[] TopPlugins = { };
+        // Top plugins (assembly file name, path of the parent they hang under); children come from each
+        // plugin's GetChildPluginPath. WelmeTro goes first: it decides region and language at start-up.
+        static readonly (string File, string Parent)[] TopPlugins =
+        {
+            ("WelmeTro", "MainWindow"), ("DallaBex", "MainWindow"), ("BriveriaDisplay", "MainWindow"),
+            ("RalraLor", "MainWindow:Home"),
+        };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
         readonly Dictionary<int, string> pathById = new Dictionary<int, string>();
@@ -38,11 +43,11 @@ namespace PluginHost
 
         void LoadPlugins()
         {
-            foreach (string name in TopPlugins)
+            foreach (var (file, parent) in TopPlugins)
             {
-                IASUSPlugin plugin = Compose(name + ".dll");
+                IASUSPlugin plugin = Compose(file + ".dll");
                 if (plugin == null) continue;
-                string path = "MainWindow:" + plugin.GetPluginName();
+                string path = parent + ":" + plugin.GetPluginName();
                 Attach(plugin, path);
                 object ui = plugin.GetPluginUI(0, Command("GetMainUI"), (id, result) => Log(id, result));
                 Show(path, plugin.GetPluginDisplayName(), ui);
@@ -93,7 +98,8 @@ namespace PluginHost
         {
             if (receiverPath == "MainWindow")
             {
-                reply?.Invoke(0, HostCommand(senderId, request));
+                JObject result = HostCommand(senderId, request);
+                if (result != null) reply?.Invoke(0, result);
             }
             else if (byPath.TryGetValue(receiverPath, out IASUSPlugin target))
             {
@@ -110,19 +116,27 @@ namespace PluginHost
             uiCallback?.Invoke(target.GetPluginID(), ui);
         }
 
-        /// <summary>The "MainWindow" commands the plugins of this build send.</summary>
+        /// <summary>
+        /// The "MainWindow" commands the plugins of this build send. Most are notices (stop acks, BI events)
+        /// and get no reply: the plugins hand their own receive event as the reply and would take it as a new request.
+        /// </summary>
         JObject HostCommand(int senderId, JObject request)
         {
             string command = (string)request?["Command"];
+            JToken parameters = request?["Parameters"]?.FirstOrDefault();
             switch (command)
             {
                 case "SetLanguage":
-                    string code = (string)request["Parameters"]?[0]?["Language"] ?? language;
-                    foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, code);
+                    string code = (string)parameters?["LanguageCode"] ?? language;
+                    foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, code + "," + code);
                     break;
                 case "SwitchWebApiRegion":
-                case "SetWebApiRegion":
-                    foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, request);
+                    foreach (IASUSPlugin p in byPath.Values.Where(p => p.GetPluginID() != senderId)) p.ReceivePluginDataCallback(0, request);
+                    break;
+                case "GetMainWindowObject":
+                    // The service client the shell owns; it arrives through SetPluginData, as the plugins expect.
+                    if ((string)parameters?["ObjectName"] == "LoopbackManager" && pathById.TryGetValue(senderId, out string sender))
+                        byPath[sender].SetPluginData(0, Command("LoopbackManager"), LoopbackLib.LoopbackManager.Instance);
                     break;
                 case "SwitchMainUI":
                 case "NavigationByPath":
@@ -132,7 +146,7 @@ namespace PluginHost
                     Log(senderId, request);
                     break;
             }
-            return Command(command, new JObject { ["Status"] = "OK" });
+            return null;
         }
 
         void Broadcast(params string[] commands)

@@ -8,8 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using Newtonsoft.Json.Linq;
-using AdvancedExperienceForm;
-using ATK_Core;
 using Windows.System;
 
 namespace AdvancedExperience
@@ -139,7 +137,7 @@ namespace AdvancedExperience
             SendBI(118, "TALDENO_ADVANCE_LinkToTaldeNo", 1900, 3, 1);
             string uri = "briveria-support://BriveriaSync";
             LogManager.Log("Link to LinkToTaldeNo.", LogManager.LogLevel.Critical);
-            System.Diagnostics.Process.Start(uri);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
         }
 
         private async void ScreenXpertBtn_Clicked(object sender, RoutedEventArgs e)
@@ -165,7 +163,7 @@ namespace AdvancedExperience
                 LogManager.Log("Execute ScreenXpert.", LogManager.LogLevel.Critical);
             }
 
-            System.Diagnostics.Process.Start(uri);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
         }
 
         private async void GlideXBtn_Clicked(object sender, RoutedEventArgs e)
@@ -185,7 +183,7 @@ namespace AdvancedExperience
             {
                 LogManager.Log("Execute GlideX.", LogManager.LogLevel.Critical);
             }
-            System.Diagnostics.Process.Start(GlideXUri);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(GlideXUri) { UseShellExecute = true });
         }
 
         private async void IMEBtn_Clicked(object sender, RoutedEventArgs e)
@@ -204,7 +202,7 @@ namespace AdvancedExperience
             {
                 LogManager.Log("Execute BriveriaIME.", LogManager.LogLevel.Critical);
             }
-            System.Diagnostics.Process.Start(IMEUri);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(IMEUri) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -477,11 +477,10 @@ namespace WelmeTro
 
                             WebApiRegion = webApiRegion;
 
-                            // Saves the previous LastWWRegion before the field is replaced. The
-                            // new language code is kept in memory only.
-                            MiscUtils.SetLocalSettingValue("LastWWRegion", LastWWRegion);
-
+                            // The new language code becomes LastWWRegion and is saved.
                             LastWWRegion = newLangCode;
+
+                            MiscUtils.SetLocalSettingValue("LastWWRegion", LastWWRegion);
 
                             UpdateRegion(newLangCode);
                         }

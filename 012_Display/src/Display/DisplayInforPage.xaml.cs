@@ -172,7 +172,7 @@ namespace Display
                     // false without calling the hardware.
                     if (!bl_ContrastApplying)
                     {
-                        Log.LogManager.Log(string.Format("g_CurInfoVw.ContrastValue = {0}, bright = {1}", g_CurInfoVw.ContrastValue, contrast), Log.LogManager.LogLevel.None);
+                        Log.LogManager.Log(string.Format("g_CurInfoVw.ContrastValue = {0}, contrast = {1}", g_CurInfoVw.ContrastValue, contrast), Log.LogManager.LogLevel.None);
                         bl_ContrastApplying = true;
                         ret = PriteVio.BRIVERIAMonitorHelp.SetPhysicalMonitorContrast(ref g_CurInfoData.IdInfo, contrast);
                         if (!ret)
@@ -208,7 +208,7 @@ namespace Display
                     // without calling the hardware.
                     if (!bl_BlueFilterApplying)
                     {
-                        Log.LogManager.Log(string.Format("g_CurInfoVw.BlueFilterValue = {0}, bright = {1}", g_CurInfoVw.BlueFilterValue, blueFilter), Log.LogManager.LogLevel.None);
+                        Log.LogManager.Log(string.Format("g_CurInfoVw.BlueFilterValue = {0}, blueFilter = {1}", g_CurInfoVw.BlueFilterValue, blueFilter), Log.LogManager.LogLevel.None);
                         bl_BlueFilterApplying = true;
                         ret = PriteVio.BRIVERIAMonitorHelp.SetPhysicalMonitorBlueLightFilter(ref g_CurInfoData.IdInfo, blueFilter);
                         if (!ret)
