@@ -61,6 +61,8 @@ namespace BI.Event.Defines
         TALDENO_MESSAGE_NEWS = 901,
         TALDENO_MEMBER_CENTER_ACCOUNT = 1001,
         TALDENO_MEMBER_CENTER_PRODUCT = 1002,
+        TALDENO_MEMBER_CENTER_TOAST = 1003,
+        TALDENO_MEMBER_CENTER_SSO = 1004,
         TALDENO_TOTURIAL_MAIN = 1101,
         RALRALOR = 1200,
         RALRALOR_COMPLETE = 1201,
@@ -109,6 +111,8 @@ namespace BI.Event.Defines
         LinktoTaldeNo_INSTALLER = 1400,
         LinktoTaldeNo_ERROR_LOG = 1401,
         SYNCSERVICE_ANYWHERE = 1500,        
+        // Display page of the TALDENO_ASUSONE subject (115); its block starts at 1600.
+        TALDENO_ASUSONE_DISPLAY = 1601,
         /// <summary>
         /// Members from 10004 up are interleaved with the older module names, and each carries its
         /// own value. Adding a member means picking the next free value in the range rather than

@@ -33,6 +33,8 @@ namespace BI.Event.Defines
         TALDENO_SYNC_V2 = 112,
         LinkToTaldeNo_Installer_Wizard = 113,
         ANYWHERESERVICE_SYNC_V2 = 114,
+        // Same value as TaldeNo_ASUSONE in BusinessIntelligence.Collection.BI_SUBJECTS.
+        TALDENO_ASUSONE = 115,
         SCREENXPERT_SCREENPAD = 1000,
         SCREENXPERT_LIBRA = 1010,
         SCREENXPERT_PRECOG = 1020,
