@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -15,54 +14,58 @@ using Xunit;
 
 namespace BusinessIntelligenceTests
 {
-    // One class, so the tests that share the library's singletons (UserConfiguration, ConfigUtils)
-    // run one after another.
-    public class BITrackingManagerTests
+    // BITrackingManager, RecoderIOStaff and the recorders' BISendEvent all read the shared
+    // UserConfiguration, which reads the Windows build through WinRT when it is first built: that
+    // throws on Linux, so Init and the send calls are traced, not tested (among them: no store
+    // without the RPC service). The rules they join are tested: the TrackID checksum, the service
+    // version rule, and the SQLite store of RecorderStrategyV2 that BISendEvent writes through.
+    // One class, so the tests that share ConfigUtils run one after another.
+    public class BITrackingManagerTests : IDisposable
     {
-        // "40" is the checksum of "TEST" (sum of the ASCII codes, low byte, in hex).
-        private const string TrackId = "40TEST";
+        // RecoderIOStaff's constructor reads UserConfiguration, so the store's IO staff is the
+        // object without it, given the folder the constructor would have set.
+        private readonly string _location = Path.Combine(Path.GetTempPath(), "bi-" + Guid.NewGuid().ToString("N"));
+        private readonly RecorderStrategyV2 _store;
 
         public BITrackingManagerTests()
         {
-            // The language code is taken from the culture name, which is empty under the
-            // invariant culture of a bare Linux process.
-            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            var staff = (RecoderIOStaff)RuntimeHelpers.GetUninitializedObject(typeof(RecoderIOStaff));
+            typeof(RecoderIOStaff).GetField("_location", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(staff, _location);
+            _store = new RecorderStrategyV2(staff);
         }
 
-        // BITrackingManager's only constructor takes a WPF Application, a type that does not load
-        // on Linux. The manager is built as that constructor builds it without an app object: its
-        // field initialiser and the RecoderIOStaff constructor.
-        private static BITrackingManager NewManager()
+        public void Dispose()
         {
-            var manager = (BITrackingManager)RuntimeHelpers.GetUninitializedObject(typeof(BITrackingManager));
-            typeof(BITrackingManager).GetField("MaxSafetyCounts", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, 2000);
-            typeof(RecoderIOStaff).GetConstructor(Type.EmptyTypes).Invoke(manager, null);
-            return manager;
+            SqliteConnection.ClearAllPools();
+            File.Delete(StorePath);
         }
 
         // The file RecorderStrategyV2 writes to.
-        private static string StorePath(RecoderIOStaff staff)
-        {
-            return staff.Location + "\\TaldeNo.bidb";
-        }
+        private string StorePath => _location + "\\TaldeNo.bidb";
 
-        // A manager whose caller service is new enough for the SQLite store, with an empty store.
-        private static async Task<BITrackingManager> NewSqliteManager()
+        // The write that RecorderStrategyV2.BISendEvent hands its built event to.
+        private Task<BIErrorCode> Write(string category, uint count, string label = "x")
         {
-            var manager = NewManager();
-            SqliteConnection.ClearAllPools();
-            if (File.Exists(StorePath(manager)))
+            var data = new BIEventData
             {
-                File.Delete(StorePath(manager));
-            }
-            Assert.True(await manager.Init(TrackId, true, "uuid-0001", "SN0001", "3.2.0.0", "en"));
-            return manager;
+                GUID = Guid.NewGuid().ToString("D"),
+                ClientTime = DateTime.UtcNow,
+                Subject = (int)BI_SUBJECTS.TALDENO_OPTIMIZATION,
+                Category = category,
+                AppId = 3,
+                Action = (int)BI_BEHAVIOR.Click,
+                Page = (int)BI_PAGES.TALDENO_HARDWARE_MAIN,
+                Label = label,
+                Count = (int)count,
+            };
+            var write = typeof(RecorderStrategyV2).GetMethod("WriteEventItemSqliteAsync", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (Task<BIErrorCode>)write.Invoke(_store, new object[] { data });
         }
 
-        private static List<(long Subject, string Category, long Action, long Page, long AppId, string Label, long Count)> ReadStore(RecoderIOStaff staff)
+        private List<(long Subject, string Category, long Action, long Page, long AppId, string Label, long Count)> ReadStore()
         {
             var rows = new List<(long, string, long, long, long, string, long)>();
-            using (var connection = new SqliteConnection("Data Source=" + StorePath(staff)))
+            using (var connection = new SqliteConnection("Data Source=" + StorePath))
             {
                 connection.Open();
                 var command = connection.CreateCommand();
@@ -76,33 +79,26 @@ namespace BusinessIntelligenceTests
                     }
                 }
             }
-            SqliteConnection.ClearAllPools();
             return rows;
         }
 
         [Fact]
         public async Task RecordedEventIsReadBackFromTheStore()
         {
-            var manager = await NewSqliteManager();
+            Assert.Equal(BIErrorCode.Success, await Write("Store_Test", 1, "label-1"));
 
-            var result = await manager.BISendEventExt(BI_SUBJECTS.TALDENO_OPTIMIZATION, "Store_Test", BI_BEHAVIOR.Click,
-                                                      BI_PAGES.TALDENO_HARDWARE_MAIN, "3", "label-1");
-
-            Assert.Equal(BIErrorCode.Success, result);
-            var row = Assert.Single(ReadStore(manager));
+            var row = Assert.Single(ReadStore());
             Assert.Equal((106L, "Store_Test", 3L, 700L, 3L, "label-1", 1L), row);
         }
 
         [Fact]
         public async Task RepeatedEventIsCountedInOneRow()
         {
-            var manager = await NewSqliteManager();
+            await Write("Repeat", 2);
+            await Write("Repeat", 3);
+            await Write("Other", 1);
 
-            await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "Repeat", BI_BEHAVIOR.View, BI_PAGES.TALDENO_MAIN, "3", "x", 2);
-            await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "Repeat", BI_BEHAVIOR.View, BI_PAGES.TALDENO_MAIN, "3", "x", 3);
-            await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "Other", BI_BEHAVIOR.View, BI_PAGES.TALDENO_MAIN, "3", "x");
-
-            var rows = ReadStore(manager);
+            var rows = ReadStore();
             Assert.Equal(2, rows.Count);
             Assert.Contains(rows, r => r.Category == "Repeat" && r.Count == 5);
             Assert.Contains(rows, r => r.Category == "Other" && r.Count == 1);
@@ -111,53 +107,41 @@ namespace BusinessIntelligenceTests
         [Fact]
         public async Task StoreThatCannotBeOpenedReportsFileIoError()
         {
-            var manager = await NewSqliteManager();
             // A folder where the database file should be.
-            Directory.CreateDirectory(StorePath(manager));
+            Directory.CreateDirectory(StorePath);
             try
             {
-                var result = await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "Blocked", BI_BEHAVIOR.Click, BI_PAGES.TALDENO_MAIN, "3", "");
-
-                Assert.Equal(BIErrorCode.FileIoError, result);
+                Assert.Equal(BIErrorCode.FileIoError, await Write("Blocked", 1));
             }
             finally
             {
-                Directory.Delete(StorePath(manager));
+                Directory.Delete(StorePath);
             }
         }
 
         [Fact]
-        public async Task TrackIdWithWrongChecksumDisablesRecording()
+        public void TrackIdIsUnwrappedOnlyWhenItsChecksumMatches()
         {
-            var manager = NewManager();
-
-            Assert.False(await manager.Init("41TEST", true, "uuid-0001", "SN0001", "3.2.0.0", "en"));
-            var result = await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "Rejected", BI_BEHAVIOR.Click, BI_PAGES.TALDENO_MAIN, "3", "");
-
-            Assert.Equal(BIErrorCode.Uninit, result);
+            // "40" is the checksum of "TEST" (sum of the ASCII codes, low byte, in hex).
+            Assert.True(new SimpleCheckSum().ValidateCheckSumString("40TEST", out string trackId));
+            Assert.Equal("TEST", trackId);
+            Assert.False(new SimpleCheckSum().ValidateCheckSumString("41TEST", out trackId));
+            Assert.Equal("Unknown", trackId);
         }
 
         [Fact]
-        public async Task ServiceVersionChoosesFileOrSqliteRecorder()
+        public void ServiceVersionChoosesFileOrSqliteRecorder()
         {
-            var older = NewManager();
-            await older.Init(TrackId, false, "uuid-0001", "SN0001", "1.1.4.0", "en");
-            var newer = NewManager();
-            await newer.Init(TrackId, false, "uuid-0001", "SN0001", "1.1.5.0", "en");
+            // Init keeps the SQLite recorder (V2) when this is true and sets the file recorder (V1)
+            // otherwise. It reads no field, so the manager is the object without its constructor.
+            var manager = RuntimeHelpers.GetUninitializedObject(typeof(BITrackingManager));
+            var rule = typeof(BITrackingManager).GetMethod("CheckSQLiteVersionService", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<string, bool> usesSqlite = version => (bool)rule.Invoke(manager, new object[] { version });
 
-            Assert.IsType<RecorderStrategyV1>(older.RecorderStrategy);
-            Assert.IsType<RecorderStrategyV2>(newer.RecorderStrategy);
-        }
-
-        [Fact]
-        public async Task EventsAreNotStoredWithoutTheRpcService()
-        {
-            var manager = NewManager();
-            Assert.True(await manager.Init(TrackId, false, "uuid-0001", "SN0001", "3.2.0.0", "en"));
-
-            var result = await manager.BISendEventExt(BI_SUBJECTS.TALDENO_MAIN, "NoService", BI_BEHAVIOR.Click, BI_PAGES.TALDENO_MAIN, "3", "");
-
-            Assert.Equal(BIErrorCode.FileIoError, result);
+            Assert.False(usesSqlite("1.1.4.0"));
+            Assert.True(usesSqlite("1.1.5.0"));
+            Assert.False(usesSqlite("3.1.4.0"));
+            Assert.True(usesSqlite("3.1.5.0"));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 using BRIVERIA.Tool;
-using BusinessIntelligenceCollection;
-using BusinessIntelligenceCollection.Collection;
+using BusinessIntelligence;
+using BusinessIntelligence.Collection;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -104,7 +104,7 @@ namespace CalbeRen
                 if ( CheckIfDoSendBI() )
                 {
                     RegionInfo regionInfo = new RegionInfo(CultureInfo.CurrentUICulture.LCID);
-                    BITrackingManager bi_manager = (BITrackingManager)BusinessIntelligenceWin32Dispatcher.Context.GetInstance(TrackingManagerID.TM_AdrmControl);
+                    BITrackingManager bi_manager = (BITrackingManager)BusinessIntelligenceDispatcher.Context.GetInstance(TrackingManagerID.TM_AdrmControl);
                     string biTrackID = Core.MyASUSBITrackID;
                     string serial_number = GetComputerSerialNumber();
                     string core_ver = Assembly.GetEntryAssembly().GetName().Version.ToString();
@@ -131,7 +131,7 @@ namespace CalbeRen
                         true,
                         false);
 
-                    BIErrorCode bi_retcode = BIErrorCode.BI_NOT_INITIALIZED;
+                    BIErrorCode bi_retcode = BIErrorCode.Uninit;
                     bi_retcode = await bi_manager.BISendEventExtNoWait(
                         BI_SUBJECTS.BI_SUBJ_ADRM,
                         category,
@@ -141,7 +141,7 @@ namespace CalbeRen
                         label,
                         1);
                     BRIVERIA.Tool.Log.Write(classname, String.Format("Create BI_BEHAVIOR.ErrorLog/InfoLog bi_retcode={0}", bi_retcode));
-                    if (BIErrorCode.BI_SUCCESS == bi_retcode)
+                    if (BIErrorCode.Success == bi_retcode)
                     {
                         bRet = true;
                     }
@@ -220,7 +220,7 @@ namespace CalbeRen
                 {
                     throw new Exception("The file doesn't exist!");
                 }
-                using (SHA256 sha = new SHA256Cng())
+                using (SHA256 sha = SHA256.Create())
                 {
                     using (FileStream fs = File.Open(path, FileMode.Open))
                     {

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -310,6 +311,10 @@ namespace CalbeRen
 
                 LaterHyperLink.Inlines.Clear();
                 LaterHyperLink.Inlines.Add(NeverShowAgainButtonDescription);
+
+                // The link text is the address itself, so it is also where the link leads.
+                Uri url;
+                TextBlockCheckBox_Part2.NavigateUri = Uri.TryCreate(UrlDescription, UriKind.Absolute, out url) ? url : null;
             }
             catch (Exception ex)
             {
@@ -474,7 +479,7 @@ namespace CalbeRen
                 // Send BI
                 string keyName = "X" + count.ToString();
                 string message = keyName;
-                result = await Core.Instance.SendBIAsync("Select_" + keyName, BusinessIntelligenceCollection.Collection.BI_BEHAVIOR.CLICK, BusinessIntelligenceCollection.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, message);
+                result = await Core.Instance.SendBIAsync("Select_" + keyName, BusinessIntelligence.Collection.BI_BEHAVIOR.CLICK, BusinessIntelligence.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, message);
                 BRIVERIA.Tool.Log.Write(classname, string.Format("SelectionItem Close(X), BI={0}", result), 351);
             }
             catch (Exception ex)
@@ -506,7 +511,7 @@ namespace CalbeRen
                 // Send BI
                 string keyName = "NeverShowAgain";
                 string message = keyName;
-                bool result = await Core.Instance.SendBIAsync("Select_" + keyName, BusinessIntelligenceCollection.Collection.BI_BEHAVIOR.CLICK, BusinessIntelligenceCollection.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, message);
+                bool result = await Core.Instance.SendBIAsync("Select_" + keyName, BusinessIntelligence.Collection.BI_BEHAVIOR.CLICK, BusinessIntelligence.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, message);
                 BRIVERIA.Tool.Log.Write(classname, string.Format("SelectionItem NeverShowAgain, BI={0}", result), 378);
             }
             catch (Exception ex)
@@ -518,6 +523,126 @@ namespace CalbeRen
                 Close();
             }
             return;
+        }
+
+        private async void YesButton_ClickAsync(object sender, RoutedEventArgs e)
+        {
+            BRIVERIA.Tool.Log.Write(classname, "Click Try It Now");
+
+            try
+            {
+                this.Visibility = Visibility.Hidden;
+
+                // Set ZenleRen registry value
+                Core.Instance.SetZenleRenRegistryValue((uint)ZenleRenRegistryValue.TryItNow);
+
+                // Send BI
+                string keyName = "TryItNow";
+                bool result = await Core.Instance.SendBIAsync("Select_" + keyName, BusinessIntelligence.Collection.BI_BEHAVIOR.CLICK, BusinessIntelligence.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, keyName);
+                BRIVERIA.Tool.Log.Write(classname, string.Format("SelectionItem TryItNow, BI={0}", result));
+
+                InstalledFailReason reason = await DownloadAndInstallAsync();
+                BRIVERIA.Tool.Log.Write(classname, "Install result=" + reason.ToString());
+
+                // The outcome goes out as an info log on success and as an error log otherwise.
+                BusinessIntelligence.Collection.BI_BEHAVIOR action = (reason == InstalledFailReason.Success) ? BusinessIntelligence.Collection.BI_BEHAVIOR.InfoLog : BusinessIntelligence.Collection.BI_BEHAVIOR.ErrorLog;
+                result = await Core.Instance.SendBIAsync("Install_" + reason.ToString(), action, BusinessIntelligence.Collection.BI_PAGES.BRIVERIA_APP_OPTIMIZATION_LITE, reason.ToString());
+                if (reason == InstalledFailReason.Success)
+                {
+                    Core.Instance.SetZenleRenBIRegistryValue((uint)(result ? ZenleRenBIRegistryValue.HasSent : ZenleRenBIRegistryValue.HasNotSent));
+                    Core.Instance.SetZenleRenRegistryValue((uint)ZenleRenRegistryValue.InstalledAndSentBI);
+                }
+            }
+            catch (Exception ex)
+            {
+                BRIVERIA.Tool.Log.Write(classname, "Exception: " + ex.Message);
+            }
+            finally
+            {
+                Close();
+            }
+        }
+
+        // Download, signature check, extract and install; then wait until the installer reports its state.
+        private async Task<InstalledFailReason> DownloadAndInstallAsync()
+        {
+            // The only download address the tool names is the one kept in the test download file.
+            string request_url = File.Exists(Core.Instance.zenleren_test_download_path) ? File.ReadAllText(Core.Instance.zenleren_test_download_path).Trim() : string.Empty;
+            if (string.IsNullOrEmpty(request_url))
+            {
+                BRIVERIA.Tool.Log.Write(classname, "No download address!");
+                return InstalledFailReason.Unknown;
+            }
+
+            string work_path = Path.Combine(Path.GetTempPath(), "ZenleRen_" + Guid.NewGuid());
+            try
+            {
+                Directory.CreateDirectory(work_path);
+            }
+            catch (Exception ex)
+            {
+                BRIVERIA.Tool.Log.Write(classname, "Exception: " + ex.Message);
+                return InstalledFailReason.CreateTempFolderFail;
+            }
+
+            try
+            {
+                string package_path = Path.Combine(work_path, "ZenleRen.pkg");
+                Tuple<uint, bool> download = await Core.Instance.DownloadFile(request_url, package_path);
+                BRIVERIA.Tool.Log.Write(classname, string.Format("DownloadFile status={0}, result={1}", download.Item1, download.Item2));
+                if (!download.Item2)
+                    return InstalledFailReason.Unknown;
+
+                if (!Core.Instance.CheckPackageSignature(package_path))
+                    return InstalledFailReason.InvalidSignature;
+
+                string extract_path = Path.Combine(work_path, "Package");
+                if (!Core.Instance.ExtractPackage(package_path, extract_path))
+                    return InstalledFailReason.UnzipFail;
+
+                string[] setup_files = Directory.GetFiles(extract_path, "*.exe");
+                if (setup_files.Length == 0)
+                    return InstalledFailReason.InstallFail;
+
+                using (ManagementEventWatcher watcher = new ManagementEventWatcher(new WqlEventQuery(
+                    @"SELECT * FROM RegistryValueChangeEvent WHERE Hive='HKEY_LOCAL_MACHINE' AND KeyPath='SOFTWARE\ZenleRen\MSC\OEM' AND ValueName='InstallStatus'")))
+                {
+                    watcher.EventArrived += RegistryChangeEventHandler;
+                    try
+                    {
+                        watcher.Start();
+                    }
+                    catch (Exception ex)
+                    {
+                        // The key may not exist before the installer runs; the state is read again at the end.
+                        BRIVERIA.Tool.Log.Write(classname, "Exception: " + ex.Message);
+                    }
+
+                    Process setup = Process.Start(new ProcessStartInfo(setup_files[0]) { UseShellExecute = true });
+                    // Ends when the installer reports its state, or exits, or after 10 minutes.
+                    Task state_task = Task.Run(() => InstallStatusChangeEvent.WaitOne(TimeSpan.FromMinutes(10)));
+                    await (setup != null ? Task.WhenAny(state_task, setup.WaitForExitAsync()) : state_task);
+                    watcher.Stop();
+                }
+
+                return Core.Instance.CheckZenleRenInstalledState() ? InstalledFailReason.Success : InstalledFailReason.InstallFail;
+            }
+            catch (Exception ex)
+            {
+                BRIVERIA.Tool.Log.Write(classname, "Exception: " + ex.Message);
+                return InstalledFailReason.InstallFail;
+            }
+            finally
+            {
+                try
+                {
+                    Directory.Delete(work_path, true);
+                }
+                catch (Exception ex)
+                {
+                    BRIVERIA.Tool.Log.Write(classname, "Exception: " + ex.Message);
+                }
+            }
         }
 
         private void Window_Activated(object sender, EventArgs e)
@@ -562,7 +687,7 @@ namespace CalbeRen
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
             // The link URI is handed to the shell, so it opens in the user's default handler.
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
 

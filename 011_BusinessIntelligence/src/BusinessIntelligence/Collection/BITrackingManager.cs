@@ -191,6 +191,52 @@ namespace BusinessIntelligence.Collection
             return _isConfig;
         }
 
+        /// \~ english
+        /// <summary>
+        /// Init for Win32 callers (e.g. CalbeRen): the caller also names its app and OS versions,
+        /// its device product type and the folder that keeps the recorder files; the rest is the
+        /// Init above (the core version is the caller service version).
+        /// </summary>
+        public Task<bool> Init(string _TrackID,
+                               string _DeviceSN,
+                               string _CoreVersion,
+                               string _AppVersion,
+                               string _OSVersion,
+                               string _CurrentUiLanguage,
+                               string _AbiPath,
+                               int _DeviceProductType,
+                               string _RandomUUID,
+                               int _BIServer,
+                               bool _IsRpcServiceReady,
+                               bool isDebug)
+        {
+            this.Location = _AbiPath;
+            this.CallerAppVersion = _AppVersion;
+            UserConfiguration.Context.CallerOSVersion = _OSVersion;
+            UserConfiguration.Context.DeviceProductType = _DeviceProductType;
+            return Init(_TrackID, _IsRpcServiceReady, _RandomUUID, _DeviceSN, _CoreVersion, _CurrentUiLanguage, false, isDebug, _BIServer);
+        }
+
+        /// \~ english
+        /// <summary>
+        /// BISendEventExt for callers that send right after Init: it does not wait for the
+        /// main-init task given to SetAppMainInitTask.
+        /// </summary>
+        public Task<BIErrorCode> BISendEventExtNoWait(
+            BI_SUBJECTS subject, string category,
+            BI_BEHAVIOR action, BI_PAGES page, string appId, string label, uint count = 1)
+        {
+            if (!_isConfig)
+            {
+                return Task.FromResult(BIErrorCode.Uninit);
+            }
+            if (!IsRpcServiceReady)
+            {
+                return Task.FromResult(BIErrorCode.FileIoError);
+            }
+            return RecorderStrategy.BISendEvent(subject, category, action, page, appId, label, count);
+        }
+
         /// <summary>
         /// The caller cannot await this method, so Init continues while the deletions are still
         /// running. Exceptions are logged and not propagated.

@@ -65,6 +65,10 @@ namespace BusinessIntelligence.Collection
             {
                 return _location;
             }
+            protected set
+            {
+                _location = value;
+            }
         }
         public string FileName
         {

@@ -71,6 +71,7 @@ namespace BusinessIntelligence.Collection
         internal string CallerOSVersion
         {
             get { return _callerOSVersion; }
+            set { _callerOSVersion = string.IsNullOrEmpty(value) ? "Unknown" : value; }
         }
         internal string DeviceID
         {
