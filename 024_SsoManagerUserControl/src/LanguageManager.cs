@@ -20,100 +20,100 @@ namespace SsoManagerUserControl
             switch (languageCode)
             {
                 case "ar-SA":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.ar.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.ar.xaml", UriKind.Relative);
                     break;
                 case "cs-CZ":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.cs.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.cs.xaml", UriKind.Relative);
                     break;
                 case "da-DK":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.da.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.da.xaml", UriKind.Relative);
                     break;
                 case "de-DE":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.de.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.de.xaml", UriKind.Relative);
                     break;
                 case "el-GR":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.el.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.el.xaml", UriKind.Relative);
                     break;
                 case "en-US":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.en.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.en.xaml", UriKind.Relative);
                     break;
                 case "es-ES":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.es.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.es.xaml", UriKind.Relative);
                     break;
                 case "fi-FI":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.fi.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.fi.xaml", UriKind.Relative);
                     break;
                 case "fr-FR":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.fr.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.fr.xaml", UriKind.Relative);
                     break;
                 case "hu-HU":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.hu.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.hu.xaml", UriKind.Relative);
                     break;
                 case "id-ID":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.id.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.id.xaml", UriKind.Relative);
                     break;
                 case "it-IT":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.it.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.it.xaml", UriKind.Relative);
                     break;
                 case "he-IL":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.he.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.he.xaml", UriKind.Relative);
                     break;
                 case "ja-JP":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.ja.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.ja.xaml", UriKind.Relative);
                     break;
                 case "ko-KR":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.ko.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.ko.xaml", UriKind.Relative);
                     break;
                 case "nl-NL":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.nl.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.nl.xaml", UriKind.Relative);
                     break;
                 case "nb-NO":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.nb.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.nb.xaml", UriKind.Relative);
                     break;
                 case "pl-PL":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.pl.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.pl.xaml", UriKind.Relative);
                     break;
                 case "pt-BR":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.pt-br.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.pt-br.xaml", UriKind.Relative);
                     break;
                 case "pt-PT":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.pt-pt.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.pt-pt.xaml", UriKind.Relative);
                     break;
                 case "ro-RO":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.ro.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.ro.xaml", UriKind.Relative);
                     break;
                 case "ru-RU":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.ru.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.ru.xaml", UriKind.Relative);
                     break;
                 case "sk-SK":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.sk.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.sk.xaml", UriKind.Relative);
                     break;
                 case "sv-SE":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.sv.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.sv.xaml", UriKind.Relative);
                     break;
                 case "th-TH":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.th.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.th.xaml", UriKind.Relative);
                     break;
                 case "tr-TR":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.tr.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.tr.xaml", UriKind.Relative);
                     break;
                 case "uk-UA":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.uk.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.uk.xaml", UriKind.Relative);
                     break;
                 case "vi-VN":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.vi.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.vi.xaml", UriKind.Relative);
                     break;
                 case "zh-CN":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.zh-CN.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.zh-CN.xaml", UriKind.Relative);
                     break;
                 case "zh-TW":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.zh-TW.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.zh-TW.xaml", UriKind.Relative);
                     break;
                 case "zh-HK":
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.zh-HK.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.zh-HK.xaml", UriKind.Relative);
                     break;
                 default:
-                    stringDictionary.Source = new Uri("/JalveVan;component/Resources/strings.en.xaml", UriKind.Relative);
+                    stringDictionary.Source = new Uri("/BriveriaSsoManagerUserControl;component/Resources/strings.en.xaml", UriKind.Relative);
                     break;
             }
             return stringDictionary;

@@ -29,8 +29,8 @@ namespace BaseUI.Dialog
         public MessageBoxResult Result { get; set; }
 
         /// <summary>
-        /// Selects the header icon. TYPE_CUSTOM uses customImage and falls back to the caution
-        /// image when that is null.
+        /// Selects the header icon. TYPE_CUSTOM uses customeIcon and falls back to the caution
+        /// image when that is null. None shows no icon.
         /// </summary>
         public enum DialogIconType
         {
@@ -38,13 +38,27 @@ namespace BaseUI.Dialog
             TYPE_OK,
             TYPE_LOGOUT,
             TYPE_CUSTOM,
+            None,
+
+            // Names other callers use for TYPE_CUSTOM.
+            Custom = TYPE_CUSTOM,
+            CustomizedImageIcon = TYPE_CUSTOM,
+        }
+
+        /// <summary>
+        /// Button layout as an enum; its names are the type strings the constructor takes.
+        /// </summary>
+        public enum ButtonScenario
+        {
+            OneButton,
+            TwoButton,
         }
 
         /// <summary>
         /// type "TwoButton" shows Cancel; any other value, null included, gives a single OK button.
         /// Null texts keep the model's empty-string defaults.
         /// </summary>
-        public CustomizedAlertDialog400(ThemeDelegator themeControler, string type, string title, string message, string oktext, string canceltext, DialogIconType icon = DialogIconType.TYPE_ALERT, BitmapImage customImage = null)
+        public CustomizedAlertDialog400(ThemeDelegator themeControler, string type, string title, string message, string oktext, string canceltext = null, DialogIconType icon = DialogIconType.TYPE_ALERT, BitmapImage customeIcon = null)
             : base(themeControler)
         {
             // Must come first, because the icon resources read below are defined in the XAML.
@@ -69,9 +83,9 @@ namespace BaseUI.Dialog
             switch (icon)
             {
                 case DialogIconType.TYPE_CUSTOM:
-                    if (customImage != null)
+                    if (customeIcon != null)
                     {
-                        m_Model.MessageImage = customImage;
+                        m_Model.MessageImage = customeIcon;
                     }
                     else
                     {
@@ -84,6 +98,8 @@ namespace BaseUI.Dialog
                     break;
                 case DialogIconType.TYPE_LOGOUT:
                     m_Model.MessageImage = this.Resources["LogoutImageSource"] as BitmapImage;
+                    break;
+                case DialogIconType.None:
                     break;
                 case DialogIconType.TYPE_ALERT:
                 default:
@@ -128,6 +144,22 @@ namespace BaseUI.Dialog
             // Model setters raise PropertyChanged, so Set* calls made after this still update the
             // shown dialog.
             this.DataContext = m_Model;
+        }
+
+        /// <summary>
+        /// One-button form with the icon given by name (dialogIconType, customizedImageIcon).
+        /// </summary>
+        public CustomizedAlertDialog400(ThemeDelegator themeControler, string type, string title, string message, string oktext, DialogIconType dialogIconType, BitmapImage customizedImageIcon)
+            : this(themeControler, type, title, message, oktext, null, dialogIconType, customizedImageIcon)
+        {
+        }
+
+        /// <summary>
+        /// Form taking the button layout as a ButtonScenario.
+        /// </summary>
+        public CustomizedAlertDialog400(ThemeDelegator themeControler, ButtonScenario type, string title, string message, string oktext, string canceltext, DialogIconType icon = DialogIconType.TYPE_ALERT, BitmapImage customImage = null)
+            : this(themeControler, type.ToString(), title, message, oktext, canceltext, icon, customImage)
+        {
         }
 
         public event OnYesBtnClicked ClickYesBtn;

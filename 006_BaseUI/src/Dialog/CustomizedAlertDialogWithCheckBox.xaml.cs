@@ -16,7 +16,7 @@ namespace BaseUI.Dialog
     {
         private const string ClassName = "CustomizedAlertDialogWithCheckBox";
 
-        public enum DialogIconType { TYPE_ALERT, TYPE_OK, TYPE_LOGOUT, TYPE_CUSTOM };
+        public enum DialogIconType { TYPE_ALERT, TYPE_OK, TYPE_LOGOUT, TYPE_CUSTOM, None };
 
         public delegate void OnCheckChanged(object sender, RoutedEventArgs e, bool isChecked);
         public delegate void OnNoBtnClicked(object sender, RoutedEventArgs e);
@@ -89,6 +89,8 @@ namespace BaseUI.Dialog
                     break;
                 case DialogIconType.TYPE_LOGOUT:
                     m_Model.MessageImage = Resources["LogoutImageSource"] as BitmapImage;
+                    break;
+                case DialogIconType.None:
                     break;
                 case DialogIconType.TYPE_CUSTOM:
                     if (customImage != null)

@@ -48,7 +48,8 @@ namespace BaseUI.Dialog
             TYPE_ALERT,
             TYPE_OK,
             TYPE_LOGOUT,
-            TYPE_CUSTOM
+            TYPE_CUSTOM,
+            Custom = TYPE_CUSTOM, // the name other callers use
         }
 
         /// <summary>
@@ -58,7 +59,7 @@ namespace BaseUI.Dialog
         /// oktext = button 1 content
         /// canceltxt = button 2 content
         /// icon = DialogIconType
-        /// customImage = your custom image source(only work for TYPE_CUSTOM)
+        /// customeIcon = your custom image source(only work for TYPE_CUSTOM)
         /// </summary>
         /// <param name="type"></param>
         /// <param name="title"></param>
@@ -66,8 +67,8 @@ namespace BaseUI.Dialog
         /// <param name="oktext"></param>
         /// <param name="canceltext"></param>
         /// <param name="icon"></param>
-        /// <param name="customImage"></param>
-        public CustomizedAlertDialogWithSubtitle(ThemeDelegator themeControler, string type, string title, string subTitle, string message, string oktext, string canceltext, DialogIconType icon = DialogIconType.TYPE_ALERT, BitmapImage customImage = null) : base(themeControler)
+        /// <param name="customeIcon"></param>
+        public CustomizedAlertDialogWithSubtitle(ThemeDelegator themeControler, string type, string title, string subTitle, string message, string oktext, string canceltext, DialogIconType icon = DialogIconType.TYPE_ALERT, BitmapImage customeIcon = null) : base(themeControler)
         {
             // This must run first, because the named elements and the resources looked up below
             // exist only after InitializeComponent.
@@ -100,8 +101,8 @@ namespace BaseUI.Dialog
                 // TYPE_CUSTOM without an image falls back to the caution icon. Every lookup uses
                 // 'as', so a resource that is not a BitmapImage leaves the icon empty.
                 case DialogIconType.TYPE_CUSTOM:
-                    if (customImage != null)
-                        m_Model.MessageImage = customImage;
+                    if (customeIcon != null)
+                        m_Model.MessageImage = customeIcon;
                     else
                         m_Model.MessageImage = Resources["CautionImageSource"] as BitmapImage;
                     break;
