@@ -23,7 +23,7 @@ namespace PluginHost
         static readonly (string File, string Parent)[] TopPlugins =
         {
             ("WelmeTro", "MainWindow"), ("DallaBex", "MainWindow"), ("BriveriaDisplay", "MainWindow"),
-            ("RalraLor", "MainWindow:Home"),
+            ("RalraLor", "MainWindow:Home"), ("BriveriaLiveUpdate", "MainWindow"),
         };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();

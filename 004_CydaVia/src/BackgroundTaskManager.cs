@@ -262,6 +262,23 @@ namespace CydaVia
         }
 
         /// <summary>
+        /// The live-update timer task: every 60 minutes, or 15 when a debug file is in the local folder.
+        /// </summary>
+        public async void AddTimerTriggerBackgroundTask()
+        {
+            var f = await ApplicationData.Current.LocalFolder.TryGetItemAsync("debug.txt");
+            var f2 = await ApplicationData.Current.LocalFolder.TryGetItemAsync("debug2018.txt");
+            uint minutes = (f != null || f2 != null) ? 15u : 60u;
+            AddBackgroundTaskWithCondition(TimerTriggerBackgroundTaskName, new TimeTrigger(minutes, false), new SystemCondition(SystemConditionType.SessionConnected));
+        }
+
+        /// <summary>Removes the live-update timer task registered by an earlier start.</summary>
+        public void RemoveGenerBackgroundTask()
+        {
+            UnregBackgroundTask(TimerTriggerBackgroundTaskName);
+        }
+
+        /// <summary>
         /// Exceptions, including an unknown task name, are logged and swallowed, and nothing
         /// reports failure to the caller.
         /// </summary>

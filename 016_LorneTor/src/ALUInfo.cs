@@ -431,15 +431,16 @@ namespace LorneTor
                 return;
             }
 
-            // Labels are matched against GetString results taken once at the start and assigned
+            // Labels are matched against their text in the language shown until now and assigned
             // again from fresh GetString calls. Anything that does not match the suggested text
             // becomes important, and any log result that does not match success becomes failure.
-            var suggest_Upgae = LiveUpdateManager.Instance.resourceLoader.GetString("suggest_Upgae");
-            var importent_Upgae = LiveUpdateManager.Instance.resourceLoader.GetString("importent_Upgae");
+            var oldLanStr = ALU_Service.Instance.lastLanguageStr;
+            var suggest_Upgae = LiveUpdateManager.Instance.resourceLoader.GetString("suggest_Upgae", oldLanStr);
+            var importent_Upgae = LiveUpdateManager.Instance.resourceLoader.GetString("importent_Upgae", oldLanStr);
 
-            var waitUp_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("waitUp_UpPage");
-            var uping_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("uping_UpPage");
-            var complete_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("complete_UpPage");
+            var waitUp_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("waitUp_UpPage", oldLanStr);
+            var uping_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("uping_UpPage", oldLanStr);
+            var complete_UpPage = LiveUpdateManager.Instance.resourceLoader.GetString("complete_UpPage", oldLanStr);
             for (int i = 0; i < m_LUItems.Count; i++)
             {
                 if (m_LUItems[i].Severify == suggest_Upgae)
@@ -497,8 +498,8 @@ namespace LorneTor
             }
 
 
-            var success_HistoryPage = LiveUpdateManager.Instance.resourceLoader.GetString("success_HistoryPage");
-            var fail_HistoryPage = LiveUpdateManager.Instance.resourceLoader.GetString("fail_HistoryPage");
+            var success_HistoryPage = LiveUpdateManager.Instance.resourceLoader.GetString("success_HistoryPage", oldLanStr);
+            var fail_HistoryPage = LiveUpdateManager.Instance.resourceLoader.GetString("fail_HistoryPage", oldLanStr);
             for (int i = 0; i < m_LULogs.Count; i++)
             {
                 if (m_LULogs[i].Severity == suggest_Upgae)

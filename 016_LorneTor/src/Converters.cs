@@ -1,4 +1,3 @@
-using AppResources;
 using System;
 using System.Globalization;
 using System.Windows;
@@ -9,12 +8,12 @@ namespace LorneTor
     public class Converters
     {
         /// <summary>
-        /// Ignores its argument and always returns the current local time.
+        /// Reads Unix seconds, as the service reports its last check time, and returns local time.
         /// </summary>
         public static DateTime GetData(uint longT)
         {
-
-            return DateTime.Now;
+            DateTime UTCTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return UTCTime.AddSeconds(longT).ToLocalTime();
         }
 
 

@@ -3,28 +3,26 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LiveUpdate.Model;
-using LorneTor.ViewModel;
 using LorneTor.LiveUpdatePage_v2.UpdatePage;
 using LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
 using System.Windows;
 using LorneTor.LiveUpdatePage_v2.SubPage;
 using System.Windows.Controls;
 using LorneTor.Service;
+using LorneTor.LiveUpdatePage_v2;
 using System.Threading;
 using System.Windows.Threading;
 using System.Runtime.CompilerServices;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
-using LiveUpdate.Plugin;
 using System.Net.NetworkInformation;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ZenreTor.Utilities;
 using LiveUpdate.LiveUpdatePage_v2.Managers;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage;
-using ZenreTor.ALUResources.VMConstStr;
 using System.Windows.Resources;
 using Windows.Security.Cryptography.Core;
 using Windows.UI.ViewManagement;
@@ -273,9 +271,9 @@ namespace LorneTor
         public string currentLang = "";
         public int cacheTheme = -1;
 
-        public Uri lightThemeStyleUri = new Uri("pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/Styles/LiveUpdateV2Template.xaml");
-        public Uri darkThemeStyleUri = new Uri("pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/Styles/LiveUpdateV2_DarkTemplate.xaml");
-        public Uri currentThemeStyleUri = new Uri("pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/Styles/LiveUpdateV2Template.xaml");
+        public Uri lightThemeStyleUri = new Uri("pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/Styles/LiveUpdateV2Template.xaml");
+        public Uri darkThemeStyleUri = new Uri("pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/Styles/LiveUpdateV2_DarkTemplate.xaml");
+        public Uri currentThemeStyleUri = new Uri("pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/Styles/LiveUpdateV2Template.xaml");
         /// <summary>
         /// Only 0 (light) and 1 (dark) change the style URI. Any other value is still stored in
         /// cacheTheme, but the previous URI is kept.
@@ -526,34 +524,36 @@ namespace LorneTor
         /// Each entry goes to the local log printer and, through TraceOut, to the service trace
         /// when that is enabled.
         /// </summary>
-        public void MetroInOutLogger(string className, InAndOut inOrOut,string funcName)
+        public Stopwatch MetroInOutLogger(string className, InAndOut inOrOut, [CallerMemberName] string funcName = "")
         {
             string timeStr = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             string statement = string.Format("[{0}] className={1} | message={2} | funcName={3}", timeStr, className, inOrOut.ToString(), funcName); 
             LiveUpdateLogPrinter.Instance.functionInner(className,inOrOut.ToString(),funcName);
             Instance.TraceOut(statement);
+            // Callers may keep it to time the function they entered.
+            return Stopwatch.StartNew();
         }
 
         /// <summary>
         /// Whether stackTrace is null picks the plain or the exception log entry. Logging failures
         /// are swallowed, so logging never throws to the caller.
         /// </summary>
-        public void MetroEventLogger(LOG_LEVEL level, string className, string msg, string funcName, string stackTrace = null, [System.Runtime.CompilerServices.CallerLineNumber] int lineCount = 0)
+        public void MetroEventLogger(LOG_LEVEL level, string categoryName, string message, [CallerMemberName] string funcName = "", string exceptionStackTrace = null, [System.Runtime.CompilerServices.CallerLineNumber] int lineCount = 0)
         {
             try
             {
                 string timeStr = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
 
-                if (stackTrace == null)
+                if (exceptionStackTrace == null)
                 {
-                    string statement = string.Format("[{0}] className={1} | message={2} | funcName={3}", timeStr, className, msg, funcName);
-                    LiveUpdateLogPrinter.Instance.functionInner(className, msg, funcName);
+                    string statement = string.Format("[{0}] className={1} | message={2} | funcName={3}", timeStr, categoryName, message, funcName);
+                    LiveUpdateLogPrinter.Instance.functionInner(categoryName, message, funcName);
                     Instance.TraceOut(statement);
                 }
                 else
                 {
-                    string statement = string.Format("[{0}] className={1} | message={2} | funcName={3} | stackTrace={4}", timeStr, className, msg, funcName, stackTrace);
-                    LiveUpdateLogPrinter.Instance.functionException(className, msg, funcName, stackTrace);
+                    string statement = string.Format("[{0}] className={1} | message={2} | funcName={3} | stackTrace={4}", timeStr, categoryName, message, funcName, exceptionStackTrace);
+                    LiveUpdateLogPrinter.Instance.functionException(categoryName, message, funcName, exceptionStackTrace);
                     Instance.TraceOut(statement);
                 }
             }

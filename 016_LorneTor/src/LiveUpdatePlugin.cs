@@ -12,7 +12,6 @@ using LorneTor.LiveUpdatePage_v2;
 using LorneTor.LiveUpdatePage_v2.Managers;
 using BI;
 using LiveUpdate.Model;
-using LiveUpdate.Manager;
 using LorneTor.Service;
 using Newtonsoft.Json.Converters;
 using System.Runtime.InteropServices.WindowsRuntime;
@@ -791,7 +790,7 @@ namespace LorneTor
             }
         }
 
-        public void SendBI(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_PAGES page, BI.Event.Defines.BI_BEHAVIOR action, uint count)
+        public void SendBI(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_PAGES page, BI.Event.Defines.BI_BEHAVIOR action, uint count = 1)
         {
             try
             {

@@ -126,6 +126,23 @@ namespace LorneTor
         }
 
         /// <summary>
+        /// GetString in another language, such as the one shown before a language switch.
+        /// </summary>
+        public string GetString(string key, string langCode)
+        {
+            CultureInfo shown = culture;
+            try
+            {
+                culture = new CultureInfo(langCode);
+                return GetString(key);
+            }
+            finally
+            {
+                culture = shown;
+            }
+        }
+
+        /// <summary>
         /// Returns the saved PluginLanguageCode setting, or en-us if none was saved.
         /// </summary>
         private string GetDefaultLangCode()

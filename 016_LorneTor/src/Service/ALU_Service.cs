@@ -1,7 +1,4 @@
-using AOT.UILogic.NonManaged.Hardware;
 using Newtonsoft.Json;
-using RPCClient.MasterIsoAPI.Pojo;
-using ServiceStackExtensions.Helpers;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -10,15 +7,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Windows.ApplicationModel.Core;
-using ZenreTor_RPCClientRT;
 
-using static ZenreTor.Info.ALU_Info.China_Limit;
-using static ZenreTor.Info.ALU_Info.SoftwareInfo;
-using WUAPILib;
 
-using static ZenreTor.MainController;
-using ZenreTor.Pages;
-using ZenreTor_CS_Service;
 
 namespace LorneTor.Service
 {

@@ -4,7 +4,6 @@ using Windows.Data.Json;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
 using Windows.Storage.Streams;
-using LiveUpdate_Global.Common;
 using Newtonsoft.Json.Linq;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.ComponentModel.Design;

@@ -8,8 +8,6 @@ using System.Threading.Tasks;
 using Windows.Data.Json;
 using System.Collections.ObjectModel;
 using System.Threading;
-using System.Runtime.Remoting.Contexts;
-using LiveUpdate_Global.ViewModel.Drivers_Page_2023;
 using System.Windows;
 using System.Runtime.Serialization.Json;
 using Windows.Web.Syndication;

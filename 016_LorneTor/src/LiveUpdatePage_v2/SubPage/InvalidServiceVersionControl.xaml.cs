@@ -151,10 +151,10 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
                     string EXE_PATH = System.IO.Path.Combine(PROCESSLOCATION.Substring(0, PROCESSLOCATION.LastIndexOf("\\") + 1), "..\\ModuleDll\\SCI\\");
                     string EXE_NAME = "SelfUpdate.exe";
                     // Service version might be V1 or V3
-                    if (LiveUpdateManager.Instance.currentServiceVer == firstLevelRTCodeModel.CatLRTCode.SERVICE_NOTINSTALL ||
+                    if (LiveUpdateManager.Instance.currentServiceVer == SERVICE_VER.VER1 ||
                         isVersionInRange(ServiceVersionStr, V1InvalidVersion, V1MinimumVersion))
                     {
-                        // V1 is used when the service is not installed or its version lies in
+                        // V1 is used for a VER1 service or when its version lies in
                         // [V1InvalidVersion, V1MinimumVersion), e.g. 3.1000.5.0. A version below
                         // or at/above that range, or one that fails to parse, takes
                         // SelfUpdate.exe. downloadDriverProgress picks its URL by the same test,
@@ -203,7 +203,7 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
                 {
                     String ServiceVersionStr = LorneTor.Service.ALU_Service.Instance.GetVersionStr();
                     // Service version might be V1 or V3
-                    if (LiveUpdateManager.Instance.currentServiceVer == firstLevelRTCodeModel.CatLRTCode.SERVICE_NOTINSTALL ||
+                    if (LiveUpdateManager.Instance.currentServiceVer == SERVICE_VER.VER1 ||
                         isVersionInRange(ServiceVersionStr,V1InvalidVersion,V1MinimumVersion))
                     {
                         // Service version: V1 => download v1 auto-install tool

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using LorneTor.LiveUpdatePage_v2.Managers;
 using LorneTor.LiveUpdatePage_v2.UpdatePage;
 using LorneTor.Service;
+using LiveUpdateViewModel = LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
 
 namespace LorneTor.LiveUpdatePage_v2.SubPage
 {
@@ -45,9 +46,9 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
         private void LowBatteryDialog_Loaded(object sender, RoutedEventArgs e)
         {
             string funcName = "LowBatteryDialog_Loaded";
-            string bat_image_uri = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/dialog/briveria_taldeno_img_battery.png";
-            string img_info_uri = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/ico/briveria_taldeno_img_info.png";
-            string bios_download_uri = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/ico/taldeno_img_bios_download.png";
+            string bat_image_uri = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/dialog/briveria_taldeno_img_battery.png";
+            string img_info_uri = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/ico/briveria_taldeno_img_info.png";
+            string bios_download_uri = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/ico/taldeno_img_bios_download.png";
 
             // The form is read once per load from the manager. Whoever shows the dialog must set
             // currentLowBatteryDialogFormat before it is loaded, or the previous form is shown
@@ -294,7 +295,7 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
             // The critical-area flag is cleared before closing so the main window's close does not
             // stop at this dialog again.
             LiveUpdateManager.Instance.closeDialogCriticalAreaFlag = false;
-            App.Current.MainWindow.Close();
+            Application.Current.MainWindow.Close();
         }
 
         private async void CancelBtn_Click(object sender, RoutedEventArgs e) // Battery

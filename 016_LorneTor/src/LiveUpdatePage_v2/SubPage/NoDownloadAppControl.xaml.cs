@@ -4,10 +4,10 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using LorneTor.LiveUpdatePage_v2;
-using static LorneTor.LiveUpdate.LiveUpdatePage_v2.Managers.ResourceFileManager;
+using static LiveUpdate.LiveUpdatePage_v2.Managers.ResourceFileManager;
 using static LorneTor.LiveUpdatePage_v2.LiveUpdateUserControl;
 using System.Windows.Automation;
-using static LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
+using LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
 using System.Windows.Media.Animation;
 
 namespace LorneTor.LiveUpdatePage_v2.SubPage

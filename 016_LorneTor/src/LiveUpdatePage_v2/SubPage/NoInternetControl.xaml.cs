@@ -6,8 +6,9 @@ using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;
 using LorneTor.LiveUpdatePage_v2.UpdatePage;
-using static LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
-using LorneTor.LiveUpdate.LiveUpdatePage_v2.Managers;
+using LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
+using LiveUpdateViewModel = LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel;
+using LiveUpdate.LiveUpdatePage_v2.Managers;
 using static LorneTor.LiveUpdatePage_v2.LiveUpdateUserControl;
 
 namespace LorneTor.LiveUpdatePage_v2.SubPage

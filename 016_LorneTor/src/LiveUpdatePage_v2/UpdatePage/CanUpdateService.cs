@@ -328,10 +328,10 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage
             NeedBIOSRebootStr = LiveUpdateManager.Instance.resourceLoader.GetString("LiveUpdateNeedBiosRebootStr");
             IconNarratorStr = LiveUpdateManager.Instance.resourceLoader.GetString("ArrowIconNarratorStr");
 
-            // An Unknown service version starts the row disabled, with no button, and uses the
+            // A VER1 service starts the row disabled, with no button, and uses the
             // Ver1 animation, which never shows the button again. Any other version starts with an
             // enabled, visible button and uses Ver2.
-            if (LiveUpdateManager.Instance.currentServiceVer == LiveUpdateServiceVer.Unknown)
+            if (LiveUpdateManager.Instance.currentServiceVer == SERVICE_VER.VER1)
             {
                 IsEnable = false;
 
@@ -427,7 +427,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage
         private void setUpdatingAnimationVer1(bool isShowAnimation)
         {
             // In both branches Ver1 leaves the button collapsed and disabled, matching the
-            // constructor's setup for an Unknown version.
+            // constructor's setup for a VER1 service.
             if (isShowAnimation)
             {
                 IsShowButton = Visibility.Collapsed;

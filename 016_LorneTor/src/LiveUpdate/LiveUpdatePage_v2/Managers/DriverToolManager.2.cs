@@ -8,22 +8,17 @@ using System.Text;
 using System.Windows;
 
 using System.Management;
-using LorneTor.LoggerHelper;
 
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
 
 
-using AppResources;
 using LorneTor;
 
 using VelraLio;
 using System.Windows.Controls;
 using System.ComponentModel;
-using BRIVERIA.AppCenter.Mods;
-using LorneTor.UpdateHelper;
-using Component_GetInfo.CommonService;
 
 namespace LiveUpdate.LiveUpdatePage_v2.Managers
 {
@@ -556,24 +551,24 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
     /// </summary>
     public static class ResourceFileManager
     {
-        public static string UriStringEssentialsIconLightNormal = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_normal.png";
-        public static string UriStringEssentialsIconLightHover = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_hover.png";
-        public static string UriStringEssentialsIconLightPress = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_press.png";
-        public static string UriStringEssentialsIconLightSelected = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_selected.png";
+        public static string UriStringEssentialsIconLightNormal = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_normal.png";
+        public static string UriStringEssentialsIconLightHover = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_hover.png";
+        public static string UriStringEssentialsIconLightPress = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_press.png";
+        public static string UriStringEssentialsIconLightSelected = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_essentials_selected.png";
 
-        public static string UriStringLatestIconLightNormal = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_normal.png";
-        public static string UriStringLatestIconLightHover = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_hover.png";
-        public static string UriStringLatestIconLightPress = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_press.png";
-        public static string UriStringLatestIconLightSelected = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_selected.png";
+        public static string UriStringLatestIconLightNormal = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_normal.png";
+        public static string UriStringLatestIconLightHover = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_hover.png";
+        public static string UriStringLatestIconLightPress = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_press.png";
+        public static string UriStringLatestIconLightSelected = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/taldeno_liveupdate_latest_selected.png";
 
-        public static string UriStringEssentialsIconDarkNormal = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_normal_dk.png";
-        public static string UriStringEssentialsIconDarkHover = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_hover_dk.png";
-        public static string UriStringEssentialsIconDarkPress = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_press_dk.png";
-        public static string UriStringEssentialsIconDarkSelected = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_selected_dk.png";
+        public static string UriStringEssentialsIconDarkNormal = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_normal_dk.png";
+        public static string UriStringEssentialsIconDarkHover = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_hover_dk.png";
+        public static string UriStringEssentialsIconDarkPress = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_press_dk.png";
+        public static string UriStringEssentialsIconDarkSelected = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_essentials_selected_dk.png";
 
-        public static string UriStringLatestIconDarkNormal = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_normal_dk.png";
-        public static string UriStringLatestIconDarkHover = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_hover_dk.png";
-        public static string UriStringLatestIconDarkPress = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_press_dk.png";
-        public static string UriStringLatestIconDarkSelected = "pack://application:,,,/ZenreTor;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_selected_dk.png";
+        public static string UriStringLatestIconDarkNormal = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_normal_dk.png";
+        public static string UriStringLatestIconDarkHover = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_hover_dk.png";
+        public static string UriStringLatestIconDarkPress = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_press_dk.png";
+        public static string UriStringLatestIconDarkSelected = "pack://application:,,,/BriveriaLiveUpdate;component/LiveUpdatePage_v2/LiveUpdateIcons/tab/darktheme/taldeno_liveupdate_latest_selected_dk.png";
     }
 }

@@ -1,6 +1,5 @@
 using LorneTor;
 using LorneTor.Service;
-using Microsoft.Xaml.Behaviors.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -313,9 +312,10 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                         // sent unchanged.
                         if (requestInfo.oid == 0)
                         {
-                            // Fail is -1, so all its bits are set, and this test is also true when
-                            // GetPDOS returns Fail.
-                            if ((await Instance.GetPDOS(requestInfo, webApiRegion, cpu_name_exist) & OSSupport.SupportWin11) == OSSupport.SupportWin11)
+                            // Fail is -1, so all its bits are set; it is ruled out before the bit
+                            // test.
+                            OSSupport osSupport = await Instance.GetPDOS(requestInfo, webApiRegion, cpu_name_exist);
+                            if (osSupport != OSSupport.Fail && (osSupport & OSSupport.SupportWin11) == OSSupport.SupportWin11)
                             {
                                 // 52 is used only when the Win11 test passes. Otherwise the choice
                                 // falls back to 45 or 44 by bitness, on OS major version 10 only.
@@ -912,7 +912,8 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                 // It only changes requestInfo for later callers.
                 if (requestInfo.oid == 0)
                 {
-                    if ((await Instance.GetPDOS(requestInfo, webApiRegion, cpu_name_exist) & OSSupport.SupportWin11) == OSSupport.SupportWin11)
+                    OSSupport osSupport = await Instance.GetPDOS(requestInfo, webApiRegion, cpu_name_exist);
+                    if (osSupport != OSSupport.Fail && (osSupport & OSSupport.SupportWin11) == OSSupport.SupportWin11)
                     {
                         bool ret = Instance.IsRunningWin11();
                         InternalLog(classname, "GetBIOSDownloadListV2: IsRunningWin11: " + ret.ToString(), funcName);
@@ -1514,7 +1515,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                         inlines.Add(new Run(startLine));
 
                         Hyperlink hyperLink = new Hyperlink();
-                        hyperLink.Style = LorneTor.LiveUpdateUserControl.Instance.FindResource("Style_HyperLink") as Style;
+                        hyperLink.Style = LorneTor.LiveUpdatePage_v2.LiveUpdateUserControl.Instance.FindResource("Style_HyperLink") as Style;
                         hyperLink.NavigateUri = new Uri(temp_uri);
                         hyperLink.RequestNavigate += new RequestNavigateEventHandler(Hyperlink_RequestNavigate);
                         hyperLink.Inlines.Add(hyperlinks);

@@ -1,5 +1,4 @@
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel;
-using LorneTor.LiveUpdatePage_v2.View;
 using System;
 using System.Windows;
 using System.Windows.Automation;

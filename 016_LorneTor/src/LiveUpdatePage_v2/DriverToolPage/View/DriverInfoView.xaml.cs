@@ -250,7 +250,7 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         /// </summary>
         private void themeChangedHandler(object sender, ThemeChangedEventArgs args)
         {
-            string theme = args.Theme;
+            int theme = args.Theme;
 
             this.Dispatcher.Invoke(() =>
             {

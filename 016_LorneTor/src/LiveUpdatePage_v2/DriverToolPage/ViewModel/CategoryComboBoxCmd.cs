@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel;
-using static ZenreTor.LogInfra.LiveUpdateLog;
 using static LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel.UpdateDriverToolPageVM;
 
 

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel;
 using Windows.Storage;
-using static ZenreTor.LogInfra.LiveUpdateLog;
 
 namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel
 {

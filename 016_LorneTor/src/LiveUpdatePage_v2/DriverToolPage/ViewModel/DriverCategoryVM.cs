@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.DriverToolEventArgs;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.Model;
 using LorneTor.LiveUpdatePage_v2.Interface;
-using LorneTor.LiveUpdatePage_v2.Model;
-using LorneTor.LiveUpdatePage_v2.Utility;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel;
-using static ZenreTor.LogInfra.LiveUpdateLog;
 
 namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel
 {

@@ -346,9 +346,8 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel
             {
                 LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.In, "init");
 
-                // Because the field starts null, this branch never runs and no semaphore is
-                // created here.
-                if (_updateSemaphore != null)
+                // Created once, on the first init.
+                if (_updateSemaphore == null)
                 {
                     _updateSemaphore = new SemaphoreSlim(1);
                 }

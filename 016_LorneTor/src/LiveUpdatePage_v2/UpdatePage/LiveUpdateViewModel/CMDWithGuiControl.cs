@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Windows.Input;
-using BRIVERIA_Billboard.Utility;
 using LorneTor.Service;
 
 namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel

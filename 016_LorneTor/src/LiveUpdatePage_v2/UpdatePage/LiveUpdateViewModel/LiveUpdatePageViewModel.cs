@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Windows.UI.Xaml;
-using BRIVERIA_Billboard.Interfaces;
 using LorneTor.Service;
 using System.Windows.Input;
 using System.Windows;
@@ -407,8 +406,8 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             }
 
             // The layout depends on the hardware id and the service version. No HwId gives only
-            // the driver tab. A version of V1 or higher gives the essentials and driver tabs. The
-            // default version gives only the essentials tab. Any other version leaves TabList as
+            // the driver tab. A VER2 or later service gives the essentials and driver tabs. A VER1
+            // service gives only the essentials tab. Any other version leaves TabList as
             // it was.
             if (LiveUpdateManager.Instance.isNoHwId)
             {
@@ -431,7 +430,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             }
             else
             {
-                if (LiveUpdateManager.Instance.currentServiceVer >= ServiceVersion.V1)
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                 {
                     TabList = new ObservableCollection<NavigateTab>(){
                         new NavigateTab(textStr, DIALGENUM.DLG_UPDATEDETAILS, "./UpdatePage/UpdatePage.xaml", ResourceFileManager.UriStringEssentialsIconLightNormal, ResourceFileManager.UriStringEssentialsIconLightHover, ResourceFileManager.UriStringEssentialsIconLightSelected, 19),
@@ -446,7 +445,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                     }
                     SelectedIndex = LiveUpdateManager.Instance.pivotSelectedIndexCache;
                 }
-                else if (LiveUpdateManager.Instance.currentServiceVer == default(ServiceVersion))
+                else if (LiveUpdateManager.Instance.currentServiceVer == SERVICE_VER.VER1)
                 {
                     TabList = new ObservableCollection<NavigateTab>(){
                         new NavigateTab(textStr, DIALGENUM.DLG_UPDATEDETAILS, "./UpdatePage/UpdatePage.xaml", ResourceFileManager.UriStringEssentialsIconLightNormal, ResourceFileManager.UriStringEssentialsIconLightHover, ResourceFileManager.UriStringEssentialsIconLightSelected, 19)

@@ -15,9 +15,7 @@ using Windows.Storage;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using LorneTor.LiveUpdatePage_v2.SubPage;
-using LorneTor.NewUI.SubPage;
 using LorneTor.LiveUpdatePage_v2.Managers;
-using LorneTor.UnitTest;
 using LorneTor.Service;
 
 namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
@@ -516,7 +514,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             CheckLiveUpdateItemCmdObj = new CheckLiveUpdateItemCmd();
             UpdateAllItemCmdObj = new UpdateAllLiveUpdateItemCmd();
 
-            if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+            if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
             {
                 await initUpdatePageWithServicerVer2();
             }
@@ -1035,7 +1033,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                 return;
             }
 
-            if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+            if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
             {
                 await updateAllButtonClickedVer2();
             }
@@ -1211,9 +1209,9 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                 setCkUpdateBtnProgressing(true);
                 setUpdateAllBtnEnable(false);
 
-                // Items show the checking animation during a check only for service V1 and later;
+                // Items show the checking animation during a check only for service VER2 and later;
                 // the finally block sets them back to CanUpdate whatever the outcome.
-                if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                 {
                     foreach (CanUpdateService item in canUpdateServiceList)
                     {
@@ -1223,7 +1221,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
 
                 await CheckUpdateAndUpdateAvailableItems();
 
-                if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                 {
                     uint serviceResult = await ServiceUpdateManager.Instance.reloadUpdatingItemsFromALU();
                     LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "reloadUpdatingItemsFromALU: " + serviceResult.ToString(), func);
@@ -1233,7 +1231,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                 // After a manual check the self-update prompt opens only when nothing is
                 // installing, the service marks a special pending update and a self-update item
                 // was found.
-                if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2
                     && !ALU_Service.ALU_rpcClient.IsUpdating()
                     && ALU_Service.ALU_rpcClient.CheckIfSpecialFileExist()
                     && briveriaControlInterfaceObj != null)
@@ -1255,7 +1253,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             }
             finally
             {
-                if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                 {
                     foreach (CanUpdateService item in canUpdateServiceList)
                     {
@@ -1282,9 +1280,9 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             {
                 LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.In, func);
 
-                // From V1 on, the check always asks for a fresh check; before V1 a fresh check is
+                // From VER2 on, the check always asks for a fresh check; under VER1 a fresh check is
                 // asked for only while no update is installing.
-                if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+                if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                 {
                     dwResult = await LiveUpdateManager.Instance.checkUpdate(true);
                 }
@@ -1639,11 +1637,11 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
 
                 int LogCount = ALU_Service.ALU_rpcClient.GetLogCount();
                 LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "logCount: " + LogCount.ToString(), func);
-                // A non-zero count shows the history section only for V1 and later; a zero count
+                // A non-zero count shows the history section only for VER2 and later; a zero count
                 // hides it for every version.
                 if (LogCount != 0)
                 {
-                    if (LiveUpdateManager.Instance.currentServiceVer >= ALUServiceVersion.V1)
+                    if (LiveUpdateManager.Instance.currentServiceVer >= SERVICE_VER.VER2)
                     {
                         UpdateLogSectionVisibility = Visibility.Visible;
                     }
@@ -1714,7 +1712,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             }
         }
         /// <summary>
-        /// Pre-V1 path: waits for the running update to end. On success the lists and buttons are
+        /// VER1 service path: waits for the running update to end. On success the lists and buttons are
         /// rebuilt; reboot and shutdown results only send a toast and leave the buttons disabled.
         /// </summary>
         private async void MonitorUpdatingResult()
@@ -1819,7 +1817,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
 
         private async Task runUpdateForUpdateAllButtonClickedVer1()
         {
-            // The self-updating flag is written before every pre-V1 update-all, not only for the
+            // The self-updating flag is written before every VER1 update-all, not only for the
             // self-update item.
             writeSelfUpdatingFlag();
             uint dwResult = await ServiceUpdateManager.Instance.UpdateAllItemVer1Task();
@@ -1842,7 +1840,7 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                 CheckAndEnableFrameandItems();
                 setCheckUpdateBtnEnable(true);
                 setUpdateAllBtnEnable(true);
-                // On failure the pre-V1 service gives no result per item, so the retry state is
+                // On failure the VER1 service gives no result per item, so the retry state is
                 // set on the first item of the refreshed list.
                 if (CanUpdateServiceList.Count > 0)
                 {
