@@ -12,7 +12,7 @@ namespace ZenveBex
     /// FeatureCallback class handles all notifications from service via IpcClientForCST.
     /// *********This class must extends IFeatureCallback.**********
     /// </summary>
-    class FeatureCallback : IFeatureCallback
+    public class FeatureCallback : IFeatureCallback
     {
         /// <summary>
         /// Every trace and log line from this class is tagged with this name.

@@ -1,8 +1,4 @@
-using IxnoBex.Utility;
-using BriveriaProtocalHandler;
-using CSCommon;
 using Newtonsoft.Json.Linq;
-using ReadDia;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using HtmlAgilityPack;
 using CustomerSupport.Api;
-using CustomerSupport.Api.All;
 using CustomerSupport.Api.Products;
 using CustomerSupport.Models;
 using CustomerSupport.Resources.Strings;
@@ -17,9 +16,9 @@ using System.Xml;
 using System.Xml.Linq;
 using CydaVia;
 using CydaVia.Api;
-using CydaVia.Api.All;
 using CydaVia.Api.MDB;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils.BasicParameter;
 using CydaVia.Api.ProductRegistration;
 using System.Windows;
@@ -382,7 +381,7 @@ namespace CustomerSupport
             m_Model.RequirementType = string.Empty;
             // The device serial is used only for a known device, and only if it already passes the
             // basic format check.
-            if (RootPlugin.Plugin.configDeviceStatus != DeviceStatus.NonExist)//如果抓回來的產品不是 NonExist 產品則做以下
+            if (RootPlugin.Plugin.configDeviceStatus != TaldeNoDeviceStatus.NoService)//如果抓回來的產品不是 NonExist 產品則做以下
             {
                 if (BasicCheckSN(RootPlugin.Plugin.SSN))//如果抓回來的 SN 沒問題的話
                 {

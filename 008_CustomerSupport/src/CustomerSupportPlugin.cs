@@ -218,8 +218,9 @@ namespace CustomerSupport
                         // there. The login event fires after the frame is cleared.
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            RootPage.LoginFrame.Visibility = Visibility.Collapsed;
-                            RootPage.LoginFrame.Content = null;
+                            // The root page hides its login frame and raises its own LoginSuccessed,
+                            // which the pages listen to.
+                            RootPage.GetPluginData(senderID, jsonReceiveData);
                             LoginSuccessed?.Invoke(this, null);
                         }));
                         break;
@@ -241,6 +242,8 @@ namespace CustomerSupport
                 case "UserProfileChanged":
                     {
                         HandleUserProfileChangedEvent(jsonReceiveData);
+                        // The pages listen on the root page's ReceiveUserProfileData.
+                        _RootPage?.GetPluginData(senderID, jsonReceiveData);
                         break;
                     }
                 case "UserProductsChanged":
@@ -637,7 +640,7 @@ namespace CustomerSupport
             {
                 ModelName = (string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["ModelName"];
                 if (Windows.Storage.ApplicationData.Current.LocalSettings.Values.ContainsKey("Manufacturer")
-                    && ((string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["Manufacturer"]).Contains("BRIVERIATeK") == true)
+                    && ((string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["Manufacturer"]).ToUpper(new System.Globalization.CultureInfo("en-US", false)) == "BRIVERIATEK COMPUTER INC.")
                 { IsBriveriaDevice = true; }
                 return ModelName;
             }
@@ -661,7 +664,7 @@ namespace CustomerSupport
                 // the user's locale. Only boards whose manufacturer matches are cached, so on
                 // other boards this query runs again at every start and ModelName keeps its
                 // earlier value.
-                if (Baseboard["Manufacturer"].ToUpper(cultureInfo_En_US) == "ASUSTEK COMPUTER INC.")
+                if (Baseboard["Manufacturer"].ToUpper(cultureInfo_En_US) == "BRIVERIATEK COMPUTER INC.")
                 {
                     ModelName = Baseboard["Product"];
                     Windows.Storage.ApplicationData.Current.LocalSettings.Values["ModelName"] = ModelName;
@@ -885,7 +888,8 @@ namespace CustomerSupport
                     bkTaskManager.RemoveWarrantyChristmasTask();
                 }
 
-                string region = SSN.Substring(2, 2);
+                // NoService / NonBRIVERIA devices and unread serials leave SSN empty.
+                string region = (SSN != null && SSN.Length >= 4) ? SSN.Substring(2, 2) : string.Empty;
                 // For serial numbers whose third and fourth characters are "NT" or "N8", the task
                 // is not added. Every other serial number has the task checked and added.
                 if (!string.IsNullOrEmpty(region) && (region == "NT" || region == "N8"))
@@ -1407,7 +1411,7 @@ namespace CustomerSupport
         /// senderID, receiverPath and receiveEvent are not used. The message always goes to
         /// "MainWindow" from this plugin, with no reply handler.
         /// </summary>
-        public void EventRequestPluginDataInvoke(int senderID, string receiverPath, JObject jsonObject, EventHandlerReceivePluginData receiveEvent)
+        public void EventRequestPluginDataInvoke(int senderID, string receiverPath, JObject jsonObject, EventHandlerReceivePluginData receiveEvent = null)
         {
             EventRequestPluginData?.Invoke(PluginID, "MainWindow", jsonObject, null);
         }
@@ -1727,7 +1731,8 @@ namespace CustomerSupport
         public void RequestLoginDialog()
         {
             var data = new JObject();
-            data.Add(new JProperty("Caller_PluginName", PluginName));
+            // NoLogin answers LoginSuccess / LoginCancel to this path.
+            data.Add(new JProperty("Caller_CommPath", PluginCOMMPath));
             data.Add(new JProperty("PageMode", false));
             data.Add(new JProperty("ShowWebApiSwitch", false));
             // The NoLogin plugin delivers its window to ReceivedNoLoginPluginUI, where it is shown

@@ -9,10 +9,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using BriveriaBaseUI;
 using CustomerSupport.Faq;
 using Newtonsoft.Json;
-using static CustomerSupport.CustomerSupportWeb;
 
 namespace CustomerSupport
 {
@@ -747,7 +745,7 @@ namespace CustomerSupport
             FileLogger3.WriteExceptionLog(FileLogger3.Module_CustomerSupport, ex, LogContent);
         }
 
-        public void NavigateToPageForChild(string toPath, string backPath, EventHandlerReceivePluginData receiveEvent)
+        public void NavigateToPageForChild(string toPath, string backPath = "", EventHandlerReceivePluginData receiveEvent = null)
         {
             JObject jsonObject;
 

@@ -4,8 +4,6 @@ using VelraLio.CustomControls.IconField;
 using VelraLio.CustomControls.QuickTips;
 using BaseUI;
 using BaseUI.Dialog;
-using CustomerSupport.Views.Chat;
-using CustomerSupport.Views.Shared;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
@@ -19,7 +17,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
-using CustomerSupport.ChildPlugin;
 using CustomerSupport;
 using System.Windows.Automation;
 using CustomerSupport.Utils;
@@ -423,120 +420,6 @@ namespace CustomerSupport
 				NavigateToPageForChild("", CustomerSupportPagePath, null);
 				ShowHeaderControlNSF(false);
 				ContentFrame.Navigate(NSFTopPage);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (!_contentLoaded)
-			{
-				_contentLoaded = true;
-				Uri resourceLocator = new Uri("/IxnoBex;component/customersupportroot.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				((CustomerSupportRoot)target).Loaded += Page_Loaded;
-				((CustomerSupportRoot)target).Unloaded += Page_Unloaded;
-				break;
-			case 2:
-				MainGrid = (Grid)target;
-				break;
-			case 3:
-				ServicePromptAreaG = (Grid)target;
-				break;
-			case 4:
-				ServicePromptArea = (VelraLio.CustomControls.WarningBar.WarningBar)target;
-				ServicePromptArea.WarningBarBtn_Click += new RoutedEventHandler(WarningBar_RestartButton_Click);
-				break;
-			case 5:
-				RightPattern = (VelraLio.CustomControls.BackgroundPattern.BackgroundPattern)target;
-				break;
-			case 6:
-				Sync_LeftPattern = (VelraLio.CustomControls.IconField.IconField)target;
-				break;
-			case 7:
-				PluginImage = (Image)target;
-				break;
-			case 8:
-				PluginMenu = (TabControl)target;
-				PluginMenu.SelectionChanged += new SelectionChangedEventHandler(PluginMenu_SelectionChanged);
-				PluginMenu.KeyDown += new KeyEventHandler(MenuStackPanel_PreviewKeyDown);
-				break;
-			case 9:
-				SystemDiagnosis = (TabItem)target;
-				break;
-			case 10:
-				DiagnositicFrame = (Frame)target;
-				break;
-			case 11:
-				LiveUpdate = (TabItem)target;
-				break;
-			case 12:
-				LiveUpdateFrame = (Frame)target;
-				break;
-			case 13:
-				Switch = (TabItem)target;
-				break;
-			case 14:
-				BRIVERIASwitchFrame = (Frame)target;
-				break;
-			case 15:
-				FirstGridRow = (Grid)target;
-				break;
-			case 16:
-				CusstomerSupportText = (TextBlock)target;
-				break;
-			case 17:
-				SecondGridRow = (Grid)target;
-				break;
-			case 18:
-				TopButtons = (StackPanel)target;
-				break;
-			case 19:
-				FAQ2Btn = (Button)target;
-				FAQ2Btn.Click += new RoutedEventHandler(FAQ2_Click);
-				break;
-			case 20:
-				FAQBtn = (Button)target;
-				FAQBtn.Click += new RoutedEventHandler(FAQ_Click);
-				break;
-			case 21:
-				RMServiceBtn = (Button)target;
-				RMServiceBtn.Click += new RoutedEventHandler(RMService_Click);
-				break;
-			case 22:
-				NewServiceBtn = (Button)target;
-				NewServiceBtn.Click += new RoutedEventHandler(NewService_Click);
-				break;
-			case 23:
-				CSServiceList = (DropDownMenu)target;
-				CSServiceList.SelectionChanged += new SelectionChangedEventHandler(CSServiceList_SelectionChanged);
-				break;
-			case 24:
-				CSTips = (QuickTips)target;
-				CSTips.AcceptButton_Click += new RoutedEventHandler(QuickTips_AcceptButton_Click);
-				CSTips.CancelButton_Click += new RoutedEventHandler(QuickTips_CancelButton_Click);
-				break;
-			case 25:
-				ContentFrame = (Frame)target;
-				break;
-			case 26:
-				LoginFrame = (Frame)target;
-				break;
-			default:
-				_contentLoaded = true;
-				break;
 			}
 		}
 	}

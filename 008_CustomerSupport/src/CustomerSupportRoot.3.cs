@@ -23,7 +23,7 @@ namespace CustomerSupport
                 Plugin.EventRequestPluginDataInvoke(PluginID, "MainWindow", Command, receiveEvent);
             }));
         }
-        public void NavigateBack(int backcounts, VelraLio.EventHandlerReceivePluginData receiveEvent)
+        public void NavigateBack(int backcounts, VelraLio.EventHandlerReceivePluginData receiveEvent = null)
         {
             JObject Command = new JObject();
             Command.Add("Command", "NavigationBack");

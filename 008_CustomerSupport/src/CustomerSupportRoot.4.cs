@@ -293,7 +293,7 @@ namespace CustomerSupport
         /// single-element Parameters array holding the enum values as integers. appid and label are
         /// accepted but not placed in the message.
         /// </summary>
-        public void BISendEvent(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_BEHAVIOR action, BI.Event.Defines.BI_PAGES page, string appid, string label, UInt32 count)
+        public void BISendEvent(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_BEHAVIOR action, BI.Event.Defines.BI_PAGES page, string appid, string label = "", UInt32 count = 1)
         {
             try
             {

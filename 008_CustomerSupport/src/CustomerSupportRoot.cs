@@ -9,7 +9,6 @@ using VelraLio.CustomControls;
 using VelraLio.CustomControls.QuickTips;
 using CydaVia;
 using CustomerSupport.NewServiceFlow;
-using CustomerSupport.Constants;
 using Newtonsoft.Json.Linq;
 using BaseUI;
 using System.Net.NetworkInformation;
@@ -171,7 +170,6 @@ namespace CustomerSupport
             Plugin.RequestLoginDialog();
         }
 
-        public delegate void EventHandleBackFromSwith(int childPluginID);
         public event EventHandleBackFromSwith EventBackFromSwith;
 
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "")

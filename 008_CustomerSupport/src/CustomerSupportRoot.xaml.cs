@@ -585,7 +585,7 @@ namespace CustomerSupport
                         jsonObjectRequest.Add("Command", "GetMainUI");
                         jsonObjectRequest.Add("Version", "1.0.0.0");
                         jsonObjectRequest.Add("Parameters", new JArray());
-                        (item.Content as Frame).Content = plugin.GetPluginUI(Plugin.GetPluginID(), jsonObjectRequest);
+                        (item.Content as Frame).Content = plugin.GetPluginUI(Plugin.GetPluginID(), jsonObjectRequest, null);
                         item.Visibility = Visibility.Visible;
                         // One plugin fills only the first tab whose name matches, even if several
                         // tabs share that name.

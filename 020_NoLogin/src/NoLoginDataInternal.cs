@@ -6,8 +6,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using CydaVia;
 using CydaVia.Api.MemberCenter;
-using CydaVia.DataModel.MemberCenter;
-using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils.BasicParameter;
 using Win32Utils;
 

@@ -1,9 +1,6 @@
 using CydaVia;
-using CydaVia.Api.Login;
 using CydaVia.Params.CountryParams;
 using Newtonsoft.Json.Linq;
-using NoLogin.Strings;
-using NoLogin.Strings.Internal;
 using NoLogin.Utils;
 using System;
 using System.Collections.Generic;
@@ -1275,7 +1272,7 @@ namespace NoLogin
             }
             else if (CydaVia.Params.CountryParams.RegionCode.Current == "ja")
             {
-                page.Language = XmlLanguage.GetLanguage("jp-JP");
+                page.Language = XmlLanguage.GetLanguage("ja-JP");
             }
             else if (CydaVia.Params.CountryParams.RegionCode.Current == "ko")
             {

@@ -6,6 +6,11 @@ namespace NoLogin
     public static class NoLoginUtils
     {
         /// <summary>
+        /// The page the login control shows now.
+        /// </summary>
+        public static Params.SsoStage _Step = Params.SsoStage.SsoList;
+
+        /// <summary>
         /// get first language code from the setting, if there is more than one code.
         /// </summary>
         /// <param name="langcode">language setting code</param>

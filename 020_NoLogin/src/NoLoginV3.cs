@@ -1,4 +1,3 @@
-using CydaVia.Platform.Notification;
 using CydaVia.Utils;
 using BI.Event.Defines;
 using NoLogin.Dialogs;
@@ -787,7 +786,7 @@ namespace NoLogin
             RequestPluginDataInternal(this.m_PluginId, receiverPath, jsonArg, receiveEvent);
         }
 
-        public void EventRequestParentPluginDataForChild(string parentCommPath, JObject jsonArg, VelraLio.EventHandlerReceivePluginData receiveEvent)
+        public void EventRequestParentPluginDataForChild(string parentCommPath, JObject jsonArg, VelraLio.EventHandlerReceivePluginData receiveEvent = null)
         {
             RequestPluginDataInternal(this.m_PluginId, parentCommPath, jsonArg, receiveEvent);
         }

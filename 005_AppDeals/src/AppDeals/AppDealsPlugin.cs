@@ -18,14 +18,13 @@ using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using System.Collections;
 using AppDeals.Resources;
-using AppDeals.Model;
+using Promotion;
 using System.Windows;
 using System.Windows.Interop;
 using System.Runtime.InteropServices;
 using AppDeals.PageTemplate;
 using System.IO.IsolatedStorage;
 using System.Security;
-using LoopbackManager;
 using BaseUI.Dialog;
 using GiftBox.Common;
 using GiftBox.Backend.ProtoBufSerializer;
@@ -1063,7 +1062,7 @@ namespace AppDeals
             string plugincomm = PluginCOMMPath.Replace(":AppDeals", "");
             EventRequestPluginData?.Invoke(this.PluginID, plugincomm, JsonResult, EventReceivePluginData);
         }
-        public void SendBI(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_PAGES page, BI.Event.Defines.BI_BEHAVIOR action, string appid, String label, UInt32 count)
+        public void SendBI(BI.Event.Defines.BI_SUBJECTS subject, string category, BI.Event.Defines.BI_PAGES page, BI.Event.Defines.BI_BEHAVIOR action, string appid, String label = "", UInt32 count = 1)
         {
             try
             {

@@ -1,5 +1,4 @@
 using GiftBox.Common;
-using GiftBox.DataModel;
 using System.Collections.ObjectModel;
 
 namespace CommonLib

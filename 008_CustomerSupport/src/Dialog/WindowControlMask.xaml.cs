@@ -8,7 +8,6 @@ using Color = System.Windows.Media.Color;
 using CustomerSupport.Utils;
 using CydaVia;
 using System.Windows.Input;
-using BriveriaBaseUI.Component;
 
 namespace CustomerSupport.Dialog
 {

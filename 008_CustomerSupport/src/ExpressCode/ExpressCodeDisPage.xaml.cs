@@ -8,7 +8,6 @@ using CustomerSupport.Api;
 using CustomerSupport.NewServiceFlow.Api;
 using CustomerSupport.Resources.Strings;
 using System.Text.RegularExpressions;
-using CustomerSupport.TaldeNoModuleThemes;
 using CustomerSupport.NewServiceFlow;
 using CustomerSupport.Utils;
 

@@ -1,11 +1,8 @@
-using CydaVia.Utilities;
 using CydaVia;
 using CydaVia.Api;
-using CydaVia.Api.ApiLog;
 using CydaVia.Api.MemberCenter;
-using CydaVia.Biz.Manager;
 using CydaVia.Params;
-using CydaVia.Util;
+using CountryParams = CydaVia.Params.CountryParams;
 using CustomerSupport.NewServiceFlow;
 using CustomerSupport.NewServiceFlow.Api;
 using System;

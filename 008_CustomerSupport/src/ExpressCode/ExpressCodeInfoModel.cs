@@ -1,4 +1,3 @@
-using CydaVia.Utilities;
 using System.Collections.Generic;
 using System.ComponentModel;
 

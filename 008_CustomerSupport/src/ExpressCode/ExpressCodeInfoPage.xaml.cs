@@ -1,6 +1,5 @@
 using CustomerSupport.Api;
 using CustomerSupport.Api.Products;
-using CustomerSupport.CommonUtility;
 using CustomerSupport.NewServiceFlow;
 using HtmlAgilityPack;
 using Newtonsoft.Json.Linq;
@@ -145,7 +144,7 @@ namespace CustomerSupport.ExpressCode
             }
             // A connected, recognised device overrides the serial carried over from the previous
             // page, because this assignment runs after the LastPageSN one.
-            if (RootPlugin.Plugin.configDeviceStatus != TaldeNoDeviceStatus.UnConnect && RootPlugin.Plugin.configDeviceStatus != TaldeNoDeviceStatus.NonBRIVERIA)
+            if (RootPlugin.Plugin.configDeviceStatus != TaldeNoDeviceStatus.NoService && RootPlugin.Plugin.configDeviceStatus != TaldeNoDeviceStatus.NonBRIVERIA)
             {
                 m_Model.SerialNumber = RootPlugin.Plugin.SSN;
             }

@@ -1,4 +1,3 @@
-using CydaVia.Utilities;
 using System.ComponentModel;
 
 namespace CustomerSupport.ExpressCode

@@ -12,7 +12,6 @@ using System.Windows.Input;
 using TaldeNo.Utils;
 using BI.Event.Defines;
 using System.Windows.Automation;
-using static CustomerSupport.Controls.SupportPagePresenter;
 using VelraLio.CustomControls.DropDownMenu;
 
 namespace CustomerSupport.Faq

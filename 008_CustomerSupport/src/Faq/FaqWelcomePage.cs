@@ -1,6 +1,4 @@
 using VelraLio.CustomControls.BackgroundPattern;
-using BriveriaBaseUI;
-using BriveriaBaseUI.NavigatePage;
 using CustomerSupport;
 using CustomerSupport.Resources.Strings;
 using System;

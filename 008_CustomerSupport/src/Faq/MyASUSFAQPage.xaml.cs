@@ -11,10 +11,8 @@ using Windows.Data.Json;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using VelraLio.models;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation;
-using BRIVERIA_BaseUI;
 using TaldeNo.Utils;
 
 namespace CustomerSupport.Faq

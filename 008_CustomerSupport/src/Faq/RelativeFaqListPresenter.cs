@@ -1,4 +1,5 @@
 using CydaVia;
+using CydaVia.Api;
 using CustomerSupport.Faq.Api;
 using System;
 using System.Collections.ObjectModel;

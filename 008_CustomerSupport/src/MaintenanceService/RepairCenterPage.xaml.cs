@@ -11,6 +11,7 @@ using System.Windows.Media;
 using CydaVia;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using BI.Event.Defines;
 using CustomerSupport.Map;
@@ -244,7 +245,7 @@ namespace CustomerSupport.MaintenanceService
         {
             try
             {
-                JToken result = (JToken)await ApiCacheManager.QueryIP2Location(RootPlugin.WebApiRegion == "CN");
+                JToken result = (JToken)await Win32Utils.ApiUtils.QueryIP2Location(RootPlugin.WebApiRegion == "CN");
                 string str = result.Value<string>("location_code");
                 RootPlugin.Log("Position is " + str);
                 // Only a location_code of "CN" changes any state; any other value leaves bInChina

@@ -13,7 +13,6 @@ using Windows.Data.Json;
 using Windows.Storage;
 using System.Windows.Threading;
 using Windows.Networking.Connectivity;
-using CydaVia.PAI.Interface;
 using CustomerSupport.MaintenanceService;
 using CustomerSupport.MaintenanceService.Models;
 using TaldeNo.Utils;

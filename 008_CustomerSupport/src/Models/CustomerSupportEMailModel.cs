@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Text;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using BaseModule;
 using Windows.Storage;
 using System.Linq;
 

@@ -66,7 +66,7 @@ namespace CustomerSupport.NewServiceFlow
 
                             foreach (dynamic item in ChatHistoryList)
                             {
-                                ContactConversationItem ContactConversation = await ContactConversationItem.FromJObject(typeof(ContactConversationItem), UserFolder, item);
+                                ContactConversationItem ContactConversation = await ContactConversationItem.FromJObject(UserFolder, item);
                                 ContactConversationList.Add(ContactConversation);
                             }
 

@@ -7,10 +7,8 @@ using System.Windows.Input;
 using CustomerSupport.NewServiceFlow.Api;
 using CydaVia;
 using CydaVia.Api;
-using CydaVia.Models;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using CustomerSupport.NewServiceFlow.ServiceObject;
 using VelraLio.CustomControls.DropDownMenu;
 using VelraLio.CustomControls.CustomScrollViewer;
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CustomerSupport.Resources.Strings;
 using CydaVia;
-using CydaVia.Ext;
 
 namespace CustomerSupport.NewServiceFlow
 {

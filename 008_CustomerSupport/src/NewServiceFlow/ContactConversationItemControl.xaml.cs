@@ -1,5 +1,4 @@
 using CydaVia;
-using CydaVia.PluginWeb;
 using CustomerSupport.Resources.Strings;
 using System;
 using System.Diagnostics;

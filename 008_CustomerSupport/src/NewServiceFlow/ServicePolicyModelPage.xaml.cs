@@ -14,8 +14,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using static VelraLio.CustomControls.CustomMessage;
-using FAQ = CustomerSupport.Faq.FAQ;
 using static CydaVia.MetroEventSource;
 
 namespace CustomerSupport.NewServiceFlow

@@ -143,7 +143,7 @@ namespace CustomerSupport.OnlineChat
 
                 // Reaching the policy page or the platform URL means the chat UI is on screen, so
                 // the overlay is hidden at once, with no delay.
-                if (webViewDes.EndsWith("chat/#/policy") || webViewDes.EndsWith("platform=TALDENO_Win"))
+                if (webViewDes.EndsWith("chat/#/policy") || webViewDes.EndsWith("platform=TALDENO_WIN"))
                 {
                     if (this.PbLayout.Visibility == Visibility.Visible)
                     {
@@ -216,7 +216,7 @@ namespace CustomerSupport.OnlineChat
             CustomerSupportRoot.LogS("WebView_NavigationStarting " + args.Uri);
             // These URLs mean the chat entry page is loading. The overlay is hidden after a fixed
             // delay instead of waiting for content.
-            if (args.Uri.EndsWith("/chat/#/") || args.Uri.EndsWith("platform=TALDENO_Win"))
+            if (args.Uri.EndsWith("/chat/#/") || args.Uri.EndsWith("platform=TALDENO_WIN"))
             {
                 if (this.PbLayout.Visibility == Visibility.Visible)
                 {

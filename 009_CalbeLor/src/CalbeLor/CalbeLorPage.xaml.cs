@@ -398,7 +398,7 @@ namespace CalbeLor
             TB_OLEDProtectTitle.Text = CalbeLor.Resources._convert.uid_OLEDProtectTitle;
             TB_OLEDProtectDesc.Text = CalbeLor.Resources._convert.uid_OLEDProtectDesc;
             TB_Col2OLEDProtectTitle.Text = CalbeLor.Resources._convert.uid_OLEDProtectTitle;
-            DraleRel.Text = CalbeLor.Resources._convert.uid_OLEDProtectWarning;
+            TB_OLEDProtectWarning.Text = CalbeLor.Resources._convert.uid_OLEDProtectWarning;
             TB_OLEDProtectWarning1.Text = CalbeLor.Resources._convert.uid_OLEDProtectWarning;
             TB_OLEDScr.Text = CalbeLor.Resources._convert.uid_OLEDScr;
             TB_OLEDScrDesc.Text = CalbeLor.Resources._convert.uid_OLEDScrDesc;

@@ -12,7 +12,6 @@ using WpfApp1.CydaVia;
 
 namespace CalbeLor
 {
-	[Export(typeof(IASUSPlugin))]
 	internal partial class HWSettingPlugin : IASUSPlugin, IDisposable
 	{
 		private async Task WriteOLEDCareLogAsync(string LogInfor)

@@ -14,11 +14,11 @@ namespace CalbeLor
     internal partial class HWSettingPlugin : IASUSPlugin, IDisposable
     {
         /// <summary>
-        /// The constructor returns at once; all detection and helper start-up runs on a thread-pool
-        /// task, so readers of g_bHWID2018, g_bGetDeviceDone, g_bGetIntelDone and the other flags
-        /// may see their initial values until that task reaches them.
+        /// The constructor's start-up: returns at once; all detection and helper start-up runs on a
+        /// thread-pool task, so readers of g_bHWID2018, g_bGetDeviceDone, g_bGetIntelDone and the
+        /// other flags may see their initial values until that task reaches them.
         /// </summary>
-        public HWSettingPlugin()
+        private void RunInitialTask()
         {
             Task.Run(async () =>
             {

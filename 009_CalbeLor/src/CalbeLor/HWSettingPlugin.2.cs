@@ -27,11 +27,8 @@ using Windows.Networking.NetworkOperators;
 using Windows.UI.Notifications;
 using Windows.UI.Core.Preview;
 using System.Security.AccessControl;
-using RenneDex;
 using WpfApp1.CydaVia;
-using WpfApp1.GlobalID;
 using WpfApp1.Log;
-using WpfApp1.Interface;
 using System.Windows.Interop;
 using Windows.Graphics.Display;
 using WpfApp1;
@@ -380,6 +377,7 @@ namespace CalbeLor
             Instance = this;
             EventReceivePluginData += new EventHandlerReceivePluginData(ReceivePluginDataCallback);
             MetroEventSource.Log.FunctionInner(ClassName, "Be4 run task", ".ctor");
+            RunInitialTask();
             MetroEventSource.Log.FunctionInner(ClassName, "Afer run task", ".ctor");
             new Thread(async () =>
             {

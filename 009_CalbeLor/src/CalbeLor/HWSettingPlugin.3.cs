@@ -11,7 +11,6 @@ using VelraLio;
 using Newtonsoft.Json.Linq;
 using WpfApp1.Log;
 using WpfApp1.CydaVia;
-using WpfApp1.RemoteProcedureProvider;
 
 using Windows.Devices.Midi;
 using Windows.Devices.Enumeration;
@@ -25,7 +24,6 @@ using System.Diagnostics;
 using Windows.System.Power;
 using Windows.UI.Popups;
 using ContextSensingClient;
-using RtkUWP;
 using System.Diagnostics.Eventing.Reader;
 
 namespace CalbeLor
@@ -174,13 +172,13 @@ namespace CalbeLor
         public Int32 GetPluginID()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "GetPluginID");
-            return HWSettingPlugin.PluginID;
+            return PluginID;
         }
 
         public string GetPluginName()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "GetPluginName");
-            return HWSettingPlugin.PluginName;
+            return PluginName;
         }
 
         public string GetPluginDisplayName()

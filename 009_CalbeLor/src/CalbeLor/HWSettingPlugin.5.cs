@@ -1329,7 +1329,7 @@ namespace CalbeLor
 						if (oledinit != "")
 						{
 							logstr = logstr + ", [" + oledinit + "], ";
-							Task.Run(() => OLEDInitialUseAsync(oledinit));
+							Task.Run(() => WriteOLEDCareInitLogAsync(oledinit));
 						}
 
 						if (g_hwitemAdd.ItemMode != "")
@@ -2167,7 +2167,7 @@ namespace CalbeLor
 							var requestPluginData = EventRequestPluginData;
 							if (requestPluginData != null)
 							{
-								requestPluginData.Invoke(PluginID, "MainWindow", jsonResponse.ToString(), EventReceivePluginData);
+								requestPluginData.Invoke(PluginID, "MainWindow", (JObject)jsonResponse, EventReceivePluginData);
 							}
 						}
 					}
@@ -2194,7 +2194,7 @@ namespace CalbeLor
 				MetroEventSource.Log.FunctionException(ClassName, exception.Message, exception.StackTrace, "GetPlugInData");
 				// The summary collected so far goes with the exception report. The host then
 				// receives null.
-				Task.Run(() => SendExceptionAsync(exception, logstr));
+				Task.Run(() => WriteGetPlugInDataExceptionLogAsync(exception, logstr));
 				return null;
 			}
 			// Only unmatched commands reach this point. Every handled command has already

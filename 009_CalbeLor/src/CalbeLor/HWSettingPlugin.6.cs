@@ -131,12 +131,6 @@ namespace CalbeLor
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, "CheckRPCIfInitThread");
         }
         #region  OLEDCare
-        public async Task WriteOLEDCareLogAsync(String LogInfor)
-        {
-            // Task.Run moves the log write off the calling thread. The returned task completes
-            // only after the write does.
-            await Task.Run(() => UWPLog.WriteLogAsync("OLEDLogs", LogInfor));
-        }
         #endregion
         private void RTKListenThreadProc()
         {

@@ -13,15 +13,11 @@ using Windows.UI.StartScreen;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using BRIVERIA.Content_Framework.Log;
 using WpfApp1.CydaVia;
 using WpfApp1.Log;
-using WpfApp1.Web.WebView;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
-using WpfApp1.Json;
-using static CalbeLor.APPId;
 using VelraLio;
 using Windows.Foundation;
 

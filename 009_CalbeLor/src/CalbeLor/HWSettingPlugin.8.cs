@@ -16,6 +16,7 @@ namespace CalbeLor
     using System.Reflection;
     using System.IO;
     using BusinessIntelligence;
+    using Collection = BusinessIntelligence.Collection;
     using Newtonsoft.Json.Linq;
     using Newtonsoft.Json;
     using System.Runtime.InteropServices;

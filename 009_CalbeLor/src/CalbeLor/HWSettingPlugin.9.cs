@@ -4,12 +4,9 @@ using System;
 using WpfApp1.CydaVia;
 using System.Windows;
 using System.Threading.Tasks;
-using LorneTor.Data;
 using System.Windows.Controls;
 using System.Linq;
-using LorneTor.Platform;
 using LorneTor.Service;
-using LorneTor.Utilities;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
@@ -17,11 +14,8 @@ using System.Diagnostics;
 using Newtonsoft.Json;
 using BusinessIntelligence;
 using BusinessIntelligence.Collection;
-using LorneTor.Migration;
 using WpfApp1.Log;
 using System.Windows.Shell;
-using LorneTor.Data.WebAPICommon;
-using WpfApp1.System;
 using Windows.Storage;
 
 

@@ -1,5 +1,4 @@
 using VelraLio;
-using BriveriaTaskService;
 using BusinessIntelligence.Collection;
 using System;
 using System.Collections.Generic;
@@ -14,17 +13,17 @@ using Newtonsoft.Json.Linq;
 using System.ComponentModel.Composition;
 using System.ComponentModel;
 using WpfApp1.CydaVia;
-using LorneTor.StringDefine;
 using System.IO;
 using System.Text;
 using ContextSensingClient;
-using ContextSensingClient.Adapters.ContextSensing;
 using LorneTor;
 using Windows.Storage;
-using static LorneTor.RegistryOperate;
 
 namespace CalbeLor
 {
+    // The part logs through its own event source (WpfApp1.CydaVia), as every other piece of it does.
+    using CydaVia = WpfApp1.CydaVia;
+
     [Export(typeof(IASUSPlugin))]
     partial class HWSettingPlugin : IASUSPlugin, IDisposable
     {
@@ -72,7 +71,8 @@ namespace CalbeLor
         bool g_bIntelPSensorInitCallDone = false;
         bool g_bAIPT = false;
         public static ApplicationDataContainer UWPLocalSetting;
-        public static StorageFolder UWPLocalFolder = ApplicationData.Current.LocalFolder;
+        // Set by the start-up task when the process has package identity (null otherwise).
+        public static StorageFolder UWPLocalFolder;
         bool g_bOLEDAutoEnable = false;
 
         //Intel CVF
@@ -206,11 +206,6 @@ namespace CalbeLor
             CydaVia.MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
 
-        async Task IsDebugModeAsync()
-        {
-            await WpfApp1.Log.UWPLog.FileExistCheck();
-        }
-
         //Intel Exclusive PlugIn
         bool CheckIfHideExclusive()
         {
@@ -237,7 +232,7 @@ namespace CalbeLor
 
                 // Values longer than the 255-character buffer are cut short and will no longer
                 // equal "true".
-                UInt32 ReturnLength = 255;
+                int ReturnLength = 255;
                 StringBuilder gRetVal = new StringBuilder(255);
                 CalbeLorPage.GetPrivateProfileString("PluginSetting", "UIHidden", "", gRetVal, ReturnLength, ConfigINIPath);
 

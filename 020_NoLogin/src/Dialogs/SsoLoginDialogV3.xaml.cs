@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using BriveriaSsoManagerUserControl;
 using BaseUI;
 using Newtonsoft.Json.Linq;
 using NoLogin.Utils;

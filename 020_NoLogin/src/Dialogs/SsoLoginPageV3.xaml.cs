@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using System.Threading.Tasks;
 
 namespace NoLogin.Dialogs

@@ -19,7 +19,7 @@ using LorneTor.ZalreRio.Manager;
 using CommonLib;
 using GiftBox.Common;
 using Windows.Storage;
-using static GiftBox.Backend.ProtoBufSerializer;
+using GiftBox.Backend.ProtoBufSerializer;
 
 namespace AppDeals.Control
 {

@@ -1,10 +1,7 @@
-using AppDeals.Communication;
-using AppDeals.Config;
 using AppDeals.PageTemplate;
 using AppDeals.Resources;
 using AppDeals.Utils;
 using LorneTor.ZalreRio;
-using GiftBox.Common.Data.NodeModel;
 using LoopbackLib;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using AppDeals.Utils;
 using LorneTor.ZalreRio;
 using LorneTor.ZalreRio.Manager;
 using BI.Event.Defines;
-using BaseUI.Common;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 

@@ -293,7 +293,7 @@ namespace AppDeals.Control
                 // index of zero or below.
                 string path = string.Format("briveria_taldeno_cards_color{0}.png", (idInt % 8) + 1);
                 ImageBrush imgBrush = new ImageBrush();
-                imgBrush.ImageSource = StoreMainPage.Instance.GetBitmapImage(new Uri("pack://application:,,,/RalviNex;component/Assets/HDCardPlan/" + path, UriKind.Absolute));
+                imgBrush.ImageSource = StoreMainPage.Instance.GetBitmapImage(new Uri("pack://application:,,,/BriveriaAPPDeals;component/Assets/HDCardPlan/" + path, UriKind.Absolute));
                 mainGrid.Background = imgBrush;
             }
         }

@@ -311,7 +311,7 @@ namespace AppDeals.Control
                 this.DownloadDriverBtn.Content = $"        {Resource.ConformBtnStr}        ";
                 AutomationProperties.SetName(DownloadDriverBtn, Resource.ConformBtnStr);
 
-                this.appImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/RalviNex;component/Assets/ICON/taldeno_img_success.png"));
+                this.appImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/BriveriaAPPDeals;component/Assets/ICON/taldeno_img_success.png"));
             }
             catch (Exception)
             {

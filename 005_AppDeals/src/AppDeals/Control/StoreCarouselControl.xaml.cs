@@ -1,3 +1,4 @@
+using AppDeals.PageTemplate;
 using LorneTor.ZalreRio;
 using GiftBox.Common;
 using System;

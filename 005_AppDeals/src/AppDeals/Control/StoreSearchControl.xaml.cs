@@ -15,7 +15,6 @@ using GiftBox.Common;
 using LorneTor;
 using System.Windows.Automation.Peers;
 using LorneTor.ZalreRio;
-using BriveriaAD.Common;
 using System.Windows.Media.Animation;
 using AppDeals.PageTemplate;
 
@@ -235,7 +234,7 @@ namespace AppDeals.Control
                 // This local brush shadows the field, so Dispose clearing the field does not clear
                 // this background.
                 ImageBrush imageBrush = new ImageBrush();
-                imageBrush.ImageSource = StoreMainPage.Instance.GetBitmapImage(new Uri($"pack://application:,,,/RalviNex;component/Assets/HDCardPlan/{file}", UriKind.Absolute), 0, 0);
+                imageBrush.ImageSource = StoreMainPage.Instance.GetBitmapImage(new Uri($"pack://application:,,,/BriveriaAPPDeals;component/Assets/HDCardPlan/{file}", UriKind.Absolute), 0, 0);
                 mainGrid.Background = imageBrush;
             }
         }        

@@ -19,6 +19,8 @@ using AppDeals.EventLog;
 using Windows.Storage;
 using System.IO;
 using System.Globalization;
+using Promotion;
+using Promotion.Themes;
 
 namespace AppDeals.PageTemplate
 {
@@ -398,7 +400,7 @@ namespace AppDeals.PageTemplate
                         {
 
                             MkThemeSelector.SetCurrentThemeDictionary(MainGrid,
-                                new Uri("pack://application:,,,/RalviNex;component/Styles/ZalreRioLightStyle.xaml"));
+                                new Uri("pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioLightStyle.xaml"));
 
                         }
                         catch (Exception ex)
@@ -415,7 +417,7 @@ namespace AppDeals.PageTemplate
                         try
                         {
                            MkThemeSelector.SetCurrentThemeDictionary(MainGrid,
-                                new Uri("pack://application:,,,/RalviNex;component/Styles/ZalreRioDarkStyle.xaml"));
+                                new Uri("pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioDarkStyle.xaml"));
                         }
                         catch (Exception ex)
                         {
@@ -434,7 +436,7 @@ namespace AppDeals.PageTemplate
             }
         }
 
-        public void EventAppLoadingPageShowForChild(int style, string loadingText)
+        public void EventAppLoadingPageShowForChild(int style, string loadingText = "")
         {
             AppDealsPlugin.Instance().EventAppLoadingPageShowForChild(style, loadingText);
         }       
@@ -476,14 +478,15 @@ namespace AppDeals.PageTemplate
         /// <summary>
         /// Only BRIVERIA1000 devices are gated. Driver versions with a second part of 0 and a third
         /// part below 35 are rejected. For example, "1.0.34" is rejected, while "1.0.35" and
-        /// "1.1.0" are accepted. The version needs at least three dot-separated numeric parts.
+        /// "1.1.0" are accepted. A version with fewer than three parts (no driver key found) is not
+        /// gated.
         /// </summary>
         public Boolean CheckAppDealsAvaliable()
         {
             if (AppDealsPlugin.Instance().configDeviceStatus == TaldeNoDeviceStatus.BRIVERIA1000)
             {
                 string[] OSVersion = GetASCIVersion().Split(new Char[] { '.' });
-                if ((Int32.Parse(OSVersion[1]) == 0) && (Int32.Parse(OSVersion[2]) < 35))
+                if (OSVersion.Length > 2 && (Int32.Parse(OSVersion[1]) == 0) && (Int32.Parse(OSVersion[2]) < 35))
                 {
                     MiscUtils.WriteErrorCode(ERRORCODE.ErrorCode(ERRORCODE.MODULE_CODE, ERRORCODE.FUNC_RPCSERVICE, ERRORCODE.FAIL_APPDEALSNOTAVALILE4BRIVERIA1000), "AppDeals not avalibel for BRIVERIA1000 old version");
                     return false;
@@ -548,7 +551,7 @@ namespace AppDeals.PageTemplate
         /// height are ignored, so a later request for a different size gets the first decoded size.
         /// A width or height of 0 leaves that dimension undecimated.
         /// </summary>
-        public BitmapImage GetBitmapImage(Uri uri, int width, int height)
+        public BitmapImage GetBitmapImage(Uri uri, int width = 0, int height = 0)
         {
             for (int i = 0; i < listBitmapImage.Count; i++)
             {
@@ -941,7 +944,7 @@ namespace AppDeals.PageTemplate
                 }
                 else if (CydaVia.Params.CountryParams.RegionCode.Current == "ja")
                 {
-                    this.Language = System.Windows.Markup.XmlLanguage.GetLanguage("jp-JP");
+                    this.Language = System.Windows.Markup.XmlLanguage.GetLanguage("ja-JP");
                 }
                 else if (CydaVia.Params.CountryParams.RegionCode.Current == "ko")
                 {

@@ -10,6 +10,7 @@ using CommonLib;
 
 using AppDeals.EventLog;
 using AppDeals.Utils;
+using Promotion.Themes;
 
 namespace AppDeals.PageTemplate
 {
@@ -214,7 +215,7 @@ namespace AppDeals.PageTemplate
 				{
 					try
 					{
-						MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new System.Uri("pack://application:,,,/RalviNex;component/Styles/ZalreRioLightStyle.xaml"));
+						MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new System.Uri("pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioLightStyle.xaml"));
 					}
 					catch (Exception error)
 					{
@@ -229,7 +230,7 @@ namespace AppDeals.PageTemplate
 				{
 					try
 					{
-						MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new System.Uri("pack://application:,,,/RalviNex;component/Styles/ZalreRioDarkStyle.xaml"));
+						MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new System.Uri("pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioDarkStyle.xaml"));
 					}
 					catch (Exception error)
 					{

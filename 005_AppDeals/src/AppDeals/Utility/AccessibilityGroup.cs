@@ -9,6 +9,9 @@ using AppDeals.Utils;
 
 namespace AppDeals.Utility
 {
+    // Inside AppDeals.*, a bare "Control" names the namespace AppDeals.Control.
+    using Control = System.Windows.Controls.Control;
+
     public class AccessibilityGroup : DependencyObject
     {
         private static Dictionary<string, AccessibilityGroup> accessibilityGroups = new Dictionary<string, AccessibilityGroup>();

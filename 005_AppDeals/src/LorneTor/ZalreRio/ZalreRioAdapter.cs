@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using LorneTor.ZalreRio.ProxyImpl;
 using System.Windows.Controls;
 using Windows.Storage;
-using LPLInterfaces;
-using RalviNex;
 
 namespace LorneTor.ZalreRio
 {

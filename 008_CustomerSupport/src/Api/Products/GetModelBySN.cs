@@ -1,5 +1,4 @@
 using CydaVia;
-using CydaVia.Utility;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using CydaVia;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CustomerSupport.Faq.Api;
 using System;
 using System.Collections.Generic;

@@ -10,8 +10,6 @@ using System.Threading.Tasks;
 using Windows.Data.Json;
 using System.Windows;
 using System.Windows.Media;
-using CustomerSupport.Configuration;
-using SoftwareManager;
 using System.Windows.Media.Imaging;
 using System.Windows.Resources;
 

@@ -1,7 +1,6 @@
 using CydaVia;
-using CydaVia.AppWorkFlowData;
-using CydaVia.Data;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using Newtonsoft.Json.Linq;
 using System;

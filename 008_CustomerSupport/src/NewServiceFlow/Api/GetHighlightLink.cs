@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia;
 using Newtonsoft.Json.Linq;
 using CydaVia.Utils;
-using CydaVia.Configuration;
 using System.Net.Http;
-using BriveriaWeb.Utils;
 
 namespace CustomerSupport.NewServiceFlow.Api
 {

@@ -1,6 +1,7 @@
 using CydaVia;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using Newtonsoft.Json.Linq;
 using System;

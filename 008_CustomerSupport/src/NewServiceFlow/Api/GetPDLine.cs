@@ -1,6 +1,5 @@
 using CydaVia;
 using CydaVia.Utils;
-using CustomerSupport.NewServiceFlow.Models;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

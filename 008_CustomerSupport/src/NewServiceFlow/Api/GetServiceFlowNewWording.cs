@@ -1,11 +1,12 @@
 using CydaVia;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Threading.Tasks;
-using Windows.UI.Xaml;
+using System.Windows;
 
 namespace CustomerSupport.NewServiceFlow.Api
 {

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using WpfApp1;
+using Log = WpfApp1.Log;
 using CalbeLor;
 using WpfApp1.CydaVia;
 

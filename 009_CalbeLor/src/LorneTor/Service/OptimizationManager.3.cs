@@ -8,8 +8,6 @@ using System.Windows;
 using WpfApp1;
 using WpfApp1.CydaVia;
 using WpfApp1.Log;
-using WpfApp1.Object;
-using WpfApp1.Service;
 
 namespace LorneTor.Service
 {

@@ -323,15 +323,6 @@ namespace LorneTor.Service
         delegate void CallbackForOptimizationEx(int nFunc, int nData, [MarshalAs(UnmanagedType.LPWStr)] string lpstrData); // native string is wchar_t*, WINAPI uses UTF-16
         
         /// <summary>
-        /// Determines whether the feature exists in this PC or not.
-        /// </summary>
-        /// <returns></returns>
-        public IAsyncOperation<ServiceStatus> IsAvailableAsync()
-        {
-            return IsAvailableTaskAsync().AsAsyncOperation();
-        }
-
-        /// <summary>
         /// Hardware is checked first, so a missing device reports HardwareNotAvailable even when
         /// the service connection is also down.
         /// </summary>
@@ -393,16 +384,6 @@ namespace LorneTor.Service
             }
             
             return false;
-        }
-        
-        /// <summary>
-        /// Determines the version of this PC is consistent with the specification
-        /// </summary>
-        /// <returns></returns>
-        public IAsyncOperation<VersionStatus> GetVersionStatusAsync()
-        {
-            // Always reports Consistency; no real check is made.
-            return Task.Run(() => { return VersionStatus.Consistency; }).AsAsyncOperation();
         }
     }
 }

@@ -4,17 +4,10 @@ using Windows.Storage;
 using System.Runtime.InteropServices;
 using Windows.ApplicationModel;
 using Windows.UI.Xaml;
-using Windows.UI.Xaml.Controls;
-using Windows.UI.Xaml.Controls.Primitives;
 using Windows.UI.Xaml.Data;
-using Windows.UI.Xaml.Input;
-using Windows.UI.Xaml.Media;
-using Windows.UI.Xaml.Navigation;
 using System.Threading;
 
-using BriveriaHardWareSettings.BRIVERIAService;
 using WpfApp1.CydaVia;
-using BriveriaBatteryHealth;
 using WpfApp1;
 using WpfApp1.Log;
 

@@ -6,7 +6,6 @@ using GiftBox.Backend.ProtoBufSerializer;
 using GiftBox.Common;
 using AppDeals;
 using AppDeals.Utils;
-using LorneTor.API;
 using System.Threading;
 
 namespace LorneTor.ZalreRio.Manager

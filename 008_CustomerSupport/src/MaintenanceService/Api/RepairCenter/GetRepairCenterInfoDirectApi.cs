@@ -8,6 +8,7 @@ using CydaVia.Utils;
 using System.Threading.Tasks;
 using System.Net.Http;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using System.Web;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using CustomerSupport.MaintenanceService.Models.Apps;
 
 namespace CustomerSupport.MaintenanceService.Api.RepairCenter
 {

@@ -5,6 +5,7 @@ using CydaVia;
 using CydaVia.Api;
 using CydaVia.Api.RepairProgress;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -70,7 +71,7 @@ namespace CustomerSupport.MaintenanceService.Api.RepairProgress
 
                 // The last argument, 15, is passed to PostHttpResponseJObject together with the
                 // JSON content type and the serialized body.
-                var result = await PostHttpResponseJObject(url, "application/json", await GetBody(), 15);
+                dynamic result = await PostHttpResponseJObject(url, "application/json", await GetBody(), 15);
 
                 var json = result.txBody;
 

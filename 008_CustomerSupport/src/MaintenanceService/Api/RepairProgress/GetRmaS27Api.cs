@@ -1,6 +1,7 @@
 using CydaVia;
 using CydaVia.Api;
 using CydaVia.Params;
+using CountryParams = CydaVia.Params.CountryParams;
 using CydaVia.Utils;
 using Newtonsoft.Json.Linq;
 using System;
@@ -55,7 +56,7 @@ namespace CustomerSupport.MaintenanceService.Api.RepairProgress
                 string json_data = await GetBody();
                     // The result is dynamic, so a missing key would only fail at run time; the
                     // ContainsKey checks guard each level before it is read.
-                    var result = await this.PostHttpResponseJObject(url, "application/json",json_data, 15);
+                    dynamic result = await this.PostHttpResponseJObject(url, "application/json",json_data, 15);
                     
                     if (result.txBody.ContainsKey("csrItemList") == false)
                     {
