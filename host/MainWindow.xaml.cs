@@ -24,6 +24,7 @@ namespace PluginHost
         {
             ("WelmeTro", "MainWindow"), ("DallaBex", "MainWindow"), ("BriveriaDisplay", "MainWindow"),
             ("RalraLor", "MainWindow:Home"), ("BriveriaLiveUpdate", "MainWindow"),
+            ("CalbeLor", "MainWindow"),
         };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();

@@ -1,0 +1,787 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using Windows.Data.Xml.Dom;
+using Windows.UI.Notifications;
+using BusinessIntelligence.Collection;
+using CalbeLor.Common;
+using LorneTor.Service;
+using WpfApp1.CydaVia;
+
+namespace CalbeLor
+{
+    /// <summary>
+    /// The page's start-up and the members the plugin and the service callbacks use: the shared
+    /// instance, the copies of the plugin's flags, the section refresh by function name, the INI
+    /// helpers, language, theme and region.
+    /// </summary>
+    public partial class CalbeLorPage : UserControl
+    {
+        /// <summary>
+        /// The one page the plugin shows (created by HWSettingPlugin.GetPluginUI).
+        /// </summary>
+        public static CalbeLorPage Instance { get; set; }
+
+        /// <summary>
+        /// A setting was changed on the page; the close BI event tells so.
+        /// </summary>
+        public static bool g_bUpdateSettings = false;
+        public static bool g_bHamburgerClick = false;
+        public static string g_strWebApiRegion = HWSettingPlugin.g_strWebApiRegion;
+        public static string g_langCode = HWSettingPlugin.g_langCode;
+
+        /// <summary>
+        /// True while the page applies values itself, so its handlers do not write them back.
+        /// </summary>
+        public bool bLoading = true;
+
+        /// <summary>
+        /// Section to scroll to (a home-card / URI key such as "Fan", or a lower-case path key).
+        /// </summary>
+        public string g_strHomeHWAdjustPressed = "";
+
+        public bool g_bRunRTKProgram = false;
+        private bool g_bHWID2018 = false;
+
+        // Audio endpoints of the IGO (noise canceling) and RTK (clear voice) settings, with the
+        // mode the service last reported for each; the service callbacks update the modes.
+        public List<string> g_strIGOMICUUIDList = new List<string>();
+        public List<int> g_nIGOMICModeList = new List<int>();
+        public List<string> g_strIGOSPKUUIDList = new List<string>();
+        public List<int> g_nIGOSPKModeList = new List<int>();
+        public string g_strIGORPCUUID = "";
+        public List<string> g_strRTKMICUUIDList = new List<string>();
+        public List<int> g_nRTKMICModeList = new List<int>();
+        public List<string> g_strRTKSPKUUIDList = new List<string>();
+        public List<int> g_nRTKSPKModeList = new List<int>();
+        public string g_strRTKRPCUUID = "";
+
+        // Localized texts used outside loadMultiLanguage (toggle captions, toasts).
+        private string strToggleOn = "";
+        private string strToggleOff = "";
+        private string strToastSetTo = "";
+        private string strBATBL = "";
+        private string PluginTitle = "";
+
+        // Resource keys of the warnings last shown (empty: none), re-read on a language change.
+        private string g_bLastFanWarning = "";
+        private string g_bLastFanTurboWarning = "";
+        private string g_bLastFanTurbo = "";
+        private string g_bLastSplendidWarning = "";
+
+        // Colour-space value of each entry of CB_SplendidColorSpace.
+        private readonly List<int> g_nSplendidColorSpaceList = new List<int>();
+
+        public CalbeLorPage()
+        {
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, ".ctor");
+            InitializeComponent();
+            UpdateGlobalVariables(0);
+
+            // The exclusive child plugin's page goes in its own tab.
+            if (g_bExclusiveSupport && HWSettingPlugin.ExclusivePluginUI != null)
+            {
+                TabExclusive.Content = HWSettingPlugin.ExclusivePluginUI;
+                TabContrl_One.Visibility = Visibility.Collapsed;
+                TabContrl_Two.SelectionChanged += (s, e) =>
+                {
+                    if (e.OriginalSource == TabContrl_Two)
+                    {
+                        g_bExTabSelected = TabContrl_Two.SelectedItem == TabExclusive;
+                        HWAdjust_MainGD.Visibility = g_bExTabSelected ? Visibility.Collapsed : Visibility.Visible;
+                    }
+                };
+            }
+            else
+            {
+                TabContrl_Two.Visibility = Visibility.Collapsed;
+            }
+
+            Loaded += CalbeLorPage_Loaded;
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, ".ctor");
+        }
+
+        private void CalbeLorPage_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (bPageLoaded)
+            {
+                return;
+            }
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "CalbeLorPage_Loaded");
+            bUILoaded = true;
+            loadMultiLanguage();
+            UpdateRegionString();
+            // Sections start hidden; each shows once its function is found.
+            foreach (string funcName in g_bHWID2018 ? AllFunctions : V1Functions)
+            {
+                UpdateFuncStatus(funcName);
+            }
+            HwServicePromptArea.Visibility = IsRpcConnectedAsync().Result ? Visibility.Collapsed : Visibility.Visible;
+            g_nOLEDDimSendBI = OLEDDimLevel();
+            bLoading = false;
+            bPageLoaded = true;
+            UpdateScrollViewerPosition();
+            MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, "CalbeLorPage_Loaded");
+        }
+
+        private static readonly string[] AllFunctions =
+        {
+            "Battery", "Fan", "DTFan", "MuxSwitch", "Hibernate", "RTKMIC", "RTKSPK", "IGOMIC", "IGOSPK",
+            "DolbySpk", "DolbyBoost", "DiracSpk", "DiracBoost", "OLEDProtect", "splendidDim", "splendidColor",
+            "splendidEnhance", "OLEDPanel", "RefreshRate", "CameraExt", "dataFocus", "smartAntenna",
+            "wifiRoaming", "sarWifi", "SeamlessTouchpad", "ForcePad", "NumPad", "StylusLock", "ATK", "AKS",
+            "PSensor", "CVFPSensor", "PresenceDetection", "EllipticSensor", "desktopLED", "ExclusiveAPanel",
+        };
+
+        // The functions of older (V1) hardware, served by the system-analysis and Splendid services.
+        private static readonly string[] V1Functions = { "Battery", "Fan", "splendidColor", "splendidEnhance" };
+
+        /// <summary>
+        /// Copies the plugin's detection results to the page: 0 all of them (page start), 1 the
+        /// RTK helper-program state, 2 Intel presence-sensor support, 3 Intel CVF support.
+        /// </summary>
+        public void UpdateGlobalVariables(int nType)
+        {
+            MetroEventSource.Log.FunctionInner(ClassName, "nType " + nType, "UpdateGlobalVariables");
+            if (nType == 0)
+            {
+                g_bHWID2018 = HWSettingPlugin.g_bHWID2018;
+                g_bGaming = HWSettingPlugin.g_bGaming;
+                g_bCommercial = HWSettingPlugin.g_bCommercial;
+                g_bCCBUNB = HWSettingPlugin.g_bCCBUNB;
+                g_bMiniPC = HWSettingPlugin.g_bMiniPC;
+                g_bCVFModel = HWSettingPlugin.g_bCVFModel;
+                g_bRTKUseRPC = HWSettingPlugin.g_bRTKUseRPC;
+                g_bSupportRTKGen4 = HWSettingPlugin.g_bSupportRTKGen4;
+                g_bHadRunRTKProgram = HWSettingPlugin.g_bHadRunRTKProgram;
+                g_bExclusiveSupport = HWSettingPlugin.g_bExclusiveSupport;
+                g_bIntelPSensorByProg = HWSettingPlugin.g_bIntelPSensorByProg;
+                g_bIntelPSensorChecked = HWSettingPlugin.g_bIntelPSensorChecked;
+                g_bIntelCVFChecked = HWSettingPlugin.g_bIntelCVFChecked;
+                g_bDebugAIPT = HWSettingPlugin.g_bDebugAIPT;
+                g_bDebugIntelCVF = HWSettingPlugin.g_bDebugIntelCVF;
+                g_bDebugIGOMIC3MIC = HWSettingPlugin.g_bDebugIGOMIC3MIC;
+                g_bDebugToast = HWSettingPlugin.g_bDebugToast;
+                g_bResSync = HWSettingPlugin.g_bResSync;
+                g_bAIPT = OptimizationManager.nFanModeDescription > -1 && (OptimizationManager.nFanModeDescription & 0x01) == 0x01;
+                string strBattery = OptimizationManager.strBattery ?? "";
+                g_bBATV3 = strBattery.StartsWith("1_0", StringComparison.OrdinalIgnoreCase) || strBattery.StartsWith("1_1", StringComparison.OrdinalIgnoreCase);
+            }
+            if (nType == 0 || nType == 1)
+            {
+                g_bRunRTKProgram = HWSettingPlugin.g_bRunRTKProgram;
+            }
+            if (nType == 0 || nType == 2)
+            {
+                g_bIntelSupport = HWSettingPlugin.g_bIntelSupport;
+            }
+            if (nType == 0 || nType == 3)
+            {
+                g_bIntelCVFSupport = HWSettingPlugin.g_bIntelCVFSupport;
+            }
+            if (bPageLoaded)
+            {
+                if (nType == 1)
+                {
+                    UpdateFuncStatus("RTKMIC");
+                    UpdateFuncStatus("RTKSPK");
+                }
+                else if (nType == 2)
+                {
+                    UpdateFuncStatus("PSensor");
+                }
+                else if (nType == 3)
+                {
+                    UpdateFuncStatus("CVFPSensor");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the named function's current value from the services (or hides its section when
+        /// the function is absent). The names are those the service callbacks pass.
+        /// </summary>
+        public void UpdateFuncStatus(string funcName)
+        {
+            MetroEventSource.Log.FunctionInner(ClassName, "funcName " + funcName, "UpdateFuncStatus");
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            try
+            {
+                switch (funcName)
+                {
+                    case "Battery":
+                        {
+                            int nValue = g_bHWID2018 ? OptimizationManager.nBattery : SystemInfoService.Instance.GetBatteryPower();
+                            ShowSection(BDGD_Bat, nValue != -1);
+                            BatV3UI.Visibility = g_bBATV3 ? Visibility.Visible : Visibility.Collapsed;
+                            BatV2UI.Visibility = g_bBATV3 ? Visibility.Collapsed : Visibility.Visible;
+                            SetToggle(TS_BatV3Charging, TB_Toggle_BatV3Charging, nValue != 100);
+                            RB_BATHEALTH_FC.IsChecked = nValue == 100;
+                            RB_BATHEALTH_BL.IsChecked = nValue == 80;
+                            RB_BATHEALTH_LL.IsChecked = nValue == 60;
+                            break;
+                        }
+                    case "Fan":
+                        {
+                            int nValue = g_bHWID2018 ? OptimizationManager.Instance.GetFanMode() : SystemInfoService.Instance.GetIsFanTrigger();
+                            ShowSection(BDGD_QF, nValue != -1);
+                            RB_QF_OFF.IsChecked = nValue == 0;
+                            RB_QF_ON.IsChecked = nValue == 1;
+                            RB_QF_TURBO.IsChecked = nValue == 2;
+                            break;
+                        }
+                    case "DTFan":
+                        ShowSection(BDGD_DTQF, OptimizationManager.nDTFanMode != -1);
+                        RB_DTQF_OFF.IsChecked = OptimizationManager.nDTFanMode == 0;
+                        RB_DTQF_TURBO.IsChecked = OptimizationManager.nDTFanMode == 2;
+                        RB_DTQF_FULL.IsChecked = OptimizationManager.nDTFanMode == 3;
+                        break;
+                    case "MuxSwitch":
+                        ShowSection(BDGD_MUX, OptimizationManager.nMuxSwitch != -1);
+                        RB_MUX_DGPU.IsChecked = OptimizationManager.nMuxSwitch == 0;
+                        RB_MUX_HYBRID.IsChecked = OptimizationManager.nMuxSwitch == 1;
+                        break;
+                    case "Hibernate":
+                        ShowSection(BDGD_HIBERNATE, OptimizationManager.nHibernate != -1);
+                        SetToggle(TS_Hibernate, TB_Toggle_Hibernate, OptimizationManager.nHibernate == 1);
+                        break;
+                    case "RTKMIC":
+                    case "RTKSPK":
+                    case "RTKMICSPKSatus":
+                        {
+                            bool bAudio = OptimizationManager.nGamingStatus != (int)GamingMode.IgoEnable && OptimizationManager.nGamingStatus != (int)GamingMode.GameMode && g_bSupportRTKGen4;
+                            // Modes from the service (RPC) or from the audio helper program.
+                            g_nRTKMICMode = g_bRTKUseRPC ? OptimizationManager.nDefaultClearVoiceMic : HWSettingPlugin.Instance?.RTKMICMode ?? -1;
+                            g_nRTKSPKMode = g_bRTKUseRPC ? OptimizationManager.nDefaultClearVoiceSpeaker : HWSettingPlugin.Instance?.RTKSPKMode ?? -1;
+                            int nMic = g_nRTKMICMode;
+                            int nSpk = g_nRTKSPKMode;
+                            ShowSection(BDGD_RTKMIC, bAudio && nMic >= 0);
+                            ShowSection(BDGD_RTKSPK, bAudio && nSpk >= 0);
+                            SetToggle(TS_RTKMIC, TB_Toggle_RTKMIC, (nMic & 0xffff) == 1);
+                            SetToggle(TS_RTKSPK, TB_Toggle_RTKSPK, nSpk == 1);
+                            break;
+                        }
+                    case "IGOMIC":
+                    case "IGOSPK":
+                    case "IGOMICSPKSatus":
+                        ShowSection(BDGD_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic >= 0);
+                        ShowSection(BDGD_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker >= 0);
+                        SetToggle(TS_IGOMIC, TB_Toggle_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic > 0);
+                        SetToggle(TS_IGOSPK, TB_Toggle_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker == 1);
+                        break;
+                    case "DolbySpk":
+                    case "DolbyBoost":
+                        ShowSection(BDGD_DOLBYSPK, HWSettingPlugin.g_bSupportDolby);
+                        ShowSection(BDGD_DOLBYBOOST, HWSettingPlugin.g_bSupportDolby && HWSettingPlugin.g_bDolbyBoostSupport);
+                        SetRadio(HWSettingPlugin.g_nDolbySpkMode, RB_DolbySpk_Dynamic, RB_DolbySpk_Game, RB_DolbySpk_Movie, RB_DolbySpk_Music,
+                            RB_DolbySpk_Voice, RB_DolbySpk_Custom1, RB_DolbySpk_Custom2, RB_DolbySpk_Custom3);
+                        SetToggle(TS_DolbyBoost, TB_Toggle_DolbyBoost, HWSettingPlugin.g_bDolbyBoostEnable);
+                        break;
+                    case "DiracSpk":
+                    case "DiracBoost":
+                        ShowSection(BDGD_DIRACSPK, HWSettingPlugin.g_bSupportDirac);
+                        ShowSection(BDGD_DIRACBOOST, HWSettingPlugin.g_bSupportDirac && HWSettingPlugin.g_bDiracBoostSupport);
+                        SetRadio(HWSettingPlugin.g_nDiracSpkMode, RB_DiracSpk_Music, RB_DiracSpk_Game, RB_DiracSpk_Movie, RB_DiracSpk_Voice, RB_DiracSpk_Dynamic);
+                        SetToggle(TS_DiracBoost, TB_Toggle_DiracBoost, HWSettingPlugin.g_bDiracBoostEnable);
+                        break;
+                    case "OLEDProtect":
+                    case "OLEDPanel":
+                    case "OLEDTaskbar":
+                        updateOLEDProtectUI();
+                        break;
+                    case "splendidDim":
+                        ShowSection(BDGD_LUTSCALE, OptimizationManager.nSplendidDcScale != -1);
+                        if (OptimizationManager.nSplendidDcScale != -1)
+                        {
+                            LutScaleSlider.Value = OLEDDimLevel();
+                        }
+                        break;
+                    case "splendidColor":
+                    case "splendidCPColor":
+                        {
+                            bool bPanel2 = CB_SplendidPanel.SelectedIndex == 1;
+                            int nValue = bPanel2 ? OptimizationManager.nCPSplendid
+                                : g_bHWID2018 ? OptimizationManager.Instance.GetSplendidMode() : SplendidManager.Instance.GetSplendidStatus();
+                            ShowSection(BDGD_SPLENDID, nValue != -1);
+                            CB_SplendidPanel.Visibility = OptimizationManager.nCPSplendid != -1 ? Visibility.Visible : Visibility.Collapsed;
+                            RB_SPLENDID_NORMAL.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_NORMAL_MODE;
+                            RB_SPLENDID_VIVID.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_VIVID_MODE;
+                            RB_SPLENDID_MANUAL.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_MANUAL_MODE;
+                            RB_SPLENDID_EYECARE.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_EYECARE_MODE;
+                            UpdateSplendidColorSpaceComboBox();
+                            break;
+                        }
+                    case "splendidEnhance":
+                        {
+                            int nValue = g_bHWID2018 ? OptimizationManager.Instance.GetEnhanceMode() : SplendidManager.Instance.GetTru2lifeStatus();
+                            ShowSection(BDGD_TRU2LIFE, nValue == (int)LorneTor.TLMODE.TL_OFF || nValue == (int)LorneTor.TLMODE.TL_ON);
+                            SetToggle(TS_True2Life, TB_Toggle_True2Life, nValue == (int)LorneTor.TLMODE.TL_ON);
+                            break;
+                        }
+                    case "RefreshRate":
+                        ShowSection(BDGD_RATE, OptimizationManager.nRefreshRate != -1);
+                        RB_RATE_FIX.IsChecked = OptimizationManager.nRefreshRate == 0 || OptimizationManager.nRefreshRate == 2;
+                        RB_RATE_AUTO.IsChecked = OptimizationManager.nRefreshRate == 1 || OptimizationManager.nRefreshRate == 3;
+                        break;
+                    case "CameraExt":
+                        {
+                            int nValue = OptimizationManager.bCameraExtMorpho
+                                ? (HWSettingPlugin.g_bMorphoCameraExtSupport ? HWSettingPlugin.g_nMorphoCameraExtMode : -1)
+                                : OptimizationManager.nCameraExtension;
+                            ShowSection(BDGD_CAMEXT, nValue != -1);
+                            SetRadio(nValue, RB_CamExt_Off, RB_CamExt_Light, RB_CamExt_Blur, RB_CamExt_Eye, RB_CamExt_Motion, RB_CamExt_Beauty);
+                            break;
+                        }
+                    case "dataFocus":
+                        ShowSection(BDGD_FOCUS, OptimizationManager.nDataFocus != -1);
+                        SetRadio(OptimizationManager.nDataFocus, RB_Focus_OFF, RB_Focus_Product, RB_Focus_Stream, RB_Focus_Game, RB_Focus_Link);
+                        break;
+                    case "smartAntenna":
+                        ShowSection(BDGD_SMARTANTENNA, OptimizationManager.nSmartAntenna != -1);
+                        SetToggle(TS_SmartAntenna, TB_Toggle_SmartAntenna, OptimizationManager.nSmartAntenna == 1);
+                        break;
+                    case "wifiRoaming":
+                        ShowSection(BDGD_SMARTWIFI, OptimizationManager.nWiFiRoaming != -1);
+                        SetToggle(TS_SmartWifi, TB_Toggle_SmartWifi, OptimizationManager.nWiFiRoaming == 1);
+                        break;
+                    case "sarWifi":
+                        ShowSection(BDGD_SARWIFI, OptimizationManager.nSarWifi != -1);
+                        SetToggle(TS_SarWifi, TB_Toggle_SarWifi, OptimizationManager.nSarWifi == 1);
+                        break;
+                    case "SeamlessTouchpad":
+                        ShowSection(BDGD_TOUCHPAD, OptimizationManager.nSeamlessTouchpad > -1);
+                        SetToggle(TS_TouchPadFloating, TB_Toggle_TouchPadFloating, OptimizationManager.nSeamlessTouchpad > -1 && (OptimizationManager.nSeamlessTouchpad & 0x01) == 0x01);
+                        SetToggle(TS_TouchPadVirtual, TB_Toggle_TouchPadVirtual, OptimizationManager.nSeamlessTouchpad > -1 && (OptimizationManager.nSeamlessTouchpad & 0x02) == 0x02);
+                        break;
+                    case "ForcePad":
+                        ShowSection(BDGD_TOUCHPADLOCK, OptimizationManager.nPrecisionTouchpad != -1);
+                        SetToggle(TS_TouchPadLock, TB_Toggle_TouchPadLock, OptimizationManager.nPrecisionTouchpad == 1);
+                        break;
+                    case "NumPad":
+                        ShowSection(BDGD_NUMPAD, OptimizationManager.nNumberPad != -1);
+                        SetToggle(TS_NumPad, TB_Toggle_NumPad, OptimizationManager.nNumberPad == 1);
+                        break;
+                    case "StylusLock":
+                        ShowSection(BDGD_STYLUSLOCK, OptimizationManager.nStylusLock != -1);
+                        SetToggle(TS_StylusLock, TB_Toggle_StylusLock, OptimizationManager.nStylusLock == 1);
+                        break;
+                    case "ATK":
+                        {
+                            int nValue = OptimizationManager.Instance.GetFnSwitchMode();
+                            ShowSection(BDGD_ATK, nValue != -1);
+                            RB_ATK_MEDIA.IsChecked = nValue == 0;
+                            RB_ATK_FN.IsChecked = nValue == 1;
+                            break;
+                        }
+                    case "AKS":
+                        ShowSection(BDGD_AKS, OptimizationManager.nAutoKeyboardLight != -1);
+                        SetToggle(TS_AKSBrighten, TB_Toggle_AKSBrighten, OptimizationManager.bAKSBrighten);
+                        SetToggle(TS_AKSDim, TB_Toggle_AKSDim, OptimizationManager.bAKSDim);
+                        break;
+                    case "PSensor":
+                        ShowSection(BDGD_INTELSENSOR, g_bIntelSupport);
+                        SetToggle(TS_IntelSensorWAL, TB_Toggle_IntelSensorWAL, HWSettingPlugin.g_bIntelWALEnable);
+                        SetToggle(TS_IntelSensorWOA, TB_Toggle_IntelSensorWOA, HWSettingPlugin.g_bIntelWOAEnable);
+                        break;
+                    case "CVFPSensor":
+                        ShowSection(BDGD_INTELCVFSENSOR, g_bIntelCVFSupport);
+                        SetToggle(TS_IntelCVFSensorWAL, TB_Toggle_IntelCVFSensorWAL, HWSettingPlugin.g_bIntelCVFWALEnable);
+                        SetToggle(TS_IntelCVFSensorWOA, TB_Toggle_IntelCVFSensorWOA, HWSettingPlugin.g_bIntelCVFWOAEnable);
+                        SetToggle(TS_IntelCVFSensorLooker, TB_Toggle_IntelCVFSensorLooker, HWSettingPlugin.g_bIntelCVFDimEnable);
+                        break;
+                    case "PresenceDetection":
+                        ShowSection(BDGD_PresenceDetection, HWSettingPlugin.g_bMorphoAdaptiveDimSupport);
+                        SetToggle(TS_PresenceDetectionDim, TB_Toggle_PresenceDetectionDim, HWSettingPlugin.g_bMorphoAdaptiveDimEnable);
+                        TS_PresenceDetectionDim.IsEnabled = !HWSettingPlugin.g_bMorphoAdaptiveDimDisableUI;
+                        break;
+                    case "EllipticSensor":
+                        ShowSection(BDGD_ELLIPTICSENSOR, OptimizationManager.nEllipticSensor != -1);
+                        SetToggle(TS_EllipticSensorWAL, TB_Toggle_EllipticSensorWAL, OptimizationManager.bEllipticSensorWAL);
+                        SetToggle(TS_EllipticSensorWOA, TB_Toggle_EllipticSensorWOA, OptimizationManager.bEllipticSensorWOA);
+                        break;
+                    case "desktopLED":
+                        {
+                            // 0x000-0x064: off at that brightness; 0x100-0x164: on.
+                            int nValue = OptimizationManager.nDesktopLEDStatus;
+                            bool bOff = nValue >= 0x00 && nValue <= 0x64;
+                            bool bOn = nValue >= 0x100 && nValue <= 0x164;
+                            ShowSection(BDGD_DESKTOPLED, bOff || bOn);
+                            SetToggle(TS_DesktopLED, TB_Toggle_DesktopLED, bOn);
+                            if (bOff || bOn)
+                            {
+                                DesktopLEDSlider.Value = nValue & 0xff;
+                            }
+                            break;
+                        }
+                    case "ExclusiveAPanel":
+                        if (TabExclusive.Content != null)
+                        {
+                            TabExclusive.Visibility = OptimizationManager.nExclusiveAPanel > -1 || g_bExclusiveSupport ? Visibility.Visible : Visibility.Collapsed;
+                        }
+                        break;
+                    default:
+                        MetroEventSource.Log.FunctionInner(ClassName, "unknown funcName " + funcName, "UpdateFuncStatus");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "UpdateFuncStatus");
+            }
+            bLoading = bOldLoading;
+        }
+
+        private static void ShowSection(FrameworkElement section, bool bShow)
+        {
+            section.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void SetToggle(ToggleButton toggle, TextBlock caption, bool bOn)
+        {
+            toggle.IsChecked = bOn;
+            caption.Text = bOn ? strToggleOn : strToggleOff;
+        }
+
+        /// <summary>
+        /// Checks the radio button at index nValue (none for a value out of range).
+        /// </summary>
+        private static void SetRadio(int nValue, params RadioButton[] buttons)
+        {
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i].IsChecked = i == nValue;
+            }
+        }
+
+        /// <summary>
+        /// OLED dim level in percent from the Splendid DC scale (40-100), -1 without one.
+        /// </summary>
+        private static int OLEDDimLevel()
+        {
+            int nScale = OptimizationManager.nSplendidDcScale;
+            return (nScale >= 40 && nScale <= 100) ? (nScale - 40) / 6 * 10 : -1;
+        }
+
+        /// <summary>
+        /// Shows the OLED care section: screen protect, pixel shift, taskbar auto-hide and
+        /// transparency; turns screen protect on when the page was opened to auto-enable it.
+        /// </summary>
+        public void updateOLEDProtectUI()
+        {
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            try
+            {
+                bool bPanel = OptimizationManager.nOLEDPanel != -1;
+                ShowSection(BDGD_OLEDPROTECT, OptimizationManager.nOLEDProtect != -1 || bPanel);
+                ShowSection(BDGD_TARGET, bPanel);
+                SetToggle(TS_OLEDProtect, TB_Toggle_OLEDProtect, OptimizationManager.nOLEDProtect == 1);
+                TS_OLEDBar.Visibility = bPanel ? Visibility.Visible : Visibility.Collapsed;
+                TS_OLEDTrans.Visibility = OptimizationManager.nOLEDTaskbar != -1 ? Visibility.Visible : Visibility.Collapsed;
+                if (g_bOLEDAutoEnable && OptimizationManager.nOLEDProtect == 0)
+                {
+                    MetroEventSource.Log.FunctionInner(ClassName, "g_bOLEDAutoEnable -> SetOLEDProtect(1)", "updateOLEDProtectUI");
+                    g_bOLEDAutoEnable = false;
+                    g_bUpdateSettings = true;
+                    _ = OptimizationManager.Instance.SetOLEDProtect(1);
+                    SetToggle(TS_OLEDProtect, TB_Toggle_OLEDProtect, true);
+                }
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "updateOLEDProtectUI");
+            }
+            bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Shows the fan section again, e.g. after the fan was removed or put back.
+        /// </summary>
+        public void updateQFModeUI()
+        {
+            UpdateFuncStatus("Fan");
+            UpdateFuncStatus("DTFan");
+        }
+
+        /// <summary>
+        /// Shows the RTK (clear voice) sections again after the audio helper signalled a change.
+        /// </summary>
+        public void CheckIfUpdateRTKStatus()
+        {
+            UpdateFuncStatus("RTKMIC");
+            UpdateFuncStatus("RTKSPK");
+        }
+
+        /// <summary>
+        /// Scrolls to the section named by g_strHomeHWAdjustPressed (case-insensitive) and clears
+        /// it; an unknown name only clears it.
+        /// </summary>
+        public void UpdateScrollViewerPosition()
+        {
+            string strKey = g_strHomeHWAdjustPressed ?? "";
+            g_strHomeHWAdjustPressed = "";
+            FrameworkElement section = SectionOf(strKey);
+            MetroEventSource.Log.FunctionInner(ClassName, "key [" + strKey + "] section [" + section?.Name + "]", "UpdateScrollViewerPosition");
+            if (section == null || section.Visibility != Visibility.Visible)
+            {
+                return;
+            }
+            Point pos = section.TransformToAncestor(HWAdjust_StackPanel).Transform(new Point(0, 0));
+            HWAdjust_ScrollViewer.ScrollToVerticalOffset(pos.Y);
+        }
+
+        /// <summary>
+        /// The section of a home-card / URI / path key (the ScrollTags of GetHWSettingsItem).
+        /// </summary>
+        private FrameworkElement SectionOf(string strKey)
+        {
+            switch (strKey.ToLowerInvariant())
+            {
+                case "battery": return BDGD_Bat;
+                case "fan": return BDGD_QF;
+                case "dtfan": return BDGD_DTQF;
+                case "muxswitch": return BDGD_MUX;
+                case "hibernate": return BDGD_HIBERNATE;
+                case "rtkmic": return BDGD_RTKMIC;
+                case "rtkspk": return BDGD_RTKSPK;
+                case "igomic": return BDGD_IGOMIC;
+                case "igospk": return BDGD_IGOSPK;
+                case "dolbyspk": return BDGD_DOLBYSPK;
+                case "dolbyboost": return BDGD_DOLBYBOOST;
+                case "diracspk": return BDGD_DIRACSPK;
+                case "diracboost": return BDGD_DIRACBOOST;
+                case "oled": return BDGD_OLEDPROTECT;
+                case "lutscale": return BDGD_LUTSCALE;
+                case "splendid": return BDGD_SPLENDID;
+                case "tru2life": return BDGD_TRU2LIFE;
+                case "targetmode": return BDGD_TARGET;
+                case "rate": return BDGD_RATE;
+                case "camext": return BDGD_CAMEXT;
+                case "datafocus": return BDGD_FOCUS;
+                case "smartantenna": return BDGD_SMARTANTENNA;
+                case "smartwifi": return BDGD_SMARTWIFI;
+                case "sarwifi": return BDGD_SARWIFI;
+                case "touchpad": return BDGD_TOUCHPAD;
+                case "touchpadlock": return BDGD_TOUCHPADLOCK;
+                case "numpad": return BDGD_NUMPAD;
+                case "styluslock": return BDGD_STYLUSLOCK;
+                case "atk": return BDGD_ATK;
+                case "aks": return BDGD_AKS;
+                case "psensor": return BDGD_INTELSENSOR;
+                case "cvfpsensor": return BDGD_INTELCVFSENSOR;
+                case "presence": return BDGD_PresenceDetection;
+                case "elliptic": return BDGD_ELLIPTICSENSOR;
+                case "desktopled": return BDGD_DESKTOPLED;
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// Texts that differ by web-API region (CN or WW).
+        /// </summary>
+        public void UpdateRegionString()
+        {
+            if (!bUILoaded)
+            {
+                return;
+            }
+            TB_Focus_Link.Text = g_strWebApiRegion == "CN"
+                ? CalbeLor.Resources._convert.uid_FocusLink_Desc_CN
+                : CalbeLor.Resources._convert.uid_FocusLink_Desc;
+        }
+
+        /// <summary>
+        /// Applies a language the plugin has already mapped to a culture name (e.g. "fr-FR").
+        /// </summary>
+        public void LanguageChangeCallback(object sender, string languageCode)
+        {
+            MetroEventSource.Log.FunctionInner(ClassName, "languageCode " + languageCode, "LanguageChangeCallback");
+            g_langCode = languageCode;
+            FlowDirection = (languageCode == "ar-SA" || languageCode == "he-IL") ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+            loadMultiLanguage();
+            UpdateRegionString();
+            if (bPageLoaded)
+            {
+                foreach (string funcName in g_bHWID2018 ? AllFunctions : V1Functions)
+                {
+                    UpdateFuncStatus(funcName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Theme 0 is light, any other dark.
+        /// </summary>
+        public void UIThemeChangeCallback(int style, int theme)
+        {
+            MetroEventSource.Log.FunctionInner(ClassName, $"Style = {style}, theme = {theme}", "UIThemeChangeCallback");
+            bool bLight = theme == 0;
+            Background = bLight ? Brushes.White : Brushes.Black;
+            Foreground = bLight ? Brushes.Black : Brushes.White;
+        }
+
+        /// <summary>
+        /// Sends the OLED dim level as a BI event when it changed since the page opened (or since
+        /// the last one sent). bExit: the page is closing.
+        /// </summary>
+        public void CheckIfSendOLEMDimBI(bool bExit)
+        {
+            int nLevel = OLEDDimLevel();
+            MetroEventSource.Log.FunctionInner(ClassName, string.Format("bExit[{0}], level[{1}], last[{2}]", bExit, nLevel, g_nOLEDDimSendBI), "CheckIfSendOLEMDimBI");
+            if (nLevel == -1 || nLevel == g_nOLEDDimSendBI)
+            {
+                return;
+            }
+            g_nOLEDDimSendBI = nLevel;
+            sendBIEvent(BI_SUBJECTS.TALDENO_OPTIMIZATION, "TALDENO_HARDWARE_OLEDDIM_CAHNGE_" + nLevel, BI_BEHAVIOR.Click, BI_PAGES.TALDENO_HARDWARE_MAIN);
+        }
+
+        private void sendBIEvent(BI_SUBJECTS subject, string category, BI_BEHAVIOR action, BI_PAGES page)
+        {
+            HWSettingPlugin.Instance?.sendBIEvent(subject, category, action, page);
+        }
+
+        /// <summary>
+        /// Whether the service behind the settings answers (V2 optimization, or V1 system analysis
+        /// and Splendid).
+        /// </summary>
+        private Task<bool> IsRpcConnectedAsync()
+        {
+            bool bConnected = g_bHWID2018
+                ? OptimizationManager.isRpcConnectOk
+                : SystemInfoService.isRpcConnectOk && SplendidManager.isRpcConnectOk;
+            return Task.FromResult(bConnected);
+        }
+
+        /// <summary>
+        /// Shows a Windows toast with the page title over the message; a process the toast
+        /// platform refuses only logs it.
+        /// </summary>
+        private void ShowToast(string message, string title)
+        {
+            try
+            {
+                XmlDocument toastXml = new XmlDocument();
+                toastXml.LoadXml("<toast><visual><binding template=\"ToastGeneric\"><text></text><text></text></binding></visual></toast>");
+                XmlNodeList texts = toastXml.GetElementsByTagName("text");
+                texts[0].AppendChild(toastXml.CreateTextNode(PluginTitle + " - " + title));
+                texts[1].AppendChild(toastXml.CreateTextNode(message));
+                ToastNotificationManager.CreateToastNotifier().Show(new ToastNotification(toastXml));
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "ShowToast");
+            }
+        }
+
+        /// <summary>
+        /// Fills the colour-space list with the spaces the display supports (native always) and
+        /// selects the current one.
+        /// </summary>
+        private void UpdateSplendidColorSpaceComboBox()
+        {
+            bool bPanel2 = CB_SplendidPanel.SelectedIndex == 1;
+            int nCurrent = bPanel2 ? OptimizationManager.nCPSplendidColorSpace : OptimizationManager.nSplendidColorSpace;
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            CB_SplendidColorSpace.Items.Clear();
+            g_nSplendidColorSpaceList.Clear();
+            AddColorSpace(0, CalbeLor.Resources._convert.uid_SPLCSNative);
+            if (bPanel2 ? OptimizationManager.bCPSplendidColorSpaceSRGB : OptimizationManager.bSplendidColorSpaceSRGB)
+            {
+                AddColorSpace(1, CalbeLor.Resources._convert.uid_SPLCSsRGB);
+            }
+            if (bPanel2 ? OptimizationManager.bCPSplendidColorSpaceDCIP3 : OptimizationManager.bSplendidColorSpaceDCIP3)
+            {
+                AddColorSpace(3, CalbeLor.Resources._convert.uid_SPLCSDCIP3);
+            }
+            if (bPanel2 ? OptimizationManager.bCPSplendidColorSpaceDISPLAYP3 : OptimizationManager.bSplendidColorSpaceDISPLAYP3)
+            {
+                AddColorSpace(4, CalbeLor.Resources._convert.uid_SPLCSDisplayP3);
+            }
+            CB_SplendidColorSpace.SelectedIndex = g_nSplendidColorSpaceList.IndexOf(nCurrent);
+            bool bShow = nCurrent != -1;
+            CB_SplendidColorSpace.Visibility = bShow ? Visibility.Visible : Visibility.Collapsed;
+            TB_SplendidColorSpaceTitle.Visibility = CB_SplendidColorSpace.Visibility;
+            TB_SplendidColorSpaceDesc.Visibility = CB_SplendidColorSpace.Visibility;
+            bLoading = bOldLoading;
+        }
+
+        private void AddColorSpace(int nColorSpace, string strName)
+        {
+            g_nSplendidColorSpaceList.Add(nColorSpace);
+            CB_SplendidColorSpace.Items.Add(strName);
+        }
+
+        /// <summary>
+        /// The page's drop-down lists. The Splendid panel list switches which display the Splendid
+        /// section shows; the others record the choice as a changed setting.
+        /// </summary>
+        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (bLoading)
+            {
+                return;
+            }
+            ComboBox comboBox = sender as ComboBox;
+            MetroEventSource.Log.FunctionInner(ClassName, comboBox?.Name + " index " + comboBox?.SelectedIndex, "ComboBox_SelectionChanged");
+            if (comboBox == CB_SplendidPanel)
+            {
+                UpdateFuncStatus("splendidColor");
+                return;
+            }
+            g_bUpdateSettings = true;
+        }
+
+        /// <summary>
+        /// Writes one INI value. bInit: a first value seeded at start-up, written only when the key
+        /// holds none yet.
+        /// </summary>
+        public static void WriteIniString(string path, string section, string key, string value, bool bInit)
+        {
+            try
+            {
+                if (bInit && GetIniString(path, section, key) != "")
+                {
+                    return;
+                }
+                WritePrivateProfileString(section, key, value, path);
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "WriteIniString");
+            }
+        }
+
+        /// <summary>
+        /// Reads an INI value as a number; -1 when it is missing or not a number.
+        /// </summary>
+        public static int GetConfigIni(string path, string section, string key)
+        {
+            try
+            {
+                int nValue;
+                return int.TryParse(GetIniString(path, section, key), NumberStyles.Integer, CultureInfo.InvariantCulture, out nValue) ? nValue : -1;
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "GetConfigIni");
+                return -1;
+            }
+        }
+
+        private static string GetIniString(string path, string section, string key)
+        {
+            StringBuilder value = new StringBuilder(255);
+            GetPrivateProfileString(section, key, "", value, 255, path);
+            return value.ToString();
+        }
+    }
+}
