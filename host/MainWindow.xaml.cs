@@ -18,18 +18,20 @@ namespace PluginHost
     /// </summary>
     public partial class MainWindow : Window
     {
-        // Top plugins (assembly file name, path of the parent they hang under); children come from each
-        // plugin's GetChildPluginPath. WelmeTro goes first: it decides region and language at start-up.
-        static readonly (string File, string Parent)[] TopPlugins =
+        // Top plugins (assembly file name, path of the parent they hang under, whether its main UI gets a tab);
+        // children come from each plugin's GetChildPluginPath. WelmeTro goes first: it decides region and
+        // language at start-up. NoLogin only answers the other plugins' login requests.
+        static readonly (string File, string Parent, bool Tab)[] TopPlugins =
         {
-            ("WelmeTro", "MainWindow"), ("DallaBex", "MainWindow"), ("BriveriaDisplay", "MainWindow"),
-            ("RalraLor", "MainWindow:Home"), ("BriveriaLiveUpdate", "MainWindow"),
-            ("CalbeLor", "MainWindow"),
+            ("WelmeTro", "MainWindow", false), ("BriveriaNoLogin", "MainWindow", false), ("DallaBex", "MainWindow", true),
+            ("BriveriaDisplay", "MainWindow", true), ("RalraLor", "MainWindow:Home", true),
+            ("BriveriaLiveUpdate", "MainWindow", true), ("CalbeLor", "MainWindow", true),
         };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
         readonly Dictionary<int, string> pathById = new Dictionary<int, string>();
         readonly string language;
+        JObject webApiRegion; // the last SwitchWebApiRegion, for plugins that come after it
         int nextId = 1;
 
         public MainWindow()
@@ -44,12 +46,13 @@ namespace PluginHost
 
         void LoadPlugins()
         {
-            foreach (var (file, parent) in TopPlugins)
+            foreach (var (file, parent, tab) in TopPlugins)
             {
                 IASUSPlugin plugin = Compose(file + ".dll");
                 if (plugin == null) continue;
                 string path = parent + ":" + plugin.GetPluginName();
                 Attach(plugin, path);
+                if (!tab) continue;
                 object ui = plugin.GetPluginUI(0, Command("GetMainUI"), (id, result) => Log(id, result));
                 Show(path, plugin.GetPluginDisplayName(), ui);
             }
@@ -80,6 +83,7 @@ namespace PluginHost
                 LoadingText.Visibility = style == 0 ? Visibility.Collapsed : Visibility.Visible;
             });
             plugin.Initial();
+            if (webApiRegion != null) plugin.ReceivePluginDataCallback(0, webApiRegion);
             plugin.SetPluginData(0, Command("BriveriaDeviceStatus", new JObject { ["SMode"] = 0, ["Device"] = "BRIVERIA2018" }));
 
             var children = new List<IASUSPlugin>();
@@ -132,6 +136,7 @@ namespace PluginHost
                     foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, code + "," + code);
                     break;
                 case "SwitchWebApiRegion":
+                    webApiRegion = request;
                     foreach (IASUSPlugin p in byPath.Values.Where(p => p.GetPluginID() != senderId)) p.ReceivePluginDataCallback(0, request);
                     break;
                 case "GetMainWindowObject":

@@ -232,17 +232,17 @@ namespace NoLogin.Dialogs
                     // Theme 0 selects the light images. Any other value selects the _dk variants.
                     if (theme == 0)
                     {
-                        LeftImage.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/taldeno_img_welcomelogin.png"));
-                        this.advisingImage01.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_managewarranties.png"));
-                        this.advisingImage02.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_exclusiveoffers.png"));
-                        this.advisingImage03.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_stayuptodate.png"));
+                        LeftImage.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/taldeno_img_welcomelogin.png"));
+                        this.advisingImage01.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_managewarranties.png"));
+                        this.advisingImage02.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_exclusiveoffers.png"));
+                        this.advisingImage03.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_stayuptodate.png"));
                     }
                     else
                     {
-                        LeftImage.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/taldeno_img_welcomelogin_dk.png"));
-                        this.advisingImage01.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_managewarranties_dk.png"));
-                        this.advisingImage02.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_exclusiveoffers_dk.png"));
-                        this.advisingImage03.Source = new BitmapImage(new Uri("pack://application:,,,/SelriNix;component/Images/Advising/TaldeNo_icon_welcom_login_stayuptodate_dk.png"));
+                        LeftImage.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/taldeno_img_welcomelogin_dk.png"));
+                        this.advisingImage01.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_managewarranties_dk.png"));
+                        this.advisingImage02.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_exclusiveoffers_dk.png"));
+                        this.advisingImage03.Source = new BitmapImage(new Uri("pack://application:,,,/BriveriaNoLogin;component/Images/Advising/TaldeNo_icon_welcom_login_stayuptodate_dk.png"));
                     }
                 }
                 catch (Exception e) { MiscUtils.WriteExceptionLog(e); }
