@@ -25,7 +25,7 @@ namespace PluginHost
         {
             ("WelmeTro", "MainWindow", false), ("BriveriaNoLogin", "MainWindow", false), ("DallaBex", "MainWindow", true),
             ("BriveriaDisplay", "MainWindow", true), ("RalraLor", "MainWindow:Home", true),
-            ("BriveriaLiveUpdate", "MainWindow", true), ("CalbeLor", "MainWindow", true),
+            ("BriveriaLiveUpdate", "MainWindow", true), ("CalbeLor", "MainWindow", true), ("CyvaNex", "MainWindow", true),
         };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
@@ -41,6 +41,13 @@ namespace PluginHost
             int i = Array.IndexOf(args, "--lang");
             language = i > 0 && i + 1 < args.Length ? args[i + 1] : CultureInfo.CurrentUICulture.Name;
             Loaded += (s, e) => LoadPlugins();
+            // The shell's menu: entering a plugin's page is a hamburger-menu click, leaving it the un-click.
+            Tabs.SelectionChanged += (s, e) =>
+            {
+                if (e.Source != Tabs) return;
+                foreach (TabItem tab in e.RemovedItems.OfType<TabItem>()) Push((string)tab.Tag, "OnHamburgerButtonUnClick");
+                foreach (TabItem tab in e.AddedItems.OfType<TabItem>()) Push((string)tab.Tag, "OnHamburgerButtonClick");
+            };
             Closing += (s, e) => Broadcast("QueryStopPlugin", "StopPlugin");
         }
 
@@ -140,9 +147,13 @@ namespace PluginHost
                     foreach (IASUSPlugin p in byPath.Values.Where(p => p.GetPluginID() != senderId)) p.ReceivePluginDataCallback(0, request);
                     break;
                 case "GetMainWindowObject":
-                    // The service client the shell owns; it arrives through SetPluginData, as the plugins expect.
-                    if ((string)parameters?["ObjectName"] == "LoopbackManager" && pathById.TryGetValue(senderId, out string sender))
-                        byPath[sender].SetPluginData(0, Command("LoopbackManager"), LoopbackLib.LoopbackManager.Instance);
+                    // The service clients the shell owns; they arrive through SetPluginData, as the plugins expect.
+                    if (!pathById.TryGetValue(senderId, out string sender)) break;
+                    string name = (string)parameters?["ObjectName"];
+                    if (name == "LoopbackManager")
+                        byPath[sender].SetPluginData(0, Command(name), LoopbackLib.LoopbackManager.Instance);
+                    else if (name == "RpcInstance")
+                        HandRpcInstance(byPath[sender]);
                     break;
                 case "SwitchMainUI":
                 case "NavigationByPath":
@@ -153,6 +164,13 @@ namespace PluginHost
                     break;
             }
             return null;
+        }
+
+        static async void HandRpcInstance(IASUSPlugin plugin)
+        {
+            var rpc = new LorneTor.ZalreRio.ProxyImpl.ServiceRpcImpl();
+            await rpc.ServiceRpcInit(false);
+            plugin.SetPluginData(0, Command("RpcInstance"), rpc);
         }
 
         void Broadcast(params string[] commands)
@@ -172,6 +190,11 @@ namespace PluginHost
                 tab.Content = ui is Page page ? new Frame { Content = page } : ui;
                 tab.IsSelected = true;
             });
+        }
+
+        void Push(string path, string command)
+        {
+            if (byPath.TryGetValue(path, out IASUSPlugin plugin)) plugin.SetPluginData(0, Command(command));
         }
 
         void Select(string path)
