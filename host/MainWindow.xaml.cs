@@ -25,11 +25,12 @@ namespace PluginHost
         {
             ("WelmeTro", "MainWindow", false), ("BriveriaNoLogin", "MainWindow", false), ("DallaBex", "MainWindow", true),
             ("BriveriaDisplay", "MainWindow", true), ("RalraLor", "MainWindow:Home", true),
-            ("BriveriaLiveUpdate", "MainWindow", true), ("CalbeLor", "MainWindow", true), ("CyvaNex", "MainWindow", true),
+            ("IxnoBex", "MainWindow", true), ("CalbeLor", "MainWindow", true), ("CyvaNex", "MainWindow", true),
         };
 
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
         readonly Dictionary<int, string> pathById = new Dictionary<int, string>();
+        readonly Stack<string> backStack = new Stack<string>();
         readonly string language;
         JObject webApiRegion; // the last SwitchWebApiRegion, for plugins that come after it
         int nextId = 1;
@@ -156,8 +157,16 @@ namespace PluginHost
                         HandRpcInstance(byPath[sender]);
                     break;
                 case "SwitchMainUI":
-                case "NavigationByPath":
                     Dispatcher.Invoke(() => Select(pathById.TryGetValue(senderId, out string path) ? path : null));
+                    break;
+                case "NavigationByPath":
+                    backStack.Push((string)parameters?["BackwardCOMMPath"]);
+                    Navigate((string)parameters?["ForwardCOMMPath"]);
+                    break;
+                case "NavigationBack":
+                    string back = null;
+                    for (int n = (int?)parameters?["BackCounts"] ?? 1; n > 0 && backStack.Count > 0; n--) back = backStack.Pop();
+                    Navigate(back);
                     break;
                 default:
                     Log(senderId, request);
@@ -190,6 +199,16 @@ namespace PluginHost
                 tab.Content = ui is Page page ? new Frame { Content = page } : ui;
                 tab.IsSelected = true;
             });
+        }
+
+        /// <summary>Shows a page by its path ("CustomerSupport/FAQ2Page": the first part names the top plugin).</summary>
+        void Navigate(string pagePath)
+        {
+            if (string.IsNullOrEmpty(pagePath)) return;
+            string path = "MainWindow:" + pagePath.Split('/')[0];
+            Dispatcher.Invoke(() => Select(path));
+            if (byPath.TryGetValue(path, out IASUSPlugin plugin))
+                plugin.ReceivePluginDataCallback(0, Command("SwitchUIContentByPath", new JObject { ["PluginPath"] = pagePath }));
         }
 
         void Push(string path, string command)

@@ -204,7 +204,7 @@ namespace CustomerSupport
 					{
 						pluginTabIndex = 0;
 					}
-					if (PluginTabIndex > Plugin.UIChildPlugins.Count - 1)
+					if (pluginTabIndex > Plugin.UIChildPlugins.Count - 1)
 					{
 						bool value = FAQBtn.Focus();
 						Log("Leave tab to FAQ " + (value ? "OK" : "Failed"));

@@ -80,6 +80,7 @@ namespace CustomerSupport.Utils
                             moduleName = content["moduleName"].ToString(),
                             dllPath = content["dllPath"].ToString(),
                             supportNoService = content["supportNoService"].ToString(),
+                            supportNonBRIVERIA = content["supportNonBRIVERIA"].ToString(),
                             supportBRIVERIA1000 = content["supportBRIVERIA1000"].ToString(),
                             supportBRIVERIA2018 = content["supportBRIVERIA2018"].ToString(),
                             supportMB = content["supportMB"].ToString(),
