@@ -47,11 +47,8 @@ namespace AppDealsTests
             return sent.Where(j => (string)j["Command"] == "SendBIEvent").Select(j => (int)j["Parameters"][0]["Action"]).ToArray();
         }
 
-        // The Downloaded step (OnDownloadedGoInstall: BI Download, then InstallAppWithoutDownloadV2Async_Json
-        // by reflection) writes through FileLogger3, whose start needs WinRT ApplicationData, so it
-        // is traced, not run, here.
         [Fact]
-        public void InstalledItemLeavesTheQueueWithInstallSuccessBI()
+        public void DownloadedItemIsInstalledThenLeavesTheQueueWithInstallSuccessBI()
         {
             var (plugin, sent, rpc) = Host();
             var item = new AppItem { AppID = "q-1", DisplayName = "Demo", AppType = Application_Type.DESKTOP_APP };
@@ -61,13 +58,19 @@ namespace AppDealsTests
             Assert.True(DownloadQueueManager.Context.GetQueue().ContainsKey("q-1"));
             Assert.Equal("Demo", DownloadQueueManager.Context.GetQueue()["q-1"].GetItemDisplayName());
 
+            // Downloaded: BI Download, then the install through the host's RPC object, in the plugin's region.
+            item.Status = AppStatus.Downloaded;
+            Assert.Equal(new[] { "Install:" + plugin.webApiRegion }, rpc.Calls);
+            Assert.Equal(new[] { (int)BI_BEHAVIOR.Download }, BiActions(sent));
+            Assert.True(DownloadQueueManager.Context.GetQueue().ContainsKey("q-1"));
+
             item.Status = AppStatus.Installing;
             Assert.True(DownloadQueueManager.Context.GetQueue().ContainsKey("q-1"));
 
             item.Status = AppStatus.Installed;
             Assert.False(DownloadQueueManager.Context.GetQueue().ContainsKey("q-1"));
-            Assert.Equal(new[] { (int)BI_BEHAVIOR.InstallSuccess }, BiActions(sent));
-            Assert.Empty(rpc.Calls);
+            Assert.Equal(new[] { (int)BI_BEHAVIOR.Download, (int)BI_BEHAVIOR.InstallSuccess }, BiActions(sent));
+            Assert.Single(rpc.Calls);
         }
 
         [Fact]

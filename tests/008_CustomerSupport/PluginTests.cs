@@ -18,18 +18,6 @@ namespace Tests.Part008.Plugin
     /// </summary>
     internal static class PluginUnderTest
     {
-        /// <summary>
-        /// CydaVia's FileLogger3 takes its folder from WinRT ApplicationData when the type is first
-        /// touched; on Linux it gets a temporary folder instead, before any test runs.
-        /// </summary>
-        [ModuleInitializer]
-        internal static void UseTemporaryLogFolder()
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "cs_plugin_tests");
-            Directory.CreateDirectory(folder);
-            typeof(Win32Utils.MiscUtils).GetField("LocalDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, folder);
-        }
-
         public static CustomerSupportPlugin Create(int id = 5, string commPath = "MainWindow:CustomerSupport")
         {
             var plugin = (CustomerSupportPlugin)RuntimeHelpers.GetUninitializedObject(typeof(CustomerSupportPlugin));

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using LiveUpdate.LiveUpdatePage_v2.Managers;
 using LorneTor;
@@ -13,9 +14,10 @@ using Xunit;
 namespace Tests.LiveUpdate
 {
     // Everything that goes through LiveUpdateManager (its fields are WPF types: plugin commands,
-    // language parsing, version checks, DriverToolManager's filter and the BIOS/driver merge) or
-    // WinRT (the AES download history) cannot load without the Windows runtime and is not run
-    // here; these tests cover the parts of the driver list, the logger and the resources that can.
+    // language parsing (FlowDirection), DriverToolManager's constructor and BIOS filter, the
+    // BIOS/driver merge) or WinRT (the AES download history) cannot load without the Windows
+    // runtime and is not run here; these tests cover the parts of the driver list, version
+    // comparison, the logger and the resources that can.
     public class LiveUpdateTests
     {
         [Fact]
@@ -29,6 +31,18 @@ namespace Tests.LiveUpdate
             };
             files.Sort(new BIOSFileObjectDataComparer());
             Assert.Equal(new[] { "310", "308", "305" }, files.Select(f => f.Version));
+        }
+
+        [Fact]
+        public void DriverVersionsCompareByNumericParts()
+        {
+            // The manager's constructor (mini-PC check) reaches LiveUpdateManager, so it is taken
+            // without it; CompareVersion uses none of its state.
+            var manager = (DriverToolManager)RuntimeHelpers.GetUninitializedObject(typeof(DriverToolManager));
+            Assert.Equal(1, manager.CompareVersion("V1.10", "1.9"));
+            Assert.Equal(-1, manager.CompareVersion("1.2", "v1.2.1"));
+            Assert.Equal(0, manager.CompareVersion("1.0", "1"));
+            Assert.Equal(0, manager.CompareVersion("1.2a", "1.0"));
         }
 
         [Fact]

@@ -27,6 +27,8 @@ namespace PromotionTests
                 ChildPathsFor(TaldeNoDeviceStatus.BRIVERIA1000));
             Assert.Equal(new[] { "..\\ModuleDll\\MessageCenter\\BriveriaNews.dll" }, ChildPathsFor(TaldeNoDeviceStatus.SMode));
             Assert.Equal(new[] { "..\\ModuleDll\\MessageCenter\\BriveriaNews.dll" }, ChildPathsFor(TaldeNoDeviceStatus.NonBRIVERIA));
+            // No module supports MB devices: the list stays empty (the empty-config error code is logged).
+            Assert.Empty(ChildPathsFor(TaldeNoDeviceStatus.MB));
         }
 
         [Fact]

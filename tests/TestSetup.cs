@@ -1,0 +1,24 @@
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace Tests
+{
+    /// <summary>
+    /// Set-up for the whole test run (not a test).
+    /// </summary>
+    internal static class TestSetup
+    {
+        /// <summary>
+        /// CydaVia's FileLogger3 takes its folder from WinRT ApplicationData when the type is first
+        /// touched; on Linux it gets a temporary folder instead, before any test runs.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void UseTemporaryLogFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "cs_plugin_tests");
+            Directory.CreateDirectory(folder);
+            typeof(Win32Utils.MiscUtils).GetField("LocalDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, folder);
+        }
+    }
+}
