@@ -152,7 +152,7 @@ namespace RalraLor
                 if ((string)jsonRequest?["Command"] == "UpdateAppItemStatus" && (string)jsonRequest["Status"] == "FALSE")
                 {
                     Logger.WriteLog("AppDeals could not start the ZenleRen download");
-                    JObject failed = new JObject(new JProperty("Status", (int)ZenleRen.AppUtil.AppStatus.DownloadFailed));
+                    JObject failed = new JObject(new JProperty("Status", (int)GiftBox.Common.AppStatus.DownloadFailed));
                     ZenleRenAPI.SetAppItemStatus(Encoding.UTF8.GetBytes(failed.ToString()));
                 }
             }

@@ -4,7 +4,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using RalraLor.ZenleRen;
-using RalraLor.ZenleRen.AppUtil;
+using GiftBox.Common;
 using Xunit;
 
 namespace Tests.CalveVio

@@ -1,6 +1,6 @@
 using RalraLor.CydaVia;
 using RalraLor.Common.LoopbackManager;
-using RalraLor.ZenleRen.AppUtil;
+using GiftBox.Common;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -13,7 +13,7 @@ using RalraLor.ZenleRen;
 using System.Net.NetworkInformation;
 using RalraLor.ViewModel;
 using System.Windows.Media.Animation;
-using RalraLor.ZenleRen.AppUtil;
+using GiftBox.Common;
 using RalraLor.Common.LoopbackManager;
 using Windows.System;
 using System.ComponentModel.DataAnnotations.Schema;

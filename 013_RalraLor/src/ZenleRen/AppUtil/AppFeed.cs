@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using GiftBox.Backend.ProtoBufSerializer;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// A named list of apps with per-language title, description, image and colour.
     /// </summary>
-    public class AppFeedItem : Common.NotifyPropertyChanged
+    public class AppFeedItem : RalraLor.Common.NotifyPropertyChanged
     {
         public string Name { get; set; }
         public Dictionary<string, AppFeedMetadata> AppFeedMetadata { get; set; }

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using RalraLor.CydaVia;
 using ProtoBuf;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// protobuf-net contract: the member numbers 1–4 define the wire format, so existing numbers

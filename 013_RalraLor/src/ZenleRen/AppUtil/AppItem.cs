@@ -1,9 +1,11 @@
 using RalraLor.Common;
+using GiftBox.Backend.ProtoBufSerializer;
+using GiftBox.Common.ProtoBufSerializer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// Catalog entry for one partner app, with its localized texts, install state and dependencies;
@@ -29,6 +31,10 @@ namespace RalraLor.ZenleRen.AppUtil
         }
         public string AppID { get; set; }
         public string DisplayName { get; set; }
+        /// <summary>
+        /// Name read out by screen readers; the store fills it from DisplayName when empty.
+        /// </summary>
+        public string narrator_name { get; set; }
         public string DownloadLink { get; set; }
         public string Category { get; set; }
         public string LaunchPath { get; set; }

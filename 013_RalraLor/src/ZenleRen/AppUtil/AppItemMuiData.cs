@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// Localized texts and image references for one app in one language.
@@ -24,7 +24,16 @@ namespace RalraLor.ZenleRen.AppUtil
         public string Vendor { get; set; }
         public string Website { get; set; }
 
+        /// <summary>
+        /// Screenshot URLs; screenshots_narrator holds the screen-reader text of each, by index.
+        /// </summary>
         public List<string> Content { get; set; }
+        public List<string> screenshots_narrator { get; set; }
+
+        /// <summary>
+        /// Screen-reader text for the app's tile.
+        /// </summary>
+        public string narrator { get; set; }
 
         public string EULA_url { get; set; }
 
@@ -47,8 +56,18 @@ namespace RalraLor.ZenleRen.AppUtil
         public AppItemMuiData()
         {
             Content = new List<string>();
+            screenshots_narrator = new List<string>();
             IconIgnoreCache = 8;
             ContentIgnoreCache = 8;
         }
+    }
+
+    /// <summary>
+    /// One screenshot shown in the store's detail page: its URL and screen-reader text.
+    /// </summary>
+    public class AppItemMuiDataScreenshot
+    {
+        public string URL { get; set; }
+        public string Narrator { get; set; }
     }
 }

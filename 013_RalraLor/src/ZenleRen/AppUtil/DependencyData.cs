@@ -1,6 +1,7 @@
 using ProtoBuf;
+using GiftBox.Backend.ProtoBufSerializer;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common.ProtoBufSerializer
 {
     /// <summary>
     /// The protobuf wire format is keyed by the ProtoMember numbers. Renumbering or reusing a tag

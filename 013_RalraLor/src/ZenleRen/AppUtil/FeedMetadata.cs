@@ -1,6 +1,6 @@
 using ProtoBuf;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// Uses protobuf tags like DependencyData, so the member numbers must stay stable.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace RalraLor.ZenleRen.AppUtil
+namespace GiftBox.Common
 {
     /// <summary>
     /// A device profile's feed: grouped app lists plus a lookup table by app key. The same AppItem
