@@ -111,8 +111,7 @@ namespace PluginHost
         {
             if (receiverPath == "MainWindow")
             {
-                JObject result = HostCommand(senderId, request);
-                if (result != null) reply?.Invoke(0, result);
+                HostCommand(senderId, request);
             }
             else if (byPath.TryGetValue(receiverPath, out IASUSPlugin target))
             {
@@ -130,10 +129,10 @@ namespace PluginHost
         }
 
         /// <summary>
-        /// The "MainWindow" commands the plugins of this build send. Most are notices (stop acks, BI events)
-        /// and get no reply: the plugins hand their own receive event as the reply and would take it as a new request.
+        /// The "MainWindow" commands the plugins of this build send. None gets a reply: the plugins hand their own
+        /// receive event as the reply and would take it as a new request; objects go back through SetPluginData.
         /// </summary>
-        JObject HostCommand(int senderId, JObject request)
+        void HostCommand(int senderId, JObject request)
         {
             string command = (string)request?["Command"];
             JToken parameters = request?["Parameters"]?.FirstOrDefault();
@@ -172,7 +171,6 @@ namespace PluginHost
                     Log(senderId, request);
                     break;
             }
-            return null;
         }
 
         static async void HandRpcInstance(IASUSPlugin plugin)
