@@ -16,118 +16,108 @@ namespace AdvancedExperience
 
         private static ResourceDictionary GetResourceDictionary(string LanguageCode)
         {
-            ResourceDictionary ret = new ResourceDictionary();
-            ret.Source = GetLanguageDictionaryUri(LanguageCode);
-            return ret;
-        }
-
-        /// <summary>
-        /// The pack URI of the string table for a language code (no WPF types, so it can be tested).
-        /// </summary>
-        internal static Uri GetLanguageDictionaryUri(string LanguageCode)
-        {
             // Keeps only the text after the first comma, so "en,fr-FR" becomes "fr-FR". A comma at
             // index 0 is not stripped because the check needs i > 0.
             int i = LanguageCode.IndexOf(",");
             if (i > 0)
                 LanguageCode = LanguageCode.Substring(i + 1);
-            Uri ret;
+            ResourceDictionary ret = new ResourceDictionary();
             // Matching is exact and case-sensitive. Anything unmatched, such as "en-us" or "fr",
             // falls to the English table.
             switch (LanguageCode)
             {
                 case "ar-SA":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Arabic.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Arabic.xaml", UriKind.Relative);
                     break;
                 case "cs-CZ":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Czech.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Czech.xaml", UriKind.Relative);
                     break;
                 case "da-DK":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Danish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Danish.xaml", UriKind.Relative);
                     break;
                 case "nl-NL":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Dutch.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Dutch.xaml", UriKind.Relative);
                     break;
                 case "en-US":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.EditedEnglish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.EditedEnglish.xaml", UriKind.Relative);
                     break;
                 case "fi-FI":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Finnish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Finnish.xaml", UriKind.Relative);
                     break;
                 case "fr-FR":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.French.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.French.xaml", UriKind.Relative);
                     break;
                 case "de-DE":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.German.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.German.xaml", UriKind.Relative);
                     break;
                 case "el-GR":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Greek.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Greek.xaml", UriKind.Relative);
                     break;
                 case "he-IL":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Hebrew.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Hebrew.xaml", UriKind.Relative);
                     break;
                 case "hu-HU":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Hungarian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Hungarian.xaml", UriKind.Relative);
                     break;
                 case "id-ID":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Indonesian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Indonesian.xaml", UriKind.Relative);
                     break;
                 case "it-IT":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Italian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Italian.xaml", UriKind.Relative);
                     break;
                 case "ja-JP":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Japanese.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Japanese.xaml", UriKind.Relative);
                     break;
                 case "ko-KR":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Korean.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Korean.xaml", UriKind.Relative);
                     break;
                 case "nb-NO":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Norwegian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Norwegian.xaml", UriKind.Relative);
                     break;
                 case "pl-PL":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Polish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Polish.xaml", UriKind.Relative);
                     break;
                 case "pt-BR":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.PortugueseBrazilian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.PortugueseBrazilian.xaml", UriKind.Relative);
                     break;
                 case "pt-PT":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.PortugueseEurope.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.PortugueseEurope.xaml", UriKind.Relative);
                     break;
                 case "ro-RO":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Romanian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Romanian.xaml", UriKind.Relative);
                     break;
                 case "ru-RU":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Russian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Russian.xaml", UriKind.Relative);
                     break;
                 case "zh-CN":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.SimplifiedChinese.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.SimplifiedChinese.xaml", UriKind.Relative);
                     break;
                 case "sk-SK":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Slovak.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Slovak.xaml", UriKind.Relative);
                     break;
                 case "es-ES":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Spanish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Spanish.xaml", UriKind.Relative);
                     break;
                 case "sv-SE":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Swedish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Swedish.xaml", UriKind.Relative);
                     break;
                 case "th-TH":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Thai.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Thai.xaml", UriKind.Relative);
                     break;
                 case "zh-TW":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.TraditionalChinese.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.TraditionalChinese.xaml", UriKind.Relative);
                     break;
                 case "tr-TR":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Turkish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Turkish.xaml", UriKind.Relative);
                     break;
                 case "uk-UA":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Ukrainian.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Ukrainian.xaml", UriKind.Relative);
                     break;
                 case "vi-VN":
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.Vietnamese.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.Vietnamese.xaml", UriKind.Relative);
                     break;
                 default:
-                    ret = new Uri("/DallaBex;component/Resources/Language/StringResources.EditedEnglish.xaml", UriKind.Relative);
+                    ret.Source = new Uri("/DallaBex;component/Resources/Language/StringResources.EditedEnglish.xaml", UriKind.Relative);
                     break;
             }
             return ret;

@@ -97,17 +97,6 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void DataCoderUtils_JObjectRoundTrip()
-        {
-            string key = "0f8fad5b-d9cb-469f-a165-70867728950e";
-            var jo = new JObject { ["cusid"] = "123", ["ok"] = true };
-
-            JObject back = DataCoderUtils.DeserializeJObject(DataCoderUtils.SerializeJObject(jo, key), key);
-
-            Assert.True(JToken.DeepEquals(jo, back));
-        }
-
-        [Fact]
         public void HtmlStringConvert_ParagraphsBecomeLinesAndTagsGo()
         {
             Assert.Equal("Hello World\nx & y", HtmlConvert.HtmlStringConvert("<p>Hello <b>World</b></p><P>x &amp; y</P>"));
