@@ -640,7 +640,7 @@ namespace CustomerSupport
             {
                 ModelName = (string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["ModelName"];
                 if (Windows.Storage.ApplicationData.Current.LocalSettings.Values.ContainsKey("Manufacturer")
-                    && ((string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["Manufacturer"]).ToUpper(new System.Globalization.CultureInfo("en-US", false)) == "BRIVERIATEK COMPUTER INC.")
+                    && ((string)Windows.Storage.ApplicationData.Current.LocalSettings.Values["Manufacturer"]).Contains("BRIVERIATeK") == true)
                 { IsBriveriaDevice = true; }
                 return ModelName;
             }

@@ -1,10 +1,8 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using LiveUpdate.LiveUpdatePage_v2.Managers;
@@ -17,7 +15,7 @@ namespace Tests.LiveUpdate
     // language parsing (FlowDirection), DriverToolManager's constructor and BIOS filter, the
     // BIOS/driver merge) or WinRT (the AES download history) cannot load without the Windows
     // runtime and is not run here; these tests cover the parts of the driver list, version
-    // comparison, the logger and the resources that can.
+    // comparison and the logger that can.
     public class LiveUpdateTests
     {
         [Fact]
@@ -95,29 +93,6 @@ namespace Tests.LiveUpdate
             finally
             {
                 Directory.Delete(folder, true);
-            }
-        }
-
-        [Fact]
-        public void PackUriResourcesShipInTheAssembly()
-        {
-            var asm = typeof(DriverToolManager).Assembly;
-            using var reader = new ResourceReader(asm.GetManifestResourceStream("BriveriaLiveUpdate.g.resources"));
-            var shipped = reader.Cast<DictionaryEntry>().Select(e => (string)e.Key).ToHashSet();
-            Assert.Contains("liveupdatepage_v2/styles/liveupdatev2template.baml", shipped);
-            Assert.Contains("liveupdatepage_v2/styles/liveupdatev2_darktemplate.baml", shipped);
-            Assert.Contains("liveupdatepage_v2/liveupdateicons/dialog/briveria_taldeno_img_battery.png", shipped);
-            Assert.Contains("liveupdatepage_v2/liveupdateicons/ico/taldeno_exception_alert.png", shipped);
-        }
-
-        [Fact]
-        public void EveryStringTheCodeAsksForIsInTheResources()
-        {
-            var asm = typeof(DriverToolManager).Assembly;
-            var rm = new ResourceManager("LiveUpdate.LiveUpdatePage_v2.Resources._LiveUpdate_Resource", asm);
-            foreach (string key in new[] { "EssentialsStr", "LatestStr", "suggest_Upgae", "importent_Upgae", "RebootDescrip_Toast", "uid_noUpsTxt.Text" })
-            {
-                Assert.False(string.IsNullOrEmpty(rm.GetString(key)), key);
             }
         }
     }

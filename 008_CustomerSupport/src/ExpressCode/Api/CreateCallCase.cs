@@ -9,7 +9,8 @@ namespace CustomerSupport.Api.ExpressCode
 {
     /// <summary>
     /// Opens a call case for the express (access) code form.
-    /// <para>SupportUrl POST /webapi/NewServiceFlow/CreateCallCase, body = the form as JSON</para>
+    /// <para>SupportUrl POST /webapi/NewServiceFlow/CreateCallCase, body = the form as JSON. The repo names no
+    /// endpoint for it: the path is inferred from the other NewServiceFlow web APIs.</para>
     /// GetData returns the reply text; ExpressCodeInfoPage parses it and looks for AccessCode and ValidTime.
     /// </summary>
     public class CreateCallCase : CSBaseApi
@@ -20,9 +21,8 @@ namespace CustomerSupport.Api.ExpressCode
         private string ResultStr;
         private Region region = RegionCode.CurrentRegion;
 
-        public CreateCallCase(JObject caseJObj, string regionCode = null)
+        public CreateCallCase(JObject caseJObj)
         {
-            if (regionCode != null) { region = RegionCode.GetRegionFromCode(regionCode); }
             CaseJObj = caseJObj;
         }
 

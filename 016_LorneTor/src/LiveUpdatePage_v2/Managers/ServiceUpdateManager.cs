@@ -259,17 +259,7 @@ namespace LorneTor.LiveUpdatePage_v2.Managers
         /// </summary>
         public void SendSystemRebootToast(int scheduleTime)
         {
-            LiveUpdateResourceManager loader = LiveUpdateManager.Instance.resourceLoader ?? new LiveUpdateResourceManager();
-            NotificationHelper nh = new NotificationHelper()
-            {
-                Title = "Live Update",
-                Content = loader.GetString("RebootDescrip_Toast"),
-                LeftButton = loader.GetString("RebootBtnContent_bg"),
-                LeftButtonParam = "-LiveUpdate -reboot",
-                RightButton = loader.GetString("PostponeBtnContent_bg"),
-                RightButtonParam = "-LiveUpdate -postpone_reboot"
-            };
-            nh.SendComboboxNotification(scheduleTime);
+            sendPostponableToast(scheduleTime, "RebootDescrip_Toast", "RebootBtnContent_bg", "reboot");
         }
 
         /// <summary>
@@ -277,15 +267,20 @@ namespace LorneTor.LiveUpdatePage_v2.Managers
         /// </summary>
         public void SendNormalShutdownToast(int scheduleTime)
         {
+            sendPostponableToast(scheduleTime, "ShutDownDescrip_Toast", "ShutDownBtnContent_bg", "shutdown");
+        }
+
+        private void sendPostponableToast(int scheduleTime, string contentKey, string buttonKey, string action)
+        {
             LiveUpdateResourceManager loader = LiveUpdateManager.Instance.resourceLoader ?? new LiveUpdateResourceManager();
             NotificationHelper nh = new NotificationHelper()
             {
                 Title = "Live Update",
-                Content = loader.GetString("ShutDownDescrip_Toast"),
-                LeftButton = loader.GetString("ShutDownBtnContent_bg"),
-                LeftButtonParam = "-LiveUpdate -shutdown",
+                Content = loader.GetString(contentKey),
+                LeftButton = loader.GetString(buttonKey),
+                LeftButtonParam = "-LiveUpdate -" + action,
                 RightButton = loader.GetString("PostponeBtnContent_bg"),
-                RightButtonParam = "-LiveUpdate -postpone_shutdown"
+                RightButtonParam = "-LiveUpdate -postpone_" + action
             };
             nh.SendComboboxNotification(scheduleTime);
         }

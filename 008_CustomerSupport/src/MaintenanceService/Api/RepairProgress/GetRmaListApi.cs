@@ -2,34 +2,22 @@ using System;
 using System.Threading.Tasks;
 using Windows.Data.Json;
 using CydaVia;
-using CydaVia.Api;
-using CydaVia.Api.RepairProgress;
 using CydaVia.Utils;
-using CountryParams = CydaVia.Params.CountryParams;
 
 namespace CustomerSupport.MaintenanceService.Api.RepairProgress
 {
     /// <summary>
-    /// Repair orders of one serial and/or RMA number (RMA list query for customers). The request is
-    /// the one GetRmaListJObjectApi sends; the reply is read as Windows.Data.Json and GetData returns
-    /// its txBody (applyItemList, repairItemList, closedItemList) for RepairResultParser.
+    /// Repair orders of one serial and/or RMA number (RMA list query for customers). URL and request
+    /// are GetRmaListJObjectApi's; the reply is read as Windows.Data.Json and GetData returns its
+    /// txBody (applyItemList, repairItemList, closedItemList) for RepairResultParser.
     /// </summary>
-    public class GetRmaListApi : BaseApi
+    public class GetRmaListApi : GetRmaListJObjectApi
     {
         private const string ClassName = "GetRmaListApi";
-        private string Sn;
-        private string RmaNo;
         private JsonObject ReturnData = new JsonObject();
 
-        public GetRmaListApi(string Sn, string rmaNo)
+        public GetRmaListApi(string Sn, string rmaNo) : base(Sn, rmaNo)
         {
-            this.Sn = Sn;
-            this.RmaNo = rmaNo;
-        }
-
-        public override string GetApiUrl()
-        {
-            return CountryParams.RegionCode.CurrentRegion.RmaURL + URLGetter.GetURL("URL_RepairRMAListForCustomer");
         }
 
         public override object GetData()
@@ -68,33 +56,6 @@ namespace CustomerSupport.MaintenanceService.Api.RepairProgress
                 MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "Start");
                 throw e;
             }
-        }
-
-        private async Task<string> GetBody()
-        {
-            // One token serves as both tokenId and sessionId.
-            string tokenId = await ApiUtility.GetResults<string>(new ClientTokenQuery());
-            JsonObject TxHeader = new JsonObject();
-            TxHeader.Add("clientId", JsonValue.CreateStringValue("TaldeNo_SYS"));
-            TxHeader.Add("tokenId", JsonValue.CreateStringValue(tokenId));
-            TxHeader.Add("sessionId", JsonValue.CreateStringValue(tokenId));
-            TxHeader.Add("funcId", JsonValue.CreateStringValue("WS-RmaListQuery-00002"));
-            TxHeader.Add("requestTime", JsonValue.CreateStringValue(""));
-
-            JsonObject TxBody = new JsonObject();
-            TxBody.Add("targetServer", JsonValue.CreateStringValue("AS"));
-            TxBody.Add("langCode", JsonValue.CreateStringValue(CountryParams.RegionCode.CurrentRegion.RmaLangCode));
-            TxBody.Add("customerType", JsonValue.CreateStringValue(""));
-            TxBody.Add("productSn", JsonValue.CreateStringValue(Sn));
-            TxBody.Add("rmaNo", JsonValue.CreateStringValue(RmaNo));
-            TxBody.Add("phoneNo", JsonValue.CreateStringValue(""));
-            TxBody.Add("rmaCenter", JsonValue.CreateStringValue(""));
-            TxBody.Add("region", JsonValue.CreateStringValue(CountryParams.RegionCode.CurrentRegion.RepairServer));
-
-            JsonObject Jobj = new JsonObject();
-            Jobj.Add("txHeader", TxHeader);
-            Jobj.Add("txBody", TxBody);
-            return Jobj.Stringify();
         }
     }
 }

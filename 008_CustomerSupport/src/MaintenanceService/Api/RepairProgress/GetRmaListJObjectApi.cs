@@ -150,7 +150,7 @@ namespace CustomerSupport.MaintenanceService.Api.RepairProgress
         /// Request body with txHeader and txBody
         /// </summary>
         /// <returns></returns>
-        private async System.Threading.Tasks.Task<String> GetBody()
+        protected async System.Threading.Tasks.Task<String> GetBody()
         {
             JsonObject Jobj = new JsonObject();
             Jobj.Add("txHeader", await GetTxHeader());
