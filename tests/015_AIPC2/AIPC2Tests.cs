@@ -1,8 +1,7 @@
 using System;
-using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using AIPC2.Network;
+using BusinessIntelligenceTests;
 using LoopbackLibGalteno;
 using Xunit;
 
@@ -12,21 +11,6 @@ namespace AIPC2Tests
     // packets are fed in as that DLL does: through the buffer callback AgentRpcClient registers.
     public class LoopbackManagerGaltenoTests
     {
-        private static void FeedNativePacket(int ticket, byte[] packet)
-        {
-            MethodInfo callback = typeof(AgentRpcClient).GetMethod("HandlerForBufferEvent", BindingFlags.NonPublic | BindingFlags.Instance);
-            IntPtr buffer = Marshal.AllocHGlobal(packet.Length);
-            try
-            {
-                Marshal.Copy(packet, 0, buffer, packet.Length);
-                callback.Invoke(AgentRpcClient.Instance, new object[] { ticket, packet.Length, buffer });
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(buffer);
-            }
-        }
-
         [Fact]
         public async Task CommandFailsToSendWithoutTheNativeClient()
         {
@@ -50,7 +34,7 @@ namespace AIPC2Tests
             try
             {
                 var packet = new byte[] { 0x1c, (byte)PacketType.Update, 0, 0, 1, 2, 3, 4, 5, 6, 7, 8, 0xAA, 0xBB, 0xCC };
-                FeedNativePacket(9, packet);
+                LoopbackLibTests.FeedNativePacket(AgentRpcClient.Instance, 9, packet);
 
                 var update = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
                 Assert.Equal(packet[..12], update.Header);
@@ -74,11 +58,11 @@ namespace AIPC2Tests
             manager.ServiceDisconnected += onDisconnected;
             try
             {
-                FeedNativePacket(0, new byte[] { 0x1d, 0x03, 0, 0 });
+                LoopbackLibTests.FeedNativePacket(AgentRpcClient.Instance, 0, new byte[] { 0x1d, 0x03, 0, 0 });
                 Assert.True(await connected.Task.WaitAsync(TimeSpan.FromSeconds(10)));
                 Assert.True(manager.IsConnected);
 
-                FeedNativePacket(0, new byte[] { 0x1d, 0x01, 0, 0 });
+                LoopbackLibTests.FeedNativePacket(AgentRpcClient.Instance, 0, new byte[] { 0x1d, 0x01, 0, 0 });
                 Assert.True(await disconnected.Task.WaitAsync(TimeSpan.FromSeconds(10)));
                 Assert.False(manager.IsConnected);
             }

@@ -605,7 +605,7 @@ namespace CalbeRen
                     return InstalledFailReason.InstallFail;
 
                 using (ManagementEventWatcher watcher = new ManagementEventWatcher(new WqlEventQuery(
-                    @"SELECT * FROM RegistryValueChangeEvent WHERE Hive='HKEY_LOCAL_MACHINE' AND KeyPath='SOFTWARE\ZenleRen\MSC\OEM' AND ValueName='InstallStatus'")))
+                    @"SELECT * FROM RegistryValueChangeEvent WHERE Hive='HKEY_LOCAL_MACHINE' AND KeyPath='SOFTWARE\\ZenleRen\\MSC\\OEM' AND ValueName='InstallStatus'")))
                 {
                     watcher.EventArrived += RegistryChangeEventHandler;
                     try

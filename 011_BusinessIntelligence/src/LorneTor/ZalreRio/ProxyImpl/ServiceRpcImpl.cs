@@ -409,17 +409,6 @@ namespace LorneTor.ZalreRio.ProxyImpl
         }
 
         /// <summary>
-        /// Unlike GetConnectStatus, this property does not catch exceptions from the RPC manager.
-        /// </summary>
-        public bool RpcConnectStatus
-        {
-            get
-            {
-                return LoopbackManager.RpcMgrInstance.GetConnectSate();
-            }
-        }
-
-        /// <summary>
         /// Check rpc status with Briveria ASM Service.
         /// </summary>
         /// <returns>true if connection is OK</returns>
