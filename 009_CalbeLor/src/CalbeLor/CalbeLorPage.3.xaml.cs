@@ -11,6 +11,7 @@ using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 using BusinessIntelligence.Collection;
 using CalbeLor.Common;
+using LorneTor;
 using LorneTor.Service;
 using WpfApp1.CydaVia;
 
@@ -722,7 +723,8 @@ namespace CalbeLor
 
         /// <summary>
         /// The page's drop-down lists. The Splendid panel list switches which display the Splendid
-        /// section shows; the others record the choice as a changed setting.
+        /// section shows; the colour-space list writes the chosen space; the others record the
+        /// choice as a changed setting.
         /// </summary>
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -737,7 +739,179 @@ namespace CalbeLor
                 UpdateFuncStatus("splendidColor");
                 return;
             }
+            if (comboBox == CB_SplendidColorSpace && comboBox.SelectedIndex >= 0)
+            {
+                int nColorSpace = g_nSplendidColorSpaceList[comboBox.SelectedIndex];
+                _ = CB_SplendidPanel.SelectedIndex == 1
+                    ? OptimizationManager.Instance.SetSplendidCPanelColorSpace(nColorSpace)
+                    : OptimizationManager.Instance.SetSplendidColorSpace(nColorSpace);
+            }
             g_bUpdateSettings = true;
+        }
+
+        /// <summary>
+        /// The on/off switches whose service setter is known: shows the state in the switch's
+        /// caption and, unless the page is applying values itself, writes it.
+        /// </summary>
+        private async void ToggleButton_Toggled(object sender, RoutedEventArgs e)
+        {
+            ToggleButton toggle = sender as ToggleButton;
+            bool bOn = toggle.IsChecked == true;
+            if (FindName("TB_Toggle_" + toggle.Name.Substring(3)) is TextBlock caption)
+            {
+                caption.Text = bOn ? strToggleOn : strToggleOff;
+            }
+            if (bLoading)
+            {
+                return;
+            }
+            MetroEventSource.Log.FunctionInner(ClassName, toggle.Name + " " + bOn, "ToggleButton_Toggled");
+            g_bUpdateSettings = true;
+            OptimizationManager opt = OptimizationManager.Instance;
+            int nOn = bOn ? 1 : 0;
+            switch (toggle.Name)
+            {
+                // Battery V3: on limits charging (80), off is full capacity (100).
+                case nameof(TS_BatV3Charging): await opt.SetBatteryMode((int)(bOn ? BatHealthChargeMode.BAT_BALANCE_MODE : BatHealthChargeMode.BAT_FULLCAPACITY_MODE)); break;
+                case nameof(TS_True2Life):
+                    {
+                        int nMode = (int)(bOn ? OptimizationManager.ModeType.Video_Enhance_on : OptimizationManager.ModeType.Video_Enhance_off);
+                        if (g_bHWID2018)
+                        {
+                            await opt.SetSplendidMode(nMode);
+                        }
+                        else
+                        {
+                            SplendidManager.Instance.SetSplendidMode(nMode);
+                        }
+                        break;
+                    }
+                case nameof(TS_OLEDProtect): await opt.SetOLEDProtect(nOn); break;
+                case nameof(TS_SmartAntenna): await opt.SetSmartAntennaMode(nOn); break;
+                case nameof(TS_SmartWifi): await opt.SetWiFiRoaming(nOn); break;
+                case nameof(TS_SarWifi): await opt.SetSarWiFi(nOn); break;
+                case nameof(TS_TouchPadFloating): await HWSettingPlugin.Instance.SetSTPFloatingAsync(bOn); break;
+                case nameof(TS_TouchPadVirtual): await HWSettingPlugin.Instance.SetSTPVirtualAsync(bOn); break;
+                case nameof(TS_TouchPadLock): await opt.SetPrecisionTouchpad(nOn); break;
+                case nameof(TS_NumPad): await opt.SetNumberPad(nOn); break;
+                case nameof(TS_StylusLock): await opt.SetStylusLock(nOn); break;
+                // Auto keyboard light: 0/1 brighten off/on, 2/3 dim off/on.
+                case nameof(TS_AKSBrighten): await opt.SetAutoKeyboardLight(nOn); break;
+                case nameof(TS_AKSDim): await opt.SetAutoKeyboardLight(2 + nOn); break;
+                // Elliptic sensor: 0/1 walk-away lock off/on, 2/3 wake on approach off/on.
+                case nameof(TS_EllipticSensorWAL): await opt.SetEllipticSensor(nOn); break;
+                case nameof(TS_EllipticSensorWOA): await opt.SetEllipticSensor(2 + nOn); break;
+                // Desktop LED status: the brightness, plus 0x100 when on.
+                case nameof(TS_DesktopLED): await opt.SetDesktopLEDMode((bOn ? 0x100 : 0) + (int)DesktopLEDSlider.Value); break;
+            }
+        }
+
+        /// <summary>
+        /// The option buttons whose service setter is known: writes the checked option unless the
+        /// page is applying values itself.
+        /// </summary>
+        private async void RadioButton_Checked(object sender, RoutedEventArgs e)
+        {
+            RadioButton radio = sender as RadioButton;
+            if (bLoading || radio.IsChecked != true)
+            {
+                return;
+            }
+            MetroEventSource.Log.FunctionInner(ClassName, radio.Name, "RadioButton_Checked");
+            g_bUpdateSettings = true;
+            OptimizationManager opt = OptimizationManager.Instance;
+            int nCamExt = Array.IndexOf(new[] { RB_CamExt_Off, RB_CamExt_Light, RB_CamExt_Blur, RB_CamExt_Eye, RB_CamExt_Motion, RB_CamExt_Beauty }, radio);
+            int nFocus = Array.IndexOf(new[] { RB_Focus_OFF, RB_Focus_Product, RB_Focus_Stream, RB_Focus_Game, RB_Focus_Link }, radio);
+            if (nCamExt != -1)
+            {
+                // A Morpho camera is served by its helper program, not by the service setter.
+                if (!OptimizationManager.bCameraExtMorpho)
+                {
+                    await opt.SetCameraExtension(nCamExt);
+                }
+                return;
+            }
+            if (nFocus != -1)
+            {
+                await opt.SetDataFocus(nFocus);
+                return;
+            }
+            switch (radio.Name)
+            {
+                case nameof(RB_BATHEALTH_FC):
+                case nameof(RB_BATHEALTH_BL):
+                case nameof(RB_BATHEALTH_LL):
+                    {
+                        int nMode = (int)(radio == RB_BATHEALTH_FC ? BatHealthChargeMode.BAT_FULLCAPACITY_MODE
+                            : radio == RB_BATHEALTH_BL ? BatHealthChargeMode.BAT_BALANCE_MODE : BatHealthChargeMode.BAT_LONGLIVE_MDOE);
+                        if (g_bHWID2018)
+                        {
+                            await opt.SetBatteryMode(nMode);
+                        }
+                        else
+                        {
+                            await SystemInfoService.Instance.SetBatMode(nMode);
+                        }
+                        break;
+                    }
+                case nameof(RB_QF_OFF):
+                case nameof(RB_QF_ON):
+                case nameof(RB_QF_TURBO):
+                    {
+                        QFMode mode = radio == RB_QF_OFF ? QFMode.QF_OFF : radio == RB_QF_ON ? QFMode.QF_ON : QFMode.QF_TURBO;
+                        if (g_bHWID2018)
+                        {
+                            await opt.SetFanMode((int)mode);
+                        }
+                        else
+                        {
+                            await SystemInfoService.Instance.SetQuietFanMode(mode == QFMode.QF_ON);
+                        }
+                        break;
+                    }
+                // Desktop fan codes: 0 off, 2 turbo, 3 full.
+                case nameof(RB_DTQF_OFF): await opt.SetDesktopFan(0); break;
+                case nameof(RB_DTQF_TURBO): await opt.SetDesktopFan(2); break;
+                case nameof(RB_DTQF_FULL): await opt.SetDesktopFan(3); break;
+                case nameof(RB_MUX_DGPU):
+                case nameof(RB_MUX_HYBRID):
+                    {
+                        // The switch takes a restart: RebootDialog confirms it (or switches itself,
+                        // or sends the user to the encryption settings); a cancel restores the state.
+                        int nMode = radio == RB_MUX_HYBRID ? 1 : 0;
+                        if (nMode != OptimizationManager.nMuxSwitch && new RebootDialog { Owner = Window.GetWindow(this) }.ShowDialog() == true)
+                        {
+                            await opt.SetMuxSwitch(nMode, "11");
+                        }
+                        UpdateFuncStatus("MuxSwitch");
+                        break;
+                    }
+                case nameof(RB_SPLENDID_NORMAL):
+                case nameof(RB_SPLENDID_VIVID):
+                case nameof(RB_SPLENDID_MANUAL):
+                case nameof(RB_SPLENDID_EYECARE):
+                    {
+                        // The service takes ModeType codes (normal 1, vivid 2, manual 6, eye care 7).
+                        int nMode = (int)(radio == RB_SPLENDID_NORMAL ? OptimizationManager.ModeType.Normal_Mode
+                            : radio == RB_SPLENDID_VIVID ? OptimizationManager.ModeType.Vivid_Mode
+                            : radio == RB_SPLENDID_MANUAL ? OptimizationManager.ModeType.Manual_Mode : OptimizationManager.ModeType.EyeCare_Mode);
+                        if (!g_bHWID2018)
+                        {
+                            SplendidManager.Instance.SetSplendidMode(nMode);
+                        }
+                        else if (CB_SplendidPanel.SelectedIndex == 1)
+                        {
+                            await opt.SetSplendidCPMode(nMode);
+                        }
+                        else
+                        {
+                            await opt.SetSplendidMode(nMode);
+                        }
+                        break;
+                    }
+                case nameof(RB_ATK_MEDIA): await opt.SetFnSwitchMode(0); break;
+                case nameof(RB_ATK_FN): await opt.SetFnSwitchMode(1); break;
+            }
         }
 
         /// <summary>

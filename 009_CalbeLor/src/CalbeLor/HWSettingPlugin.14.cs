@@ -234,7 +234,7 @@ namespace CalbeLor
         /// Turns the seamless-touchpad floating mode on or off. False when the touchpad has no
         /// seamless mode or the service did not take the value.
         /// </summary>
-        private Task<bool> SetSTPFloatingAsync(bool bSetOn)
+        internal Task<bool> SetSTPFloatingAsync(bool bSetOn)
         {
             return SetSTPBitAsync(STP_FLOATING, bSetOn);
         }
@@ -242,7 +242,7 @@ namespace CalbeLor
         /// <summary>
         /// Turns the seamless-touchpad virtual mode on or off, as SetSTPFloatingAsync does.
         /// </summary>
-        private Task<bool> SetSTPVirtualAsync(bool bSetOn)
+        internal Task<bool> SetSTPVirtualAsync(bool bSetOn)
         {
             return SetSTPBitAsync(STP_VIRTUAL, bSetOn);
         }
