@@ -64,6 +64,22 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         }
 
         /// <summary>
+        /// The chosen category goes to the main view model's drop-down command, which filters the
+        /// driver list through utm.
+        /// </summary>
+        private void DropDownCategoryList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            try
+            {
+                LiveUpdateManager.Instance.lvm.DriverCategoryChangeCmdObj.Execute(DropDownCategoryList.SelectedItem);
+            }
+            catch (Exception ex)
+            {
+                LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.ERROR, className, ex.Message, "DropDownCategoryList_SelectionChanged", ex.StackTrace);
+            }
+        }
+
+        /// <summary>
         /// Replaces the item source and selects the first category, so the category list must be
         /// filled before this is called. Failures are logged, not rethrown.
         /// </summary>
