@@ -36,5 +36,14 @@ namespace RalraLor.Dropbox
 
             }
         }
+
+        /// <summary>
+        /// PasswordField has no bindable Password, so each change is copied into its form entry.
+        /// </summary>
+        private void PasswordField_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var formDataSet = ((DropboxPageViewModel)CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable).FormDataSet;
+            formDataSet[sender == PasswordBox ? "Password" : "ComfirmPassword"].Data = ((PasswordField)sender).Password;
+        }
     }
 }
