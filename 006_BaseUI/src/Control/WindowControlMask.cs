@@ -55,7 +55,7 @@ namespace BaseUI.Control
         }
 
         /// <summary>
-        /// Not subscribed in this constructor; it runs only if wired elsewhere.
+        /// Wired in the XAML: places the mask once its first frame is drawn.
         /// </summary>
         private void WindowControlMask_ContentRendered(object sender, EventArgs e)
         {
