@@ -171,8 +171,7 @@ namespace CustomerSupport.Email
         }
 
         /// <summary>
-        /// The map key and the change notification both use "ProblemOS", which is spelled
-        /// differently from the property.
+        /// The map key is "ProblemOS"; the change is announced under the property's name.
         /// </summary>
         public string ProblemOs
         {
@@ -184,7 +183,7 @@ namespace CustomerSupport.Email
             set
             {
                 m_ProblemMap["ProblemOS"] = value;
-                NotifyPropertyChanged("ProblemOS");
+                NotifyPropertyChanged("ProblemOs");
             }
         }
 

@@ -415,7 +415,7 @@ namespace CustomerSupport.Models
         }
 
         /// <summary>
-        /// Key and notification use "ProblemOS".
+        /// The map key is "ProblemOS"; the change is announced under the property's name.
         /// </summary>
         public string ProblemOs
         {
@@ -427,7 +427,7 @@ namespace CustomerSupport.Models
             set
             {
                 m_ProblemMap["ProblemOS"] = value;
-                NotifyPropertyChanged("ProblemOS");
+                NotifyPropertyChanged("ProblemOs");
             }
         }
 
