@@ -28,11 +28,15 @@ namespace PluginHost
             ("IxnoBex", "MainWindow", true), ("CalbeLor", "MainWindow", true), ("CyvaNex", "MainWindow", true),
         };
 
+        // RalraLor addresses AppDeals as its sibling under Home (005 places it there); this host loads it under Promotion.
+        static readonly Dictionary<string, string> Aliases = new Dictionary<string, string> { ["MainWindow:Home:AppDeals"] = "MainWindow:Promotion:AppDeals" };
+
         readonly Dictionary<string, IASUSPlugin> byPath = new Dictionary<string, IASUSPlugin>();
         readonly Dictionary<int, string> pathById = new Dictionary<int, string>();
         readonly Stack<string> backStack = new Stack<string>();
-        readonly string language;
+        string language; // the last SetLanguage, for plugins that come after it
         JObject webApiRegion; // the last SwitchWebApiRegion, for plugins that come after it
+        LorneTor.ZalreRio.ProxyImpl.ServiceRpcImpl rpc;
         int nextId = 1;
 
         public MainWindow()
@@ -64,6 +68,13 @@ namespace PluginHost
                 object ui = plugin.GetPluginUI(0, Command("GetMainUI"), (id, result) => Log(id, result));
                 Show(path, plugin.GetPluginDisplayName(), ui);
             }
+            Broadcast("BackgroundInitial");
+            // A link the host was started with ("--uri briveria-support://CustomerSupport/..."), as Windows starts the shell:
+            // every plugin gets it and acts only on its own links (HwAdjustPage, CustomerSupportPage name no plugin).
+            string[] args = Environment.GetCommandLineArgs();
+            int i = Array.IndexOf(args, "--uri");
+            if (i > 0 && i + 1 < args.Length)
+                foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, Command("SwitchUIContentByURI", new JObject { ["URIString"] = args[i + 1] }));
         }
 
         static IASUSPlugin Compose(string file)
@@ -103,12 +114,13 @@ namespace PluginHost
                 children.Add(c);
             }
             plugin.SetChildPlugin(children);
-            plugin.LanguageChangeCallback(this, language + "," + language);
+            plugin.LanguageChangeCallback(this, Pair(language));
             plugin.UIThemeChangeCallback(0, 0);
         }
 
         void RequestData(int senderId, string receiverPath, JObject request, EventHandlerReceivePluginData reply)
         {
+            if (Aliases.TryGetValue(receiverPath, out string real)) receiverPath = real;
             if (receiverPath == "MainWindow")
             {
                 HostCommand(senderId, request);
@@ -139,12 +151,13 @@ namespace PluginHost
             switch (command)
             {
                 case "SetLanguage":
-                    string code = (string)parameters?["LanguageCode"] ?? language;
-                    foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, code + "," + code);
+                    language = (string)parameters?["LanguageCode"] ?? language;
+                    foreach (IASUSPlugin p in byPath.Values) p.LanguageChangeCallback(this, Pair(language));
                     break;
                 case "SwitchWebApiRegion":
+                    // Its sender too: NoLogin's own region toggle waits for this echo.
                     webApiRegion = request;
-                    foreach (IASUSPlugin p in byPath.Values.Where(p => p.GetPluginID() != senderId)) p.ReceivePluginDataCallback(0, request);
+                    foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, request);
                     break;
                 case "GetMainWindowObject":
                     // The service clients the shell owns; they arrive through SetPluginData, as the plugins expect.
@@ -163,9 +176,30 @@ namespace PluginHost
                     Navigate((string)parameters?["ForwardCOMMPath"]);
                     break;
                 case "NavigationBack":
-                    string back = null;
-                    for (int n = (int?)parameters?["BackCounts"] ?? 1; n > 0 && backStack.Count > 0; n--) back = backStack.Pop();
-                    Navigate(back);
+                    GoBack((int?)parameters?["BackCounts"] ?? 1);
+                    break;
+                case "ResetNavgation":
+                    backStack.Clear();
+                    break;
+                case "SetNavigationStatus":
+                    Dispatcher.Invoke(() => BackButton.Visibility = (string)parameters?["Status"] == "Show" ? Visibility.Visible : Visibility.Collapsed);
+                    break;
+                case "SetPageStatus":
+                    // "Hide", "Disable" or "Show" the sender's own tab (a child shown inside its parent has none).
+                    string status = (string)parameters?["Status"];
+                    Dispatcher.Invoke(() =>
+                    {
+                        TabItem tab = Tabs.Items.OfType<TabItem>().FirstOrDefault(t => pathById.TryGetValue(senderId, out string path) && (string)t.Tag == path);
+                        if (tab == null) return;
+                        tab.Visibility = status == "Hide" ? Visibility.Collapsed : Visibility.Visible;
+                        tab.IsEnabled = status != "Disable";
+                    });
+                    break;
+                case "SetHamburgerMenuStatus":
+                    // "Freeze" (a self-update runs) keeps the user on the tab shown; "UnFreeze" lets the tabs switch again.
+                    string menu = (string)parameters?["Status"];
+                    if (menu == "Freeze" || menu == "UnFreeze")
+                        Dispatcher.Invoke(() => { foreach (TabItem tab in Tabs.Items.OfType<TabItem>()) if (!tab.IsSelected) tab.IsEnabled = menu == "UnFreeze"; });
                     break;
                 default:
                     Log(senderId, request);
@@ -173,10 +207,20 @@ namespace PluginHost
             }
         }
 
-        static async void HandRpcInstance(IASUSPlugin plugin)
+        async void HandRpcInstance(IASUSPlugin plugin)
         {
-            var rpc = new LorneTor.ZalreRio.ProxyImpl.ServiceRpcImpl();
-            await rpc.ServiceRpcInit(false);
+            if (rpc == null)
+            {
+                rpc = new LorneTor.ZalreRio.ProxyImpl.ServiceRpcImpl();
+                // The service's app-status pushes (UTF-8 JSON of an AppItem) go to the plugins that track downloads.
+                rpc.LoopbackManagerUpdateEvent += (s, e) =>
+                {
+                    if (e.type == "AppItem")
+                        Dispatcher.Invoke(() => { foreach (IASUSPlugin p in byPath.Values) p.SetPluginData(0, Command("StatusEventUpdate"), e.ByteEventUpdate); });
+                };
+                try { await rpc.ServiceRpcInit(false); }
+                catch (Exception ex) { Console.WriteLine(ex.Message); } // no service on this machine
+            }
             plugin.SetPluginData(0, Command("RpcInstance"), rpc);
         }
 
@@ -199,14 +243,34 @@ namespace PluginHost
             });
         }
 
-        /// <summary>Shows a page by its path ("CustomerSupport/FAQ2Page": the first part names the top plugin).</summary>
+        /// <summary>
+        /// Shows a page by its path ("CustomerSupport/FAQ2Page", "MainWindow:Promotion:AppDeals:x",
+        /// "MainWindow:HWSetting?fan"): the plugin with the longest registered path it starts with gets the full path.
+        /// </summary>
         void Navigate(string pagePath)
         {
             if (string.IsNullOrEmpty(pagePath)) return;
-            string path = "MainWindow:" + pagePath.Split('/')[0];
+            string full = pagePath.StartsWith("MainWindow", StringComparison.OrdinalIgnoreCase) ? pagePath : "MainWindow:" + pagePath;
+            string path = byPath.Keys.Where(p => full.StartsWith(p, StringComparison.OrdinalIgnoreCase)).OrderByDescending(p => p.Length).FirstOrDefault();
+            if (path == null) return;
             Dispatcher.Invoke(() => Select(path));
-            if (byPath.TryGetValue(path, out IASUSPlugin plugin))
-                plugin.ReceivePluginDataCallback(0, Command("SwitchUIContentByPath", new JObject { ["PluginPath"] = pagePath }));
+            byPath[path].ReceivePluginDataCallback(0, Command("SwitchUIContentByPath", new JObject { ["PluginPath"] = full }));
+        }
+
+        void GoBack(int count)
+        {
+            string back = null;
+            for (; count > 0 && backStack.Count > 0; count--) back = backStack.Pop();
+            Navigate(back);
+        }
+
+        /// <summary>The shell's Back: the plugin shown may keep the user where they are (a chat running).</summary>
+        void Back_Click(object sender, RoutedEventArgs e)
+        {
+            string shown = (string)(Tabs.SelectedItem as TabItem)?.Tag;
+            if (shown != null && byPath.TryGetValue(shown, out IASUSPlugin plugin)
+                && (string)plugin.GetPluginData(0, Command("IgnoringBackButton"))?["Parameters"]?[0]?["IsIgnoreBackButton"] == "True") return;
+            GoBack(1);
         }
 
         void Push(string path, string command)
@@ -227,6 +291,9 @@ namespace PluginHost
         }
 
         static void Log(int fromId, JObject data) => Console.WriteLine(fromId + ": " + data?.ToString(Newtonsoft.Json.Formatting.None));
+
+        /// <summary>The plugins read "data,UI" pairs; a code that is already a pair goes on as it is.</summary>
+        static string Pair(string code) => code.Contains(',') ? code : code + "," + code;
 
         static JObject Command(string command, JObject parameters = null) =>
             new JObject { ["Command"] = command, ["Version"] = "1.0.0.0", ["Parameters"] = new JArray(parameters ?? new JObject()) };
