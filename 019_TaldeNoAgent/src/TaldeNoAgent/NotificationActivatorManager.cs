@@ -104,7 +104,7 @@ namespace TaldeNoAgent
             // arguments; it opens the protocol URI through the shell.
             if (allArgs.Length >= 1 && allArgs[0] == "-CustomizationPage")
             {               
-                Process.Start("briveria-support://HwAdjustPage", string.Empty);               
+                Process.Start(new ProcessStartInfo("briveria-support://HwAdjustPage") { UseShellExecute = true });               
             }
             // The activator may be called off the UI thread, so shutdown is marshalled to the
             // dispatcher.
