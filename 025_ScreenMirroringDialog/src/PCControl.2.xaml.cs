@@ -160,11 +160,11 @@ namespace ScreenMirroringDialog
                         BTPair.Layout = Type;
                         break;
                     case DialogType.HIDNotice:
-                        // Only the exact, case-sensitive text "Android" gives true, and other
+                        // Only the text "1" (as App hands it) gives true, and other
                         // non-empty text gives false. Empty text keeps the earlier value.
                         if (!string.IsNullOrEmpty(Info.wszData))
                         {
-                            HID.IsAndroid = String.Equals(Info.wszData, "Android");
+                            HID.IsAndroid = String.Equals(Info.wszData, "1");
                         }
                         HID.Visibility = Visibility.Visible;
                         break;
