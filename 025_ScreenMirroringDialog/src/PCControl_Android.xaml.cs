@@ -37,6 +37,12 @@ namespace ScreenMirroringDialog
         private void PCControl_Android_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             CancelBtnVisibility = Visibility.Collapsed;
+            // Texts come from the language dictionary merged into the application resources.
+            TitleName.Text = (string)FindResource("PCControl_Title");
+            Content1.Text = (string)FindResource("PCControl_Content1");
+            Content2.Text = (string)FindResource("PCControl_Android_Content2");
+            LoadingTextName.Text = (string)FindResource("PCControl_Loading");
+            OKBtn.Content = (string)FindResource("string15-21-25");
             if (this.Visibility == Visibility.Visible)
             {
                 Storyboard PRingImgAnimation = this.FindResource("PRingImgAnimation") as Storyboard;
