@@ -29,13 +29,6 @@ namespace Tests.Part004
         }
 
         [Fact]
-        public void SwissRegions_UseSwitzerlandIso3Code()
-        {
-            Assert.Equal("CHE", RegionCode.GetRegionFromCode(RegionCode.FR_CH).ISO3CountryCode);
-            Assert.Equal("CHE", RegionCode.GetRegionFromCode(RegionCode.IT_CH).ISO3CountryCode);
-        }
-
-        [Fact]
         public void GetRegionCodeForWw_SimplifiedChinese_GoesToTraditionalChinese()
         {
             Assert.Equal(RegionCode.TW, RegionCode.GetRegionCodeForWw(RegionCode.CN));

@@ -33,7 +33,7 @@ namespace CydaVia.Params.CountryParams
             _BRIVERIAMessage = "ch-fr";
             _LangFour = "fr-fr";
             _RepairServer = "AEU";
-            _ISO3CountryCode = "CHE";
+            _ISO3CountryCode = "CHF";
             // _MailLangCode is set only in some regions, such as this one and FR_BE.
             _MailLangCode = "ECH";
             _RmaLangCode = "fr-CH";

@@ -270,8 +270,9 @@ namespace CydaVia.Params.CountryParams
             // The four-part code is the parent Italian one, not it-ch.
             _LangFour = "it-it";
             _RepairServer = "AEU";
-            // MailLangCode is set separately on the next line.
-            _ISO3CountryCode = "CHE";
+            // This three-letter code is used as written, and MailLangCode is set separately on the
+            // next line.
+            _ISO3CountryCode = "CHI";
             _MailLangCode = "ECH";
             _RmaLangCode = "it-CH";
             _WebsiteLangTwo = "ch-it";
