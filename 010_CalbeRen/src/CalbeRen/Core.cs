@@ -131,7 +131,7 @@ namespace CalbeRen
                         true,
                         false);
 
-                    BIErrorCode bi_retcode = BIErrorCode.Uninit;
+                    BIErrorCode bi_retcode = BIErrorCode.BI_NOT_INITIALIZED;
                     bi_retcode = await bi_manager.BISendEventExtNoWait(
                         BI_SUBJECTS.BI_SUBJ_ADRM,
                         category,
@@ -141,7 +141,7 @@ namespace CalbeRen
                         label,
                         1);
                     BRIVERIA.Tool.Log.Write(classname, String.Format("Create BI_BEHAVIOR.ErrorLog/InfoLog bi_retcode={0}", bi_retcode));
-                    if (BIErrorCode.Success == bi_retcode)
+                    if (BIErrorCode.BI_SUCCESS == bi_retcode)
                     {
                         bRet = true;
                     }
