@@ -142,7 +142,7 @@ namespace Display
         public void LanguageChangeCallback(object sender, string languageCode)
         {
             // Repeating the same language code is ignored. The code is stored even before the
-            // window exists, but it is not pushed to a window created later.
+            // window exists; a window created later applies it when it is made.
             if (this.languageCode != languageCode)
             {
                 this.languageCode = languageCode;
@@ -241,7 +241,7 @@ namespace Display
         public void UIThemeChangeCallback(int style, int theme)
         {
             // A repeated theme value is ignored. The value is stored even before the window
-            // exists, but it is not applied to a window created later.
+            // exists; a window created later applies it when it is made.
             if (themeType != theme)
             {
                 themeType = theme;
