@@ -147,5 +147,19 @@ namespace AppDealsTests
             Assert.Same(app, keeper.FindAppItemInList("10"));
             Assert.Null(keeper.FindAppItemInList(new AppItem { AppID = "99" }));
         }
+
+        [Fact]
+        public void RowTitleFollowsTheStoreLanguageThenItsPrefixThenEnglish()
+        {
+            // The store page gives each row of the feed its language before the row shows its title.
+            var row = new AppFeedItem { Name = "Tools" };
+            row.AppFeedMetadata["zh"] = new AppFeedMetadata { Title = "Gongju" };
+            row.AppFeedMetadata["en"] = new AppFeedMetadata { Title = "Tools" };
+
+            row.SetLanguage("zh-TW");
+            Assert.Equal("Gongju", row.CurrentAppFeedMetadata.Title);
+            row.SetLanguage("fr-FR");
+            Assert.Equal("Tools", row.CurrentAppFeedMetadata.Title);
+        }
     }
 }

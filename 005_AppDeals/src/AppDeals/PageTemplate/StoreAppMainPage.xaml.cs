@@ -145,6 +145,11 @@ namespace AppDeals.PageTemplate
                 return;
             }
             feed.UpdateShowItem();
+            // The rows take their titles in the store's language here, whichever path loaded the feed.
+            foreach (AppFeedItem row in feed.AppFeeds)
+            {
+                row.SetLanguage(StoreMainPage.Instance.language);
+            }
 
             if (ShowFavoriteCheckBox.IsChecked == true)
             {
