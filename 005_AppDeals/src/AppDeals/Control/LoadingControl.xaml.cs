@@ -34,7 +34,7 @@ namespace AppDeals.Control
                 try
                 {
                     var sb = this.FindResource("PRingImgAnimation") as Storyboard;
-                    sb.Begin();
+                    sb.Begin(this, true);
 
                     this.Visibility = System.Windows.Visibility.Visible;
                 }
@@ -55,7 +55,7 @@ namespace AppDeals.Control
                 try
                 {
                     var sb = this.FindResource("PRingImgAnimation") as Storyboard;
-                    sb.Stop();
+                    sb.Stop(this);
 
                     this.Visibility = System.Windows.Visibility.Collapsed;
                 }
