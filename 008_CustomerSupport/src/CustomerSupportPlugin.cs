@@ -1408,12 +1408,12 @@ namespace CustomerSupport
         }
 
         /// <summary>
-        /// senderID, receiverPath and receiveEvent are not used. The message always goes to
-        /// "MainWindow" from this plugin, with no reply handler.
+        /// senderID is not used: the message goes from this plugin to receiverPath, and the reply,
+        /// if any, to receiveEvent.
         /// </summary>
         public void EventRequestPluginDataInvoke(int senderID, string receiverPath, JObject jsonObject, EventHandlerReceivePluginData receiveEvent = null)
         {
-            EventRequestPluginData?.Invoke(PluginID, "MainWindow", jsonObject, null);
+            EventRequestPluginData?.Invoke(PluginID, receiverPath, jsonObject, receiveEvent);
         }
 
         private void RegisterUserDataChangeEvent()

@@ -166,6 +166,19 @@ namespace Tests.Part008.Plugin
             Assert.Equal((int)BI.Event.Defines.BI_BEHAVIOR.Click, (int)e["Action"]);
             Assert.Equal(1, (int)e["Count"]);
         }
+
+        [Fact]
+        public void RootRequest_GoesToItsReceiverWithItsReplyHandler()
+        {
+            var plugin = PluginUnderTest.Create(id: 9);
+            (int id, string path, EventHandlerReceivePluginData reply) sent = default;
+            plugin.EventRequestPluginData += (id, path, json, reply) => sent = (id, path, reply);
+            EventHandlerReceivePluginData handler = (id, json) => { };
+
+            plugin.EventRequestPluginDataInvoke(9, "MainWindow:CustomerSupport:LiveUpdate", new JObject { { "Command", "GetPluginImage" } }, handler);
+
+            Assert.Equal((9, "MainWindow:CustomerSupport:LiveUpdate", handler), sent);
+        }
     }
 
     public class FaqApiTests
