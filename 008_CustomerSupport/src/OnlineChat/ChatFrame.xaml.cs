@@ -336,7 +336,7 @@ namespace CustomerSupport.OnlineChat
     }
     /// <summary>
     /// Each folder sits under the user base path, or under the app's local folder when BaseUserPath
-    /// returns null.
+    /// returns "" (no user path).
     /// </summary>
     class LiveChatFolder
     {
@@ -344,7 +344,7 @@ namespace CustomerSupport.OnlineChat
         {
             Windows.Storage.StorageFolder storageFolder;
             var BasePath = CustomerSupportRoot.Instance().BaseUserPath();
-            if (BasePath != null)
+            if (!string.IsNullOrEmpty(BasePath))
             {
                 storageFolder = await Windows.Storage.StorageFolder.GetFolderFromPathAsync(BasePath);
             }
@@ -361,7 +361,7 @@ namespace CustomerSupport.OnlineChat
         {
             Windows.Storage.StorageFolder storageFolder;
             var BasePath = CustomerSupportRoot.Instance().BaseUserPath();
-            if (BasePath != null)
+            if (!string.IsNullOrEmpty(BasePath))
             {
                 storageFolder = await Windows.Storage.StorageFolder.GetFolderFromPathAsync(BasePath);
             }
@@ -384,7 +384,7 @@ namespace CustomerSupport.OnlineChat
         {
             Windows.Storage.StorageFolder storageFolder;
             var BasePath = CustomerSupportRoot.Instance().BaseUserPath();
-            if (BasePath != null)
+            if (!string.IsNullOrEmpty(BasePath))
             {
                 storageFolder = await Windows.Storage.StorageFolder.GetFolderFromPathAsync(BasePath);
             }
