@@ -90,7 +90,7 @@ namespace CustomerSupport
                                 Log(String.Format("SwitchMainUI Switch Plugin to {0} ", NewSelectedID) + child.GetPluginName());
                                 SetPluginImage(child);
                                 SendMenuClickEvent(child);
-                                (child as UserControl).Focusable = false;
+                                (child as UserControl)?.Focusable = false;
                                 break;
                             }
                         }
