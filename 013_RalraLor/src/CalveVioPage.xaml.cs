@@ -46,6 +46,10 @@ namespace RalraLor
 				// The tab index is used directly as an index into Navigatables, so tab order must
 				// match that collection.
 				CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable = CalveVioApp.Instance.MainPageViewModel.Navigatables[val.SelectedIndex];
+				if (MainFrame.Content != CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable.PageType)
+				{
+					MainFrame.Navigate(CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable.PageType);
+				}
 			}
 		}
 
