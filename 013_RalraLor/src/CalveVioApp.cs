@@ -173,9 +173,9 @@ namespace RalraLor
         }
 
         /// <summary>
-        /// GetMainUI builds a new wizard and returns its promotion window. Optional
-        /// Parameters[0]: IsQuicktip (bool), Flow ("Steps" for the three-step ZenleRen pages,
-        /// otherwise the single ZenleRen page). When the window closes, resultHandler gets
+        /// GetMainUI builds a new wizard and returns its promotion window, or null once the wizard
+        /// is not to be offered again (isHello 2). Optional Parameters[0]: IsQuicktip (bool).
+        /// When the window closes, resultHandler gets
         /// {Command:"ClosePromotionWindow", Parameters:[{IsUserInteracted}]}.
         /// </summary>
         public object GetPluginUI(int senderID, JObject jsonRequest, EventHandlerReceivePluginUIResult resultHandler)
@@ -187,9 +187,14 @@ namespace RalraLor
                     return null;
                 }
 
+                if (Task.Run(() => Common.LoopbackManager.LoopbackManager.GetIsHelloAsync()).GetAwaiter().GetResult() == 2u)
+                {
+                    Logger.WriteLog("isHello is 2, the wizard is not offered");
+                    return null;
+                }
+
                 JToken parameters = (jsonRequest["Parameters"] as JArray)?.FirstOrDefault();
                 IsQuicktip = (bool?)parameters?["IsQuicktip"] ?? false;
-                bool steps = (string)parameters?["Flow"] == "Steps";
                 _uiResultHandler = resultHandler;
 
                 if (_canAddDropbox == (int)DropboxAPI.CheckAvaliableResult.None)
@@ -197,7 +202,7 @@ namespace RalraLor
                     _canAddDropbox = (int)Task.Run(() => DropboxAPI.CheckAvailableAsync()).GetAwaiter().GetResult();
                 }
 
-                return Application.Current.Dispatcher.Invoke(() => ShowWizard(steps));
+                return ShowWizard();
             }
             catch (Exception ex)
             {
@@ -337,8 +342,13 @@ namespace RalraLor
             Application.Current?.Dispatcher.BeginInvoke(new Action(() => _promotionWindow?.Close()));
         }
 
-        private Window ShowWizard(bool steps)
+        private object ShowWizard()
         {
+            // The window is built on the UI thread.
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                return Application.Current.Dispatcher.Invoke(() => ShowWizard());
+            }
             if (_promotionWindow != null)
             {
                 _promotionWindow.Activate();
@@ -356,16 +366,10 @@ namespace RalraLor
             {
                 MainPageViewModel.Navigatables.Add(new DropboxPageViewModel());
             }
-            if (steps)
-            {
-                MainPageViewModel.Navigatables.Add(new ZenleRenDescriptionPageViewModel(ZenleRenDescriptionPageViewModel.Description_Type.Description_Get));
-                MainPageViewModel.Navigatables.Add(new ZenleRenPageViewModel());
-                MainPageViewModel.Navigatables.Add(new ZenleRenDescriptionPageViewModel(ZenleRenDescriptionPageViewModel.Description_Type.Description_Finish));
-            }
-            else
-            {
-                MainPageViewModel.Navigatables.Add(new ZenleRenTotalPageViewModel());
-            }
+            // The single ZenleRen page is the one the wizard's own code names (CloseWindowCommand,
+            // the page's size handler). No line chooses the three-step pages
+            // (ZenleRenDescriptionPage, ZenleRenPage), so they are not offered.
+            MainPageViewModel.Navigatables.Add(new ZenleRenTotalPageViewModel());
             MainPageViewModel.NavigateFirst();
 
             _promotionWindow = new Window
@@ -396,7 +400,8 @@ namespace RalraLor
             ((JArray)result["Parameters"]).Add(new JObject(new JProperty("IsUserInteracted", interacted)));
             _uiResultHandler?.Invoke(_pluginID, result);
 
-            // A wizard the user has worked is not offered again (isHello = 2).
+            // isHello 2: GetPluginUI offers the wizard no more. The tab strip writes it as soon as
+            // it selects a page; a wizard the user has worked writes it here as well.
             if (interacted)
             {
                 await Common.LoopbackManager.LoopbackManager.SetIsHelloAsync(2u);
