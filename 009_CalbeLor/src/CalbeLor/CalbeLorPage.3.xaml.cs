@@ -265,6 +265,17 @@ namespace CalbeLor
                             int nSpk = g_nRTKSPKMode;
                             ShowSection(BDGD_RTKMIC, bAudio && nMic >= 0);
                             ShowSection(BDGD_RTKSPK, bAudio && nSpk >= 0);
+                            // The microphone modes as the plugin's home item reads them: Gen5
+                            // internal (service only) 0 off, 20 uni, 19 omni, 2 single, 3 multi;
+                            // older internal 5 off, 6 BRIVERIA, 7 single, 8 multi; an external
+                            // microphone on the service is on (1) or off (0).
+                            bool bGen5 = g_bRTKUseRPC && OptimizationManager.isDefaultClearVoiceMicGen5Internal;
+                            bool bExternal = g_bRTKUseRPC && !bGen5 && !OptimizationManager.isDefaultClearVoiceMicInternal;
+                            ShowSection(RTKGen5UI, bGen5);
+                            ShowSection(RTKGen4UI, !bGen5 && !bExternal);
+                            ShowSwitch(TS_RTKMIC, bExternal);
+                            SetRadio(Array.IndexOf(RTKMICGen5Modes, nMic & 0xffff), RTKMICGen5Radios);
+                            SetRadio((nMic & 0xffff) - 5, RTKMICRadios);
                             SetToggle(TS_RTKMIC, TB_Toggle_RTKMIC, (nMic & 0xffff) == 1);
                             SetToggle(TS_RTKSPK, TB_Toggle_RTKSPK, nSpk == 1);
                             break;
@@ -272,11 +283,24 @@ namespace CalbeLor
                     case "IGOMIC":
                     case "IGOSPK":
                     case "IGOMICSPKSatus":
-                        ShowSection(BDGD_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic >= 0);
-                        ShowSection(BDGD_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker >= 0);
-                        SetToggle(TS_IGOMIC, TB_Toggle_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic > 0);
-                        SetToggle(TS_IGOSPK, TB_Toggle_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker == 1);
-                        break;
+                        {
+                            // The microphone modes as the home item reads them: 3-mic internal 0
+                            // off, 1 A, 2 A narrow, 3 AC, 4 ABCD, 5 AB, 6 AD; 2-mic internal 0 off,
+                            // 1 AC, 2 ABCD; an external microphone is on (1) or off (0).
+                            int nMic = OptimizationManager.nDefaultNoiseCancelingMic;
+                            bool b3Mic = OptimizationManager.isDefaultNoiseCanceling3MicInternal;
+                            bool b2Mic = !b3Mic && OptimizationManager.isDefaultNoiseCancelingMicInternal;
+                            ShowSection(BDGD_IGOMIC, nMic >= 0);
+                            ShowSection(BDGD_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker >= 0);
+                            ShowRadios(b3Mic, IGOMIC3Radios);
+                            ShowRadios(b2Mic, IGOMICRadios);
+                            ShowSwitch(TS_IGOMIC, !b3Mic && !b2Mic);
+                            SetRadio(b3Mic ? nMic : -1, IGOMIC3Radios);
+                            SetRadio(b2Mic ? nMic : -1, IGOMICRadios);
+                            SetToggle(TS_IGOMIC, TB_Toggle_IGOMIC, nMic == 1);
+                            SetToggle(TS_IGOSPK, TB_Toggle_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker == 1);
+                            break;
+                        }
                     case "DolbySpk":
                     case "DolbyBoost":
                         ShowSection(BDGD_DOLBYSPK, HWSettingPlugin.g_bSupportDolby);
@@ -449,6 +473,38 @@ namespace CalbeLor
             toggle.IsChecked = bOn;
             caption.Text = bOn ? strToggleOn : strToggleOff;
         }
+
+        /// <summary>
+        /// Shows or hides option buttons with their description texts (TB_ and the name after RB_).
+        /// </summary>
+        private void ShowRadios(bool bShow, params RadioButton[] radios)
+        {
+            foreach (RadioButton radio in radios)
+            {
+                ShowSection(radio, bShow);
+                if (FindName("TB_" + radio.Name.Substring(3)) is FrameworkElement text)
+                {
+                    ShowSection(text, bShow);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides a switch with its caption (TB_Toggle_) and description (TB_..ToggleDesc).
+        /// </summary>
+        private void ShowSwitch(ToggleButton toggle, bool bShow)
+        {
+            ShowSection(toggle, bShow);
+            ShowSection((FrameworkElement)FindName("TB_Toggle_" + toggle.Name.Substring(3)), bShow);
+            ShowSection((FrameworkElement)FindName("TB_" + toggle.Name.Substring(3) + "ToggleDesc"), bShow);
+        }
+
+        // The microphone option buttons, in the order of their modes (see UpdateFuncStatus).
+        private RadioButton[] IGOMIC3Radios => new[] { RB_IGOMIC3_OFF, RB_IGOMIC3_A, RB_IGOMIC3_ANarrow, RB_IGOMIC3_AC, RB_IGOMIC3_ABCD, RB_IGOMIC3_AB, RB_IGOMIC3_AD };
+        private RadioButton[] IGOMICRadios => new[] { RB_IGOMIC_OFF, RB_IGOMIC_SINGLE, RB_IGOMIC_MULTI };
+        private RadioButton[] RTKMICRadios => new[] { RB_RTKMIC_OFF, RB_RTKMIC_BRIVERIA, RB_RTKMIC_SINGLE, RB_RTKMIC_MULTI };
+        private RadioButton[] RTKMICGen5Radios => new[] { RB_RTKMIC_Gen5_OFF, RB_RTKMIC_Gen5_Uni, RB_RTKMIC_Gen5_Omni, RB_RTKMIC_Gen5_Single, RB_RTKMIC_Gen5_Multi };
+        private static readonly int[] RTKMICGen5Modes = { 0, 20, 19, 2, 3 };
 
         /// <summary>
         /// Checks the radio button at index nValue (none for a value out of range).
@@ -786,6 +842,10 @@ namespace CalbeLor
                         }
                         break;
                     }
+                case nameof(TS_IGOMIC): await SetIGOStatusAsync(true, nOn); break;
+                case nameof(TS_IGOSPK): await SetIGOStatusAsync(false, nOn); break;
+                case nameof(TS_RTKMIC): await SetRTKStatusAsync(true, nOn); break;
+                case nameof(TS_RTKSPK): await SetRTKStatusAsync(false, nOn); break;
                 case nameof(TS_OLEDProtect): await opt.SetOLEDProtect(nOn); break;
                 case nameof(TS_SmartAntenna): await opt.SetSmartAntennaMode(nOn); break;
                 case nameof(TS_SmartWifi): await opt.SetWiFiRoaming(nOn); break;
@@ -820,6 +880,19 @@ namespace CalbeLor
             MetroEventSource.Log.FunctionInner(ClassName, radio.Name, "RadioButton_Checked");
             g_bUpdateSettings = true;
             OptimizationManager opt = OptimizationManager.Instance;
+            int nIGOMIC = Math.Max(Array.IndexOf(IGOMIC3Radios, radio), Array.IndexOf(IGOMICRadios, radio));
+            int nRTKMIC = Array.IndexOf(RTKMICRadios, radio);
+            int nRTKMICGen5 = Array.IndexOf(RTKMICGen5Radios, radio);
+            if (nIGOMIC != -1)
+            {
+                await SetIGOStatusAsync(true, nIGOMIC);
+                return;
+            }
+            if (nRTKMIC != -1 || nRTKMICGen5 != -1)
+            {
+                await SetRTKStatusAsync(true, nRTKMIC != -1 ? 5 + nRTKMIC : RTKMICGen5Modes[nRTKMICGen5]);
+                return;
+            }
             int nCamExt = Array.IndexOf(new[] { RB_CamExt_Off, RB_CamExt_Light, RB_CamExt_Blur, RB_CamExt_Eye, RB_CamExt_Motion, RB_CamExt_Beauty }, radio);
             int nFocus = Array.IndexOf(new[] { RB_Focus_OFF, RB_Focus_Product, RB_Focus_Stream, RB_Focus_Game, RB_Focus_Link }, radio);
             if (nCamExt != -1)
@@ -912,6 +985,83 @@ namespace CalbeLor
                 case nameof(RB_ATK_MEDIA): await opt.SetFnSwitchMode(0); break;
                 case nameof(RB_ATK_FN): await opt.SetFnSwitchMode(1); break;
             }
+        }
+
+        /// <summary>
+        /// Writes a noise-canceling (IGO) mode to the default microphone or speaker, asks for that
+        /// device's status and waits (2 s at most) for the reply that carries the device's UUID
+        /// (OptimizationManager.3.cs, case 100); the mode then stands as the device's. The page
+        /// shows the state the service holds afterwards.
+        /// </summary>
+        private async Task SetIGOStatusAsync(bool bMic, int nMode)
+        {
+            string strUUID = LeadingUUID(bMic ? OptimizationManager.strDefaultNoiseCancelingMic : OptimizationManager.strDefaultNoiseCancelingSpeaker);
+            g_strIGORPCUUID = strUUID;
+            OptimizationManager.bNoiseCancelingStatusDone = false;
+            g_bIGOUpdating = true;
+            await OptimizationManager.Instance.SetIGOStatus(strUUID, nMode);
+            await OptimizationManager.Instance.GetIGOStatus(strUUID);
+            for (int i = 0; i < 20 && !OptimizationManager.bNoiseCancelingStatusDone; i++)
+            {
+                await Task.Delay(100);
+            }
+            g_bIGOUpdating = false;
+            if (OptimizationManager.bNoiseCancelingStatusDone)
+            {
+                if (bMic)
+                {
+                    OptimizationManager.nDefaultNoiseCancelingMic = nMode;
+                }
+                else
+                {
+                    OptimizationManager.nDefaultNoiseCancelingSpeaker = nMode;
+                }
+            }
+            UpdateFuncStatus("IGOMICSPKSatus");
+        }
+
+        /// <summary>
+        /// Writes a clear-voice (RTK) mode as SetIGOStatusAsync does (reply: case 105). The audio
+        /// helper program, used where the service serves no clear voice, has no set command: there
+        /// the page only shows the state again.
+        /// </summary>
+        private async Task SetRTKStatusAsync(bool bMic, int nMode)
+        {
+            if (g_bRTKUseRPC)
+            {
+                string strUUID = LeadingUUID(bMic ? OptimizationManager.strDefaultClearVoiceMic : OptimizationManager.strDefaultClearVoiceSpeaker);
+                g_strRTKRPCUUID = strUUID;
+                OptimizationManager.bClearVoiceStatusDone = false;
+                g_bRTKUpdating = true;
+                await OptimizationManager.Instance.SetRTKStatus(strUUID, nMode);
+                await OptimizationManager.Instance.GetRTKStatus(strUUID);
+                for (int i = 0; i < 20 && !OptimizationManager.bClearVoiceStatusDone; i++)
+                {
+                    await Task.Delay(100);
+                }
+                g_bRTKUpdating = false;
+                if (OptimizationManager.bClearVoiceStatusDone)
+                {
+                    if (bMic)
+                    {
+                        OptimizationManager.nDefaultClearVoiceMic = nMode;
+                    }
+                    else
+                    {
+                        OptimizationManager.nDefaultClearVoiceSpeaker = nMode;
+                    }
+                }
+            }
+            UpdateFuncStatus("RTKMICSPKSatus");
+        }
+
+        /// <summary>
+        /// The UUID in braces that leads a device string of the service, cut as the status reply
+        /// is read ("{AAA-BBB-CCCC}-3-0180" gives "{AAA-BBB-CCCC}").
+        /// </summary>
+        private static string LeadingUUID(string strDevice)
+        {
+            return (strDevice ?? "").Split('}')[0] + "}";
         }
 
         /// <summary>
