@@ -308,6 +308,8 @@ namespace CalbeLor
                         SetRadio(HWSettingPlugin.g_nDolbySpkMode, RB_DolbySpk_Dynamic, RB_DolbySpk_Game, RB_DolbySpk_Movie, RB_DolbySpk_Music,
                             RB_DolbySpk_Voice, RB_DolbySpk_Custom1, RB_DolbySpk_Custom2, RB_DolbySpk_Custom3);
                         SetToggle(TS_DolbyBoost, TB_Toggle_DolbyBoost, HWSettingPlugin.g_bDolbyBoostEnable);
+                        ShowSection(GD_DOLBYSPK_AIAUDIO, HWSettingPlugin.g_bMorphoAIAudioSupport);
+                        SetToggle(TS_DOLBYSPK_AIAUDIO, TB_Toggle_DOLBYSPK_AIAUDIO, HWSettingPlugin.g_bMorphoAIAudioEnable);
                         break;
                     case "DiracSpk":
                     case "DiracBoost":
@@ -846,6 +848,20 @@ namespace CalbeLor
                 case nameof(TS_IGOSPK): await SetIGOStatusAsync(false, nOn); break;
                 case nameof(TS_RTKMIC): await SetRTKStatusAsync(true, nOn); break;
                 case nameof(TS_RTKSPK): await SetRTKStatusAsync(false, nOn); break;
+                // AI audio and presence dimming: the camera helper program's set commands; a
+                // helper that ran (no negative result) leaves the state as set.
+                case nameof(TS_DOLBYSPK_AIAUDIO):
+                    if (await Task.Run(() => HWSettingPlugin.RunMorphoCameraProgram("-Set3DAudio " + nOn)) >= 0)
+                    {
+                        HWSettingPlugin.g_bMorphoAIAudioEnable = bOn;
+                    }
+                    break;
+                case nameof(TS_PresenceDetectionDim):
+                    if (await Task.Run(() => HWSettingPlugin.RunMorphoCameraProgram("-SetDimming " + nOn)) >= 0)
+                    {
+                        HWSettingPlugin.g_bMorphoAdaptiveDimEnable = bOn;
+                    }
+                    break;
                 case nameof(TS_OLEDProtect): await opt.SetOLEDProtect(nOn); break;
                 case nameof(TS_SmartAntenna): await opt.SetSmartAntennaMode(nOn); break;
                 case nameof(TS_SmartWifi): await opt.SetWiFiRoaming(nOn); break;
