@@ -543,7 +543,17 @@ namespace CalbeLor
                 ShowSection(BDGD_TARGET, bPanel);
                 SetToggle(TS_OLEDProtect, TB_Toggle_OLEDProtect, OptimizationManager.nOLEDProtect == 1);
                 TS_OLEDBar.Visibility = bPanel ? Visibility.Visible : Visibility.Collapsed;
+                TS_OLEDPixel.Visibility = TS_OLEDBar.Visibility;
                 TS_OLEDTrans.Visibility = OptimizationManager.nOLEDTaskbar != -1 ? Visibility.Visible : Visibility.Collapsed;
+                if (bPanel)
+                {
+                    SetToggle(TS_OLEDPixel, TB_Toggle_OLEDPixel, HWSettingPlugin.Instance.GetOLEDShifterStatus());
+                    SetToggle(TS_Target, TB_Toggle_Target, HWSettingPlugin.Instance.GetOLEDTargetModeStatus());
+                }
+                if (OptimizationManager.nOLEDTaskbar != -1)
+                {
+                    _ = ShowOLEDTransparencyAsync();
+                }
                 if (g_bOLEDAutoEnable && OptimizationManager.nOLEDProtect == 0)
                 {
                     MetroEventSource.Log.FunctionInner(ClassName, "g_bOLEDAutoEnable -> SetOLEDProtect(1)", "updateOLEDProtectUI");
@@ -558,6 +568,37 @@ namespace CalbeLor
                 MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "updateOLEDProtectUI");
             }
             bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Shows the taskbar transparency the OLED helper program reports (the helper runs off the
+        /// UI thread).
+        /// </summary>
+        private async Task ShowOLEDTransparencyAsync()
+        {
+            bool bOn = await Task.Run(() => HWSettingPlugin.Instance.GetOLEDBarTransparentStatus());
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            SetToggle(TS_OLEDTrans, TB_Toggle_OLEDTrans, bOn);
+            bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Stores an OLED choice where the plugin reads it back (GetOLEDShifterStatus,
+        /// GetOLEDTargetModeStatus): "On"/"Off" in the local settings, and 1/0 in the setting INI
+        /// that is read where the local settings are not to be had.
+        /// </summary>
+        private void WriteOLEDSetting(string strKey, bool bOn)
+        {
+            try
+            {
+                UWPLocalSetting.Values[strKey] = bOn ? "On" : "Off";
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "WriteOLEDSetting");
+            }
+            WriteIniString(HWSettingPlugin.g_strSettingConfigPath, "HWSetting", strKey, bOn ? "1" : "0", false);
         }
 
         /// <summary>
@@ -863,6 +904,9 @@ namespace CalbeLor
                     }
                     break;
                 case nameof(TS_OLEDProtect): await opt.SetOLEDProtect(nOn); break;
+                case nameof(TS_OLEDTrans): await opt.SetOLEDTaskbar(nOn); break;
+                case nameof(TS_OLEDPixel): WriteOLEDSetting("OLEDShifter", bOn); break;
+                case nameof(TS_Target): WriteOLEDSetting("OLEDTarget", bOn); break;
                 case nameof(TS_SmartAntenna): await opt.SetSmartAntennaMode(nOn); break;
                 case nameof(TS_SmartWifi): await opt.SetWiFiRoaming(nOn); break;
                 case nameof(TS_SarWifi): await opt.SetSarWiFi(nOn); break;

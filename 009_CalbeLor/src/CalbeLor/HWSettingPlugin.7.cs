@@ -685,7 +685,7 @@ namespace CalbeLor
         /// A missing or unrecognised OLEDShifter setting defaults to "On" and is written back. Only
         /// "Off" yields false.
         /// </summary>
-        private bool GetOLEDShifterStatus()
+        internal bool GetOLEDShifterStatus()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "GetOLEDShifterStatus");
 
@@ -744,7 +744,7 @@ namespace CalbeLor
             }
             return bRet;
         }
-        private bool GetOLEDBarTransparentStatus()
+        internal bool GetOLEDBarTransparentStatus()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "GetOLEDBarTransparentStatus");
             int nRet = RunAndWaitProgram("BriveriaOLEDShifter.exe", "-GetUseOLEDTaskbarTransparency");

@@ -273,7 +273,7 @@ namespace CalbeLor
         /// Reads the stored display-mode flag: "On" gives true, and a missing or unknown value is
         /// rewritten as "Off" and gives false.
         /// </summary>
-        private bool GetOLEDTargetModeStatus()
+        internal bool GetOLEDTargetModeStatus()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "GetOLEDTargetModeStatus");
 
