@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
@@ -342,6 +343,13 @@ namespace CalbeLor
                             RB_SPLENDID_VIVID.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_VIVID_MODE;
                             RB_SPLENDID_MANUAL.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_MANUAL_MODE;
                             RB_SPLENDID_EYECARE.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_EYECARE_MODE;
+                            // The manual (0-100) and eye-care (0-4) levels of the panel shown.
+                            int nManual = bPanel2 ? OptimizationManager.nCPSplendidManual : g_bHWID2018 ? OptimizationManager.nSplendidManual : SplendidManager.nSplendidManual;
+                            int nEyecare = bPanel2 ? OptimizationManager.nCPSplendidEyecare : g_bHWID2018 ? OptimizationManager.nSplendidEyecare : SplendidManager.nSplendidEyecare;
+                            ShowSection(SplendidManualSlider, nManual != -1);
+                            ShowSection(SplendidEyecareSlider, nEyecare != -1);
+                            SplendidManualSlider.Value = Math.Max(nManual, 0);
+                            SplendidEyecareSlider.Value = Math.Max(nEyecare, 0);
                             UpdateSplendidColorSpaceComboBox();
                             break;
                         }
@@ -1122,6 +1130,75 @@ namespace CalbeLor
         private static string LeadingUUID(string strDevice)
         {
             return (strDevice ?? "").Split('}')[0] + "}";
+        }
+
+        /// <summary>
+        /// The sliders take their value when let go (g_bSliderPressed), or at once when they move
+        /// without a press (keys, wheel).
+        /// </summary>
+        private void Slider_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            g_bSliderPressed = true;
+        }
+
+        private void Slider_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            g_bSliderPressed = false;
+            Slider_ValueChanged(sender, null);
+        }
+
+        private async void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (bLoading || g_bSliderPressed)
+            {
+                return;
+            }
+            Slider slider = sender as Slider;
+            int nValue = (int)slider.Value;
+            MetroEventSource.Log.FunctionInner(ClassName, slider.Name + " " + nValue, "Slider_ValueChanged");
+            g_bUpdateSettings = true;
+            OptimizationManager opt = OptimizationManager.Instance;
+            bool bPanel2 = CB_SplendidPanel.SelectedIndex == 1;
+            if (slider == LutScaleSlider)
+            {
+                // OLEDDimLevel turned back: level 0-100 in tens is DC scale 40-100 in sixes.
+                await opt.SetSplendidDimming(40 + nValue / 10 * 6);
+            }
+            else if (slider == DesktopLEDSlider)
+            {
+                await opt.SetDesktopLEDMode((TS_DesktopLED.IsChecked == true ? 0x100 : 0) + nValue);
+            }
+            // The manual and eye-care setters keep no value: the page keeps what it wrote.
+            else if (slider == SplendidManualSlider && !g_bHWID2018)
+            {
+                SplendidManager.Instance.SetSplendidManualMode(nValue);
+                SplendidManager.nSplendidManual = nValue;
+            }
+            else if (slider == SplendidManualSlider && bPanel2)
+            {
+                await opt.SetSplendidCPManualMode(nValue);
+                OptimizationManager.nCPSplendidManual = nValue;
+            }
+            else if (slider == SplendidManualSlider)
+            {
+                await opt.SetSplendidManualMode(nValue);
+                OptimizationManager.nSplendidManual = nValue;
+            }
+            else if (slider == SplendidEyecareSlider && !g_bHWID2018)
+            {
+                SplendidManager.Instance.SetSplendidEyecareMode(nValue);
+                SplendidManager.nSplendidEyecare = nValue;
+            }
+            else if (slider == SplendidEyecareSlider && bPanel2)
+            {
+                await opt.SetSplendidCPEyecareMode(nValue);
+                OptimizationManager.nCPSplendidEyecare = nValue;
+            }
+            else if (slider == SplendidEyecareSlider)
+            {
+                await opt.SetSplendidEyecareMode(nValue);
+                OptimizationManager.nSplendidEyecare = nValue;
+            }
         }
 
         /// <summary>
