@@ -80,6 +80,9 @@ namespace CalbeLor
         // Colour-space value of each entry of CB_SplendidColorSpace.
         private readonly List<int> g_nSplendidColorSpaceList = new List<int>();
 
+        // Refresh rate (Hz) of each entry of CB_RefreshRate.
+        private readonly List<int> g_nRateList = new List<int>();
+
         public CalbeLorPage()
         {
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, ".ctor");
@@ -364,6 +367,7 @@ namespace CalbeLor
                         ShowSection(BDGD_RATE, OptimizationManager.nRefreshRate != -1);
                         RB_RATE_FIX.IsChecked = OptimizationManager.nRefreshRate == 0 || OptimizationManager.nRefreshRate == 2;
                         RB_RATE_AUTO.IsChecked = OptimizationManager.nRefreshRate == 1 || OptimizationManager.nRefreshRate == 3;
+                        UpdateRefreshRateComboBox();
                         break;
                     case "CameraExt":
                         {
@@ -822,6 +826,41 @@ namespace CalbeLor
             bLoading = bOldLoading;
         }
 
+        /// <summary>
+        /// Fills the rate list from the service's rate string: one character per rate, its code
+        /// the rate in Hz (the callback and SetRefreshRate log each character with its code). The
+        /// chosen rate stays chosen.
+        /// </summary>
+        private void UpdateRefreshRateComboBox()
+        {
+            int nChosen = CB_RefreshRate.SelectedIndex >= 0 ? g_nRateList[CB_RefreshRate.SelectedIndex] : -1;
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            CB_RefreshRate.Items.Clear();
+            g_nRateList.Clear();
+            foreach (char cRate in OptimizationManager.strRefreshRate ?? "")
+            {
+                g_nRateList.Add(cRate);
+                CB_RefreshRate.Items.Add((int)cRate + " Hz");
+            }
+            CB_RefreshRate.SelectedIndex = g_nRateList.IndexOf(nChosen);
+            CB_RefreshRate.Visibility = g_nRateList.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+            bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Writes the refresh-rate mode: fixed at the chosen rate (none chosen: an empty rate
+        /// string) or automatic. The codes go in pairs, 0/1 or 2/3 (fixed/auto), and the pair the
+        /// service reported is kept.
+        /// </summary>
+        private async Task SetRefreshRateAsync(bool bAuto)
+        {
+            int nMode = (OptimizationManager.nRefreshRate & 2) | (bAuto ? 1 : 0);
+            string strRate = !bAuto && CB_RefreshRate.SelectedIndex >= 0 ? ((char)g_nRateList[CB_RefreshRate.SelectedIndex]).ToString() : "";
+            await OptimizationManager.Instance.SetRefreshRate(nMode, strRate);
+            OptimizationManager.nRefreshRate = nMode;
+        }
+
         private void AddColorSpace(int nColorSpace, string strName)
         {
             g_nSplendidColorSpaceList.Add(nColorSpace);
@@ -830,8 +869,8 @@ namespace CalbeLor
 
         /// <summary>
         /// The page's drop-down lists. The Splendid panel list switches which display the Splendid
-        /// section shows; the colour-space list writes the chosen space; the others record the
-        /// choice as a changed setting.
+        /// section shows; the colour-space and refresh-rate lists write the chosen value; the
+        /// others record the choice as a changed setting.
         /// </summary>
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -852,6 +891,14 @@ namespace CalbeLor
                 _ = CB_SplendidPanel.SelectedIndex == 1
                     ? OptimizationManager.Instance.SetSplendidCPanelColorSpace(nColorSpace)
                     : OptimizationManager.Instance.SetSplendidColorSpace(nColorSpace);
+            }
+            if (comboBox == CB_RefreshRate && comboBox.SelectedIndex >= 0)
+            {
+                // A chosen rate is a fixed rate.
+                bLoading = true;
+                RB_RATE_FIX.IsChecked = true;
+                bLoading = false;
+                _ = SetRefreshRateAsync(false);
             }
             g_bUpdateSettings = true;
         }
@@ -1050,6 +1097,8 @@ namespace CalbeLor
                         }
                         break;
                     }
+                case nameof(RB_RATE_FIX): await SetRefreshRateAsync(false); break;
+                case nameof(RB_RATE_AUTO): await SetRefreshRateAsync(true); break;
                 case nameof(RB_ATK_MEDIA): await opt.SetFnSwitchMode(0); break;
                 case nameof(RB_ATK_FN): await opt.SetFnSwitchMode(1); break;
             }
