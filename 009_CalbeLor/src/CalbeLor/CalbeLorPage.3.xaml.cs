@@ -645,8 +645,27 @@ namespace CalbeLor
             {
                 return;
             }
-            Point pos = section.TransformToAncestor(HWAdjust_StackPanel).Transform(new Point(0, 0));
+            ScrollToTop(section);
+        }
+
+        private void ScrollToTop(FrameworkElement element)
+        {
+            Point pos = element.TransformToAncestor(HWAdjust_StackPanel).Transform(new Point(0, 0));
             HWAdjust_ScrollViewer.ScrollToVerticalOffset(pos.Y);
+        }
+
+        /// <summary>
+        /// A group button brings its group into view: the heading labelled with the same key.
+        /// </summary>
+        private void GroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement heading = sender == BtnPowerGroup ? TB_PowerAndPreformance
+                : sender == BtnAudioGroup ? TB_AudioAndVisual
+                : sender == BtnConnectGroup ? TB_Connectivity
+                : sender == BtnInputGroup ? TB_Input
+                : sender == BtnPrivacyGroup ? TB_PrivacyAndSecurity : (FrameworkElement)TB_Indicator;
+            MetroEventSource.Log.FunctionInner(ClassName, ((FrameworkElement)sender).Name, "GroupButton_Click");
+            ScrollToTop(heading);
         }
 
         /// <summary>
