@@ -1031,7 +1031,8 @@ namespace CalbeLor
             int nFocus = Array.IndexOf(new[] { RB_Focus_OFF, RB_Focus_Product, RB_Focus_Stream, RB_Focus_Game, RB_Focus_Link }, radio);
             if (nCamExt != -1)
             {
-                // A Morpho camera is served by its helper program, not by the service setter.
+                // A Morpho camera's mode is only read (through the camera helper program); the code
+                // holds no command that sets it, so for such a camera the choice is not written.
                 if (!OptimizationManager.bCameraExtMorpho)
                 {
                     await opt.SetCameraExtension(nCamExt);
