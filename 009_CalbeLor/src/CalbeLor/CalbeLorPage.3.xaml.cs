@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
@@ -78,6 +79,9 @@ namespace CalbeLor
 
         // Colour-space value of each entry of CB_SplendidColorSpace.
         private readonly List<int> g_nSplendidColorSpaceList = new List<int>();
+
+        // Refresh rate (Hz) of each entry of CB_RefreshRate.
+        private readonly List<int> g_nRateList = new List<int>();
 
         public CalbeLorPage()
         {
@@ -265,6 +269,17 @@ namespace CalbeLor
                             int nSpk = g_nRTKSPKMode;
                             ShowSection(BDGD_RTKMIC, bAudio && nMic >= 0);
                             ShowSection(BDGD_RTKSPK, bAudio && nSpk >= 0);
+                            // The microphone modes as the plugin's home item reads them: Gen5
+                            // internal (service only) 0 off, 20 uni, 19 omni, 2 single, 3 multi;
+                            // older internal 5 off, 6 BRIVERIA, 7 single, 8 multi; an external
+                            // microphone on the service is on (1) or off (0).
+                            bool bGen5 = g_bRTKUseRPC && OptimizationManager.isDefaultClearVoiceMicGen5Internal;
+                            bool bExternal = g_bRTKUseRPC && !bGen5 && !OptimizationManager.isDefaultClearVoiceMicInternal;
+                            ShowSection(RTKGen5UI, bGen5);
+                            ShowSection(RTKGen4UI, !bGen5 && !bExternal);
+                            ShowSwitch(TS_RTKMIC, bExternal);
+                            SetRadio(Array.IndexOf(RTKMICGen5Modes, nMic & 0xffff), RTKMICGen5Radios);
+                            SetRadio((nMic & 0xffff) - 5, RTKMICRadios);
                             SetToggle(TS_RTKMIC, TB_Toggle_RTKMIC, (nMic & 0xffff) == 1);
                             SetToggle(TS_RTKSPK, TB_Toggle_RTKSPK, nSpk == 1);
                             break;
@@ -272,11 +287,24 @@ namespace CalbeLor
                     case "IGOMIC":
                     case "IGOSPK":
                     case "IGOMICSPKSatus":
-                        ShowSection(BDGD_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic >= 0);
-                        ShowSection(BDGD_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker >= 0);
-                        SetToggle(TS_IGOMIC, TB_Toggle_IGOMIC, OptimizationManager.nDefaultNoiseCancelingMic > 0);
-                        SetToggle(TS_IGOSPK, TB_Toggle_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker == 1);
-                        break;
+                        {
+                            // The microphone modes as the home item reads them: 3-mic internal 0
+                            // off, 1 A, 2 A narrow, 3 AC, 4 ABCD, 5 AB, 6 AD; 2-mic internal 0 off,
+                            // 1 AC, 2 ABCD; an external microphone is on (1) or off (0).
+                            int nMic = OptimizationManager.nDefaultNoiseCancelingMic;
+                            bool b3Mic = OptimizationManager.isDefaultNoiseCanceling3MicInternal;
+                            bool b2Mic = !b3Mic && OptimizationManager.isDefaultNoiseCancelingMicInternal;
+                            ShowSection(BDGD_IGOMIC, nMic >= 0);
+                            ShowSection(BDGD_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker >= 0);
+                            ShowRadios(b3Mic, IGOMIC3Radios);
+                            ShowRadios(b2Mic, IGOMICRadios);
+                            ShowSwitch(TS_IGOMIC, !b3Mic && !b2Mic);
+                            SetRadio(b3Mic ? nMic : -1, IGOMIC3Radios);
+                            SetRadio(b2Mic ? nMic : -1, IGOMICRadios);
+                            SetToggle(TS_IGOMIC, TB_Toggle_IGOMIC, nMic == 1);
+                            SetToggle(TS_IGOSPK, TB_Toggle_IGOSPK, OptimizationManager.nDefaultNoiseCancelingSpeaker == 1);
+                            break;
+                        }
                     case "DolbySpk":
                     case "DolbyBoost":
                         ShowSection(BDGD_DOLBYSPK, HWSettingPlugin.g_bSupportDolby);
@@ -284,6 +312,8 @@ namespace CalbeLor
                         SetRadio(HWSettingPlugin.g_nDolbySpkMode, RB_DolbySpk_Dynamic, RB_DolbySpk_Game, RB_DolbySpk_Movie, RB_DolbySpk_Music,
                             RB_DolbySpk_Voice, RB_DolbySpk_Custom1, RB_DolbySpk_Custom2, RB_DolbySpk_Custom3);
                         SetToggle(TS_DolbyBoost, TB_Toggle_DolbyBoost, HWSettingPlugin.g_bDolbyBoostEnable);
+                        ShowSection(GD_DOLBYSPK_AIAUDIO, HWSettingPlugin.g_bMorphoAIAudioSupport);
+                        SetToggle(TS_DOLBYSPK_AIAUDIO, TB_Toggle_DOLBYSPK_AIAUDIO, HWSettingPlugin.g_bMorphoAIAudioEnable);
                         break;
                     case "DiracSpk":
                     case "DiracBoost":
@@ -316,6 +346,13 @@ namespace CalbeLor
                             RB_SPLENDID_VIVID.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_VIVID_MODE;
                             RB_SPLENDID_MANUAL.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_MANUAL_MODE;
                             RB_SPLENDID_EYECARE.IsChecked = nValue == (int)LorneTor.SplendidMode.SPLENDID_EYECARE_MODE;
+                            // The manual (0-100) and eye-care (0-4) levels of the panel shown.
+                            int nManual = bPanel2 ? OptimizationManager.nCPSplendidManual : g_bHWID2018 ? OptimizationManager.nSplendidManual : SplendidManager.nSplendidManual;
+                            int nEyecare = bPanel2 ? OptimizationManager.nCPSplendidEyecare : g_bHWID2018 ? OptimizationManager.nSplendidEyecare : SplendidManager.nSplendidEyecare;
+                            ShowSection(SplendidManualSlider, nManual != -1);
+                            ShowSection(SplendidEyecareSlider, nEyecare != -1);
+                            SplendidManualSlider.Value = Math.Max(nManual, 0);
+                            SplendidEyecareSlider.Value = Math.Max(nEyecare, 0);
                             UpdateSplendidColorSpaceComboBox();
                             break;
                         }
@@ -330,6 +367,7 @@ namespace CalbeLor
                         ShowSection(BDGD_RATE, OptimizationManager.nRefreshRate != -1);
                         RB_RATE_FIX.IsChecked = OptimizationManager.nRefreshRate == 0 || OptimizationManager.nRefreshRate == 2;
                         RB_RATE_AUTO.IsChecked = OptimizationManager.nRefreshRate == 1 || OptimizationManager.nRefreshRate == 3;
+                        UpdateRefreshRateComboBox();
                         break;
                     case "CameraExt":
                         {
@@ -451,6 +489,38 @@ namespace CalbeLor
         }
 
         /// <summary>
+        /// Shows or hides option buttons with their description texts (TB_ and the name after RB_).
+        /// </summary>
+        private void ShowRadios(bool bShow, params RadioButton[] radios)
+        {
+            foreach (RadioButton radio in radios)
+            {
+                ShowSection(radio, bShow);
+                if (FindName("TB_" + radio.Name.Substring(3)) is FrameworkElement text)
+                {
+                    ShowSection(text, bShow);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides a switch with its caption (TB_Toggle_) and description (TB_..ToggleDesc).
+        /// </summary>
+        private void ShowSwitch(ToggleButton toggle, bool bShow)
+        {
+            ShowSection(toggle, bShow);
+            ShowSection((FrameworkElement)FindName("TB_Toggle_" + toggle.Name.Substring(3)), bShow);
+            ShowSection((FrameworkElement)FindName("TB_" + toggle.Name.Substring(3) + "ToggleDesc"), bShow);
+        }
+
+        // The microphone option buttons, in the order of their modes (see UpdateFuncStatus).
+        private RadioButton[] IGOMIC3Radios => new[] { RB_IGOMIC3_OFF, RB_IGOMIC3_A, RB_IGOMIC3_ANarrow, RB_IGOMIC3_AC, RB_IGOMIC3_ABCD, RB_IGOMIC3_AB, RB_IGOMIC3_AD };
+        private RadioButton[] IGOMICRadios => new[] { RB_IGOMIC_OFF, RB_IGOMIC_SINGLE, RB_IGOMIC_MULTI };
+        private RadioButton[] RTKMICRadios => new[] { RB_RTKMIC_OFF, RB_RTKMIC_BRIVERIA, RB_RTKMIC_SINGLE, RB_RTKMIC_MULTI };
+        private RadioButton[] RTKMICGen5Radios => new[] { RB_RTKMIC_Gen5_OFF, RB_RTKMIC_Gen5_Uni, RB_RTKMIC_Gen5_Omni, RB_RTKMIC_Gen5_Single, RB_RTKMIC_Gen5_Multi };
+        private static readonly int[] RTKMICGen5Modes = { 0, 20, 19, 2, 3 };
+
+        /// <summary>
         /// Checks the radio button at index nValue (none for a value out of range).
         /// </summary>
         private static void SetRadio(int nValue, params RadioButton[] buttons)
@@ -485,7 +555,17 @@ namespace CalbeLor
                 ShowSection(BDGD_TARGET, bPanel);
                 SetToggle(TS_OLEDProtect, TB_Toggle_OLEDProtect, OptimizationManager.nOLEDProtect == 1);
                 TS_OLEDBar.Visibility = bPanel ? Visibility.Visible : Visibility.Collapsed;
+                TS_OLEDPixel.Visibility = TS_OLEDBar.Visibility;
                 TS_OLEDTrans.Visibility = OptimizationManager.nOLEDTaskbar != -1 ? Visibility.Visible : Visibility.Collapsed;
+                if (bPanel)
+                {
+                    SetToggle(TS_OLEDPixel, TB_Toggle_OLEDPixel, HWSettingPlugin.Instance.GetOLEDShifterStatus());
+                    SetToggle(TS_Target, TB_Toggle_Target, HWSettingPlugin.Instance.GetOLEDTargetModeStatus());
+                }
+                if (OptimizationManager.nOLEDTaskbar != -1)
+                {
+                    _ = ShowOLEDTransparencyAsync();
+                }
                 if (g_bOLEDAutoEnable && OptimizationManager.nOLEDProtect == 0)
                 {
                     MetroEventSource.Log.FunctionInner(ClassName, "g_bOLEDAutoEnable -> SetOLEDProtect(1)", "updateOLEDProtectUI");
@@ -500,6 +580,37 @@ namespace CalbeLor
                 MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "updateOLEDProtectUI");
             }
             bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Shows the taskbar transparency the OLED helper program reports (the helper runs off the
+        /// UI thread).
+        /// </summary>
+        private async Task ShowOLEDTransparencyAsync()
+        {
+            bool bOn = await Task.Run(() => HWSettingPlugin.Instance.GetOLEDBarTransparentStatus());
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            SetToggle(TS_OLEDTrans, TB_Toggle_OLEDTrans, bOn);
+            bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Stores an OLED choice where the plugin reads it back (GetOLEDShifterStatus,
+        /// GetOLEDTargetModeStatus): "On"/"Off" in the local settings, and 1/0 in the setting INI
+        /// that is read where the local settings are not to be had.
+        /// </summary>
+        private void WriteOLEDSetting(string strKey, bool bOn)
+        {
+            try
+            {
+                UWPLocalSetting.Values[strKey] = bOn ? "On" : "Off";
+            }
+            catch (Exception e)
+            {
+                MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "WriteOLEDSetting");
+            }
+            WriteIniString(HWSettingPlugin.g_strSettingConfigPath, "HWSetting", strKey, bOn ? "1" : "0", false);
         }
 
         /// <summary>
@@ -534,8 +645,27 @@ namespace CalbeLor
             {
                 return;
             }
-            Point pos = section.TransformToAncestor(HWAdjust_StackPanel).Transform(new Point(0, 0));
+            ScrollToTop(section);
+        }
+
+        private void ScrollToTop(FrameworkElement element)
+        {
+            Point pos = element.TransformToAncestor(HWAdjust_StackPanel).Transform(new Point(0, 0));
             HWAdjust_ScrollViewer.ScrollToVerticalOffset(pos.Y);
+        }
+
+        /// <summary>
+        /// A group button brings its group into view: the heading labelled with the same key.
+        /// </summary>
+        private void GroupButton_Click(object sender, RoutedEventArgs e)
+        {
+            FrameworkElement heading = sender == BtnPowerGroup ? TB_PowerAndPreformance
+                : sender == BtnAudioGroup ? TB_AudioAndVisual
+                : sender == BtnConnectGroup ? TB_Connectivity
+                : sender == BtnInputGroup ? TB_Input
+                : sender == BtnPrivacyGroup ? TB_PrivacyAndSecurity : (FrameworkElement)TB_Indicator;
+            MetroEventSource.Log.FunctionInner(ClassName, ((FrameworkElement)sender).Name, "GroupButton_Click");
+            ScrollToTop(heading);
         }
 
         /// <summary>
@@ -715,6 +845,41 @@ namespace CalbeLor
             bLoading = bOldLoading;
         }
 
+        /// <summary>
+        /// Fills the rate list from the service's rate string: one character per rate, its code
+        /// the rate in Hz (the callback and SetRefreshRate log each character with its code). The
+        /// chosen rate stays chosen.
+        /// </summary>
+        private void UpdateRefreshRateComboBox()
+        {
+            int nChosen = CB_RefreshRate.SelectedIndex >= 0 ? g_nRateList[CB_RefreshRate.SelectedIndex] : -1;
+            bool bOldLoading = bLoading;
+            bLoading = true;
+            CB_RefreshRate.Items.Clear();
+            g_nRateList.Clear();
+            foreach (char cRate in OptimizationManager.strRefreshRate ?? "")
+            {
+                g_nRateList.Add(cRate);
+                CB_RefreshRate.Items.Add((int)cRate + " Hz");
+            }
+            CB_RefreshRate.SelectedIndex = g_nRateList.IndexOf(nChosen);
+            CB_RefreshRate.Visibility = g_nRateList.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+            bLoading = bOldLoading;
+        }
+
+        /// <summary>
+        /// Writes the refresh-rate mode: fixed at the chosen rate (none chosen: an empty rate
+        /// string) or automatic. The codes go in pairs, 0/1 or 2/3 (fixed/auto), and the pair the
+        /// service reported is kept.
+        /// </summary>
+        private async Task SetRefreshRateAsync(bool bAuto)
+        {
+            int nMode = (OptimizationManager.nRefreshRate & 2) | (bAuto ? 1 : 0);
+            string strRate = !bAuto && CB_RefreshRate.SelectedIndex >= 0 ? ((char)g_nRateList[CB_RefreshRate.SelectedIndex]).ToString() : "";
+            await OptimizationManager.Instance.SetRefreshRate(nMode, strRate);
+            OptimizationManager.nRefreshRate = nMode;
+        }
+
         private void AddColorSpace(int nColorSpace, string strName)
         {
             g_nSplendidColorSpaceList.Add(nColorSpace);
@@ -723,8 +888,8 @@ namespace CalbeLor
 
         /// <summary>
         /// The page's drop-down lists. The Splendid panel list switches which display the Splendid
-        /// section shows; the colour-space list writes the chosen space; the others record the
-        /// choice as a changed setting.
+        /// section shows; the colour-space and refresh-rate lists write the chosen value; the
+        /// others record the choice as a changed setting.
         /// </summary>
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -745,6 +910,14 @@ namespace CalbeLor
                 _ = CB_SplendidPanel.SelectedIndex == 1
                     ? OptimizationManager.Instance.SetSplendidCPanelColorSpace(nColorSpace)
                     : OptimizationManager.Instance.SetSplendidColorSpace(nColorSpace);
+            }
+            if (comboBox == CB_RefreshRate && comboBox.SelectedIndex >= 0)
+            {
+                // A chosen rate is a fixed rate.
+                bLoading = true;
+                RB_RATE_FIX.IsChecked = true;
+                bLoading = false;
+                _ = SetRefreshRateAsync(false);
             }
             g_bUpdateSettings = true;
         }
@@ -786,7 +959,28 @@ namespace CalbeLor
                         }
                         break;
                     }
+                case nameof(TS_IGOMIC): await SetIGOStatusAsync(true, nOn); break;
+                case nameof(TS_IGOSPK): await SetIGOStatusAsync(false, nOn); break;
+                case nameof(TS_RTKMIC): await SetRTKStatusAsync(true, nOn); break;
+                case nameof(TS_RTKSPK): await SetRTKStatusAsync(false, nOn); break;
+                // AI audio and presence dimming: the camera helper program's set commands; a
+                // helper that ran (no negative result) leaves the state as set.
+                case nameof(TS_DOLBYSPK_AIAUDIO):
+                    if (await Task.Run(() => HWSettingPlugin.RunMorphoCameraProgram("-Set3DAudio " + nOn)) >= 0)
+                    {
+                        HWSettingPlugin.g_bMorphoAIAudioEnable = bOn;
+                    }
+                    break;
+                case nameof(TS_PresenceDetectionDim):
+                    if (await Task.Run(() => HWSettingPlugin.RunMorphoCameraProgram("-SetDimming " + nOn)) >= 0)
+                    {
+                        HWSettingPlugin.g_bMorphoAdaptiveDimEnable = bOn;
+                    }
+                    break;
                 case nameof(TS_OLEDProtect): await opt.SetOLEDProtect(nOn); break;
+                case nameof(TS_OLEDTrans): await opt.SetOLEDTaskbar(nOn); break;
+                case nameof(TS_OLEDPixel): WriteOLEDSetting("OLEDShifter", bOn); break;
+                case nameof(TS_Target): WriteOLEDSetting("OLEDTarget", bOn); break;
                 case nameof(TS_SmartAntenna): await opt.SetSmartAntennaMode(nOn); break;
                 case nameof(TS_SmartWifi): await opt.SetWiFiRoaming(nOn); break;
                 case nameof(TS_SarWifi): await opt.SetSarWiFi(nOn); break;
@@ -820,11 +1014,25 @@ namespace CalbeLor
             MetroEventSource.Log.FunctionInner(ClassName, radio.Name, "RadioButton_Checked");
             g_bUpdateSettings = true;
             OptimizationManager opt = OptimizationManager.Instance;
+            int nIGOMIC = Math.Max(Array.IndexOf(IGOMIC3Radios, radio), Array.IndexOf(IGOMICRadios, radio));
+            int nRTKMIC = Array.IndexOf(RTKMICRadios, radio);
+            int nRTKMICGen5 = Array.IndexOf(RTKMICGen5Radios, radio);
+            if (nIGOMIC != -1)
+            {
+                await SetIGOStatusAsync(true, nIGOMIC);
+                return;
+            }
+            if (nRTKMIC != -1 || nRTKMICGen5 != -1)
+            {
+                await SetRTKStatusAsync(true, nRTKMIC != -1 ? 5 + nRTKMIC : RTKMICGen5Modes[nRTKMICGen5]);
+                return;
+            }
             int nCamExt = Array.IndexOf(new[] { RB_CamExt_Off, RB_CamExt_Light, RB_CamExt_Blur, RB_CamExt_Eye, RB_CamExt_Motion, RB_CamExt_Beauty }, radio);
             int nFocus = Array.IndexOf(new[] { RB_Focus_OFF, RB_Focus_Product, RB_Focus_Stream, RB_Focus_Game, RB_Focus_Link }, radio);
             if (nCamExt != -1)
             {
-                // A Morpho camera is served by its helper program, not by the service setter.
+                // A Morpho camera's mode is only read (through the camera helper program); the code
+                // holds no command that sets it, so for such a camera the choice is not written.
                 if (!OptimizationManager.bCameraExtMorpho)
                 {
                     await opt.SetCameraExtension(nCamExt);
@@ -909,8 +1117,156 @@ namespace CalbeLor
                         }
                         break;
                     }
+                case nameof(RB_RATE_FIX): await SetRefreshRateAsync(false); break;
+                case nameof(RB_RATE_AUTO): await SetRefreshRateAsync(true); break;
                 case nameof(RB_ATK_MEDIA): await opt.SetFnSwitchMode(0); break;
                 case nameof(RB_ATK_FN): await opt.SetFnSwitchMode(1); break;
+            }
+        }
+
+        /// <summary>
+        /// Writes a noise-canceling (IGO) mode to the default microphone or speaker, asks for that
+        /// device's status and waits (2 s at most) for the reply that carries the device's UUID
+        /// (OptimizationManager.3.cs, case 100); the mode then stands as the device's. The page
+        /// shows the state the service holds afterwards.
+        /// </summary>
+        private async Task SetIGOStatusAsync(bool bMic, int nMode)
+        {
+            string strUUID = LeadingUUID(bMic ? OptimizationManager.strDefaultNoiseCancelingMic : OptimizationManager.strDefaultNoiseCancelingSpeaker);
+            g_strIGORPCUUID = strUUID;
+            OptimizationManager.bNoiseCancelingStatusDone = false;
+            g_bIGOUpdating = true;
+            await OptimizationManager.Instance.SetIGOStatus(strUUID, nMode);
+            await OptimizationManager.Instance.GetIGOStatus(strUUID);
+            for (int i = 0; i < 20 && !OptimizationManager.bNoiseCancelingStatusDone; i++)
+            {
+                await Task.Delay(100);
+            }
+            g_bIGOUpdating = false;
+            if (OptimizationManager.bNoiseCancelingStatusDone)
+            {
+                if (bMic)
+                {
+                    OptimizationManager.nDefaultNoiseCancelingMic = nMode;
+                }
+                else
+                {
+                    OptimizationManager.nDefaultNoiseCancelingSpeaker = nMode;
+                }
+            }
+            UpdateFuncStatus("IGOMICSPKSatus");
+        }
+
+        /// <summary>
+        /// Writes a clear-voice (RTK) mode as SetIGOStatusAsync does (reply: case 105). The audio
+        /// helper program, used where the service serves no clear voice, has no set command: there
+        /// the page only shows the state again.
+        /// </summary>
+        private async Task SetRTKStatusAsync(bool bMic, int nMode)
+        {
+            if (g_bRTKUseRPC)
+            {
+                string strUUID = LeadingUUID(bMic ? OptimizationManager.strDefaultClearVoiceMic : OptimizationManager.strDefaultClearVoiceSpeaker);
+                g_strRTKRPCUUID = strUUID;
+                OptimizationManager.bClearVoiceStatusDone = false;
+                g_bRTKUpdating = true;
+                await OptimizationManager.Instance.SetRTKStatus(strUUID, nMode);
+                await OptimizationManager.Instance.GetRTKStatus(strUUID);
+                for (int i = 0; i < 20 && !OptimizationManager.bClearVoiceStatusDone; i++)
+                {
+                    await Task.Delay(100);
+                }
+                g_bRTKUpdating = false;
+                if (OptimizationManager.bClearVoiceStatusDone)
+                {
+                    if (bMic)
+                    {
+                        OptimizationManager.nDefaultClearVoiceMic = nMode;
+                    }
+                    else
+                    {
+                        OptimizationManager.nDefaultClearVoiceSpeaker = nMode;
+                    }
+                }
+            }
+            UpdateFuncStatus("RTKMICSPKSatus");
+        }
+
+        /// <summary>
+        /// The UUID in braces that leads a device string of the service, cut as the status reply
+        /// is read ("{AAA-BBB-CCCC}-3-0180" gives "{AAA-BBB-CCCC}").
+        /// </summary>
+        private static string LeadingUUID(string strDevice)
+        {
+            return (strDevice ?? "").Split('}')[0] + "}";
+        }
+
+        /// <summary>
+        /// The sliders take their value when let go (g_bSliderPressed), or at once when they move
+        /// without a press (keys, wheel).
+        /// </summary>
+        private void Slider_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            g_bSliderPressed = true;
+        }
+
+        private void Slider_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            g_bSliderPressed = false;
+            Slider_ValueChanged(sender, null);
+        }
+
+        private async void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (bLoading || g_bSliderPressed)
+            {
+                return;
+            }
+            Slider slider = sender as Slider;
+            int nValue = (int)slider.Value;
+            MetroEventSource.Log.FunctionInner(ClassName, slider.Name + " " + nValue, "Slider_ValueChanged");
+            g_bUpdateSettings = true;
+            OptimizationManager opt = OptimizationManager.Instance;
+            bool bPanel2 = CB_SplendidPanel.SelectedIndex == 1;
+            if (slider == LutScaleSlider)
+            {
+                // OLEDDimLevel turned back: level 0-100 in tens is DC scale 40-100 in sixes.
+                await opt.SetSplendidDimming(40 + nValue / 10 * 6);
+            }
+            else if (slider == DesktopLEDSlider)
+            {
+                await opt.SetDesktopLEDMode((TS_DesktopLED.IsChecked == true ? 0x100 : 0) + nValue);
+            }
+            // The manual and eye-care setters keep no value: the page keeps what it wrote.
+            else if (slider == SplendidManualSlider && !g_bHWID2018)
+            {
+                SplendidManager.Instance.SetSplendidManualMode(nValue);
+                SplendidManager.nSplendidManual = nValue;
+            }
+            else if (slider == SplendidManualSlider && bPanel2)
+            {
+                await opt.SetSplendidCPManualMode(nValue);
+                OptimizationManager.nCPSplendidManual = nValue;
+            }
+            else if (slider == SplendidManualSlider)
+            {
+                await opt.SetSplendidManualMode(nValue);
+                OptimizationManager.nSplendidManual = nValue;
+            }
+            else if (slider == SplendidEyecareSlider && !g_bHWID2018)
+            {
+                SplendidManager.Instance.SetSplendidEyecareMode(nValue);
+                SplendidManager.nSplendidEyecare = nValue;
+            }
+            else if (slider == SplendidEyecareSlider && bPanel2)
+            {
+                await opt.SetSplendidCPEyecareMode(nValue);
+                OptimizationManager.nCPSplendidEyecare = nValue;
+            }
+            else if (slider == SplendidEyecareSlider)
+            {
+                await opt.SetSplendidEyecareMode(nValue);
+                OptimizationManager.nSplendidEyecare = nValue;
             }
         }
 
