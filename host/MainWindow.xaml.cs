@@ -74,7 +74,7 @@ namespace PluginHost
             string[] args = Environment.GetCommandLineArgs();
             int i = Array.IndexOf(args, "--uri");
             if (i > 0 && i + 1 < args.Length)
-                foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, Command("SwitchUIContentByURI", new JObject { ["URIString"] = args[i + 1] }));
+                Broadcast(Command("SwitchUIContentByURI", new JObject { ["URIString"] = args[i + 1] }));
         }
 
         static IASUSPlugin Compose(string file)
@@ -157,7 +157,7 @@ namespace PluginHost
                 case "SwitchWebApiRegion":
                     // Its sender too: NoLogin's own region toggle waits for this echo.
                     webApiRegion = request;
-                    foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, request);
+                    Broadcast(request);
                     break;
                 case "GetMainWindowObject":
                     // The service clients the shell owns; they arrive through SetPluginData, as the plugins expect.
@@ -226,8 +226,12 @@ namespace PluginHost
 
         void Broadcast(params string[] commands)
         {
-            foreach (string command in commands)
-                foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, Command(command));
+            foreach (string command in commands) Broadcast(Command(command));
+        }
+
+        void Broadcast(JObject request)
+        {
+            foreach (IASUSPlugin p in byPath.Values) p.ReceivePluginDataCallback(0, request);
         }
 
         void Show(string path, string title, object ui)
