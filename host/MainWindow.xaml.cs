@@ -173,6 +173,7 @@ namespace PluginHost
                     break;
                 case "NavigationByPath":
                     backStack.Push((string)parameters?["BackwardCOMMPath"]);
+                    ShowBack();
                     Navigate((string)parameters?["ForwardCOMMPath"]);
                     break;
                 case "NavigationBack":
@@ -180,6 +181,7 @@ namespace PluginHost
                     break;
                 case "ResetNavgation":
                     backStack.Clear();
+                    ShowBack();
                     break;
                 case "SetNavigationStatus":
                     Dispatcher.Invoke(() => BackButton.Visibility = (string)parameters?["Status"] == "Show" ? Visibility.Visible : Visibility.Collapsed);
@@ -265,8 +267,12 @@ namespace PluginHost
         {
             string back = null;
             for (; count > 0 && backStack.Count > 0; count--) back = backStack.Pop();
+            ShowBack();
             Navigate(back);
         }
+
+        /// <summary>Like a shell's title-bar Back, the control shows while the back stack holds an entry.</summary>
+        void ShowBack() => Dispatcher.Invoke(() => BackButton.Visibility = backStack.Count > 0 ? Visibility.Visible : Visibility.Collapsed);
 
         /// <summary>The shell's Back: the plugin shown may keep the user where they are (a chat running).</summary>
         void Back_Click(object sender, RoutedEventArgs e)

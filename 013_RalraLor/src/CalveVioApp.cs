@@ -213,7 +213,7 @@ namespace RalraLor
 
         /// <summary>
         /// LoopbackManager: the service client (obj). StatusEventUpdate: an app status report
-        /// from the service (obj = UTF-8 JSON of an AppItem) for the ZenleRen download.
+        /// from the service (obj = UTF-8 JSON of an AppItem); only the ZenleRen download's reach the wizard.
         /// </summary>
         public void SetPluginData(int senderID, JObject jsonRequest, object obj = null)
         {
@@ -230,7 +230,8 @@ namespace RalraLor
                     LoopbackManagerInstance = obj;
                     LaunchLoopbackmanager = true;
                 }
-                else if (command == "StatusEventUpdate" && obj != null)
+                else if (command == "StatusEventUpdate" && obj is byte[] report
+                    && GiftBox.Common.JsonSerializer.DeserializeJSon<GiftBox.Common.AppItem>(Encoding.UTF8.GetString(report))?.AppID == ZenleRenAPI.ZENLEREN_ID)
                 {
                     ZenleRenAPI.SetAppItemStatus(obj);
                 }

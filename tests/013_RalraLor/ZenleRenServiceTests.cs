@@ -12,8 +12,8 @@ namespace Tests.CalveVio
     [Collection("RalraLor")]
     public class ZenleRenServiceTests
     {
-        private static byte[] Status(AppStatus status) =>
-            Encoding.UTF8.GetBytes(new JObject(new JProperty("AppID", "17522"), new JProperty("Status", (int)status)).ToString());
+        private static byte[] Status(AppStatus status, string appId = "17522") =>
+            Encoding.UTF8.GetBytes(new JObject(new JProperty("AppID", appId), new JProperty("Status", (int)status)).ToString());
 
         private static JObject Command(string command, params JProperty[] extra) =>
             new JObject(new JProperty("Command", command), extra);
@@ -62,6 +62,19 @@ namespace Tests.CalveVio
 
             var cancel = host.WaitFor("MainWindow:Home:AppDeals", "UpdateAppItemStatus");
             Assert.Equal(("17522", "Cancel"), ((string)cancel["AppItem"], (string)cancel["Status"]));
+            Assert.False(ZenleRenAPI.IsZenleRenDownloading());
+        }
+
+        [Fact]
+        public void OnlyTheZenleRenAppsReportsReachTheWizard()
+        {
+            var host = new PluginHost();
+            host.Plugin.SetPluginData(0, Command("StatusEventUpdate"), Status(AppStatus.Downloading));
+            host.Plugin.SetPluginData(0, Command("StatusEventUpdate"), Status(AppStatus.Installed, "100"));
+            Assert.True(ZenleRenAPI.IsZenleRenDownloading());
+
+            host.Plugin.SetPluginData(0, Command("StatusEventUpdate"), Status(AppStatus.Installed));
+            host.Plugin.SetPluginData(0, Command("StatusEventUpdate"), Status(AppStatus.Downloading, "100"));
             Assert.False(ZenleRenAPI.IsZenleRenDownloading());
         }
 

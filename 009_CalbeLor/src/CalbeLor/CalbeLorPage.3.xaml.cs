@@ -162,7 +162,6 @@ namespace CalbeLor
                 g_bCCBUNB = HWSettingPlugin.g_bCCBUNB;
                 g_bMiniPC = HWSettingPlugin.g_bMiniPC;
                 g_bCVFModel = HWSettingPlugin.g_bCVFModel;
-                g_bRTKUseRPC = HWSettingPlugin.g_bRTKUseRPC;
                 g_bSupportRTKGen4 = HWSettingPlugin.g_bSupportRTKGen4;
                 g_bHadRunRTKProgram = HWSettingPlugin.g_bHadRunRTKProgram;
                 g_bExclusiveSupport = HWSettingPlugin.g_bExclusiveSupport;
@@ -180,6 +179,7 @@ namespace CalbeLor
             }
             if (nType == 0 || nType == 1)
             {
+                g_bRTKUseRPC = HWSettingPlugin.g_bRTKUseRPC;
                 g_bRunRTKProgram = HWSettingPlugin.g_bRunRTKProgram;
             }
             if (nType == 0 || nType == 2)

@@ -15,7 +15,7 @@ namespace RalraLor.ZenleRen
         public delegate void EventHandlerAppStatus(AppStatus status);
         public static event EventHandlerAppStatus EventStatus;
         private static AppItem _zenleRenItem = null;
-        private static readonly string ZENLEREN_ID = "17522";
+        internal static readonly string ZENLEREN_ID = "17522";
 
         static class Registry
         {
