@@ -383,6 +383,7 @@ namespace AdvancedExperience
 
                     // The language is applied again because the region decides which placeholder
                     // texts TranslationSource substitutes.
+                    languageCache = null;
                     LanguageChangeCallback(null, Global.language);
                 }
             }
