@@ -107,9 +107,9 @@ namespace CydaVia.Api
         {
             try
             {
-                // Start is not awaited, so GetData may run before the call has finished and return
-                // data that is not yet set.
-                api.Start();
+                // Start is waited on synchronously, away from the calling context, so GetData runs
+                // only after the call has finished.
+                Task.Run(() => api.Start()).GetAwaiter().GetResult();
                 var json = api.GetData();
                 return (T)json;
             }
