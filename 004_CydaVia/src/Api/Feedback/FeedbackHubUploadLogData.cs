@@ -168,6 +168,11 @@ namespace CydaVia.Api.Feedback
                         throw e;
                     }
                 }
+                else
+                {
+                    FileLogger3.WriteApiExceptionLog(hre, ClassName, "Start");
+                    throw;
+                }
             }
             catch (Exception err)
             {
