@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Windows.Data.Json;
 
 namespace CydaVia.Api.WarrantyExtend
@@ -75,7 +76,7 @@ namespace CydaVia.Api.WarrantyExtend
                 retObj.Entity = orderResultObj.GetNamedString("ENTITY");
                 // TOTAL_PRICE comes as a string; if it does not parse, TryParse sets TotalPrice to
                 // 0 rather than failing.
-                Double.TryParse(orderResultObj.GetNamedString("TOTAL_PRICE"), out retObj.TotalPrice);
+                Double.TryParse(orderResultObj.GetNamedString("TOTAL_PRICE"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out retObj.TotalPrice);
                 retObj.CurrencyCode = orderResultObj.GetNamedString("CURRENCY_CODE");
                 retObj.BriveriaRefOrderNo = orderResultObj.GetNamedString("REF_ORDER_NO");
                 retObj.ProductLine = orderResultObj.GetNamedString("Product_line");
@@ -107,9 +108,9 @@ namespace CydaVia.Api.WarrantyExtend
                 // TaxP and TaxAMT may be absent, so they are read only when present and otherwise
                 // stay 0.
                 if (orderResultObj.ContainsKey("TaxP"))
-                    Double.TryParse(orderResultObj.GetNamedString("TaxP"), out retObj.TaxP);
+                    Double.TryParse(orderResultObj.GetNamedString("TaxP"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out retObj.TaxP);
                 if (orderResultObj.ContainsKey("TaxAMT"))
-                    Double.TryParse(orderResultObj.GetNamedString("TaxAMT"), out retObj.TaxAMT);
+                    Double.TryParse(orderResultObj.GetNamedString("TaxAMT"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out retObj.TaxAMT);
                 // The response key is spelled "Authentication_code", while the field name uses
                 // "Authentification".
                 retObj.AuthentificationCode = orderResultObj.GetNamedString("Authentication_code");
