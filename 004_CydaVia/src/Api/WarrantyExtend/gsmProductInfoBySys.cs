@@ -79,7 +79,10 @@ namespace CydaVia.Api.WarrantyExtend
                 }
                 ReturnData.Add(otherListTag, txBody.GetNamedObject(otherListTag));
                 ReturnData.Add(productServiceTag, txBody.GetNamedObject(productServiceTag));
-                ReturnData.Add(extWarrantiesTag, txBody.GetNamedObject(extWarrantiesTag));
+                if (txBody.ContainsKey(extWarrantiesTag))
+                {
+                    ReturnData.Add(extWarrantiesTag, txBody.GetNamedObject(extWarrantiesTag));
+                }
 
             }
             catch (Exception exc)
