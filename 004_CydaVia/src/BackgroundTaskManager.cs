@@ -185,8 +185,8 @@ namespace CydaVia
         }
         public void CheckAndAddChristmasTask()
         {
-            // Replaces any existing registration and repeats every 5 days (7200 minutes).
-            AddBackgroundTask(WarrantyNotifyChristmasTaskName, new TimeTrigger(5*24*60, false));
+            // Keeps any existing registration, otherwise registers one that repeats every 5 days (7200 minutes).
+            CheckAndAddBackgroundTaskWithCondition(WarrantyNotifyChristmasTaskName, new TimeTrigger(5*24*60, false), null);
         }
         /// <summary>
         /// The default period is 14 days (20160 minutes), and it registers only if no task with
