@@ -176,7 +176,7 @@ namespace Win32Utils {
             };
             // This default applies to any country not listed, for example "FJ" gives "EN".
             string language = "EN";
-            if (sToL.ContainsKey(shipTo))
+            if (shipTo != null && sToL.ContainsKey(shipTo))
             {
                 language = sToL[shipTo];
             }
@@ -187,8 +187,8 @@ namespace Win32Utils {
 
         public static async Task<string> JoinActivityAndGetAdobeUrl(string sn, string activity_id, string country, string cusid, string email)
         {
-            // This cache key is the same fixed string for every argument set.
-            return await CydaVia.Utils.ApiCacheManager.GetApiCache("JoinActivityAndGetAdobeUrl", new CydaVia.Api.Adobe.JoinActivityAndGetAdobeUrl(sn, activity_id, country, cusid, email), 2, false);
+            // This cache key includes every argument, so each argument set is cached separately.
+            return await CydaVia.Utils.ApiCacheManager.GetApiCache("JoinActivityAndGetAdobeUrl-" + sn + "-" + activity_id + "-" + country + "-" + cusid + "-" + email, new CydaVia.Api.Adobe.JoinActivityAndGetAdobeUrl(sn, activity_id, country, cusid, email), 2, false);
         }
 
         /// <summary>
