@@ -193,6 +193,7 @@ namespace Win32Utils
                 case "en-GB":
                 case "en-IE": //Ireland
                 case "en-LT": //Lithuania
+                case "en-LV": //Latvia
                 case "en-lv": //Latvia
                 case "es-ES":
                 case "fi": //Finland
