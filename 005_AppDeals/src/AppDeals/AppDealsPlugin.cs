@@ -131,7 +131,7 @@ namespace AppDeals
                         // The product feed is filled lazily from the first UpdateAppItemStatus
                         // that carries one. After that, later feeds in the payload are ignored
                         // while ProductFeed stays non-null.
-                        if (ZalreRioAdapter.Context.StorexAppList.ProductFeed == null && ((object)jsonArg["ProductFeed"]).ToString() != null)
+                        if (ZalreRioAdapter.Context.StorexAppList.ProductFeed == null && jsonArg["ProductFeed"] != null)
                         {
                             ZalreRioAdapter.Context.StorexAppList.SetProductFeed(((object)jsonArg["ProductFeed"]).ToString(), language);
                             MiscUtils.WriteAppDealsLog("--Hello-- UpdateAppItemStatus -- SetProductFeed--SUCCESS", "GetPluginData", 133);
