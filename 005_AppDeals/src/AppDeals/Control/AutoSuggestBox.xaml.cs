@@ -72,6 +72,12 @@ namespace AppDeals.Control
             this.Loaded -= this.OnAutoSuggestBoxLoad;
             this.Unloaded -= this.OnAutoSuggestBoxUnload;
             StoreMainPage.Instance.LayoutChanged -= AutoSuggestBoxSizeChanged;
+            Window window = Window.GetWindow(Border1);
+            if (window != null)
+            {
+                window.LocationChanged -= MovePopup;
+                window.SizeChanged -= MovePopup;
+            }
             GC.SuppressFinalize(this);
         }
 
@@ -132,10 +138,13 @@ namespace AppDeals.Control
             {
                 resultBorder.Height = 0;
             }
-            // These handlers are attached again on every key release.
+            // These handlers are removed and attached again on every key release, so the window
+            // holds one of each.
             Window window = Window.GetWindow(Border1);
             if (window != null)
             {
+                window.LocationChanged -= MovePopup;
+                window.SizeChanged -= MovePopup;
                 window.LocationChanged += MovePopup;
                 window.SizeChanged += MovePopup;
             }
@@ -178,11 +187,11 @@ namespace AppDeals.Control
 
         private void resultStack_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Return)
+            if (e.Key == Key.Return && this.resultStack.SelectedItem is TextBlock selected)
             {
-                // SelectedItem is null when Return is pressed with nothing selected, and the
-                // cast's Text then throws.
-                this.textBox.Text = (this.resultStack.SelectedItem as TextBlock).Text;
+                // SelectedItem is null when Return is pressed with nothing selected, and nothing
+                // is then searched.
+                this.textBox.Text = selected.Text;
                 this.NavigateToSearchResult();
             }
         }
@@ -198,7 +207,11 @@ namespace AppDeals.Control
         {
             // Fires on any mouse release inside the popup border, so a click on a suggestion fills
             // the box and searches at once.
-            this.textBox.Text = (this.resultStack.SelectedItem as TextBlock).Text;
+            if (!(this.resultStack.SelectedItem is TextBlock selected))
+            {
+                return;
+            }
+            this.textBox.Text = selected.Text;
             this.NavigateToSearchResult();
         }
 
