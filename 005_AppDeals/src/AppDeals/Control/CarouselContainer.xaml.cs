@@ -54,6 +54,7 @@ namespace AppDeals.Control
                 // children here. The loop below gives dot 0 the selected style and tab stop
                 // directly.
                 OnUpdateGridViewStatus();
+                IndexBtnStack.Children.Clear();
                 for (int i = 0; i < _maxContent; i++)
                 {
                     // Only the first dot is a tab stop, so Tab enters the dot row once and the
@@ -374,7 +375,12 @@ namespace AppDeals.Control
         private void IndexBtn_GotFocus(object sender, RoutedEventArgs e)
         {
             // Focusing a dot selects it, so tabbing onto the one tab-stop dot or arrowing along
-            // the row changes the shown app without a click.
+            // the row changes the shown app without a click. Focus from a mouse press is left to
+            // the Click handler.
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                return;
+            }
             _currentIndex = (int)(sender as System.Windows.Controls.Button).Tag;
             OnUpdateGridViewStatus();
             ((IndexBtnStack.Children[_currentIndex]) as System.Windows.Controls.Button).Focus();
