@@ -111,9 +111,8 @@ namespace AppDeals.Control
             StretchControl.Tag += StretchControl.IsExpanded ? AppDeals.Resources.Resource.ExpandAllExpand : AppDeals.Resources.Resource.ExpandAllCollapse;
 
             // One card slot is 230 pixels wide after a 2 pixel margin, so a 922 pixel grid gives
-            // (920 / 230) = 4 slots per row. A width under 232 gives 0, and the modulo below then
-            // throws.
-            int lNum = (int)((StoreExclusiveAppGridView.RenderSize.Width - 2) / 230);
+            // (920 / 230) = 4 slots per row. A width under 232 still counts as 1 slot.
+            int lNum = Math.Max(1, (int)((StoreExclusiveAppGridView.RenderSize.Width - 2) / 230));
 
             // The count is taken as apps + 1, so one slot is reserved beyond the apps. When a
             // single row fits them all there is nothing to expand, and the state is reset.
@@ -155,10 +154,14 @@ namespace AppDeals.Control
                 }
 
                 // ContainerFromIndex returns null for items whose containers are not generated
-                // yet, and the cast then throws here.
+                // yet, and those items are skipped here.
                 for (int i = count; i < cur_category.AppList.Count; i++)
                 {
-                    (StoreExclusiveAppGridView.ItemContainerGenerator.ContainerFromIndex(i) as ListViewItem).Visibility = Visibility.Collapsed;
+                    ListViewItem item = StoreExclusiveAppGridView.ItemContainerGenerator.ContainerFromIndex(i) as ListViewItem;
+                    if (item != null)
+                    {
+                        item.Visibility = Visibility.Collapsed;
+                    }
                 }
 
                 SizeChanged += StoreExclusiveItemContainerSizeChanged;
@@ -172,9 +175,8 @@ namespace AppDeals.Control
         /// <param name="e">傳遞參數</param>
         private void OnExclusiveItemControlClick(object sender, SelectionChangedEventArgs e)
         {
-            // When the selection is cleared, AddedItems is empty and indexing [0] throws instead
-            // of returning null.
-            if (e.AddedItems[0] == null)
+            // When the selection is cleared, AddedItems is empty and nothing is done.
+            if (e.AddedItems.Count == 0 || e.AddedItems[0] == null)
             {
                 return;
             }
@@ -203,7 +205,7 @@ namespace AppDeals.Control
 
                 // This uses the same 230 pixel slot width as the click handler; the two layouts
                 // must agree on it.
-                int Num = (int)((StoreExclusiveAppGridView.RenderSize.Width - 2) / 230);
+                int Num = Math.Max(1, (int)((StoreExclusiveAppGridView.RenderSize.Width - 2) / 230));
 
                 // The expand button is shown only when the apps fill at least a full row of slots.
                 if (Num <= cur_category.AppList.Count)
