@@ -109,6 +109,7 @@ namespace AppDeals.Control
             UpdateUiByAppStatus(this, item.Status);
             // Unloading must remove this subscription from the same shared item, which is why it
             // looks the item up again in the store list.
+            item.AppStatusChangedEvent -= UpdateUiByAppStatus;
             item.AppStatusChangedEvent += UpdateUiByAppStatus;
             SetValue(AutomationProperties.NameProperty, item.CurrentMuiData.narrator);
         }
