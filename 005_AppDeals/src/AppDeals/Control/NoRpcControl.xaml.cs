@@ -32,7 +32,7 @@ namespace AppDeals.Control
             // Sets the UI culture before reading the reboot text so the message comes from the
             // resource culture.
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(Resource.Culture.ToString());
-            MaskText.Text = Resource.IDS_FuncErrInform_Reboot;
+            string rebootText = Resource.IDS_FuncErrInform_Reboot;
 
             // Visibility changes go through the dispatcher at Send priority, so Show and Hide can
             // be called off the UI thread and still run ahead of other queued work.
@@ -40,6 +40,7 @@ namespace AppDeals.Control
             {
                 try
                 {
+                    MaskText.Text = rebootText;
                     this.Visibility = Visibility.Visible;
                 }
                 catch (Exception ex)
