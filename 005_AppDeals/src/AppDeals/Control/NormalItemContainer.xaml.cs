@@ -73,7 +73,7 @@ namespace AppDeals.Control
             StretchControl.Tag += StretchControl.IsExpanded ? Resource.ExpandAllExpand : Resource.ExpandAllCollapse;
             // Columns that fit in one row, at 230 per tile after a 2-unit margin: a width of 922
             // gives (922 - 2) / 230 = 4 tiles.
-            int num = (int)((StoreExclusiveAppGridView.RenderSize.Width - 2.0) / 230.0);
+            int num = Math.Max(1, (int)((StoreExclusiveAppGridView.RenderSize.Width - 2.0) / 230.0));
             // When every app already fits on one row there is nothing to expand, so the toggle is
             // forced back to collapsed.
             if (num >= item.AppList.Count)
@@ -119,7 +119,7 @@ namespace AppDeals.Control
         }
         private void OnExclusiveItemControlClick(object sender, SelectionChangedEventArgs e)
         {
-            if (e.AddedItems[0] == null)
+            if (e.AddedItems.Count == 0 || e.AddedItems[0] == null)
                 return;
 
             ZalreRioAdapter.Context.InternalNavigate = true;
