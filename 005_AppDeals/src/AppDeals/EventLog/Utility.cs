@@ -201,7 +201,7 @@ namespace AppDeals.EventLog
 
 						// The timer is started on the first queued item, and restarted when the
 						// queue passes 100 items so a large backlog is flushed 500 ms later.
-						if ((this._OutputEventQueue.Count == 1) || (this._OutputEventQueue.Count > 100))
+						if ((this._OutputEventQueue.Count == 1) || (this._OutputEventQueue.Count == 101))
 						{
 							if (this._WriteEventTimer != null)
 							{
