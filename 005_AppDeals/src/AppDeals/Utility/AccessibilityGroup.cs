@@ -17,6 +17,7 @@ namespace AppDeals.Utility
         private static Dictionary<string, AccessibilityGroup> accessibilityGroups = new Dictionary<string, AccessibilityGroup>();
         private bool m_bOnlyConfineArrowKey;
         private bool m_bOnly4TabOrder;
+        private bool m_bFocusFromGroup;
         private UIElement rootUIElement;
 
         public static void ClearGroups()
@@ -240,6 +241,9 @@ namespace AppDeals.Utility
             // OldValue true means focus just left the group; that change is ignored.
             if ((bool)e.OldValue)
                 return; //new value is true means we get an element to focus
+            // Focus that arrives from inside the group or from a mouse click keeps its target.
+            if (m_bFocusFromGroup || Mouse.LeftButton == MouseButtonState.Pressed || Mouse.RightButton == MouseButtonState.Pressed)
+                return;
             var newContainers = EnQueueAllRootUIElement();
             // A null start makes the search pick the first focusable control and then run to the
             // far left of its row.
@@ -261,6 +265,7 @@ namespace AppDeals.Utility
 
         private void Element_PreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
+            m_bFocusFromGroup = CheckChildElementInGroup(e.OldFocus as DependencyObject);
         }
 
         //查詢此object是否是root UIElement
@@ -705,13 +710,16 @@ namespace AppDeals.Utility
             bool focus = true;
             // MoveFocus is repeated while focus is still inside a registered root, so Tab and
             // Shift+Tab step past every control of the group in one key press. The loop ends when
-            // focus leaves the group or MoveFocus fails.
+            // focus leaves the group, MoveFocus fails, or focus returns to a control already passed.
+            var visited = new HashSet<UIElement>();
             do
             {
                 curfocus = FindFocusChildElement();
 
                 if (curfocus != null)
                 {
+                    if (!visited.Add(curfocus))
+                        break;
                     TraversalRequest request = new TraversalRequest(direction);
                     focus = curfocus.MoveFocus(request);
                 }
