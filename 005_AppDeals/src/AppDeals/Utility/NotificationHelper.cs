@@ -44,10 +44,9 @@ namespace AppDeals.Utility
             {
                 //Write toast string
                 string remindMeInStr = AppDeals.Resources.Resource.RemindMeIn_bg;
-                // The toast text is spliced into XML without escaping, so a title, content, label
-                // or argument containing '<', '&' or '"' makes LoadXml throw, and no toast is
-                // scheduled.
-                string toastStr = $"<toast launch=\"ALU_toast_taldeno\"><visual><binding template=\"ToastGeneric\"><text>{_title}</text><text>{_content}</text></binding></visual><actions><input id=\"snoozeTime\" type=\"selection\" defaultInput=\"10\" title=\"{remindMeInStr}\"><selection id=\"10\" content=\"10 minutes\" /><selection id=\"60\" content=\"1 hour\" /><selection id=\"240\" content=\"4 hours\" /></input><action content=\"{_leftButton}\" arguments=\"{_leftButtonParam}\" activationType=\"background\" /><action content=\"{_rightButton}\" arguments=\"{_rightButtonParam}\" hint-inputId=\"snoozeTime\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";
+                // The toast text is escaped before it is spliced into XML, so a title, content,
+                // label or argument may contain '<', '&' or '"'.
+                string toastStr = $"<toast launch=\"ALU_toast_taldeno\"><visual><binding template=\"ToastGeneric\"><text>{EscapeXml(_title)}</text><text>{EscapeXml(_content)}</text></binding></visual><actions><input id=\"snoozeTime\" type=\"selection\" defaultInput=\"10\" title=\"{EscapeXml(remindMeInStr)}\"><selection id=\"10\" content=\"10 minutes\" /><selection id=\"60\" content=\"1 hour\" /><selection id=\"240\" content=\"4 hours\" /></input><action content=\"{EscapeXml(_leftButton)}\" arguments=\"{EscapeXml(_leftButtonParam)}\" activationType=\"background\" /><action content=\"{EscapeXml(_rightButton)}\" arguments=\"{EscapeXml(_rightButtonParam)}\" hint-inputId=\"snoozeTime\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";
 
                 var xml = new Windows.Data.Xml.Dom.XmlDocument();
                 xml.LoadXml(toastStr);
@@ -72,6 +71,11 @@ namespace AppDeals.Utility
             catch (Exception){}
         }
 
+
+        private static string EscapeXml(string s)
+        {
+            return (s ?? string.Empty).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&apos;");
+        }
 
         private bool findRedundantToast(ScheduledToastNotification currentToast, List<ToastNotification> toastHistory)
         {
@@ -128,7 +132,7 @@ namespace AppDeals.Utility
             try
             {
                 //Write toast string
-                string toastStr = $"<toast launch=\"app-defined-string\"><visual><binding template=\"ToastGeneric\"><text>{_title}</text><text>{_content}</text></binding></visual><actions><action content=\"{_leftButton}\" arguments=\"{_leftButtonParam}\" /><action content=\"{_rightButton}\" arguments=\"{_rightButtonParam}\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";              
+                string toastStr = $"<toast launch=\"app-defined-string\"><visual><binding template=\"ToastGeneric\"><text>{EscapeXml(_title)}</text><text>{EscapeXml(_content)}</text></binding></visual><actions><action content=\"{EscapeXml(_leftButton)}\" arguments=\"{EscapeXml(_leftButtonParam)}\" /><action content=\"{EscapeXml(_rightButton)}\" arguments=\"{EscapeXml(_rightButtonParam)}\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";              
 
                 var xml = new Windows.Data.Xml.Dom.XmlDocument();
                 xml.LoadXml(toastStr);
