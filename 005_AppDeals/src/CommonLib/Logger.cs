@@ -64,10 +64,15 @@ namespace CommonLib
         {
             _logFileAccessLocker.Wait();
 
-            _logFile = ApplicationData.Current.LocalFolder.CreateFileAsync(LOG_FILE_NAME, CreationCollisionOption.ReplaceExisting)
-                .AsTask().Result;
-
-            _logFileAccessLocker.Release();
+            try
+            {
+                _logFile = ApplicationData.Current.LocalFolder.CreateFileAsync(LOG_FILE_NAME, CreationCollisionOption.ReplaceExisting)
+                    .AsTask().Result;
+            }
+            finally
+            {
+                _logFileAccessLocker.Release();
+            }
         }
 
         /// <summary>
@@ -79,10 +84,15 @@ namespace CommonLib
 
             _logFileAccessLocker.Wait();
 
-            logContent = FileIO.ReadTextAsync(_logFile)
-                .AsTask().Result;
-
-            _logFileAccessLocker.Release();
+            try
+            {
+                logContent = FileIO.ReadTextAsync(_logFile)
+                    .AsTask().Result;
+            }
+            finally
+            {
+                _logFileAccessLocker.Release();
+            }
 
             return logContent;
         }
@@ -146,14 +156,13 @@ namespace CommonLib
         }
 
         /// <summary>
-        /// If the append throws, the semaphore is never released and every later log call waits
-        /// forever.
+        /// The semaphore is released even if the append throws.
         /// </summary>
         private async Task WriteLog(LogLevel logLevel, string msg, Exception ex = null)
         {
             if (_logFile != null)
             {
-                await _logFileAccessLocker.WaitAsync();
+                await _logFileAccessLocker.WaitAsync().ConfigureAwait(false);
 
                 // Line format is timestamp, level, message separated by tabs, e.g. "2020-01-02
                 // 03:04:05\tError\tmsg".
@@ -166,9 +175,14 @@ namespace CommonLib
                 }
                 msgContent += "\r\n";
 
-                await FileIO.AppendTextAsync(_logFile, msgContent);
-
-                _logFileAccessLocker.Release();
+                try
+                {
+                    await FileIO.AppendTextAsync(_logFile, msgContent).AsTask().ConfigureAwait(false);
+                }
+                finally
+                {
+                    _logFileAccessLocker.Release();
+                }
             }
         }
     }
