@@ -159,8 +159,8 @@ namespace LorneTor.ZalreRio.Manager
         private static Dictionary<string, DownloadItem> _downloadQueue = new Dictionary<string, DownloadItem>();
 
         /// <summary>
-        /// Adding and removing each take a different semaphore, so an add and a remove can still
-        /// run at the same time on the dictionary.
+        /// Adding and removing both take the add semaphore, so an add and a remove never run at
+        /// the same time on the dictionary.
         /// </summary>
         private static SemaphoreSlim _queueAddSemaphore = null;
         private static SemaphoreSlim _queueRemoveSemaphore = null;
@@ -291,7 +291,7 @@ namespace LorneTor.ZalreRio.Manager
         /// </summary>
         public async void RemoveFromQueue(AppItem updateItem)
         {
-            await _queueRemoveSemaphore.WaitAsync();
+            await _queueAddSemaphore.WaitAsync();
 
             try
             {
@@ -313,7 +313,7 @@ namespace LorneTor.ZalreRio.Manager
             }
             finally
             {
-                _queueRemoveSemaphore.Release();
+                _queueAddSemaphore.Release();
             }
         }
         #endregion
