@@ -125,7 +125,7 @@ namespace BaseUI.Control
         {
             // Only reacts when the group itself is about to receive focus, not when one of its
             // children is.
-            if (e.OriginalSource is BriveriaGroupControl)
+            if (e.OriginalSource == this)
             {
                 //When there is no focus element in the group, move focus to a child focusable element
                 if (FindFocusChildElement(this) == null)
