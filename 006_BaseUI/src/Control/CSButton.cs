@@ -360,8 +360,8 @@ namespace BaseUI.Control {
 
             PreviewKeyDown += new KeyEventHandler(CSButton_KeyDown);
 
-            // Enter is handled on key-up, so the Click fires once when the key is released and not
-            // on each key repeat.
+            // Enter is handled on key-up only when the built-in key-down handling does not already
+            // click, so the Click fires once per press.
             KeyUp += CSButton_KeyUp;
 
             SizeChanged += CSButton_SizeChanged;
@@ -439,7 +439,7 @@ namespace BaseUI.Control {
 
             // Raising ClickEvent directly runs Click handlers only. OnClick is bypassed, so a
             // bound Command is not executed by Enter.
-            if (e.Key == Key.Return) {
+            if (e.Key == Key.Return && !(bool)button.GetValue(KeyboardNavigation.AcceptsReturnProperty)) {
 
                 button.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
 
