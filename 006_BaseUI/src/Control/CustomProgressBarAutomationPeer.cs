@@ -1,4 +1,6 @@
+using System;
 using System.Windows.Automation.Peers;
+using System.Windows.Automation.Provider;
 
 namespace BaseUI.Control
 {
@@ -6,7 +8,7 @@ namespace BaseUI.Control
     /// Tells UI Automation to treat the control as a progress bar with its own class name. The
     /// accessible text comes from the AutomationProperties name set by the control.
     /// </summary>
-    public class CustomProgressBarAutomationPeer : FrameworkElementAutomationPeer
+    public class CustomProgressBarAutomationPeer : FrameworkElementAutomationPeer, IValueProvider
     {
         public CustomProgressBarAutomationPeer(CustomProgressBar control)
             : base(control)
@@ -16,6 +18,21 @@ namespace BaseUI.Control
         protected override string GetClassNameCore()
         {
             return "CustomProgressBar";
+        }
+
+        public bool IsReadOnly
+        {
+            get { return true; }
+        }
+
+        public string Value
+        {
+            get { return GetName(); }
+        }
+
+        public void SetValue(string value)
+        {
+            throw new InvalidOperationException();
         }
 
         protected override AutomationControlType GetAutomationControlTypeCore()
