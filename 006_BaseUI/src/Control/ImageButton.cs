@@ -16,11 +16,11 @@ namespace BaseUI.Control {
 
         public static readonly DependencyProperty ImgWidthProperty =
 
-            DependencyProperty.Register("ImgWidth", typeof(int), typeof(ImageButton), new PropertyMetadata(null));
+            DependencyProperty.Register("ImgWidth", typeof(int), typeof(ImageButton), new PropertyMetadata(default(int)));
 
         public static readonly DependencyProperty ImgHeightProperty =
 
-            DependencyProperty.Register("ImgHeight", typeof(int), typeof(ImageButton), new PropertyMetadata(null));
+            DependencyProperty.Register("ImgHeight", typeof(int), typeof(ImageButton), new PropertyMetadata(default(int)));
 
         public static readonly DependencyProperty NormalImageProperty =
 
