@@ -17,7 +17,7 @@ namespace BaseUI.Control
         /// indicator starts checked until an index from 0 to count-1 is set.
         /// </summary>
         public static readonly DependencyProperty IndicatorSelectedIndexProperty = DependencyProperty.Register("IndicatorSelectedIndex", typeof(int), typeof(IndicatorBar), new PropertyMetadata(4));
-        public static readonly DependencyProperty IndicatorCountProperty = DependencyProperty.Register("IndicatorCount", typeof(int), typeof(IndicatorBar), new PropertyMetadata(4));
+        public static readonly DependencyProperty IndicatorCountProperty = DependencyProperty.Register("IndicatorCount", typeof(int), typeof(IndicatorBar), new PropertyMetadata(4, OnIndicatorCountChanged));
 
         public static readonly DependencyProperty IndicatorWidthProperty = DependencyProperty.Register("IndicatorWidth", typeof(int), typeof(IndicatorBar), new PropertyMetadata(17));
         public static readonly DependencyProperty IndicatorHeightProperty = DependencyProperty.Register("IndicatorHeight", typeof(int), typeof(IndicatorBar), new PropertyMetadata(3));
@@ -42,11 +42,18 @@ namespace BaseUI.Control
         /// </summary>
         public event EventHandler<IndicatorIndexEventArgs> IndicatorIndexChangedEvent;
 
+        private bool isSelecting;
+
+        private static void OnIndicatorCountChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((IndicatorBar)d).CreateIndicators();
+        }
+
         public IndicatorBar()
         {
             InitializeComponent();
-            // Builds the default four indicators straight away; setting IndicatorCount through its
-            // wrapper rebuilds them.
+            // Builds the default four indicators straight away; setting IndicatorCount in any way
+            // rebuilds them.
             CreateIndicators();
         }
 
@@ -93,7 +100,7 @@ namespace BaseUI.Control
         private void Indicator_Checked(object sender, RoutedEventArgs e)
         {
             Indicator indicator = sender as Indicator;
-            if (indicator != null)
+            if (indicator != null && !isSelecting)
             {
                 IndicatorSelectedIndex = indicator.GroupIndex;
             }
@@ -112,7 +119,15 @@ namespace BaseUI.Control
                 Indicator curIndicator = (Indicator)IndicatoreContainer.Children[curIndex];
                 // When this call comes from Indicator_Checked the indicator is already checked, so
                 // Checked is not raised again and there is no recursion.
-                curIndicator.IsChecked = true;
+                isSelecting = true;
+                try
+                {
+                    curIndicator.IsChecked = true;
+                }
+                finally
+                {
+                    isSelecting = false;
+                }
                 // Send IndicatorIndexChangedEvent
                 IndicatorIndexEventArgs IndexArgs = new IndicatorIndexEventArgs();
                 IndexArgs.IndicatorIndex = curIndicator.GroupIndex;
