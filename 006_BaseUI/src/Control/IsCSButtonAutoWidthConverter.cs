@@ -8,7 +8,7 @@ namespace BaseUI.Control
     {
         #region Convetor implementation
         /// <summary>
-        /// A button counts as sizing itself only when both Width and MaxWidth are unset (NaN); null
+        /// A button counts as sizing itself only when both Width (NaN) and MaxWidth (infinity) are unset; null
         /// and other types also give true.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -20,7 +20,7 @@ namespace BaseUI.Control
             if (value.GetType() == typeof(CSButton))
             {
                 CSButton b = (CSButton)value;
-                if (!double.IsNaN(b.Width) || !double.IsNaN(b.MaxWidth))
+                if (!double.IsNaN(b.Width) || !double.IsPositiveInfinity(b.MaxWidth))
                 {
                     return false;
                 }
