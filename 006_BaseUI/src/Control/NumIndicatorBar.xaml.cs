@@ -18,7 +18,7 @@ namespace BaseUI.Control
 
         /// <summary>
         /// Changing this through the CLR setter rebuilds the indicators. A value set another way,
-        /// such as by a binding or style, skips the setter and builds none.
+        /// such as by a binding or style, skips the setter and builds none until an index is set.
         /// </summary>
         public static readonly DependencyProperty IndicatorCountProperty = DependencyProperty.Register("IndicatorCount", typeof(int), typeof(NumIndicatorBar), new PropertyMetadata(4));
 
@@ -232,11 +232,16 @@ namespace BaseUI.Control
         }
 
         /// <summary>
-        /// Reads children by index, so the indicators must already exist. Otherwise a valid index
-        /// would be out of range for the container.
+        /// Reads children by index, so the indicators are built first when the container does
+        /// not match the count.
         /// </summary>
         private void ChangeSelectedIndex(int curIndex, int preIndex)
         {
+            if (this.IndicatoreContainer.Children.Count != Math.Max(0, (this.IndicatorCount * 2) - 1))
+            {
+                this.CreateIndicators();
+            }
+
             if (curIndex >= 0 && curIndex < this.IndicatorCount)
             {
                 NumIndicator selectedIndicator = (NumIndicator)this.IndicatoreContainer.Children[curIndex * 2];
