@@ -32,7 +32,7 @@ namespace BaseUI.Control
 
         /// <summary>
         /// This is a plain field kept in step with whichever inner box was edited last. Writing
-        /// Password does not update either box.
+        /// Password also updates both boxes once they have loaded.
         /// </summary>
         private string _password;
 
@@ -47,7 +47,14 @@ namespace BaseUI.Control
         public string Password
         {
             get { return this._password; }
-            set { this._password = value; }
+            set
+            {
+                this._password = value;
+                if (m_PasswordBox != null && m_TextBox != null && !m_PasswordBox.Password.Equals(value ?? string.Empty))
+                {
+                    m_PasswordBox.Password = value;
+                }
+            }
         }
 
         public event RoutedEventHandler PasswordChanged
@@ -216,6 +223,7 @@ namespace BaseUI.Control
                 // it is visible. A padding of 4 all round becomes 4,4,40,4.
                 m_TextBox.SetValue(Control.PaddingProperty, new Thickness(this.Padding.Left, this.Padding.Top, this.Padding.Right + 36, this.Padding.Bottom));
             }
+            this.Password = this._password;
         }
 
         private void OriginPasswordBox_Loaded(object sender, RoutedEventArgs e)
@@ -238,6 +246,7 @@ namespace BaseUI.Control
                 // switch toggles them.
                 m_PasswordBox.SetValue(Control.PaddingProperty, new Thickness(this.Padding.Left, this.Padding.Top, this.Padding.Right + 36, this.Padding.Bottom));
             }
+            this.Password = this._password;
         }
 
         private void Control_Loaded(object sender, RoutedEventArgs e)
