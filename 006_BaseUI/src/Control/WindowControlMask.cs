@@ -15,6 +15,8 @@ namespace BaseUI.Control
         /// </summary>
         private FrameworkElement attachedControl;
 
+        private Window mainWindow;
+
         public WindowControlMask(FrameworkElement attachedCtrl)
         {
             InitializeComponent();
@@ -30,14 +32,10 @@ namespace BaseUI.Control
             attachedControl = attachedCtrl;
             // The main window can move or resize without this mask getting input, so its own
             // events also trigger a relocation.
-            Application.Current.MainWindow.LocationChanged += (innerSender, innerArgs) =>
-            {
-                Relocation();
-            };
-            Application.Current.MainWindow.SizeChanged += (sender, e) =>
-            {
-                Relocation();
-            };
+            mainWindow = Application.Current.MainWindow;
+            mainWindow.LocationChanged += MainWindow_LocationChanged;
+            mainWindow.SizeChanged += MainWindow_SizeChanged;
+            Closed += WindowControlMask_Closed;
             PreviewMouseMove += WindowControlMask_PreviewMouseMove;
             PreviewMouseDown += WindowControlMask_PreviewMouseDown;
             PreviewKeyDown += WindowControlMask_PreviewKeyDown;
@@ -60,6 +58,22 @@ namespace BaseUI.Control
         private void WindowControlMask_ContentRendered(object sender, EventArgs e)
         {
             Relocation();
+        }
+
+        private void MainWindow_LocationChanged(object sender, EventArgs e)
+        {
+            Relocation();
+        }
+
+        private void MainWindow_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            Relocation();
+        }
+
+        private void WindowControlMask_Closed(object sender, EventArgs e)
+        {
+            mainWindow.LocationChanged -= MainWindow_LocationChanged;
+            mainWindow.SizeChanged -= MainWindow_SizeChanged;
         }
 
         private void WindowControlMask_PreviewKeyDown(object sender, KeyEventArgs e)
