@@ -25,6 +25,8 @@ namespace BaseUI.Utils
                 throw new ArgumentNullException("collection");
             }
             foreach (var i in collection) { Items.Add(i); }
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
         public void AddRange(ObservableCollection<T> collection, int startIndex, int size)
@@ -48,6 +50,8 @@ namespace BaseUI.Utils
             {
                 Items.Add(collection[j]);
             }
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
         }
     }
