@@ -80,8 +80,7 @@ namespace BaseUI.Utils
         /// <summary>
         /// Walks down until it meets a focusable element and hooks that element's key handler; the
         /// children of a focusable element are not visited. The handler is removed before it is
-        /// added so repeated calls never attach it twice. It is hooked to PreviewKeyUp, not
-        /// PreviewKeyDown.
+        /// added so repeated calls never attach it twice. It is hooked to PreviewKeyDown.
         /// </summary>
         public void SetPreviewKeyDownOnFocusableElement(FrameworkElement container)
         {
@@ -93,8 +92,8 @@ namespace BaseUI.Utils
                 FrameworkElement child = (FrameworkElement)VisualTreeHelper.GetChild(container, index);
                 if (child.Focusable)
                 {
-                    child.PreviewKeyUp -= this.Item_KeyDown;
-                    child.PreviewKeyUp += this.Item_KeyDown;
+                    child.PreviewKeyDown -= this.Item_KeyDown;
+                    child.PreviewKeyDown += this.Item_KeyDown;
                 }
                 else
                 {
@@ -139,12 +138,27 @@ namespace BaseUI.Utils
             FrameworkElement container = sender as FrameworkElement;
 
             // Runs only when the group Grid itself received focus (not a child), and passes focus
-            // on to its first child to the right, so the group never stays focused as a stop of
+            // on to its first focusable child, so the group never stays focused as a stop of
             // its own.
             if (container.IsKeyboardFocusWithin && container.IsFocused)
             {
-                container.MoveFocus(new TraversalRequest(FocusNavigationDirection.Right));
+                this.FocusFirstChild(container);
             }
+        }
+
+        private bool FocusFirstChild(DependencyObject parent)
+        {
+            int count = VisualTreeHelper.GetChildrenCount(parent);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                if ((child is UIElement el && el.Focusable && el.Focus()) || this.FocusFirstChild(child))
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         /// <summary>
@@ -478,7 +492,7 @@ namespace BaseUI.Utils
         }
 
         /// <summary>
-        /// Same wrap rules as the container handlers, but the event is never marked handled.
+        /// Same wrap rules as the container handlers; the event is marked handled when focus moves.
         /// </summary>
         public void Item_KeyDown(object sender, KeyEventArgs e)
         {
@@ -512,6 +526,7 @@ namespace BaseUI.Utils
             if (next != null)
             {
                 next.Focus();
+                e.Handled = true;
             }
             else
             {
@@ -535,10 +550,12 @@ namespace BaseUI.Utils
                     if (e.Key == Key.Right)
                     {
                         this.MoveFocusToLast(next, FocusNavigationDirection.Left).Focus();
+                        e.Handled = true;
                     }
                     else if (e.Key == Key.Left)
                     {
                         this.MoveFocusToLast(next, FocusNavigationDirection.Right).Focus();
+                        e.Handled = true;
                     }
                 }
             }
