@@ -47,8 +47,14 @@ namespace BaseUI.Utils
         private bool IsTextTrimmed(Button btn)
         {
             var typeface = new Typeface(btn.FontFamily, btn.FontStyle, btn.FontWeight, btn.FontStretch);
-            // Only string content is measured; other content is passed on as null.
-            var formattedText = new FormattedText(btn.Content as string, System.Threading.Thread.CurrentThread.CurrentCulture, btn.FlowDirection, typeface, btn.FontSize, btn.Foreground, VisualTreeHelper.GetDpi(btn).PixelsPerDip);
+            // Only string content is measured; other content is never reported as trimmed.
+            var text = btn.Content as string;
+            if (text == null)
+            {
+                return false;
+            }
+
+            var formattedText = new FormattedText(text, System.Threading.Thread.CurrentThread.CurrentCulture, btn.FlowDirection, typeface, btn.FontSize, btn.Foreground, VisualTreeHelper.GetDpi(btn).PixelsPerDip);
 
             return formattedText.Width > (btn.ActualWidth - btn.Padding.Left - btn.Padding.Right);
         }
