@@ -30,9 +30,9 @@ namespace DraleRel.Data
 
             if (jo.ContainsKey("IsLogin"))
             {
-                // Unlike the other fields, a null IsLogin is not skipped, and GetNamedString
-                // throws on it.
-                IsLogin = jo.GetNamedString("IsLogin");
+                // Like the other fields, a null IsLogin is skipped.
+                if (jo.GetNamedValue("IsLogin").ValueType != JsonValueType.Null)
+                    IsLogin = jo.GetNamedString("IsLogin");
             }
 
             if (jo.ContainsKey("AnnBaseId"))
