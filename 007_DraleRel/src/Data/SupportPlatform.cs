@@ -25,8 +25,9 @@ namespace DraleRel.Data
 
                 if (jo.ContainsKey("SupportMinVersion"))
                 {
-                    // No null check here, so a null SupportMinVersion makes GetNamedString throw.
-                    SupportMinVersion = jo.GetNamedString("SupportMinVersion");
+                    // A null SupportMinVersion is skipped, as with the other fields.
+                    if (jo.GetNamedValue("SupportMinVersion").ValueType != JsonValueType.Null)
+                        SupportMinVersion = jo.GetNamedString("SupportMinVersion");
                 }
 
                 if (jo.ContainsKey("IsSmode"))
