@@ -46,7 +46,11 @@ namespace CustomerSupport.Api.Products
                         SNCacheMap[key] = value;
                     }
                 }
-                catch (Exception e) { }
+                catch (Exception e)
+                {
+                    jsonMap = new JObject();
+                    jsonMap.Add(SumName, new JArray());
+                }
             }
         }
 
