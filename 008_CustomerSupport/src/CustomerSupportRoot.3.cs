@@ -65,6 +65,7 @@ namespace CustomerSupport
                     NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(s2));
                     foreach (var query in queryList.AllKeys)
                     {
+                        if (query == null) continue;
                         data.Params.Add(new JObject(new JProperty(query, queryList[query])));
                     }
                 }
@@ -118,6 +119,7 @@ namespace CustomerSupport
                     NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(s2));
                     foreach (var query in queryList.AllKeys)
                     {
+                        if (query == null) continue;
                         data.Params.Add(new JObject(new JProperty(query, queryList[query])));
                     }
                 }
