@@ -350,7 +350,7 @@ namespace CustomerSupport
                         // A command is honoured only when it comes from the child plugin whose tab
                         // is selected; the index check keeps SelectedChildPlugin from being read
                         // when no tab is selected.
-                        if (PluginTabIndex != -1 && SelectedChildPlugin.GetPluginID() == senderID)
+                        if (PluginTabIndex != -1 && SelectedChildPlugin?.GetPluginID() == senderID)
                         {
                             ShowHeaderControlForChildPlugin(false);
                         }
@@ -360,7 +360,7 @@ namespace CustomerSupport
                 case "ChildPluginRequestHalfPage":
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        if (PluginTabIndex != -1 && SelectedChildPlugin.GetPluginID() == senderID)
+                        if (PluginTabIndex != -1 && SelectedChildPlugin?.GetPluginID() == senderID)
                         {
                             ShowHeaderControlForChildPlugin(true);
                         }
