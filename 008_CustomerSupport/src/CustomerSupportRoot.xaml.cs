@@ -410,7 +410,7 @@ namespace CustomerSupport
             }
             else if (CydaVia.Params.CountryParams.RegionCode.Current == "ja")
             {
-                page.Language = System.Windows.Markup.XmlLanguage.GetLanguage("jp-JP");
+                page.Language = System.Windows.Markup.XmlLanguage.GetLanguage("ja-JP");
             }
             else if (CydaVia.Params.CountryParams.RegionCode.Current == "ko")
             {
