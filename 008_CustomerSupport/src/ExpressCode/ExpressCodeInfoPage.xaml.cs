@@ -565,11 +565,12 @@ namespace CustomerSupport.ExpressCode
                     TextBlock_ProductSerial_wrong_format.Visibility = m_Is_SN_Correct ? Visibility.Collapsed : Visibility.Visible;
                 }
                 // PrevSN is not updated when the lookup throws, so the same serial is retried on
-                // the next LostFocus. In that case m_Is_SN_Correct keeps its earlier value.
+                // the next LostFocus. In that case m_Is_SN_Correct is cleared.
                 PrevSN = sn;
             }
             catch (Exception ex)
             {
+                m_Is_SN_Correct = false;
                 RootPlugin.Log(ClassName + " CheckSN:" + ex.Message + ", " + ex.StackTrace);
                 RootPlugin.LogError(ErrorCode.contactasus_onlineservice_01, "ExpreesCode CheckSN");
             }
