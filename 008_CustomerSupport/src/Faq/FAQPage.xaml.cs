@@ -154,6 +154,7 @@ namespace CustomerSupport.Faq
                     CydaVia.MetroEventSource.Log.FunctionInner(ClassName, "To Full", "SetLayout");
                     DisplayIconAndLeft(true);
                     LayoutType = "Full";
+                    HandlerFaqData();
                     SetFaqSortWidth(180);
                 }
             }
@@ -165,8 +166,8 @@ namespace CustomerSupport.Faq
                     LayoutType = "Normal";
                     DisplayIconAndLeft(true);
                     // Switching between Normal and Narrow changes how many items the short list
-                    // shows, so the list is rebuilt here. Moving to Full keeps the Normal count
-                    // and needs no rebuild.
+                    // shows, so the list is rebuilt here. Full uses the Normal count and is
+                    // rebuilt too, since it can be reached directly from Narrow.
                     HandlerFaqData();
                     SetFaqSortWidth(180);
                 }
@@ -199,6 +200,7 @@ namespace CustomerSupport.Faq
                 ModelTitle.Text = CustomerSupportPlugin.ModelName;
 
                 //滑鼠滾輪往下滾
+                FaqList.RemoveHandler(UIElement.MouseWheelEvent, new MouseWheelEventHandler(ListView_MouseWheel));
                 FaqList.AddHandler(UIElement.MouseWheelEvent, new MouseWheelEventHandler(ListView_MouseWheel), true);
 
                 Bdr_FaqKeyword.SetPlaceHolder(CustomerSupport.Resources.Strings.Strings.FAQ_search_placeholder);
@@ -252,8 +254,9 @@ namespace CustomerSupport.Faq
 
         public void ShowMoreData(ObservableCollection<FaqItem> list)
         {
-            // Appends to the displayed list only, not to AllFaqlist, so a later HandlerFaqData
-            // call rebuilds from AllFaqlist and drops pages loaded this way.
+            // Appends to both the displayed list and AllFaqlist, so a later HandlerFaqData
+            // call rebuilds from AllFaqlist and keeps pages loaded this way.
+            AllFaqlist.AddRange(list);
             Faqlist.AddRange(list);
         }
 
