@@ -19,7 +19,7 @@ namespace CustomerSupport.Faq
         private readonly string ClassName = "CustomerSupport.FaqListPresenter";
         private const int PageSize = 25;
         /// <summary>
-        /// PageIndex is the next page to fetch: FindDefaultList resets it to 1 and FindMoreData
+        /// PageIndex is the last page loaded: FindDefaultList resets it to 1 and FindMoreData
         /// advances it only after a successful load.
         /// </summary>
         private int PageIndex = 1;
@@ -151,9 +151,9 @@ namespace CustomerSupport.Faq
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.In, "FindMoreData");
             try
             {
-                // Fetches PageIndex as it stands, so after a default load at page 1 the first call
-                // fetches page 1 again.
-                var json = await ApiUtility.GetResults<JsonObject>(new GetPDFaqApi(ModelName, PageSize, PageIndex, keyword, sort));
+                // Fetches the page after PageIndex, so after a default load at page 1 the first call
+                // fetches page 2.
+                var json = await ApiUtility.GetResults<JsonObject>(new GetPDFaqApi(ModelName, PageSize, PageIndex + 1, keyword, sort));
                 ShowMoreData?.Invoke(FaqItemParser.Execute(json));
                 HideNoDataView?.Invoke();
                 // The index moves forward only on success, so a failed page is requested again on
