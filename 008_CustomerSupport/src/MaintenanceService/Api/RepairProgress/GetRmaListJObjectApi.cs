@@ -83,16 +83,15 @@ namespace CustomerSupport.MaintenanceService.Api.RepairProgress
                     throw new NoDataException();
                 }
                 
-                // Both keys exist once the check above passes only in part; one list may be
-                // absent, and the code reads both without a null check, so the shape of a partial
-                // response decides whether this fails.
+                // Once the check above passes, one list may still be absent, so each is checked
+                // for null before it is read.
                 var v = json.repairItemList;
                 var clv = json.closedItemList;
 
                 // Throws only when neither list has a non-empty "rmaItem" array, so one order in
                 // either the open or the closed list is enough to keep the response.
-                if ((!v.ContainsKey("rmaItem") || v.GetNamedArray("rmaItem").Count == 0) &&
-                    (!clv.ContainsKey("rmaItem") || clv.GetNamedArray("rmaItem").Count == 0))
+                if ((v == null || !v.ContainsKey("rmaItem") || v["rmaItem"].Count == 0) &&
+                    (clv == null || !clv.ContainsKey("rmaItem") || clv["rmaItem"].Count == 0))
                 {
                     MetroEventSource.Log.FunctionException(ClassName, "throw a NoDataException", "1", "Start");
                     throw new NoDataException();
