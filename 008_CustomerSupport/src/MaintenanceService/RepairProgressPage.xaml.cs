@@ -397,9 +397,15 @@ namespace CustomerSupport.MaintenanceService
             }
             else if (SelectFromProduct_RBtn.IsChecked.Value == true)
             {
-                // Throws a NullReferenceException if no product is selected. The throw happens
-                // before the try block, so it is not caught here.
-                SN = (MyProductListBox.SelectedItem as ProductInfoItem).SerialNo;
+                // Shows the incomplete-data message and stops if no product is selected.
+                ProductInfoItem selectedProduct = MyProductListBox.SelectedItem as ProductInfoItem;
+                if (selectedProduct == null)
+                {
+                    MsgDialogCreator.ShowMessageDialogNotWait(StringGetter.GetString("Error_IncompleteData_SNorID"), null);
+                    GridProgressRing.Visibility = Visibility.Collapsed;
+                    return;
+                }
+                SN = selectedProduct.SerialNo;
 
                 // BI: 維修進度->我的產品
                 RootPlugin.BISendEvent(
