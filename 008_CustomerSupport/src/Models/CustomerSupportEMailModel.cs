@@ -138,6 +138,7 @@ namespace CustomerSupport.Models
         public void ChangeLanguage(string bcp47Code)
         {
             CultureInfo ci = new CultureInfo(bcp47Code);
+            CustomerSupport.Resources.Strings.Strings.Culture = ci;
             SetTextMembers(ci);
         }
 
