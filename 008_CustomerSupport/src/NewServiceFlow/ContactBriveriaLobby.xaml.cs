@@ -142,7 +142,8 @@ namespace CustomerSupport.NewServiceFlow
                 if (ProductLineGv.Items.Count > 0)
                 {
                     ProductLineGv.SelectedIndex = 0;
-                    (ProductLineGv.ItemContainerGenerator.ContainerFromIndex(0) as ListBoxItem).Focus();
+                    ProductLineGv.UpdateLayout();
+                    (ProductLineGv.ItemContainerGenerator.ContainerFromIndex(0) as ListBoxItem)?.Focus();
                 }
             }
             catch (Exception error)
