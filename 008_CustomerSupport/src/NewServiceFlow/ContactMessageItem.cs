@@ -374,6 +374,7 @@ namespace CustomerSupport.NewServiceFlow
             // Stopping the timer before resetting the label keeps a late tick from overwriting the
             // full length with "0:00".
             this.timer.Stop();
+            this.player.Stop();
             this.AudioLength = this.player.NaturalDuration.TimeSpan.ToString(@"m\:ss");
             this.AudioPlayVisibility = Visibility.Visible;
             this.AudioPauseVisibility = Visibility.Collapsed;
@@ -432,6 +433,10 @@ namespace CustomerSupport.NewServiceFlow
             else
             {
                 this.player.Play();
+                if (this.player.NaturalDuration.HasTimeSpan)
+                {
+                    this.timer.Start();
+                }
                 this.AudioPlayVisibility = Visibility.Collapsed;
                 this.AudioPauseVisibility = Visibility.Visible;
             }
