@@ -213,13 +213,14 @@ namespace CustomerSupport.NewServiceFlow
         private async void ProducSerialList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             e.Handled = true;
+            bool modelsLoaded = false;
 
             try
             {
                 this.ProducSerialModelList.IsEnabled = false;
                 // Saved before anything else, so the next visit restores this index even if the
                 // model fetch below fails.
-                ModelSelectionPage.SavedPDLevelIndex = this.ProducSerialList.SelectedIndex;
+                ModelSelectionPage.SavedPDLevelIndex = ModelSelectionPage.SavedPDLevelItems != null ? ModelSelectionPage.SavedPDLevelItems.IndexOf(this.ProducSerialList.SelectedItem as PDLevelItem) : this.ProducSerialList.SelectedIndex;
                 this.Root.Log(string.Format("ProducSerial ${0} ", this.ProducSerialList.SelectedIndex));
 
                 // SelectedIndex is -1 when the key-up search swaps ItemsSource or resets the
@@ -244,6 +245,7 @@ namespace CustomerSupport.NewServiceFlow
 
                     this.ProducSerialModelList.SelectedIndex = -1;
                     this.ProducSerialModelList.IsEnabled = true;
+                    modelsLoaded = true;
                 }
                 else
                 {
@@ -258,9 +260,9 @@ namespace CustomerSupport.NewServiceFlow
             finally
             {
                 // The finally block runs on every path, including the no-selection branch and a
-                // failed fetch. The model list therefore always ends up enabled, and the earlier
-                // IsEnabled = false holds only while the fetch is awaited.
-                this.ProducSerialModelList.IsEnabled = true;
+                // failed fetch. The model list ends up enabled only when models were loaded for
+                // the selected series.
+                this.ProducSerialModelList.IsEnabled = modelsLoaded;
             }
         
             this.Root.Log("ProducSerialList_SelectionChanged $" + this.ProducSerialModelList.Text);
