@@ -351,9 +351,11 @@ namespace CustomerSupport.NewServiceFlow
                 {
 
                     // Disabling the list keeps repeated clicks or Enter presses from starting a
-                    // second launch while one is awaited. It is enabled again at the end, but an
-                    // exception thrown by a branch skips that step.
+                    // second launch while one is awaited. It is enabled again at the end, even
+                    // when a branch throws.
                     listView.IsEnabled = false;
+                    try
+                    {
 
                     // An empty GlobalName is handled as chat.
                     if (string.IsNullOrEmpty(selectedService.GlobalName) || "Chat".Equals(selectedService.GlobalName) || "chat".Equals(selectedService.GlobalName))
@@ -441,7 +443,15 @@ namespace CustomerSupport.NewServiceFlow
                         }
                     }
 
-                    listView.IsEnabled = true;
+                    }
+                    catch (Exception ex3)
+                    {
+                        Root.LogException(ex3, "Service3ListBox_SelectionChanged");
+                    }
+                    finally
+                    {
+                        listView.IsEnabled = true;
+                    }
 
                     MetroEventSource.Log.FunctionInner(ClassName, selectedService.Name, "Service3ListBox_SelectionChanged");
                 }
