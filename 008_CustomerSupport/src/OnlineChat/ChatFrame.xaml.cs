@@ -191,6 +191,7 @@ namespace CustomerSupport.OnlineChat
             CustomerSupportRoot.LogS("Online Chat NavigationCompleted");
             if (args.IsSuccess)
             {
+                this.ChatView.CoreWebView2.WindowCloseRequested -= this.WebView_WindowCloseRequested;
                 this.ChatView.CoreWebView2.WindowCloseRequested += this.WebView_WindowCloseRequested;
                 CustomerSupportPlugin.OnlineChatRunning = true;
                 this.Root.ChatPage = this;
