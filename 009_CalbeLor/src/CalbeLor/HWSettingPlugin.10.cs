@@ -257,7 +257,7 @@ namespace CalbeLor
             }
 
             // Dedupe compares the raw incoming code, before any remapping. So "ar-EG" followed by
-            // "ar-SA" still re-applies the same culture. The last value is stored even if the
+            // "ar-SA" still re-applies the same culture. The last value is cleared again if the
             // culture constructor below throws.
             if (g_strLastLang == languageCode)
             {
@@ -404,6 +404,16 @@ namespace CalbeLor
                 languageCode = "zh-CN";
 
             MetroEventSource.Log.FunctionInner(ClassName, "lang code (set) (after re-mapping 2) is " + languageCode, "LanguageChangeCallback");
+            try
+            {
+                new CultureInfo(languageCode);
+            }
+            catch (CultureNotFoundException ex)
+            {
+                g_strLastLang = null;
+                MetroEventSource.Log.FunctionException(ClassName, ex.Message, ex.StackTrace, "LanguageChangeCallback");
+                return;
+            }
             g_langCode = languageCode;
 
             // The same culture goes to the generated resource class, the current thread and the
