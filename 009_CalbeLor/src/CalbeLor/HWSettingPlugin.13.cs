@@ -347,7 +347,7 @@ namespace CalbeLor
                             g_bIntelPSensorInitCallDone = true;
                             g_bIntelPSensorChecked = true;
 
-                            if (HWSettingPlugin._commClient != null && g_bIntelSupport == true)
+                            if (HWSettingPlugin._commClient != null && g_bIntelSupport == true && g_bIntelPSensorByProg == false)
                             {
                                 MetroEventSource.Log.FunctionInner(ClassName, "_commClient != null && g_bIntelSupport - Set AppName.", ".ctor");
                                 // The options are set in sequence, each awaited, so the app name
