@@ -80,7 +80,7 @@ namespace CalbeLor
 
             // Bit 28 marks a Dolby result and bit 29 a Dirac result. Both blocks test the same
             // word, so one value can set both support flags.
-            if (nRet != 0 && ((nRet & 0x10000000) == 0x10000000))
+            if (nRet > 0 && ((nRet & 0x10000000) == 0x10000000))
             {
                 //support dolby mode
                 g_bSupportDolby = true;
@@ -123,7 +123,7 @@ namespace CalbeLor
                     }
                 }
             }
-            if (nRet != 0 && ((nRet & 0x20000000) == 0x20000000))
+            if (nRet > 0 && ((nRet & 0x20000000) == 0x20000000))
             {
                 //support dirac mode
                 g_bSupportDirac = true;
