@@ -162,7 +162,15 @@ namespace LorneTor.Service
                                 // A zero handle means the library could not connect; the return
                                 // code is ignored and only the handle decides whether to fall
                                 // back.
-                                RpcClientInitializeV1(out rpc_client);
+                                try
+                                {
+                                    RpcClientInitializeV1(out rpc_client);
+                                }
+                                catch (DllNotFoundException dllEx)
+                                {
+                                    MetroEventSource.Log.FunctionException(className, dllEx.Message, dllEx.StackTrace, "Instance");
+                                    rpc_client = IntPtr.Zero;
+                                }
                                 if (!rpc_client.Equals(IntPtr.Zero))
                                 {
                                     MetroEventSource.Log.FunctionInner(className, "V1 OK!!", "Instance");
