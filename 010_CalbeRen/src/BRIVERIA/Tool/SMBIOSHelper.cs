@@ -69,6 +69,10 @@ namespace BRIVERIA.Tool
                             table.Add(TmpTable);
                             iter = TabLength;
                         }
+                        else
+                        {
+                            break;
+                        }
                     }
                     while (TabLength < rawSMBiosTable.Length);
                 }
