@@ -193,7 +193,7 @@ namespace CalbeRen
 
                                 fileStream.Close();
                                 contentStream.Close();
-                                System.IO.File.Copy(temp_file_name, filename);
+                                System.IO.File.Copy(temp_file_name, filename, true);
                                 System.IO.File.Delete(temp_file_name);
 
                                 if (File.Exists(filename))
