@@ -391,8 +391,8 @@ namespace ABM2.Network
                 {
                     request.Value.Set();
                 }
+                _requestWaitingMap.Clear();
             }
-            _requestWaitingMap.Clear();
         }
 
         /// <summary>
@@ -428,9 +428,13 @@ namespace ABM2.Network
             // subscriber with no ticket.
             if (e.ContentType == PacketType.Reply)
             {
-                if (_requestWaitingMap.ContainsKey(e.Ticket))
+                RequestControl request;
+                lock (_requestWaitingMap)
                 {
-                    RequestControl request = _requestWaitingMap[e.Ticket];
+                    _requestWaitingMap.TryGetValue(e.Ticket, out request);
+                }
+                if (request != null)
+                {
                     // Header byte 1 is the packet type field; a value of 2 here marks the reply as
                     // an error.
                     if (e.Header[1] == 0x02) // if it is,then has a error.
@@ -454,10 +458,13 @@ namespace ABM2.Network
             }
             else if (e.ContentType == PacketType.Progress)
             {
-                if (_requestWaitingMap.ContainsKey(e.Ticket))
+                RequestControl request;
+                lock (_requestWaitingMap)
                 {
-                    RequestControl request = _requestWaitingMap[e.Ticket];
-
+                    _requestWaitingMap.TryGetValue(e.Ticket, out request);
+                }
+                if (request != null)
+                {
                     // Progress is a 4-byte float at header offset 8, which fits inside the 12-byte
                     // header.
                     float percent = BitConverter.ToSingle(e.Header, 8);
