@@ -38,7 +38,7 @@ namespace BusinessIntelligence.Collection
         public BITrackingManager(TrackingManagerID recorder, Application appObj)
         {
             this._recordeID = recorder;
-            this._appObj = appObj;
+            this.ApplicationLifeCycle(appObj);
         }
 
         /// \~ english
