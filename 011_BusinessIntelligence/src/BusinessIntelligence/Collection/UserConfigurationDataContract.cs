@@ -20,7 +20,7 @@ namespace BusinessIntelligence.Collection
 			string section1 = @"""UI_Language"": """ + this.UILanguage + @"""," +
 							  @"""UAP_Version"": """ + this.CallerAppVersion + @"""," +
 							  @"""Service_Version"": """ + this.CallerServiceVersion + @"""," +
-							  @"""CallerOSVersion"": """ + this.CallerOSVersion + @""",";
+							  @"""CallerOSVersion"": """ + this.CallerOSVersion + @"""";
 
 			return @"{" + section1 + @"}";
 		}
