@@ -53,7 +53,7 @@ namespace BusinessIntelligence.Security
                 }
                 catch (Exception e)
                 { }
-                return keyStr + " +  \r\n";
+                return keyStr + " \r\n";
             }
         }
 
