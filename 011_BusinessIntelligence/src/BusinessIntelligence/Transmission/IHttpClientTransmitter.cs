@@ -286,7 +286,7 @@ namespace BusinessIntelligence.Transmission
                 {
                         // Date with '/' escaped so the culture separator is not used and the
                         // output stays the same on every system, e.g. 03/07/2024 14:05:09:123.
-                        string cat = sn + uuid + caller + now.ToString("MM\\/dd\\/yyyy HH:mm:ss:fff");
+                        string cat = sn + uuid + caller + now.ToString("MM\\/dd\\/yyyy HH:mm:ss:fff", CultureInfo.InvariantCulture);
                         string strAlgName = Windows.Security.Cryptography.Core.HashAlgorithmNames.Sha256;
                         Windows.Storage.Streams.IBuffer input;
                         input = Windows.Security.Cryptography.CryptographicBuffer.ConvertStringToBinary(
@@ -310,7 +310,7 @@ namespace BusinessIntelligence.Transmission
                 try
                 {
                         string cat = Track_ID + SerialNumber + Client_DeviceModel + Client_RandomUUID +
-                                     Client_CallerAppName + Client_utcDateTime.ToString("yyyyMMddHHmmssfff");
+                                     Client_CallerAppName + Client_utcDateTime.ToString("yyyyMMddHHmmssfff", CultureInfo.InvariantCulture);
                         var hashAlgoProvider =
                             Windows.Security.Cryptography.Core.HashAlgorithmProvider.OpenAlgorithm(
                                 Windows.Security.Cryptography.Core.HashAlgorithmNames.Sha256);
