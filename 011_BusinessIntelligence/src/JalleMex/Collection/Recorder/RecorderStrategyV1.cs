@@ -111,8 +111,8 @@ namespace JalleMex.Collection.Recorder
         #region __Close_BI_Recorder__
         public void Close()
         {
-            // Close does nothing while IsConfig is true.
-            if (IOStaff.IsConfig) return;
+            // Close does nothing while IsConfig is false.
+            if (!IOStaff.IsConfig) return;
             lock (_closeRecorderLock)
             {
                 try
