@@ -125,6 +125,7 @@ namespace Display
             Task<bool> task = new Task<bool>(() =>
             {
                 bool ret = false;
+                bool ownsBrightFlag = false;
                 try
                 {
                     // This flag drops a call if another brightness write is still running; the
@@ -135,6 +136,7 @@ namespace Display
                     {
                         Log.LogManager.Log(string.Format("g_CurInfoVw.BrightValue = {0}, bright = {1}", g_CurInfoVw.BrightValue, bright), Log.LogManager.LogLevel.None);
                         bl_BrightApplying = true;
+                        ownsBrightFlag = true;
                         ret = PriteVio.BRIVERIAMonitorHelp.SetPhysicalMonitorBrightness(ref g_CurInfoData.IdInfo, bright);
                         if (!ret)
                         {
@@ -152,9 +154,12 @@ namespace Display
                     Log.LogManager.Log(string.Format("[{0}][0x{1:x}]", ErrorHandler.ErrorCode.display_monitorhelp_00, ErrorHandler.ErrorCode.display_monitorhelp_00), Log.LogManager.LogLevel.ErrorCode);
                 }
                 // The flag is cleared after the catch, so an exception from the hardware call
-                // never leaves brightness writes blocked. It is also cleared on the path that
-                // skipped the call.
-                bl_BrightApplying = false;
+                // never leaves brightness writes blocked. Only the task that set the flag clears
+                // it; a task that skipped the call leaves it alone.
+                if (ownsBrightFlag)
+                {
+                    bl_BrightApplying = false;
+                }
                 return ret;
             });
             task.Start();
@@ -166,6 +171,7 @@ namespace Display
             Task<bool> task = new Task<bool>(() =>
             {
                 bool ret = false;
+                bool ownsContrastFlag = false;
                 try
                 {
                     // Same skip-if-busy rule as brightness: an overlapping contrast write returns
@@ -174,6 +180,7 @@ namespace Display
                     {
                         Log.LogManager.Log(string.Format("g_CurInfoVw.ContrastValue = {0}, contrast = {1}", g_CurInfoVw.ContrastValue, contrast), Log.LogManager.LogLevel.None);
                         bl_ContrastApplying = true;
+                        ownsContrastFlag = true;
                         ret = PriteVio.BRIVERIAMonitorHelp.SetPhysicalMonitorContrast(ref g_CurInfoData.IdInfo, contrast);
                         if (!ret)
                         {
@@ -190,7 +197,10 @@ namespace Display
                     Log.LogManager.Log("Message = " + err.Message + ", StackTrace = " + err.StackTrace, Log.LogManager.LogLevel.Exception);
                     Log.LogManager.Log(string.Format("[{0}][0x{1:x}]", ErrorHandler.ErrorCode.display_monitorhelp_00, ErrorHandler.ErrorCode.display_monitorhelp_00), Log.LogManager.LogLevel.ErrorCode);
                 }
-                bl_ContrastApplying = false;
+                if (ownsContrastFlag)
+                {
+                    bl_ContrastApplying = false;
+                }
                 return ret;
             });
             task.Start();
@@ -202,6 +212,7 @@ namespace Display
             Task<bool> task = new Task<bool>(() =>
             {
                 bool ret = false;
+                bool ownsBlueFilterFlag = false;
                 try
                 {
                     // Same skip-if-busy rule: an overlapping blue-filter write returns false
@@ -210,6 +221,7 @@ namespace Display
                     {
                         Log.LogManager.Log(string.Format("g_CurInfoVw.BlueFilterValue = {0}, blueFilter = {1}", g_CurInfoVw.BlueFilterValue, blueFilter), Log.LogManager.LogLevel.None);
                         bl_BlueFilterApplying = true;
+                        ownsBlueFilterFlag = true;
                         ret = PriteVio.BRIVERIAMonitorHelp.SetPhysicalMonitorBlueLightFilter(ref g_CurInfoData.IdInfo, blueFilter);
                         if (!ret)
                         {
@@ -226,7 +238,10 @@ namespace Display
                     Log.LogManager.Log("Message = " + err.Message + ", StackTrace = " + err.StackTrace, Log.LogManager.LogLevel.Exception);
                     Log.LogManager.Log(string.Format("[{0}][0x{1:x}]", ErrorHandler.ErrorCode.display_monitorhelp_00, ErrorHandler.ErrorCode.display_monitorhelp_00), Log.LogManager.LogLevel.ErrorCode);
                 }
-                bl_BlueFilterApplying = false;
+                if (ownsBlueFilterFlag)
+                {
+                    bl_BlueFilterApplying = false;
+                }
                 return ret;
             });
             task.Start();
