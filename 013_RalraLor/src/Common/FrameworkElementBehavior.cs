@@ -38,8 +38,8 @@ namespace RalraLor.Common
             target.SetValue(UsedCommandProperty, value);
         }
         /// <summary>
-        /// The command is captured when the property is set. Each later assignment adds another
-        /// handler and never removes the old one, so after N assignments one click runs N commands.
+        /// The command is read when the event fires. Each assignment keeps a single handler on the
+        /// element, so one click runs the current command once.
         /// </summary>
         static void OnUsedCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -48,13 +48,27 @@ namespace RalraLor.Common
             var command = GetUsedCommand(d as FrameworkElement);
 
             if (d is ButtonBase buttonBase) 
-                buttonBase.Click += (n, r) => { command.Execute(null);  };
+            {
+                buttonBase.Click -= OnUsedEvent;
+                buttonBase.Click += OnUsedEvent;
+            }
 
             if (d is TextBox textBox)           
-                textBox.TextChanged += (s,t) => { command.Execute(null); };
+            {
+                textBox.TextChanged -= OnUsedEvent;
+                textBox.TextChanged += OnUsedEvent;
+            }
 
             if (d is PasswordBox passwordBox)  
-               passwordBox.PasswordChanged += (@as, by) => { command.Execute(null); };  
+            {
+                passwordBox.PasswordChanged -= OnUsedEvent;
+                passwordBox.PasswordChanged += OnUsedEvent;
+            }
+        }
+
+        private static void OnUsedEvent(object sender, RoutedEventArgs e)
+        {
+            GetUsedCommand(sender as FrameworkElement)?.Execute(null);
         }
 
     }
