@@ -205,7 +205,7 @@ namespace RalraLor.Common.LoopbackManager
                 var methodInstallJson = CalveVioApp.Instance.LoopbackManagerInstance.GetType().GetMethod("InstallHelloApp_Json");
 
                 // The payload is the UTF-8 bytes of the same JSON that is logged above.
-                var taskInstallApp = ((Task)methodInstallJson.Invoke(CalveVioApp.Instance.LoopbackManagerInstance, new object[] { Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(appInfo)) })).ContinueWith(t => bSuccess = true);
+                var taskInstallApp = ((Task)methodInstallJson.Invoke(CalveVioApp.Instance.LoopbackManagerInstance, new object[] { Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(appInfo)) })).ContinueWith(t => bSuccess = t.Status == TaskStatus.RanToCompletion);
                 // bSuccess is set by the continuation only after the call ends, so a timeout
                 // returns false even though the install may still be running.
                 if (await Task.WhenAny(taskInstallApp, Task.Delay(TIMEOUT_MSEC)) != taskInstallApp)
