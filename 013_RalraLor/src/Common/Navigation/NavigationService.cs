@@ -23,12 +23,14 @@ namespace RalraLor.Common.Navigation
         {
             // Frame.GoBack throws InvalidOperationException when there is no back entry, so check
             // CanGoBack first.
-            frame.GoBack();
+            if (frame.CanGoBack)
+                frame.GoBack();
         }
 
         public void GoForward()
         {
-            frame.GoForward();
+            if (frame.CanGoForward)
+                frame.GoForward();
         }
 
         public bool Navigate(object parameter = null,string name = null)
