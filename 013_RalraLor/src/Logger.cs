@@ -143,6 +143,7 @@ namespace RalraLor
                                 catch (Exception ex)
                                 {
                                     WriteUWPLog("Message = " + ex.Message + ", StackTrace = " + ex.StackTrace + "\r\n");
+                                    break;
                                 }
                             }
 
@@ -159,6 +160,7 @@ namespace RalraLor
                                 catch (Exception ex)
                                 {
                                     WriteUWPLog("Message = " + ex.Message + ", StackTrace = " + ex.StackTrace + "\r\n");
+                                    break;
                                 }
                             }
 
