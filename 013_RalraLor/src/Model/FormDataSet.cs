@@ -40,7 +40,19 @@ namespace RalraLor.Model
             // Reading a key that is not present adds an empty entry and raises the collection
             // change notifications.
             get { return GetFormDataEntry(key).Value; }
-            set { GetFormDataEntry(key).Value = value; }
+            set
+            {
+                if (value != null)
+                {
+                    value.PropertyChanged -= OnFormDataPropertyChanged;
+                    value.PropertyChanged += OnFormDataPropertyChanged;
+                    value.ValidationRules.CollectionChanged -= OnFormDataValidationRulesCollectionChanged;
+                    value.ValidationRules.CollectionChanged += OnFormDataValidationRulesCollectionChanged;
+                }
+                GetFormDataEntry(key).Value = value;
+                if (value != null && !ValidationAfter)
+                    Validate();
+            }
         }
 
 
