@@ -136,8 +136,8 @@ namespace RalraLor.ViewModel
 
         public void RequestGoNext()
         {
-            // Throws if VisualState was never set, since Equals is called on a null string.
-            if (this.CurrentNavigatable.VisualState.Equals("Completed"))
+            // A VisualState that was never set is treated as not completed.
+            if ("Completed".Equals(this.CurrentNavigatable.VisualState))
                 HelloBI_API.SendBIEvent("HELLO_COMPLETE_" + this.CurrentNavigatable.DisplayName, BI_BEHAVIOR.Click, BI_PAGES.RALRALOR, BI_SUBJECTS.RALRALOR);
             Console.WriteLine("RequestGoNext() in NavigatorViewModel");
             this.CurrentNavigatable.OnRequestGoNext(this);
