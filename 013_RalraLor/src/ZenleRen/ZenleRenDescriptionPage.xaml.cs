@@ -404,6 +404,7 @@ namespace RalraLor.ZenleRen
                 {
                     case "Get":
                         {
+                            UserCancelDownloading = false;
                             // A Get pressed from the failed state counts as a retry for analytics
                             // before the install is tried again.
                             if (this.VisualState == ZenleRenDescriptionPageViewModel.VisualStates.SwitchAppFailed)
