@@ -13,6 +13,8 @@ namespace RalraLor.ZenleRen
     /// </summary>
     public partial class ZenleRenPage : UserControl
     {
+        private Brush savedBackground;
+
         /// <summary>
         /// Sets the static size thresholds of the shared WindowSizeConverter, so every later user
         /// of that converter sees these values. The 860 matches the width at which the SizeChanged
@@ -44,10 +46,14 @@ namespace RalraLor.ZenleRen
             // offsets are applied.
             if (ActualWidth < 660) 
             {
+                if (RootPanel.Background != null)
+                    savedBackground = RootPanel.Background;
                 RootPanel.Background = null;
             }
             else
             {
+                if (RootPanel.Background == null && savedBackground != null)
+                    RootPanel.Background = savedBackground;
                 UpdateRightToLeft(ActualWidth);
             }
 
