@@ -126,8 +126,11 @@ namespace RalraLor.ZenleRen
             {
                 if (e.PropertyName == "VisualState")
                 {
-                    // Re-applies the width-dependent layout after every state change.
-                    _zenleRenPage.ZenleRenWindow_SizeChanged(null,null);
+                    // Re-applies the width-dependent layout after a change to a register layout.
+                    if (VisualState == VisualStates.Register || VisualState == VisualStates.RegisterSmallWindow)
+                    {
+                        _zenleRenPage.ZenleRenWindow_SizeChanged(null,null);
+                    }
                     if (VisualState == VisualStates.Failed)
                     {
                         FailedVisibility = Visibility.Visible;
@@ -222,12 +225,12 @@ namespace RalraLor.ZenleRen
                 else
                 {
                     bool bRegisterSuccess = false;
-                    // Each failed call is logged. The flag ends up holding the result of the
-                    // status call, and that result decides whether to move on.
+                    // Each failed call is logged. A failed registration stops before the completed
+                    // status is saved, and the flag decides whether to move on.
                     var pageActionTask = Task.Run(async () =>
                     {
                         bRegisterSuccess = await ZenleRenAPI.RegisterAsync(FormDataSet.ToDictionary());
-                        if (!bRegisterSuccess){ Logger.WriteErrorLog("ZenleRen RegisterAsync error",""); }
+                        if (!bRegisterSuccess){ Logger.WriteErrorLog("ZenleRen RegisterAsync error",""); return; }
 
                         bRegisterSuccess = await ZenleRenAPI.SetIsFinishedStatusAsync(ZenleRenAPI.PageStatus.Completed);
                         if (!bRegisterSuccess) { Logger.WriteErrorLog("ZenleRen SetIsFinishedStatusAsync error", ""); }
