@@ -253,9 +253,11 @@ namespace RalraLor.ZenleRen
                                 if (isZenleRenInstalled)
                                 {
                                     // Breaking here skips the Register-state setup in the switch.
-                                    // No description, title or uninstall subscription is set on
-                                    // this path.
+                                    // No uninstall subscription is set on this path.
                                     VisualState = VisualStates.SwitchRegister;
+                                    SetSwitchRegisterDescriptionString();
+                                    TitleString = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_10_2"];
+                                    ButtonDescription = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_5_27"];
                                     break;
                                 }
 
@@ -690,14 +692,13 @@ namespace RalraLor.ZenleRen
 
                                 registerTask = Task.Run(async () =>
                                 {
-                                    // The flag is overwritten by the next call. The success branch
-                                    // below therefore reflects only whether the completed status
-                                    // was saved, and a failed registration is recorded only in the
-                                    // log.
+                                    // A failed registration stops here, so the completed status is
+                                    // saved only after a successful registration.
                                     bRegisterSuccess = await ZenleRenAPI.RegisterAsync(this.FormDataSet.ToDictionary());
                                     if (!bRegisterSuccess)
                                     {
                                         Logger.WriteErrorLog("ZenleRen RegisterAsync error");
+                                        return;
                                     }
                                     bRegisterSuccess = await ZenleRenAPI.SetIsFinishedStatusAsync(ZenleRenAPI.PageStatus.Completed);
                                     if (!bRegisterSuccess)
