@@ -55,9 +55,8 @@ namespace CydaVia.Api.Akamai
                 string memberBCP47Code = GetBCP47CodeFromLangTwo(LangTwo);
 
                 MetroEventSource.Log.FunctionInner("dev", "CountryParameter.GetCurrentRegion = " + Params.CountryParams.RegionCode.CurrentRegion.LangTWO, "Execute");
-                // ToString on a null location string would throw here and end up in the catch, so
-                // no callback runs.
-                MetroEventSource.Log.FunctionInner("dev", "akamiLangTwo = " + akamiLangTwo.ToString(), "Execute");
+                // A null location string is logged as empty here.
+                MetroEventSource.Log.FunctionInner("dev", "akamiLangTwo = " + akamiLangTwo, "Execute");
                 MetroEventSource.Log.FunctionInner("dev", "akamiBCP47Code = " + akamiBCP47Code.ToString(), "Execute");
                 MetroEventSource.Log.FunctionInner("dev", "memberLangTwo = " + LangTwo.ToString(), "Execute");
                 MetroEventSource.Log.FunctionInner("dev", "memberBCP47Code = " + memberBCP47Code, "Execute");
