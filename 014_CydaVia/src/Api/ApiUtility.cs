@@ -62,7 +62,7 @@ namespace CydaVia.Api {
 
         public static T GetResultsBackground<T>(BaseApi api) {
             try {
-                api.Start();
+                Task.Run(() => api.Start()).GetAwaiter().GetResult();
                 return (T)api.GetData();
             } catch (Exception e) {
                 throw e;
