@@ -24,6 +24,9 @@ namespace CydaVia.Api.CountryCode
 
         private List<CountryCodeItem> CountryCodeList = new List<CountryCodeItem>();
 
+        private Task<List<CountryCodeItem>> _countryCodeLoad = null;
+        private readonly object _countryCodeLoadLock = new object();
+
         private List<CountryCodeItem> TmssCountryCodeList = new List<CountryCodeItem>();
         private List<string> CountryNameList = new List<string>();
         private List<string> LocalCountryNameList = new List<string>();
@@ -158,6 +161,21 @@ namespace CydaVia.Api.CountryCode
         }
 
         /// <summary>
+        /// Shares one running download among concurrent callers.
+        /// </summary>
+        private Task<List<CountryCodeItem>> loadCountryCodeList()
+        {
+            lock (_countryCodeLoadLock)
+            {
+                if (_countryCodeLoad == null || (_countryCodeLoad.IsCompleted && (CountryCodeList == null || CountryCodeList.Count == 0)))
+                {
+                    _countryCodeLoad = getCountryCodebyXML();
+                }
+                return _countryCodeLoad;
+            }
+        }
+
+        /// <summary>
         /// 获取所有countryCode信息
         /// </summary>
         /// <returns></returns>
@@ -168,7 +186,7 @@ namespace CydaVia.Api.CountryCode
             // every call.
             if (CountryCodeList == null || CountryCodeList.Count == 0)
             {
-                CountryCodeList = await getCountryCodebyXML();
+                CountryCodeList = await loadCountryCodeList();
             }
             MetroEventSource.Log.FunctionReturn(className, ReturnCode.None, "GetCountryCodeList");
             return CountryCodeList;
@@ -363,7 +381,7 @@ namespace CydaVia.Api.CountryCode
             // another download here too.
             if (CountryCodeList == null || CountryCodeList.Count == 0)
             {
-                CountryCodeList = await getCountryCodebyXML();
+                CountryCodeList = await loadCountryCodeList();
             }
             // Uses == for strings, so a null lang3 simply finds no match and returns "" without
             // throwing.
