@@ -61,6 +61,7 @@ namespace CydaVia.Api.ICR
             catch (Exception e)
             {
                 MetroEventSource.Log.FunctionException(ClassName, e.Message, e.StackTrace, "Start");
+                throw;
             }
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, "Start");
         }
