@@ -46,8 +46,8 @@ namespace CydaVia.Api.LiveChat
         }
 
         /// <summary>
-        /// The seven-question form. Only an en-US code stores q1 to q7; otherwise they stay null
-        /// and only q1 is sent, as ratingValue.
+        /// The seven-question form. q1 to q7 are always stored; they are sent only on the en-US
+        /// route, otherwise only q1 is sent, as ratingValue.
         /// </summary>
         public SendLivechatRatingApi(string chatId, string q1, string q2, string q3, string q4, string q5, string q6, string q7, string suggest, string termsAccept, string langCode = "None")
         {
@@ -55,18 +55,18 @@ namespace CydaVia.Api.LiveChat
             this.ratingValue = q1;
             this.suggest = Uri.EscapeDataString(suggest);
             this.termsAccept = termsAccept;
+            this.q1 = q1;
+            this.q2 = q2;
+            this.q3 = q3;
+            this.q4 = q4;
+            this.q5 = q5;
+            this.q6 = q6;
+            this.q7 = q7;
             // The stored answers are used only when the region's server is AM and its
             // Bcp47LangCode is en-US.
             if (langCode == "en-US")
             {
                 ApiRegion = CydaVia.Params.CountryParams.RegionCode.GetRegionFromCode(langCode);
-                this.q1 = q1;
-                this.q2 = q2;
-                this.q3 = q3;
-                this.q4 = q4;
-                this.q5 = q5;
-                this.q6 = q6;
-                this.q7 = q7;
             }
             else
             {
@@ -99,7 +99,7 @@ namespace CydaVia.Api.LiveChat
                     // LiveChatLocationParams.Lang.
                     if (ApiRegion.Bcp47LangCode == "en-US")
                         apiUrl = string.Format(URLGetter.GetURL("URL_SendLiveChatRating_USA"),
-                            chatId, q1, q2, q3, q4, q5, q6, q7, termsAccept, suggest);
+                            chatId, ratingValue, q2, q3, q4, q5, q6, q7, termsAccept, suggest);
                     else
                         apiUrl = string.Format(URLGetter.GetURL("URL_SendLiveChatRating"),
                             "am", "", chatId, ratingValue, termsAccept, suggest);
