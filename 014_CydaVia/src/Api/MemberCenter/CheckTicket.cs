@@ -90,9 +90,11 @@ namespace CydaVia.Api.MemberCenter
             {
                 await FileLogger.WriteLogAsync(FileLogger.Module_Api, "CheckTicket :" + ex.Message + ", " + ex.StackTrace);
                 MetroEventSource.Log.FunctionException(ClassName, ex.Message, ex.StackTrace, "Start");
-                // Every failure ends as Undicided, including the Invalid case thrown just above,
-                // so callers cannot tell a rejected ticket from a network or parse error.
-                isValid = TicketStatus.Undicided;
+                // A rejected ticket keeps Invalid; every other failure ends as Undicided.
+                if (!(ex is IncorrectResponseStatusException))
+                {
+                    isValid = TicketStatus.Undicided;
+                }
             }
 
             MetroEventSource.Log.FunctionInAndOut(ClassName, InAndOut.Out, "Start");
