@@ -27,7 +27,7 @@ namespace CydaVia.Params.CountryParams
             _BRIVERIAMessage = "pt";
             _LangFour = "pt-pt";
             _RepairServer = "AEU";
-            _ISO3CountryCode = "PTR";
+            _ISO3CountryCode = "PRT";
             // Set explicitly, so MailLangCode returns this instead of the ISO3 value above.
             _MailLangCode = "PRT";
             _RmaLangCode = "pt-PT";
