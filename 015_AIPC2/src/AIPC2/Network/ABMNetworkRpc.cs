@@ -161,8 +161,8 @@ namespace AIPC2.Network
                 {
                     item.Value.Set();
                 }
+                _requestWaitingMap.Clear();
             }
-            _requestWaitingMap.Clear();
         }
         private void OnServiceDisconnected(object sender, ServiceMessageRpc e)
         {
@@ -191,9 +191,14 @@ namespace AIPC2.Network
         {
             if(e.ContentType == PacketType.Reply)
             {
-                if (_requestWaitingMap.ContainsKey(e.Ticket))
+                RequestControl reqCtrl;
+                bool found;
+                lock (_requestWaitingMap)
                 {
-                    RequestControl reqCtrl = _requestWaitingMap[e.Ticket];
+                    found = _requestWaitingMap.TryGetValue(e.Ticket, out reqCtrl);
+                }
+                if (found)
+                {
                     // Header byte 1 equal to 2 marks a reply from a status event, which is
                     // reported as a failure. Otherwise header byte 3 carries the service's error
                     // code.
@@ -214,9 +219,13 @@ namespace AIPC2.Network
             }
             else if(e.ContentType == PacketType.Progress)
             {
-                if (_requestWaitingMap.ContainsKey(e.Ticket))
+                RequestControl reqCtrl;
+                lock (_requestWaitingMap)
                 {
-                    RequestControl reqCtrl = _requestWaitingMap[e.Ticket];
+                    _requestWaitingMap.TryGetValue(e.Ticket, out reqCtrl);
+                }
+                if (reqCtrl != null)
+                {
                     // Progress is a 4-byte float at header offset 8, so the header must be at
                     // least 12 bytes.
                     float progress = BitConverter.ToSingle(e.Header, 8);
