@@ -195,9 +195,8 @@ namespace LorneTor
         }
 
         /// <summary>
-        /// Also used to reset after a failed refresh: it swaps in new collections, so a view bound
-        /// to the old instances keeps showing the old lists until the collection properties
-        /// themselves are read again.
+        /// Also used to reset after a failed refresh: it swaps in new collections and raises a
+        /// change for each collection property, so a bound view picks up the new lists.
         /// </summary>
         void init_ALUValue()
         {
@@ -214,6 +213,10 @@ namespace LorneTor
             m_CheckeItemCount = 0;
             m_LULogs = new ObservableCollection<LULogItem_BRIVERIA>();
             m_WULogs = new ObservableCollection<WULogItem_BRIVERIA>();
+            NotifyPropertyChanged("m_LUItems");
+            NotifyPropertyChanged("m_WUItems");
+            NotifyPropertyChanged("m_LULogs");
+            NotifyPropertyChanged("m_WULogs");
 
 
         }
@@ -392,16 +395,16 @@ namespace LorneTor
 
                 m_Count = m_LUItems.Count + m_WUItems.Count;
 
-                // Set directly after the count, so the delayed-reboot check in the
-                // m_CheckeItemCount setter does not apply to this final value.
+                // Set directly after the count, applying the same delayed-reboot check as the
+                // m_CheckeItemCount setter to this final value.
                 m_CanUpdatOP = false;
                 for (int i = 0; i < m_LUItems.Count; i++)
                 {
-                    if (m_LUItems[i].Checked == true) { m_CanUpdatOP = true; continue; }
+                    if (m_LUItems[i].Checked == true && ALU_Service.Instance.g_ALU_DelayReboot == false) { m_CanUpdatOP = true; continue; }
                 }
                 for (int i = 0; i < m_WUItems.Count; i++)
                 {
-                    if (m_WUItems[i].Checked == true) { m_CanUpdatOP = true; continue; }
+                    if (m_WUItems[i].Checked == true && ALU_Service.Instance.g_ALU_DelayReboot == false) { m_CanUpdatOP = true; continue; }
                 }
 
                 m_TotalUpPercent = 0;
