@@ -320,7 +320,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 		~FileObjectData()
 		{
 			if (this.DownloadUrl != null) { this.DownloadUrl = null; }
-			if (this.HardwareInfoList != null) { this.HardwareInfoList.Clear(); this.HardwareInfoList = null; }
+			if (this.HardwareInfoList != null) { this.HardwareInfoList = null; }
 		}
 
 		[DataMember(Order = 1, EmitDefaultValue = false)]
@@ -379,7 +379,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 
 		~FileObject()
 		{
-			if (this.Files != null) { this.Files.Clear(); this.Files = null; }
+			if (this.Files != null) { this.Files = null; }
 		}
 
 		[DataMember(Order = 1, EmitDefaultValue = false)]
@@ -400,7 +400,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 
 		~ResultData()
 		{
-			if (this.Obj != null) { this.Obj.Clear(); this.Obj = null; }
+			if (this.Obj != null) { this.Obj = null; }
 		}
 
 		[DataMember(Order = 1, EmitDefaultValue = false)]
@@ -444,7 +444,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 
         ~ResultCpuData()
         {
-            if (this.Obj != null) { this.Obj.Clear(); this.Obj = null; }
+            if (this.Obj != null) { this.Obj = null; }
         }
 
         [DataMember(Order = 1, EmitDefaultValue = false)]
@@ -492,7 +492,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 
         ~DeviceInstanceList()
         {
-            if (this.device_list != null) { this.device_list.Clear(); this.device_list = null; }
+            if (this.device_list != null) { this.device_list = null; }
         }
 
         [DataMember(Order = 1, EmitDefaultValue = false)]
@@ -530,7 +530,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
 
         ~ResultPdoData()
         {
-            if (this.Obj != null) { this.Obj.Clear(); this.Obj = null; }
+            if (this.Obj != null) { this.Obj = null; }
         }
     }
 
