@@ -391,7 +391,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                                 // On a null response this cast throws, and the outer catch handles
                                 // it.
                                 InternalLog(classname, String.Format("driver_list_url status_code = {0}", (int)http_res?.StatusCode), funcName);
-                                InternalLog(classname, "driver_list_url ServerName = " + http_res?.Headers?.GetValues("ServerName")?.First(), funcName);
+                                InternalLog(classname, "driver_list_url ServerName = " + (http_res != null && http_res.Headers.TryGetValues("ServerName", out var serverNames) ? serverNames.FirstOrDefault() : null), funcName);
                                 if (http_res.StatusCode == HttpStatusCode.OK)
                                 {
                                     buffer = await http_res.Content.ReadAsByteArrayAsync();
@@ -1219,7 +1219,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                     {
                         var http_res = await http_client2.GetAsync(driver_url);
                         InternalLog(classname, String.Format("cpu_url({0}) status_code = {1}", requestInfo.ln.ToString(), (int)http_res?.StatusCode), funcName);
-                        InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + http_res?.Headers?.GetValues("ServerName")?.First(), funcName);
+                        InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + (http_res != null && http_res.Headers.TryGetValues("ServerName", out var serverNames) ? serverNames.FirstOrDefault() : null), funcName);
                         byte[] rawdata = null;
                         if (http_res.StatusCode == HttpStatusCode.OK)
                         {
@@ -1271,7 +1271,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                         {
                             var http_res = await http_client2.GetAsync(driver_url);
                             InternalLog(classname, String.Format("cpu_url({0}) status_code = {1}", requestInfo.ln.ToString(), (int)http_res?.StatusCode), funcName);
-                            InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + http_res?.Headers?.GetValues("ServerName")?.First(), funcName);
+                            InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + (http_res != null && http_res.Headers.TryGetValues("ServerName", out var serverNames) ? serverNames.FirstOrDefault() : null), funcName);
                             byte[] rawdata = null;
                             if (http_res.StatusCode == HttpStatusCode.OK)
                             {
@@ -1574,7 +1574,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
             {
                 var http_res = await http_client.GetAsync(driver_url);
                 InternalLog(classname, String.Format("cpu_url({0}) status_code = {1}", requestInfo.ln.ToString(), (int)http_res?.StatusCode), funcName);
-                InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + http_res?.Headers?.GetValues("ServerName")?.First(), funcName);
+                InternalLog(classname, "cpu_url(" + requestInfo.ln.ToString() + ") ServerName = " + (http_res != null && http_res.Headers.TryGetValues("ServerName", out var serverNames) ? serverNames.FirstOrDefault() : null), funcName);
                 byte[] rawdata = null;
                 if (http_res.StatusCode == HttpStatusCode.OK)
                 {
