@@ -785,11 +785,17 @@ namespace LorneTor
             uint result = ALU_Service.Instance.DEF_ERROR_FAIL;
             try
             {
-                // If GetUpgradableItems throws, Release is skipped and the semaphore stays taken,
-                // so later calls block.
+                // Release runs in finally, so the semaphore is freed even if GetUpgradableItems
+                // throws.
                 semaphoreGetUpgradableItems.Wait();
-                result = ALU_Service.ALU_rpcClient.GetUpgradableItems(ALU_Service.ALU_rpcClient.GetRunningMode());
-                semaphoreGetUpgradableItems.Release();
+                try
+                {
+                    result = ALU_Service.ALU_rpcClient.GetUpgradableItems(ALU_Service.ALU_rpcClient.GetRunningMode());
+                }
+                finally
+                {
+                    semaphoreGetUpgradableItems.Release();
+                }
             }
             catch(Exception ex)
             {
