@@ -74,9 +74,9 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.Model
                     string descriptionCopy = value;
                     // Line breaks are converted first so the tag-strip below does not remove them.
                     descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<br/>", "\n");
-                    // The pattern is greedy: for "a<b>c<d>e" everything from the first "<" to the
-                    // last ">" goes, leaving "ae".
-                    descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<.*>", "");
+                    // The pattern is lazy: for "a<b>c<d>e" each tag is removed on its own,
+                    // leaving "ace".
+                    descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<.*?>", "");
                     this.description = descriptionCopy;
                 }
                 catch (Exception)
