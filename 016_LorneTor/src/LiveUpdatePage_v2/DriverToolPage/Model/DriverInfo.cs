@@ -225,10 +225,10 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.Model
                 try
                 {
                     string descriptionCopy = value;
-                    // Same transform as the download log: breaks become newlines, then everything
-                    // from the first "<" to the last ">" is removed.
+                    // Same transform as the download log: breaks become newlines, then each
+                    // tag is removed.
                     descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<br/>", "\n");
-                    descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<.*>", "");
+                    descriptionCopy = System.Text.RegularExpressions.Regex.Replace(descriptionCopy, "<.*?>", "");
                     this.description = descriptionCopy;
                 }
                 catch (Exception)
