@@ -21,7 +21,7 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         }
 
         /// <summary>
-        /// Relies on vm having been set in Loaded. Detaching here stops the VM from rebuilding the
+        /// vm stays null if Loaded failed. Detaching here stops the VM from rebuilding the
         /// list of a control that has left the tree.
         /// </summary>
         private void DriverCategoryView_Unloaded(object sender, RoutedEventArgs e)
@@ -29,7 +29,10 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
             this.Loaded -= DriverCategoryView_Loaded;
             this.Unloaded -= DriverCategoryView_Unloaded;
 
-            vm.modifyDriversHandler -= modifyDriverList;
+            if (vm != null)
+            {
+                vm.modifyDriversHandler -= modifyDriverList;
+            }
         }
 
         public void Dispose()
