@@ -115,10 +115,8 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         /// </summary>
         private void DriverInfoView_Unloaded(object sender, RoutedEventArgs e)
         {
-            this.Loaded -= DriverInfoView_Loaded;
-            this.Unloaded -= DriverInfoView_Unloaded;
-
-            vm.Driver.IconChangeEventHandler -= DriverIconChanged_Handler;
+            if (vm != null)
+                vm.Driver.IconChangeEventHandler -= DriverIconChanged_Handler;
             LiveUpdateManager.Instance.themeChangedEventHandler -= themeChangedHandler;
         }
 
@@ -274,13 +272,15 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         }
 
         /// <summary>
-        /// Only suppresses finalization; event handlers are released in the Unloaded handler, not
-        /// here.
+        /// Suppresses finalization and detaches the Loaded and Unloaded handlers; the model and
+        /// theme handlers are released in the Unloaded handler.
         /// </summary>
         public void Dispose()
         {
             try
             {
+                this.Loaded -= DriverInfoView_Loaded;
+                this.Unloaded -= DriverInfoView_Unloaded;
                 GC.SuppressFinalize(this);
             }
             catch (Exception)
