@@ -369,11 +369,11 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
         }
 
         /// <summary>
-        /// Dispose only suppresses finalization. It releases nothing and does not detach the
-        /// power-status handler.
+        /// Dispose detaches the power-status handler and suppresses finalization.
         /// </summary>
         public void Dispose()
         {
+            ACPluginManager.Instance.powerStatusChanged -= adapter_status_changedHandler;
             try
             {
                 GC.SuppressFinalize(this);
