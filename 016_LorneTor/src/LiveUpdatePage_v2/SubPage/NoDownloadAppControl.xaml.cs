@@ -131,8 +131,14 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
                 // The button stays disabled for the whole await, so repeated clicks cannot start
                 // overlapping checks.
                 this.setCkUpdateBtnProgressing(true);
-                await LiveUpdateManager.Instance.checkUpdate(true);
-                this.setCkUpdateBtnProgressing(false);
+                try
+                {
+                    await LiveUpdateManager.Instance.checkUpdate(true);
+                }
+                finally
+                {
+                    this.setCkUpdateBtnProgressing(false);
+                }
 
                 LiveUpdateManager.Instance.MetroEventLogger(
                     LOG_LEVEL.INFO, "NoDownloadAppPage",
