@@ -1204,6 +1204,13 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
                 return;
             }
 
+            if (canUpdateServiceList == null || flowControlResetEvent == null)
+            {
+                await init();
+                LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.Out, func);
+                return;
+            }
+
             try
             {
                 setCkUpdateBtnProgressing(true);
