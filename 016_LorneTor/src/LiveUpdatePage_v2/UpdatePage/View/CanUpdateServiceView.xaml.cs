@@ -115,12 +115,12 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.View
         {
             try
             {
-                if (e.NewValue.GetType() != typeof(Visibility))
+                if (e.NewValue.GetType() != typeof(bool))
                 {
                     return;
                 }
 
-                if ((Visibility)e.NewValue == Visibility.Collapsed)
+                if (!(bool)e.NewValue)
                 {
                     LiveUpdateUserControl.Instance.setFocusToFirstItem();
                 }
