@@ -1,6 +1,7 @@
 using System;
 using System.Resources;
 using System.Reflection;
+using System.Security;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 
@@ -37,7 +38,7 @@ namespace LiveUpdateToastEXE.BackgroundTask
 
 
                 // The text of the <input title> element should be displayed above the selection list.
-                string toastXmlString = $@"<toast launch=""ALU_toast_taldeno""><visual><binding template=""ToastText04""><text id=""1"">{Title}</text><text id=""2"">{Content}</text></binding></visual><actions><input id=""snoozeTime"" type=""selection"" defaultInput=""10"" title=""{RemindMeIn_bg}""><selection id=""10"" content=""{uid_10Minutes_Content}"" /><selection id=""60"" content=""{uid_1hour}"" /><selection id=""240"" content=""{uid_4hour}"" /></input><action content=""{LeftButton}"" arguments=""{LeftButtonParam}"" activationType=""background"" /><action content=""{RightButton}"" arguments=""{RightButtonParam}"" hint-inputId=""snoozeTime"" activationType=""background"" /></actions><audio src=""ms-winsoundevent:Notification.Reminder""/></toast>";
+                string toastXmlString = $@"<toast launch=""ALU_toast_taldeno""><visual><binding template=""ToastText04""><text id=""1"">{SecurityElement.Escape(Title)}</text><text id=""2"">{SecurityElement.Escape(Content)}</text></binding></visual><actions><input id=""snoozeTime"" type=""selection"" defaultInput=""10"" title=""{RemindMeIn_bg}""><selection id=""10"" content=""{uid_10Minutes_Content}"" /><selection id=""60"" content=""{uid_1hour}"" /><selection id=""240"" content=""{uid_4hour}"" /></input><action content=""{SecurityElement.Escape(LeftButton)}"" arguments=""{SecurityElement.Escape(LeftButtonParam)}"" activationType=""background"" /><action content=""{SecurityElement.Escape(RightButton)}"" arguments=""{SecurityElement.Escape(RightButtonParam)}"" hint-inputId=""snoozeTime"" activationType=""background"" /></actions><audio src=""ms-winsoundevent:Notification.Reminder""/></toast>";
 
                 var doc = new XmlDocument();
                 doc.LoadXml(toastXmlString);
