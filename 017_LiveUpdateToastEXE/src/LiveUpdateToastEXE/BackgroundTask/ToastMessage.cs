@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 
@@ -133,19 +134,19 @@ namespace LiveUpdateToastEXE.BackgroundTask
         {
             try
             {
-                // title, content and btnContent are inserted into XML unescaped, so a value
-                // containing quotes, < or & makes LoadXml throw and no toast is shown.
+                // title, content and btnContent are XML-escaped before being inserted, so quotes,
+                // < or & in a value do not break the toast markup.
                 string strXml = $@"<toast launch='ALU_toast_background' activationType='foreground' duration='long'>
                                                 <visual>
                                                     <binding template='ToastGeneric'>
-                                                        <text>{title}</text>
-                                                        <text>{content}</text>
+                                                        <text>{SecurityElement.Escape(title)}</text>
+                                                        <text>{SecurityElement.Escape(content)}</text>
                                                         <text>TaldeNo</text>
                                                     </binding>
                                                 </visual>
                                                 <actions>
                                                     <action
-                                                        content='{btnContent}'
+                                                        content='{SecurityElement.Escape(btnContent)}'
                                                         arguments = 'briveria-support://LiveUpdate/UpdatePage'
                                                         activationType = 'Protocol'
                                                      />
