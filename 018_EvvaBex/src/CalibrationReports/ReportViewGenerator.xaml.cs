@@ -84,7 +84,7 @@ namespace EvvaBex.CalibrationReports
             {
                 // The first line holds "Avg_deltaE;value;Gamma;value". Both labels are compared
                 // case-sensitively, and each value must be present.
-                line = sr.ReadLine();
+                line = sr.ReadLine() ?? string.Empty;
                 strSplitBuffers = line.Split(';');
                 if (string.Compare(strSplitBuffers[0], "Avg_deltaE") == 0)
                 {
@@ -137,7 +137,7 @@ namespace EvvaBex.CalibrationReports
                 }
                 // The second line carries only the colour mode in its first field. That mode
                 // becomes part of both PNG file names, so an empty mode is rejected.
-                line = sr.ReadLine();
+                line = sr.ReadLine() ?? string.Empty;
                 strSplitBuffers = line.Split(';');
                 colormode = strSplitBuffers[0];
                 if (colormode != string.Empty)
