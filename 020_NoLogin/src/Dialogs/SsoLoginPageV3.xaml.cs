@@ -308,6 +308,8 @@ namespace NoLogin.Dialogs
             this.SizeChanged -= new SizeChangedEventHandler(SsoLoginPageV3_SizeChanged);
             this.SizeChanged += new SizeChangedEventHandler(SsoLoginPageV3_SizeChanged);
 
+            LoginUserControl.LoginSuccessedHandler -= LoginSuccessedHandler;
+            LoginUserControl.LoginCanceledHandler -= LoginCanceledHandler;
             LoginUserControl.LoginSuccessedHandler += LoginSuccessedHandler;
             LoginUserControl.LoginCanceledHandler += LoginCanceledHandler;
 
