@@ -18,7 +18,7 @@ namespace NoLogin
         /// </summary>
         public static readonly DependencyProperty LoadingTextContentProperty = DependencyProperty.Register("LoadingTextContent", typeof(System.String), typeof(LoadingView), new PropertyMetadata(""));
         public static readonly DependencyProperty LoadingTextColorProperty = DependencyProperty.Register("LoadingTextColor", typeof(System.Windows.Media.SolidColorBrush), typeof(LoadingView), new PropertyMetadata(new SolidColorBrush(System.Windows.Media.Colors.Black)));
-        public static readonly DependencyProperty LoadingTextVisibilityProperty = DependencyProperty.Register("LoadingTextVisibility", typeof(System.Windows.Visibility), typeof(LoadingView), new PropertyMetadata(null));
+        public static readonly DependencyProperty LoadingTextVisibilityProperty = DependencyProperty.Register("LoadingTextVisibility", typeof(System.Windows.Visibility), typeof(LoadingView), new PropertyMetadata(System.Windows.Visibility.Visible));
         public static readonly DependencyProperty ImageSizeProperty = DependencyProperty.Register("ImageSize", typeof(double), typeof(LoadingView), new PropertyMetadata(28.0));
         /// <summary>
         /// Defaults of 14 put the rotation centre at half of the default 28-unit ImageSize. If
@@ -27,7 +27,22 @@ namespace NoLogin
         /// </summary>
         public static readonly DependencyProperty CenterXProperty = DependencyProperty.Register("CenterX", typeof(double), typeof(LoadingView), new PropertyMetadata(14.0));
         public static readonly DependencyProperty CenterYProperty = DependencyProperty.Register("CenterY", typeof(double), typeof(LoadingView), new PropertyMetadata(14.0));
-        public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(LoadingView), new PropertyMetadata(Orientation.Horizontal));
+        public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(LoadingView), new PropertyMetadata(Orientation.Horizontal, OnOrientationChanged));
+
+        private static void OnOrientationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            LoadingView view = (LoadingView)d;
+            if ((Orientation)e.NewValue == Orientation.Horizontal)
+            {
+                view.LoadingTextName.Margin = new Thickness(32, 0, 0, 0);
+                view.LoadingTextName.HorizontalAlignment = HorizontalAlignment.Left;
+            }
+            else
+            {
+                view.LoadingTextName.Margin = new Thickness(0, 32, 0, 0);
+                view.LoadingTextName.HorizontalAlignment = HorizontalAlignment.Center;
+            }
+        }
 
 
         public LoadingView()
@@ -81,7 +96,7 @@ namespace NoLogin
             get { return (Orientation)GetValue(OrientationProperty); }
             // The margin of 32 matches the offset in the XAML, which moves the text past the
             // spinner. Setting Orientation through a binding or a style goes straight to SetValue
-            // and skips this layout change.
+            // and gets this layout change from the property-changed callback.
             set
             {
                 Orientation d = value;
