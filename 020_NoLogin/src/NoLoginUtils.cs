@@ -57,13 +57,13 @@ namespace NoLogin
             {
                 case "CHN":
                     {
-                        if (!mobile.StartsWith("+86"))
+                        if (!mobile.StartsWith("86"))
                         {
                             regularedMobileStr = "+86" + mobile;
                         }
                         else
                         {
-                            regularedMobileStr = mobile;
+                            regularedMobileStr = "+" + mobile;
                         }
                         break;
                     }
