@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Security;
 using System.Windows.Media;
 using System.Windows.Documents;
 using System.Windows;
@@ -90,13 +91,14 @@ namespace NoLogin.Utils
         static string CreateHyperLinkTagString(string word, string url)
         {
             string result;
+            string escapedWord = SecurityElement.Escape(word);
             if (!string.IsNullOrWhiteSpace(url))
             {
-                result = "<a href=\"" + url + "\">" + word + "</a>";
+                result = "<a href=\"" + SecurityElement.Escape(url) + "\">" + escapedWord + "</a>";
             }
             else
             {
-                result = word;
+                result = escapedWord;
             }
             return result;
         }
@@ -108,9 +110,10 @@ namespace NoLogin.Utils
         /// <returns>字串內容的超連結 XML</returns>
         public static string GetHyperLinkStringXML(string s, string linkWord, string linkUrl)
         {
+            s = SecurityElement.Escape(s);
             if (!string.IsNullOrWhiteSpace(linkWord))
             {
-                s = s.Replace(linkWord, CreateHyperLinkTagString(linkWord, linkUrl));
+                s = s.Replace(SecurityElement.Escape(linkWord), CreateHyperLinkTagString(linkWord, linkUrl));
             }
 
             // The root wrapper gives LoadXml a single document element to parse.
