@@ -46,7 +46,7 @@ namespace VelraLio.Converters
                 {
                     // As a side effect, the full text is shown as the button's tooltip once it is
                     // trimmed.
-                    btn.ToolTip = btn.Content.ToString();
+                    btn.ToolTip = btn.Content?.ToString();
                 }
                 return Visibility.Visible;
             }
@@ -67,7 +67,7 @@ namespace VelraLio.Converters
         private bool IsTextTrimmed(Button btn)
         {
             Typeface typeface = new Typeface(btn.FontFamily, btn.FontStyle, btn.FontWeight, btn.FontStretch);
-            FormattedText formattedText = new FormattedText(btn.Content == null ? string.Empty : btn.Content as string, System.Threading.Thread.CurrentThread.CurrentCulture,
+            FormattedText formattedText = new FormattedText((btn.Content as string) ?? string.Empty, System.Threading.Thread.CurrentThread.CurrentCulture,
                       btn.FlowDirection, typeface, btn.FontSize, btn.Foreground, VisualTreeHelper.GetDpi(btn).PixelsPerDip);
             return formattedText.Width > (btn.ActualWidth - btn.Padding.Left - btn.Padding.Right);
         }
