@@ -70,7 +70,7 @@ namespace VelraLio.CustomControls.CSButton
         }
     }
     /// <summary>
-    /// True only while both Width and MaxWidth are NaN on a CSButton. Null and other types also
+    /// True only while Width is NaN and MaxWidth is infinity on a CSButton. Null and other types also
     /// count as auto width.
     /// </summary>
     public class IsCSButtonAutoWidthConverter : IValueConverter
@@ -86,7 +86,7 @@ namespace VelraLio.CustomControls.CSButton
             {
                 CSButton button = (CSButton)value;
 
-                if (!double.IsNaN(button.Width) || !double.IsNaN(button.MaxWidth))
+                if (!double.IsNaN(button.Width) || !double.IsPositiveInfinity(button.MaxWidth))
                 {
                     return false;
                 }
