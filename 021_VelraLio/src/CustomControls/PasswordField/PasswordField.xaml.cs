@@ -30,7 +30,7 @@ namespace VelraLio.CustomControls.PasswordField
         {
             get { return _password; }
             // A plain CLR property, so it cannot be a binding target. Until OriginPasswordBox has
-            // loaded, only _password changes.
+            // loaded, only _password changes; the Loaded handlers then copy it into the boxes.
             set
             {
                 _password = value;
@@ -209,6 +209,14 @@ namespace VelraLio.CustomControls.PasswordField
             if (SwitchVisibility == Visibility.Visible)
                 m_TextBox.SetValue(PaddingProperty, new Thickness(this.Padding.Left, this.Padding.Top, this.Padding.Right + 36, this.Padding.Bottom));
 
+            ApplyStoredPassword();
+        }
+
+        private void ApplyStoredPassword()
+        {
+            if (m_PasswordBox != null && m_TextBox != null && string.IsNullOrEmpty(_password) == false
+                && m_PasswordBox.Password.Equals(_password) == false)
+                m_PasswordBox.Password = _password;
         }
 
         private void OriginPasswordBox_Loaded(object sender, RoutedEventArgs e)
@@ -223,6 +231,8 @@ namespace VelraLio.CustomControls.PasswordField
 
             if (SwitchVisibility == Visibility.Visible)
                 m_PasswordBox.SetValue(PaddingProperty, new Thickness(this.Padding.Left, this.Padding.Top, this.Padding.Right + 36, this.Padding.Bottom));
+
+            ApplyStoredPassword();
         }
 
         /// <summary>
