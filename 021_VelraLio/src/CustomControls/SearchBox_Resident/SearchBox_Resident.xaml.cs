@@ -261,16 +261,16 @@ namespace VelraLio.CustomControls.SearchBox_Resident
         {
             try
             {
-                // With the placeholder collapsed, this return also skips hiding the suggestions
-                // and raising InputTextBox_TextChanged, so the host gets no text-change
-                // notifications at all.
-                if (PlaceHolderVisibilityProperty == Visibility.Collapsed) return;
+                // With the placeholder collapsed, it stays hidden, but the suggestions are still
+                // hidden on empty text and InputTextBox_TextChanged is still raised.
+                bool showPlaceHolder = PlaceHolderVisibilityProperty != Visibility.Collapsed;
 
                 // Whitespace-only text counts as empty: the placeholder comes back and the
                 // suggestion list is hidden.
                 if (string.IsNullOrWhiteSpace(InputArea.Text))
                 {
-                    PlaceHolderText.Visibility = Visibility.Visible;
+                    if (showPlaceHolder)
+                        PlaceHolderText.Visibility = Visibility.Visible;
                     resultBorder.Visibility = Visibility.Collapsed;
                 }
                 else
