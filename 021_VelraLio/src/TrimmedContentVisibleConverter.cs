@@ -50,6 +50,7 @@ namespace VelraLio
         /// </summary>
         private bool IsTextTrimmed(Button btn)
         {
+            if (btn.Content != null && !(btn.Content is string)) return false;
             Typeface typeface = new Typeface(btn.FontFamily, btn.FontStyle, btn.FontWeight, btn.FontStretch);
             FormattedText formatText =
                 new FormattedText(
