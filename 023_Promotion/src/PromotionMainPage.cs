@@ -917,6 +917,7 @@ namespace Promotion
         public void ResetPluginMenu()
         {
             int selectedIndex = this.SelectNextVisibleTab(-1, true);
+            if (selectedIndex < 0) return;
 
             index = selectedIndex;
 
