@@ -129,7 +129,7 @@ namespace SsoManagerUserControl
             if (stringPreprocesser != null)
             {
                 //替換app名稱
-                foreach (var k in newLangDict.Keys)
+                foreach (var k in new System.Collections.ArrayList(newLangDict.Keys))
                 {
                     var value = (string)newLangDict[k];
                     newLangDict[k] = stringPreprocesser(value);
