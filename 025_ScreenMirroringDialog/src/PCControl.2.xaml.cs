@@ -250,6 +250,10 @@ namespace ScreenMirroringDialog
                     {
                         // lparam points to a COPYDATASTRUCT whose lpData must hold a DIALOG_INFO.
                         NativeMethods.COPYDATASTRUCT cds = (NativeMethods.COPYDATASTRUCT)Marshal.PtrToStructure(lparam, typeof(NativeMethods.COPYDATASTRUCT));
+                        if (cds.lpData == IntPtr.Zero || cds.cbData < Marshal.SizeOf(typeof(DIALOG_INFO)))
+                        {
+                            break;
+                        }
 
                         DIALOG_INFO Info = new DIALOG_INFO();
                         Info = Marshal.PtrToStructure<DIALOG_INFO>(cds.lpData);
