@@ -77,6 +77,24 @@ namespace Tests.Part004
         }
     }
 
+    public class CydaViaApiUtilityTests
+    {
+        /// <summary>Sets its data only after an awaited delay, as a network call does.</summary>
+        private class DelayedApi : BaseApi
+        {
+            private object data;
+            public override async System.Threading.Tasks.Task Start() { await System.Threading.Tasks.Task.Delay(50); data = "done"; }
+            public override string GetApiUrl() { return string.Empty; }
+            public override object GetData() { return data; }
+        }
+
+        [Fact]
+        public void GetResultsBackground_ReturnsTheDataOfTheFinishedCall()
+        {
+            Assert.Equal("done", ApiUtility.GetResultsBackground<string>(new DelayedApi()));
+        }
+    }
+
     public class CydaViaHelperTests
     {
         [Fact]
