@@ -193,13 +193,14 @@ namespace VelraLio.CustomControls.CSButton
         }
 
         /// <summary>
-        /// Raises Click when Enter (Key.Return) is released. The handler is attached only to this
-        /// control, so sender is the CSButton itself.
+        /// Raises Click when Enter (Key.Return) is released, unless the built-in key-down handling
+        /// already clicks. The handler is attached only to this control, so sender is the CSButton
+        /// itself.
         /// </summary>
         private void CSButton_KeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
             var button = sender as System.Windows.Controls.Primitives.ButtonBase;
-            if (e.Key == System.Windows.Input.Key.Return)
+            if (e.Key == System.Windows.Input.Key.Return && !(bool)button.GetValue(System.Windows.Input.KeyboardNavigation.AcceptsReturnProperty))
             {
                 button.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
             }
