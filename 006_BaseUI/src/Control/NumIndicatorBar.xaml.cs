@@ -50,6 +50,8 @@ namespace BaseUI.Control
         /// </summary>
         public event EventHandler<NumIndicatorIndexEventArgs> NumIndicatorIndexChangedEvent;
 
+        private bool isSelecting;
+
         public int IndicatorSelectedIndex
         {
             get
@@ -225,7 +227,7 @@ namespace BaseUI.Control
         {
             NumIndicator indicator = sender as NumIndicator;
 
-            if (indicator != null)
+            if (indicator != null && !this.isSelecting)
             {
                 this.IndicatorSelectedIndex = indicator.GroupIndex;
             }
@@ -245,9 +247,17 @@ namespace BaseUI.Control
             if (curIndex >= 0 && curIndex < this.IndicatorCount)
             {
                 NumIndicator selectedIndicator = (NumIndicator)this.IndicatoreContainer.Children[curIndex * 2];
-                // Checking an indicator raises its Checked event, which runs the
+                // Checking an indicator raises its Checked event, which must not run the
                 // IndicatorSelectedIndex setter again with the same index.
-                selectedIndicator.IsChecked = true;
+                this.isSelecting = true;
+                try
+                {
+                    selectedIndicator.IsChecked = true;
+                }
+                finally
+                {
+                    this.isSelecting = false;
+                }
                 NumIndicatorIndexEventArgs arg_curIndex = new NumIndicatorIndexEventArgs
                 {
                     IndicatorIndex = selectedIndicator.GroupIndex,
