@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 using BaseUI.Utils;
 using Xunit;
 
@@ -21,6 +23,22 @@ namespace Tests.BaseUI
             Assert.Equal(new[] { "a", "b", "c", "d" }, list);
             Assert.Equal(1, notices);
             Assert.Equal(NotifyCollectionChangedAction.Reset, action);
+        }
+
+        [Fact]
+        public void AddRangeNotifiesCountAndIndexerForBoundViews()
+        {
+            var list = new CSObservableCollection<int>();
+            var names = new List<string>();
+            ((INotifyPropertyChanged)list).PropertyChanged += (s, e) => names.Add(e.PropertyName);
+
+            list.AddRange(new[] { 1, 2 });
+            Assert.Equal(new[] { "Count", "Item[]" }, names);
+
+            names.Clear();
+            list.AddRange(new ObservableCollection<int> { 3, 4, 5 }, 1, 2);
+            Assert.Equal(new[] { "Count", "Item[]" }, names);
+            Assert.Equal(new[] { 1, 2, 4, 5 }, list);
         }
 
         [Fact]
