@@ -1275,6 +1275,7 @@ namespace CustomerSupport
                     var paramList = HttpUtility.ParseQueryString(relativePath.Substring(paramsDivider));
                     foreach (string key in paramList.AllKeys)
                     {
+                        if (key == null) continue;
                         result.Params.Add(new JObject(new JProperty(key, paramList[key])));
                     }
                 }
@@ -1302,6 +1303,7 @@ namespace CustomerSupport
                     var paramList = HttpUtility.ParseQueryString(relativePath.Substring(paramsDivider));
                     foreach (string key in paramList.AllKeys)
                     {
+                        if (key == null) continue;
                         result.Params.Add(new JObject(new JProperty(key, paramList[key])));
                     }
                 }
