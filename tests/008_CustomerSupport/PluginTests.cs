@@ -60,6 +60,15 @@ namespace Tests.Part008.Plugin
         }
 
         [Fact]
+        public void CommPath_FlagWithoutValue_KeepsTheOtherParams()
+        {
+            dynamic parsed = PluginUnderTest.Call(PluginUnderTest.Create(), "ParseCommPath", "MainWindow:CustomerSupport/FAQ2Page?refresh&model=X550");
+
+            Assert.Equal("FAQ2Page", (string)parsed.RelativePath);
+            Assert.Equal("X550", (string)parsed.Params[0]["model"]);
+        }
+
+        [Fact]
         public void CommPath_WithoutSlash_IsAllBasePath()
         {
             dynamic parsed = PluginUnderTest.Call(PluginUnderTest.Create(), "ParseCommPath", "MainWindow:CustomerSupport");
