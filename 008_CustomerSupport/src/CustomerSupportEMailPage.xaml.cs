@@ -1026,6 +1026,7 @@ namespace CustomerSupport
             }
             catch (Exception e)
             {
+                m_Is_SN_Correct = false;
                 RootPlugin.Log($"{className} CheckSN:{e.Message}, {e.StackTrace}");
                 RootPlugin.LogError(ErrorCode.contactasus_onlineservice_01,  "Email CheckSN");
                 MetroEventSource.Log.FunctionException("Exception when call Api GetProductInfoBySNApi:", e.Message, e.StackTrace, "UpdateModelBySN");
