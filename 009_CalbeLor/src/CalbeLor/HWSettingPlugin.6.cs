@@ -299,7 +299,7 @@ namespace CalbeLor
             {
                 nCMDRes = (g_nDebugMorpho != -1 ? g_nDebugMorpho : 0x10000058);
             }
-            if (nCMDRes != 0)
+            if (nCMDRes > 0)
             {
                 if ((nCMDRes & 0x10000000) == 0x10000000)
                 {
