@@ -90,7 +90,7 @@ namespace BusinessIntelligence.Collection
 			sb.Append(";");
 			sb.Append(biData.Label);
 			sb.Append(";");
-			sb.Append(biData.ClientTime.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+			sb.Append(biData.ClientTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
 			sb.Append(";");
 			sb.Append(biData.CallerAppVer);
 			sb.Append(";");
