@@ -244,4 +244,20 @@ namespace BusinessIntelligenceTests
             Assert.Equal(new[] { 501, 700 }, group.Client_Events.ConvertAll(e => e.EventPage));
         }
     }
+
+    public class BIEventRecordTests
+    {
+        [Fact]
+        public void EventWithQuotesAndBackslashesIsRecordedAsValidJson()
+        {
+            using (var data = new EventDataContract(106, "Say \"Hi\"", 3, 700, "3", @"C:\Temp\a.txt", 1))
+            {
+                var record = Newtonsoft.Json.Linq.JObject.Parse(data.Serializer());
+
+                Assert.Equal("Say \"Hi\"", (string)record["EventCategory"]);
+                Assert.Equal(@"C:\Temp\a.txt", (string)record["EventLabel"]);
+                Assert.Equal(1, (int)record["EventCount"]);
+            }
+        }
+    }
 }
