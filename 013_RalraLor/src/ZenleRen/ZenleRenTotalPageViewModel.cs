@@ -555,6 +555,7 @@ namespace RalraLor.ZenleRen
                 {
                     case "Get":
                         {
+                            UserCancelDownloading = false;
                             //failed event when click retry button
                             if (VisualState == VisualStates.SwitchFailed)
                             {
