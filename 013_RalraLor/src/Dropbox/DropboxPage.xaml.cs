@@ -11,6 +11,8 @@ namespace RalraLor.Dropbox
 {
     public partial class DropboxPage
     {
+        private System.Windows.Media.Brush savedBackground;
+
         public DropboxPage()
         {
             // These are static values shared by every user of WindowSizeConverter, set before
@@ -28,13 +30,16 @@ namespace RalraLor.Dropbox
 
         private void DropboxWindow_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // The background is only cleared here. Nothing in this handler restores it when the
-            // page widens again.
+            // The background is cleared below 825 and restored when the page widens again.
             if (this.ActualWidth < 825)
             {
+                if (RootPanel.Background != null)
+                    savedBackground = RootPanel.Background;
                 RootPanel.Background = null;
 
             }
+            else if (RootPanel.Background == null && savedBackground != null)
+                RootPanel.Background = savedBackground;
         }
 
         /// <summary>
