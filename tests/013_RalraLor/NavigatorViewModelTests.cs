@@ -69,6 +69,17 @@ namespace Tests.CalveVio
         }
 
         [Fact]
+        public void NextMovesOnFromAPageThatNeverSetItsVisualState()
+        {
+            var first = new StepPage("Dropbox") { VisualState = null };
+            var second = new StepPage("ZenleRen");
+            var nav = Wizard(first, second);
+
+            nav.RequestGoNext();
+            Assert.Same(second, nav.CurrentNavigatable);
+        }
+
+        [Fact]
         public void GoToAnUnknownPageStaysPutButStillReportsTheTab()
         {
             var host = new PluginHost();
