@@ -23,6 +23,7 @@ namespace Tests.CalveVio
         public string Feed;
         public string LastRegion;
         public byte[] LastInstall;
+        public Exception InstallFailure;
         public readonly List<(string Path, object Value, int Kind)> Writes = new List<(string, object, int)>();
 
         public Task<string> GetStoreRecommendAppsV2Async_Json(string region)
@@ -36,7 +37,7 @@ namespace Tests.CalveVio
         public Task InstallHelloApp_Json(byte[] appInfo)
         {
             LastInstall = appInfo;
-            return Task.CompletedTask;
+            return InstallFailure == null ? Task.CompletedTask : Task.FromException(InstallFailure);
         }
 
         public Task<bool> WriteRegistry_Generic(string path, object value, int valueKind)

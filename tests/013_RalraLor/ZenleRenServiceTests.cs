@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -49,6 +50,16 @@ namespace Tests.CalveVio
             var write = host.Loopback.Writes.Single();
             Assert.EndsWith(@"\CalveVio\isFinishedZenleRen", write.Path);
             Assert.Equal((1, 4), ((int)write.Value, write.Kind)); // Completed as a DWORD
+        }
+
+        [Fact]
+        public async Task RegisterFailsWhenTheServiceRefusesTheInstall()
+        {
+            var host = new PluginHost();
+            host.Loopback.InstallFailure = new InvalidOperationException("install refused");
+            var form = new Dictionary<string, object> { ["FirstName"] = "Ada", ["LastName"] = "Lovelace", ["EMail"] = "ada@example.com" };
+
+            Assert.False(await ZenleRenAPI.RegisterAsync(form));
         }
 
         [Fact]
