@@ -604,7 +604,6 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.LiveUpdateViewModel
             {
                 if (item_list != null)
                 {
-                    item_list.Clear();
                     item_list = null;
                 }
             }
