@@ -26,9 +26,6 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         /// </summary>
         private void DriverCategoryView_Unloaded(object sender, RoutedEventArgs e)
         {
-            this.Loaded -= DriverCategoryView_Loaded;
-            this.Unloaded -= DriverCategoryView_Unloaded;
-
             if (vm != null)
             {
                 vm.modifyDriversHandler -= modifyDriverList;
@@ -39,6 +36,8 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
         {
             try
             {
+                this.Loaded -= DriverCategoryView_Loaded;
+                this.Unloaded -= DriverCategoryView_Unloaded;
                 GC.SuppressFinalize(this);
             }
             catch (Exception)
