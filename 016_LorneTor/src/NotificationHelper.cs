@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 
@@ -42,8 +43,8 @@ namespace LorneTor
                         $@"<toast launch=""ALU_toast_taldeno"">
                     <visual>
                     <binding template=""ToastText04"">
-                      <text id=""1"">{title}</text>
-                      <text id=""2"">{content}</text>
+                      <text id=""1"">{SecurityElement.Escape(title)}</text>
+                      <text id=""2"">{SecurityElement.Escape(content)}</text>
                     </binding>
                   </visual>
                   <actions>  
@@ -52,16 +53,16 @@ namespace LorneTor
                       <selection id=""60"" content=""{LUResourceManager.GetString("uid_1hour.Content")}""/>
                       <selection id=""240"" content=""{LUResourceManager.GetString("uid_4hour.Content")}""/>
                     </input>
-                    <action content=""{leftButton}"" arguments=""{leftButtonParam}"" activationType=""background""/>
-                    <action content=""{rightButton}"" arguments=""{rightButtonParam}"" hint-inputId=""snoozeTime"" activationType=""background""/>
+                    <action content=""{SecurityElement.Escape(leftButton)}"" arguments=""{SecurityElement.Escape(leftButtonParam)}"" activationType=""background""/>
+                    <action content=""{SecurityElement.Escape(rightButton)}"" arguments=""{SecurityElement.Escape(rightButtonParam)}"" hint-inputId=""snoozeTime"" activationType=""background""/>
                   </actions>
                   <audio src=""ms-winsoundevent:Notification.Reminder""/>
                 </toast>";
 
                 // Parse the string into an XML document
                 XmlDocument toastDOM = new XmlDocument();
-                // Title, Content and the button strings are inserted unescaped, so they must
-                // already be valid XML. Otherwise LoadXml throws and only a log entry results.
+                // Title, Content and the button strings are XML-escaped before being inserted, so
+                // quotes, < or & in a value do not make LoadXml throw.
                 // Selection ids are minutes (10, 60, 240); the right button sends the chosen id
                 // through hint-inputId, and 10 is preselected.
                 toastDOM.LoadXml(toastXmlString);
