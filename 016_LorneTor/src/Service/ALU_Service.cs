@@ -79,6 +79,11 @@ namespace LorneTor.Service
         /// Instance sees a fully published reference.
         /// </summary>
         private static volatile ALU_Service instance;
+        /// <summary>
+        /// Set once the first initialisation has finished; until then other threads wait on
+        /// syncRoot rather than take the instance while initALUService is still filling it.
+        /// </summary>
+        private static volatile bool initDone;
         private static object syncRoot = new object();
         public static FensaBex.ALU_RPCClientRT ALU_rpcClient = null;
         private const string className = "ALU_Service";
@@ -96,11 +101,14 @@ namespace LorneTor.Service
         {
             get
             {
-                // Double-checked locking: this fast path skips the lock once the instance exists,
-                // and initALUService checks again under the lock.
-                if (instance == null)
+                // Double-checked locking: this fast path skips the lock once initialisation has
+                // finished, and initALUService checks again under the lock. Only the initialising
+                // thread, re-entering while it holds syncRoot, gets the instance before that.
+                if (!initDone)
                 {
                     initALUService();
+                    if (!System.Threading.Monitor.IsEntered(syncRoot))
+                        initDone = true;
                 }
                 return instance;
             }
