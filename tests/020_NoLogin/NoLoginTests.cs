@@ -27,6 +27,17 @@ namespace Tests.NoLogin
         public void RegularMobileByRegion_China_AddsCountryCode()
         {
             Assert.Equal("+8613800000000", NoLoginUtils.RegularMobileByRegion("CHN", " 13800000000 "));
+            Assert.Equal("+8613800000000", NoLoginUtils.RegularMobileByRegion("CHN", "8613800000000"));
+        }
+
+        [Fact]
+        public void HyperLinkXml_EscapesTextAndUrl()
+        {
+            string xml = global::NoLogin.Utils.HyperlinkTextBlockUtils.GetHyperLinkStringXML("Read the terms & conditions", "terms", "https://example.com/?a=1&b=2");
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(xml);
+            Assert.Equal("https://example.com/?a=1&b=2", doc.DocumentElement.SelectSingleNode("a").Attributes["href"].Value);
+            Assert.Equal("Read the terms & conditions", doc.DocumentElement.InnerText);
         }
 
         [Fact]
