@@ -14,7 +14,7 @@ namespace CydaVia.Utils
 {
 	public class ApiCacheManager
 	{
-		private static string KKK = string.Empty;
+		private static string CacheKey = string.Empty;
 		private static SemaphoreSlim ApiCacheSemaphore = new SemaphoreSlim(1);
 		private static Dictionary<string, ApiCacheItem> ApiCacheItems = new Dictionary<string, ApiCacheItem>();
 		private static string CachedDataDir = Path.Combine(Win32Utils.MiscUtils.GetLocalDataPath(), "CachedFiles2");
@@ -33,7 +33,7 @@ namespace CydaVia.Utils
 			{
 				ApiName = apiName;
 				CacheName = cacheName;
-				CacheFileName = Path.Combine(ApiCacheManager.CachedDataDir, DataCoderUtils.Coder(cacheName, ApiCacheManager.KKK, false) + ".bin");
+				CacheFileName = Path.Combine(ApiCacheManager.CachedDataDir, DataCoderUtils.Coder(cacheName, ApiCacheManager.CacheKey, false) + ".bin");
 			}
 			private ApiCacheItem() { }
 			private SemaphoreSlim Locker = new SemaphoreSlim(1);
@@ -364,7 +364,7 @@ namespace CydaVia.Utils
 					if (File.Exists(cacheFileName))
 					{
 						// read
-						cacheData = DataCoderUtils.Decoder(File.ReadAllText(cacheFileName), ApiCacheManager.KKK);
+						cacheData = DataCoderUtils.Decoder(File.ReadAllText(cacheFileName), ApiCacheManager.CacheKey);
 					}
 					else
 					{
@@ -386,7 +386,7 @@ namespace CydaVia.Utils
 					{
 						Directory.CreateDirectory(ApiCacheManager.CachedDataDir);
 					}
-					var jsonBase64 = DataCoderUtils.Coder(System.Text.Encoding.UTF8.GetBytes(content), ApiCacheManager.KKK);
+					var jsonBase64 = DataCoderUtils.Coder(System.Text.Encoding.UTF8.GetBytes(content), ApiCacheManager.CacheKey);
 					File.WriteAllText(cacheFileName, jsonBase64);
 				}
 				catch (Exception ex)
@@ -406,7 +406,7 @@ namespace CydaVia.Utils
 		public static async Task<JObject> GetApiJObjectCache(string cacheName, BaseApi api, int maxCallPerDay, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiJObjectCache");
 				return await ApiUtility.GetJObjectResults(api);
@@ -432,7 +432,7 @@ namespace CydaVia.Utils
 		public static async Task<string> GetApiCache(string cacheName, BaseApi api, int maxCallPerDay, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiCache");
 				return await ApiUtility.GetResults<string>(api);
@@ -458,7 +458,7 @@ namespace CydaVia.Utils
 		public static async Task<JObject> GetApiJObjectCache(string cacheName, BaseApi api, TimeSpan timeSpan, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiJObjectCache");
 				return await ApiUtility.GetJObjectResults(api);
@@ -484,7 +484,7 @@ namespace CydaVia.Utils
 		public static async Task<string> GetApiCache(string cacheName, BaseApi api, TimeSpan timeSpan, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiCache");
 				return await ApiUtility.GetResults<string>(api);
@@ -510,7 +510,7 @@ namespace CydaVia.Utils
 		public static async Task<JObject> GetApiJObjectCache2(string cacheName, BaseApi api, Func<JObject, bool> matchFun1, Func<JObject, bool> matchFun2, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiJObjectCache2");
 				return await ApiUtility.GetJObjectResults(api);
@@ -536,7 +536,7 @@ namespace CydaVia.Utils
 		public static async Task<string> GetApiCache2(string cacheName, BaseApi api, Func<string, bool> matchFun1, Func<string, bool> matchFun2, bool force = false)
 		{
 			await _Initial();
-			if (string.IsNullOrWhiteSpace(KKK))
+			if (string.IsNullOrWhiteSpace(CacheKey))
 			{
 				WriteApiLog("Oops! cache not ready, Just direct per day call", "GetApiCache2");
 				return await ApiUtility.GetResults<string>(api);
@@ -576,14 +576,14 @@ namespace CydaVia.Utils
 			await ApiCacheSemaphore.WaitAsync();
 			try
 			{
-				if (string.IsNullOrWhiteSpace(KKK))
+				if (string.IsNullOrWhiteSpace(CacheKey))
 				{
-					KKK = ApiUtility.GetApiSecret(ClassName, Secret).Value;
+					CacheKey = ApiUtility.GetApiSecret(ClassName, Secret).Value;
 					Application.Current.Dispatcher.Invoke(() =>
 						Application.Current.Exit += Current_Exit
 					);
-					CachedDataIndexFile = Path.Combine(MiscUtils.GetLocalDataPath(), DataCoderUtils.Coder(ClassName, KKK, false) + ".bin");
-					var jsonStr = JObject.Parse(DataCoderUtils.Decoder(File.ReadAllText(CachedDataIndexFile), KKK)).ToObject<Dictionary<string, ApiCacheItem>>();
+					CachedDataIndexFile = Path.Combine(MiscUtils.GetLocalDataPath(), DataCoderUtils.Coder(ClassName, CacheKey, false) + ".bin");
+					var jsonStr = JObject.Parse(DataCoderUtils.Decoder(File.ReadAllText(CachedDataIndexFile), CacheKey)).ToObject<Dictionary<string, ApiCacheItem>>();
 					ApiCacheItems = jsonStr;
 				}
 			}
@@ -602,7 +602,7 @@ namespace CydaVia.Utils
 			try
 			{
 				var jsonString = JObject.FromObject(ApiCacheItems).ToString();
-				File.WriteAllText(CachedDataIndexFile, DataCoderUtils.Coder(jsonString, KKK));
+				File.WriteAllText(CachedDataIndexFile, DataCoderUtils.Coder(jsonString, CacheKey));
 			}
 			catch (Exception ex)
 			{
