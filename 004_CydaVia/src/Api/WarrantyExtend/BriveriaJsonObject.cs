@@ -446,14 +446,14 @@ namespace CydaVia.Api.WarrantyExtend
                 string statusCode = rootObject.GetNamedString("Status_Code");
                 if (statusCode == "P")
                 {
-                    double tmp;
-                    if (!Double.TryParse(rootObject.GetNamedString("TAX_P"), System.Globalization.NumberStyles.Any, MMHelper.EnUsCultureInfo, out tmp))
+                    double taxP;
+                    if (!Double.TryParse(rootObject.GetNamedString("TAX_P"), System.Globalization.NumberStyles.Any, MMHelper.EnUsCultureInfo, out taxP))
                     {
                         MMHelper.WriteLog("Get TaxP error", "FromJsonString");
                         throw new IncorrectResponseStatusException("-1", "Get TaxP error");
                     }
-                    double tmp2;
-                    if (!Double.TryParse(rootObject.GetNamedString("TAX_AMT"), System.Globalization.NumberStyles.Any, MMHelper.EnUsCultureInfo, out tmp2))
+                    double taxAmt;
+                    if (!Double.TryParse(rootObject.GetNamedString("TAX_AMT"), System.Globalization.NumberStyles.Any, MMHelper.EnUsCultureInfo, out taxAmt))
                     {
                         MMHelper.WriteLog("Get TaxAMT error", "FromJsonString");
                         throw new IncorrectResponseStatusException("-1", "Get TaxAMT error");
@@ -462,8 +462,8 @@ namespace CydaVia.Api.WarrantyExtend
                     retValue = new GetAvalaraTaxResponseObject(true);
                     retValue.StatusCode = statusCode;
                     retValue.Message = rootObject.GetNamedString("Detail_Msg");
-                    retValue.TaxP = tmp;
-                    retValue.TaxAMT = tmp2;
+                    retValue.TaxP = taxP;
+                    retValue.TaxAMT = taxAmt;
                 }
                 else
                 {

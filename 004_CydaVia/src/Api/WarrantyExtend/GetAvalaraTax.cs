@@ -88,8 +88,8 @@ namespace CydaVia.Api.WarrantyExtend
         private JsonObject ParseResponseXml(XElement element)
         {
             XNamespace ns = nsNA;
-            var r1 = element.Descendants(ns + "GetAvalaraTaxResult").First();
-            string content = r1.Value;
+            var resultElement = element.Descendants(ns + "GetAvalaraTaxResult").First();
+            string content = resultElement.Value;
             MetroEventSource.Log.FunctionInner(className, "JsonContent=" + content, "ParseResponseXml");
             return JsonObject.Parse(content);
         }

@@ -131,8 +131,8 @@ namespace CydaVia.Api.WarrantyExtend
             // NA always reads the non-promo result element name, but under the NA namespace.
             // First() throws if the element is missing, and the error is caught and rethrown by
             // Start.
-            var r1 = element.Descendants(ns + (isUsCanada || string.IsNullOrWhiteSpace(promoteCode) ? "GetBriveriaProductsFromMMResult" : "GetBriveriaProductsFromMMwPromoCodeResult")).First();
-            string content = r1.Value;
+            var resultElement = element.Descendants(ns + (isUsCanada || string.IsNullOrWhiteSpace(promoteCode) ? "GetBriveriaProductsFromMMResult" : "GetBriveriaProductsFromMMwPromoCodeResult")).First();
+            string content = resultElement.Value;
             MetroEventSource.Log.FunctionInner(className, "JsonContent=" + content, "ParseResponseXml");
             // The element's text is a JSON document embedded in the SOAP reply.
             return JsonObject.Parse(content);
