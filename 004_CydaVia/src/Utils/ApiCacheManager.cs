@@ -583,8 +583,7 @@ namespace CydaVia.Utils
 						Application.Current.Exit += Current_Exit
 					);
 					CachedDataIndexFile = Path.Combine(MiscUtils.GetLocalDataPath(), DataCoderUtils.Coder(ClassName, CacheKey, false) + ".bin");
-					var jsonStr = JObject.Parse(DataCoderUtils.Decoder(File.ReadAllText(CachedDataIndexFile), CacheKey)).ToObject<Dictionary<string, ApiCacheItem>>();
-					ApiCacheItems = jsonStr;
+					ApiCacheItems = JObject.Parse(DataCoderUtils.Decoder(File.ReadAllText(CachedDataIndexFile), CacheKey)).ToObject<Dictionary<string, ApiCacheItem>>();
 				}
 			}
 			catch (Exception ex)
