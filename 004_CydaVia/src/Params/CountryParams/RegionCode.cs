@@ -390,7 +390,7 @@ namespace CydaVia.Params.CountryParams
         /// Region codes that mean the same thing in both editions, so GetRegionCodeForWw returns
         /// them as they are.
         /// </summary>
-        private static List<string> CnLangRegionToWwRegion1 = new List<string>
+        private static List<string> RegionsSharedByCnAndWw = new List<string>
         {
             JP,
             RO,
@@ -419,7 +419,7 @@ namespace CydaVia.Params.CountryParams
         /// several keys may point to the same region (the four East African cultures all map to
         /// EA).
         /// </summary>
-        private static Dictionary<string, Dictionary<string, string>> CnLangRegionToWwRegion2 = new Dictionary<string, Dictionary<string, string>>
+        private static Dictionary<string, Dictionary<string, string>> CnLangRegionToWwRegionByCulture = new Dictionary<string, Dictionary<string, string>>
         {
             { TW, new Dictionary<string, string>
                 {
@@ -665,7 +665,7 @@ namespace CydaVia.Params.CountryParams
             }
 
             // These codes are the same in both editions and come back unchanged.
-            if (CnLangRegionToWwRegion1.Contains(regionCode))
+            if (RegionsSharedByCnAndWw.Contains(regionCode))
             {
                 return regionCode;
             }
@@ -673,11 +673,11 @@ namespace CydaVia.Params.CountryParams
             // For a shared language code, several worldwide regions are possible; the choice is
             // made in this order: the region that was replaced last, then the installed OS UI
             // culture, then the shared code itself.
-            if (CnLangRegionToWwRegion2.ContainsKey(regionCode))
+            if (CnLangRegionToWwRegionByCulture.ContainsKey(regionCode))
             {
                 // CacheRegion is only used when it belongs to the same language group; for
                 // example, with US passed in and CacheRegion set to en-AU, the result is en-AU.
-                if (!string.IsNullOrEmpty(CacheRegion) && CnLangRegionToWwRegion2[regionCode].ContainsValue(CacheRegion))
+                if (!string.IsNullOrEmpty(CacheRegion) && CnLangRegionToWwRegionByCulture[regionCode].ContainsValue(CacheRegion))
                 {
                     return CacheRegion;
                 }
@@ -687,9 +687,9 @@ namespace CydaVia.Params.CountryParams
                 // is not listed falls through to the code passed in.
                 var hint = System.Globalization.CultureInfo.InstalledUICulture.Name;
 
-                if (CnLangRegionToWwRegion2[regionCode].ContainsKey(hint))
+                if (CnLangRegionToWwRegionByCulture[regionCode].ContainsKey(hint))
                 {
-                    return CnLangRegionToWwRegion2[regionCode][hint];
+                    return CnLangRegionToWwRegionByCulture[regionCode][hint];
                 }
 
                 return regionCode;
