@@ -2206,18 +2206,18 @@ namespace CydaVia.Api.MemberCenter
                 }
                 string filestring = string.Empty;
                 //write to local file
-                JsonObject mydict = new JsonObject();
+                JsonObject ageLimitsObject = new JsonObject();
                 JsonArray jArray = new JsonArray();
 
                 foreach (string location in agelimits.Keys)
                 {
-                    var temp = new JsonObject();
-                    temp.SetNamedValue("Location", JsonValue.CreateStringValue(location));
-                    temp.SetNamedValue("Age", JsonValue.CreateNumberValue(agelimits[location]));
-                    jArray.Add(temp);
+                    var ageLimit = new JsonObject();
+                    ageLimit.SetNamedValue("Location", JsonValue.CreateStringValue(location));
+                    ageLimit.SetNamedValue("Age", JsonValue.CreateNumberValue(agelimits[location]));
+                    jArray.Add(ageLimit);
                 }
-                mydict.SetNamedValue("AgeLimits", jArray);
-                filestring = mydict.ToString();
+                ageLimitsObject.SetNamedValue("AgeLimits", jArray);
+                filestring = ageLimitsObject.ToString();
                 string fileName = System.IO.Path.Combine(MiscUtils.GetLocalDataPath(), @"AgeLimits.bin");
                 // The file is deleted first because OpenWrite does not truncate. A shorter JSON
                 // would otherwise leave trailing bytes and make the next read fail to parse.
@@ -2253,17 +2253,17 @@ namespace CydaVia.Api.MemberCenter
                 }
                 if (!string.IsNullOrWhiteSpace(filestring))
                 {
-                    var mydict = new JsonObject();
-                    mydict = JsonObject.Parse(filestring);
-                    var agelimitsArray = mydict.GetNamedArray("AgeLimits");
+                    var ageLimitsObject = new JsonObject();
+                    ageLimitsObject = JsonObject.Parse(filestring);
+                    var agelimitsArray = ageLimitsObject.GetNamedArray("AgeLimits");
                     if (agelimitsArray != null)
                     {
                         for (int i = 0; i < agelimitsArray.Count; i++)
                         {
-                            var temp = agelimitsArray[i].GetObject();
+                            var ageLimit = agelimitsArray[i].GetObject();
                             // Add throws on a duplicate Location, so the whole file is then
                             // treated as bad and deleted.
-                            result.Add(temp.GetNamedString("Location"), (int)temp.GetNamedNumber("Age"));
+                            result.Add(ageLimit.GetNamedString("Location"), (int)ageLimit.GetNamedNumber("Age"));
                         }
                     }
                 }
