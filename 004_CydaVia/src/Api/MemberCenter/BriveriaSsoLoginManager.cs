@@ -2253,8 +2253,7 @@ namespace CydaVia.Api.MemberCenter
                 }
                 if (!string.IsNullOrWhiteSpace(filestring))
                 {
-                    var ageLimitsObject = new JsonObject();
-                    ageLimitsObject = JsonObject.Parse(filestring);
+                    var ageLimitsObject = JsonObject.Parse(filestring);
                     var agelimitsArray = ageLimitsObject.GetNamedArray("AgeLimits");
                     if (agelimitsArray != null)
                     {
