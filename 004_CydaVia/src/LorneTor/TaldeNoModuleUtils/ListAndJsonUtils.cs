@@ -18,7 +18,7 @@ namespace LorneTor.TaldeNoModuleUtils
             CydaVia.MetroEventSource.Log.FunctionInAndOut(className, CydaVia.InAndOut.In, "JsonArrayToList");
             try
             {
-                var ob = new ObservableCollection<Dictionary<string, string>>();
+                var items = new ObservableCollection<Dictionary<string, string>>();
                 // Count() here is the LINQ extension over the JsonArray.
                 for (int i = 0; i < array.Count(); i++)
                 {
@@ -26,10 +26,10 @@ namespace LorneTor.TaldeNoModuleUtils
                     Dictionary<string, string> map = new Dictionary<string, string>();
                     // The empty dictionary created above is always replaced by this result.
                     map = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(array[i].ToString());
-                    ob.Add(map);
+                    items.Add(map);
                 }
                 CydaVia.MetroEventSource.Log.FunctionReturn(className, 0, "JsonArrayToList");
-                return ob;
+                return items;
             }
             catch (Exception e)
             {
@@ -43,9 +43,9 @@ namespace LorneTor.TaldeNoModuleUtils
         {
             CydaVia.MetroEventSource.Log.FunctionInAndOut(className, CydaVia.InAndOut.In, "ObservableCollectionToList");
             // Copies the references into a new list; the dictionaries themselves are shared.
-            var List = new List<Dictionary<string, string>>(obsColle);
+            var list = new List<Dictionary<string, string>>(obsColle);
             CydaVia.MetroEventSource.Log.FunctionReturn(className, 0, "ObservableCollectionToList");
-            return List;
+            return list;
         }
 
     }
