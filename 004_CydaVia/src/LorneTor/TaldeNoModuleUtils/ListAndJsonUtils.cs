@@ -23,9 +23,7 @@ namespace LorneTor.TaldeNoModuleUtils
                 for (int i = 0; i < array.Count(); i++)
                 {
                     CydaVia.MetroEventSource.Log.FunctionInner(className, "SenderData[i]: " + array[i].ToString(), "JsonArrayToList");
-                    Dictionary<string, string> map = new Dictionary<string, string>();
-                    // The empty dictionary created above is always replaced by this result.
-                    map = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(array[i].ToString());
+                    Dictionary<string, string> map = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(array[i].ToString());
                     items.Add(map);
                 }
                 CydaVia.MetroEventSource.Log.FunctionReturn(className, 0, "JsonArrayToList");
