@@ -20,8 +20,8 @@ namespace CydaVia.Api.WarrantyExtend
         public PostBriveriaOrderHistory(PostBriveriaOrderHistoryRequestObject requestObj)
         {
             RequestObject = requestObj;
-            var m = ApiUtility.GetApiSecret(ClassName, ApiSecret);
-            authenticationCodePrefix = m.Value;
+            var apiSecret = ApiUtility.GetApiSecret(ClassName, ApiSecret);
+            authenticationCodePrefix = apiSecret.Value;
             // The prefix is added once, here. Building a second poster from the same request
             // object would add it again.
             RequestObject.AuthenticationCode = authenticationCodePrefix + RequestObject.AuthenticationCode;
