@@ -54,11 +54,11 @@ namespace CydaVia.Api.MessageCenter
         /// <summary>
         /// 調用此建構子使用者的選項會被註冊到Server上
         /// </summary>
-        /// <param name="b"></param>
-        public RegisterAccountApi(bool b)
+        /// <param name="receiveNotify"></param>
+        public RegisterAccountApi(bool receiveNotify)
         {
             // Sends the given choice to the server regardless of any stored consent result.
-            this.receiveNotifySwitch = b ? Notify_ON : Notify_OFF;
+            this.receiveNotifySwitch = receiveNotify ? Notify_ON : Notify_OFF;
         }
 
         /// <returns>Api URL</returns>
