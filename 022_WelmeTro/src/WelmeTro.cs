@@ -321,16 +321,16 @@ namespace WelmeTro
                             if (null != param && param.ContainsKey("WebApiRegion"))
                             {
 
-                                string LangRegion = param.Value<string>("WebApiRegion");
+                                string webApiRegion = param.Value<string>("WebApiRegion");
 
-                                string lastToRegionCode = "";
+                                string toRegionCode = "";
 
                                 if (param.ContainsKey("ToRegionCode"))
                                 {
-                                    lastToRegionCode = param.Value<string>("ToRegionCode");
+                                    toRegionCode = param.Value<string>("ToRegionCode");
                                 }
 
-                                _HandleSwitchWebApiRegion(LangRegion, lastToRegionCode);
+                                _HandleSwitchWebApiRegion(webApiRegion, toRegionCode);
                             }
                             break;
                         }
