@@ -44,7 +44,6 @@ namespace WelmeTro
         public event EventHandlerRequestPluginUI EventRequestPluginUI;
         public event EventHandlerLoadingPageShow EventAppLoadingPageShow;
 
-        // (WWAPP-1468)
         // OS Cuture map to BRIVERIAGaming plugin language
         // CN or WW
         string WebApiRegion = string.Empty;
@@ -120,7 +119,7 @@ namespace WelmeTro
             Logger.WriteLog("Out");
         }
 
-        // (WWAPP-2343) Kill preload in process exit
+        // Kill preload in process exit
         private void CurrentDomain_ProcessExit(object sender, EventArgs e)
         {
             try
@@ -685,7 +684,7 @@ namespace WelmeTro
         /// </summary>
         private void UpdateRegion(string langCode)
         {
-            // (WWAPP-2015) It may stall > 3s, so do it in another task
+            // It may stall > 3s, so do it in another task
             Task.Run(() =>
             {
                 try
