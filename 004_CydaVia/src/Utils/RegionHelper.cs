@@ -29,14 +29,12 @@ namespace CydaVia.Utils
                     list.Add(new RegionItem { Bcp47Code = item.Key ,Name = item.Value});
                 }
                 // ReSharper disable once ConvertClosureToMethodGroup
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
             catch (Exception)
             {
                 // ReSharper disable once ConvertClosureToMethodGroup
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
         }
 
@@ -50,14 +48,12 @@ namespace CydaVia.Utils
                     list.Add(new RegionItem { Bcp47Code = item.Key, Name = item.Value });
                 }
                 // ReSharper disable once ConvertClosureToMethodGroup
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
             catch (Exception)
             {
                 // ReSharper disable once ConvertClosureToMethodGroup
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
         }
 
@@ -71,13 +67,11 @@ namespace CydaVia.Utils
                 {
                     list.Add(new RegionItem { Bcp47Code = item.Key, Name = item.Value });
                 }
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
             catch (Exception)
             {
-                var dict = list.OrderBy(x => x.Name).ToList();
-                return dict;
+                return list.OrderBy(x => x.Name).ToList();
             }
         }
     }
