@@ -240,7 +240,6 @@ namespace Promotion
                 if (languageCode == "vi") { languageCode = "vi-VN"; }
 
                 if (languageCode == "el") { languageCode = "el-GR"; }
-                //bug1227564
                 if (languageCode == "zh-Hant") { languageCode = "zh-TW"; }
                 if (languageCode == "zh-Hant-HK") { languageCode = "zh-TW"; }
                 if (languageCode == "zh-Hans-CN") { languageCode = "zh-CN"; }
@@ -649,7 +648,7 @@ namespace Promotion
                             {
                                 if (plugin.GetPluginID() == selectpluginID)
                                 {
-                                    #region BugID:127434: Some exceptions occurred in the SendMenuUnClickEvent().
+                                    #region Some exceptions occurred in the SendMenuUnClickEvent().
                                     // Unclick failures are logged and skipped so the switch to the
                                     // new child still happens.
                                     try
