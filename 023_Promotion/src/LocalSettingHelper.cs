@@ -14,8 +14,7 @@ namespace Promotion
         {
             try
             {
-                Object value = null;
-                value = ApplicationData.Current.LocalSettings.Values[valueName];
+                Object value = ApplicationData.Current.LocalSettings.Values[valueName];
                 if (value != null)
                 {
                     return (bool)value;

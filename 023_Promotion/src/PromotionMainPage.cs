@@ -853,7 +853,7 @@ namespace Promotion
             while (bincrease ? startidx < this.PluginMenu.Items.Count : startidx >= 0)
             {
                 // Only Visible counts; both Hidden and Collapsed tabs are skipped.
-                if ((byte)(this.PluginMenu.Items[startidx] as TabItem).Visibility == (byte)Visibility.Visible)
+                if ((this.PluginMenu.Items[startidx] as TabItem).Visibility == Visibility.Visible)
                 {
                     newidx = startidx;
                     break;
