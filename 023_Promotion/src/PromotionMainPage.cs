@@ -350,7 +350,7 @@ namespace Promotion
             try
             {
                 Console.WriteLine("Style = {0}, theme = {1}", style, theme);
-                if (theme == 0)
+                if (theme == Define.THEME_WINDOW.LIGHT)
                 {
                     this.Dispatcher.Invoke((Action)(() =>
                     {
