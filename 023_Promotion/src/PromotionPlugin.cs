@@ -22,7 +22,7 @@ namespace Promotion
         /// constructor has run.
         /// </summary>
         static PromotionPlugin _PromotionPlugin;
-        const string PulginName = "Promotion";
+        const string PluginName = "Promotion";
         int PluginID;
         Dictionary<string, string> m_ChildPluginPath;
 
@@ -76,7 +76,7 @@ namespace Promotion
 
         public string GetPluginName()
         {
-            return PulginName;
+            return PluginName;
         }
 
         public string _LanguageCode = "";
@@ -104,14 +104,14 @@ namespace Promotion
 
         public JObject GetPluginIcon(int style, int theme)
         {
-            JObject strJson = new JObject();
+            JObject resultJson = new JObject();
             try
             {
-                strJson.Add("Command", "GetIcon");
-                strJson.Add("Version", "1.0.0.0");
+                resultJson.Add("Command", "GetIcon");
+                resultJson.Add("Version", "1.0.0.0");
 
                 JArray jarray = new JArray();
-                strJson.Add("Parameters", jarray);
+                resultJson.Add("Parameters", jarray);
 
                 // Icons are looked up in an Assets folder next to this plugin's own DLL, not next
                 // to the host executable.
@@ -147,7 +147,7 @@ namespace Promotion
             {
                 Utils.MiscUtils.WriteExceptionLog(ex, "", "GetPluginIcon");
             }
-            return strJson;
+            return resultJson;
         }
 
         public JObject GetPluginData(int senderID, JObject jsonArg)
@@ -239,14 +239,14 @@ namespace Promotion
         public void SetChildPlugin(IEnumerable<IASUSPlugin> childPlugins)
         {
             m_ChildPlugins = childPlugins;
-            foreach (string pluginPath in m_ChildPluginPath.Keys)
+            foreach (string pluginName in m_ChildPluginPath.Keys)
             {
                 bool bLoaded = false;
                 // Count() and ElementAt re-walk the sequence each time, so this is quadratic in
                 // the number of children, which is small here.
                 for (int i = 0; i < m_ChildPlugins.Count(); i++)
                 {
-                    if (m_ChildPlugins.ElementAt(i).GetPluginName() == pluginPath)
+                    if (m_ChildPlugins.ElementAt(i).GetPluginName() == pluginName)
                     {
                         bLoaded = true;
                     }
@@ -254,7 +254,7 @@ namespace Promotion
                 if (!bLoaded)
                 {
                     Utils.MiscUtils.WriteErrorCode(Utils.ERRORCODE.ErrorCode(Utils.ERRORCODE.MODULE_CODE, Utils.ERRORCODE.FUNC_SUBPLUGINLOAD, Utils.ERRORCODE.FAIL_SUBPLUGINLOAD_ERROR),
-                        "A Plugin is not loaded:" + pluginPath, "SetChildPlugin");
+                        "A Plugin is not loaded:" + pluginName, "SetChildPlugin");
                 }
             }
         }
