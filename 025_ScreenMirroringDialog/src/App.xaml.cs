@@ -89,13 +89,13 @@ namespace ScreenMirroringDialog
 
             if (Type != PCControl.DialogType.None)
             {
-                PCControl tmp = new PCControl(Type, data, HandleParent);
+                PCControl dialog = new PCControl(Type, data, HandleParent);
 
-                WindowInteropHelper windowInteropHelper = new WindowInteropHelper(tmp);
+                WindowInteropHelper windowInteropHelper = new WindowInteropHelper(dialog);
                 // Setting the owner keeps the dialog above the launching app's window and ties it
                 // to that window.
                 windowInteropHelper.Owner = HandleParent;
-                tmp.Show();
+                dialog.Show();
             }
         }
 
@@ -106,7 +106,7 @@ namespace ScreenMirroringDialog
         private void InitLanguage()
         {
             //Check Local Langauge File            
-            string _tmpLanguageCode = "";
+            string languageCode = "";
 
             // Accessing ApplicationData can throw when no package identity is present, so any
             // failure falls back to English.
@@ -118,19 +118,19 @@ namespace ScreenMirroringDialog
                 {
                     // The stored value has the form "code1,code2"; LanguageManager uses only the
                     // second part.
-                    _tmpLanguageCode = (string)_localValue;
+                    languageCode = (string)_localValue;
                 }
                 else
                 {
-                    _tmpLanguageCode = "en-US,en-US";
+                    languageCode = "en-US,en-US";
                 }
             }
             catch(Exception ex)
             {
-                _tmpLanguageCode = "en-US,en-US";
+                languageCode = "en-US,en-US";
             }            
 
-            LanguageManager.SetLanguageDictionary(_tmpLanguageCode, Application.Current);
+            LanguageManager.SetLanguageDictionary(languageCode, Application.Current);
         }
     }
 }
