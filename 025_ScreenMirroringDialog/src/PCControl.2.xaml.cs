@@ -42,7 +42,7 @@ namespace ScreenMirroringDialog
 
             if (!string.IsNullOrEmpty(DialogData))
             {
-                Data = DialogData.ToString();
+                Data = DialogData;
             }
         }
 
@@ -255,8 +255,7 @@ namespace ScreenMirroringDialog
                             break;
                         }
 
-                        DIALOG_INFO Info = new DIALOG_INFO();
-                        Info = Marshal.PtrToStructure<DIALOG_INFO>(cds.lpData);
+                        DIALOG_INFO Info = Marshal.PtrToStructure<DIALOG_INFO>(cds.lpData);
 
                         if (currentWindowHandle == IntPtr.Zero)
                         {
