@@ -133,7 +133,7 @@ namespace AppDeals
                         // while ProductFeed stays non-null.
                         if (ZalreRioAdapter.Context.StorexAppList.ProductFeed == null && jsonArg["ProductFeed"] != null)
                         {
-                            ZalreRioAdapter.Context.StorexAppList.SetProductFeed(((object)jsonArg["ProductFeed"]).ToString(), language);
+                            ZalreRioAdapter.Context.StorexAppList.SetProductFeed(jsonArg["ProductFeed"].ToString(), language);
                             MiscUtils.WriteAppDealsLog("--Hello-- UpdateAppItemStatus -- SetProductFeed--SUCCESS", "GetPluginData", 133);
 
                         }
@@ -674,9 +674,9 @@ namespace AppDeals
                 {
                     // The path must contain PluginCOMMPath. Its "PluginCOMMPath:" prefix is
                     // stripped, leaving "", "Empty", "ResultPage:x" or a detail query.
-                    if (((object)receiveData["Parameters"][0]["PluginPath"]).ToString().Contains(PluginCOMMPath))
+                    if (receiveData["Parameters"][0]["PluginPath"].ToString().Contains(PluginCOMMPath))
                     {
-                        string Query = ((object)receiveData["Parameters"][0]["PluginPath"]).ToString().Replace(PluginCOMMPath + ":", "");
+                        string Query = receiveData["Parameters"][0]["PluginPath"].ToString().Replace(PluginCOMMPath + ":", "");
                         // "Empty" is the forward placeholder that SendBackwardButton sends, so it
                         // must not change the page or the search buffer.
                         if (Query == "Empty")
