@@ -975,33 +975,33 @@ namespace AppDeals
         private TaldeNoDeviceStatus ConvertString2TaldeNoDeviceStatus(string device)
         {
             // Unknown or null device names fall back to BRIVERIA2018 and are logged.
-            TaldeNoDeviceStatus configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA2018;
+            TaldeNoDeviceStatus status = TaldeNoDeviceStatus.BRIVERIA2018;
             switch (device)
             {
                 case "NoService":
-                    configDeviceStatus = TaldeNoDeviceStatus.NoService;
+                    status = TaldeNoDeviceStatus.NoService;
                     break;
                 case "BRIVERIA1000":
-                    configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA1000;
+                    status = TaldeNoDeviceStatus.BRIVERIA1000;
                     break;
                 case "BRIVERIA2018":
-                    configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA2018;
+                    status = TaldeNoDeviceStatus.BRIVERIA2018;
                     break;
                 case "MB":
-                    configDeviceStatus = TaldeNoDeviceStatus.MB;
+                    status = TaldeNoDeviceStatus.MB;
                     break;
                 case "SMode":
-                    configDeviceStatus = TaldeNoDeviceStatus.SMode;
+                    status = TaldeNoDeviceStatus.SMode;
                     break;
                 case "NonBRIVERIA":
-                    configDeviceStatus = TaldeNoDeviceStatus.NonBRIVERIA;
+                    status = TaldeNoDeviceStatus.NonBRIVERIA;
                     break;
                 default:
                     MiscUtils.WriteAppDealsLog("device type is not supported default is used:" + device, "ConvertString2TaldeNoDeviceStatus", 872); 
                     break;
             }
 
-            return configDeviceStatus;
+            return status;
         }
 
         public void SendBackwardButton(string SearchText="")
