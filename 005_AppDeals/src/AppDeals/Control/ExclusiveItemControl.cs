@@ -28,7 +28,7 @@ namespace AppDeals.Control
         /// This is set once a card background has been applied, so that SelectTempCardPlan runs
         /// only once per control.
         /// </summary>
-        private bool _setCarPlan;
+        private bool _setCardPlan;
 
         /// <summary>
         /// 保存的App狀態
@@ -53,7 +53,7 @@ namespace AppDeals.Control
         {
             InitializeComponent();
             _hasViewed = false;
-            _setCarPlan = false;
+            _setCardPlan = false;
             _appStatus = AppStatus.NotInstalled;
             imageBrush = new ImageBrush();
             this.Loaded += OnExclusiveItemControlLoaded;
@@ -202,7 +202,7 @@ namespace AppDeals.Control
                     {
                         // A feed-supplied background counts as already applied, which blocks the
                         // placeholder.
-                        _setCarPlan = true;
+                        _setCardPlan = true;
                     }
 
                     // This runs on every layout pass until the view has been reported once,
@@ -271,7 +271,7 @@ namespace AppDeals.Control
         /// <param name="id">App ID</param>
         private void SelectTempCardPlan(string id)
         {
-            if (_setCarPlan)
+            if (_setCardPlan)
             {
                 return;
             }
@@ -288,7 +288,7 @@ namespace AppDeals.Control
             }
             finally
             {
-                _setCarPlan = true;
+                _setCardPlan = true;
                 // The ID is reduced modulo 8 and shifted by 1 to choose one of eight images. For
                 // example, ID 123 gives 123 % 8 + 1 = 4, so color4. A negative ID would give an
                 // index of zero or below.

@@ -26,7 +26,7 @@ namespace AppDeals.Control
     public sealed partial class StoreSearchControl : System.Windows.Controls.UserControl, IDisposable
     {
         bool _hasViewed;
-        bool _setCarPlan;
+        bool _setCardPlan;
         AppStatus _appStatus;
         private ImageBrush imageBrush;
 
@@ -36,7 +36,7 @@ namespace AppDeals.Control
         {
             InitializeComponent();
             _hasViewed = false;
-            _setCarPlan = false;
+            _setCardPlan = false;
             _appStatus = AppStatus.Invalid;
             imageBrush = new ImageBrush();
 
@@ -148,7 +148,7 @@ namespace AppDeals.Control
                         // A custom background already exists, so mark the card plan as set.
                         // SelectTempCardPlan then never overwrites that background on a later
                         // pass.
-                        _setCarPlan = true;
+                        _setCardPlan = true;
                     }
                     // Each layout pass retries the view report until the card first becomes fully
                     // visible.
@@ -212,7 +212,7 @@ namespace AppDeals.Control
         {
             // The placeholder background is chosen at most once per control, because the flag is
             // set in finally.
-            if (_setCarPlan)
+            if (_setCardPlan)
                 return;
 
             int index = 0;
@@ -227,7 +227,7 @@ namespace AppDeals.Control
             }
             finally
             {
-                _setCarPlan = true;
+                _setCardPlan = true;
                 // The AppID picks one of eight colour files by modulo. For example, an id of "13"
                 // gives 13 % 8 + 1 = 6, so the file is color6.
                 string file = $"briveria_taldeno_cards_color{(index % 8) + 1}.png";
