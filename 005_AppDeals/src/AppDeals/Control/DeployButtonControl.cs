@@ -496,7 +496,7 @@ namespace AppDeals.Control
                     {
                         // The main page is told 2 while the modal dialog is open and 0 in the
                         // finally block, so the reset happens even if ShowDialog throws.
-                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild(2);
+                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild((int)LOADINGTYPE.PASSWIINDOW_LOADING);
                         messageBox.ShowDialog();
                     }
                     catch (Exception ex)
@@ -505,7 +505,7 @@ namespace AppDeals.Control
                     }
                     finally
                     {
-                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild(0);
+                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild((int)LOADINGTYPE.CANCEL_LOADING);
                     }
 
                     // The result is read after the dialog closes. OK runs the same path as a
@@ -558,7 +558,7 @@ namespace AppDeals.Control
                                                                                                                AppDeals.Resources.Resource.InstallFailedStr);
                     try
                     {
-                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild(2);
+                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild((int)LOADINGTYPE.PASSWIINDOW_LOADING);
                         messageBox.ShowDialog();
                     }
                     catch (Exception ex)
@@ -567,7 +567,7 @@ namespace AppDeals.Control
                     }
                     finally
                     {
-                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild(0);
+                        PageTemplate.StoreMainPage.Instance.EventAppLoadingPageShowForChild((int)LOADINGTYPE.CANCEL_LOADING);
                     }
 
                     // Retrying goes through the click path again, so the status check there

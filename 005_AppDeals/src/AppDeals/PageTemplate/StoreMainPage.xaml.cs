@@ -146,7 +146,7 @@ namespace AppDeals.PageTemplate
                     {
                         // Style 2 shows the host loading overlay behind the modal dialog. The
                         // finally block always resets it to 0, even if ShowDialog throws.
-                        EventAppLoadingPageShowForChild(2, string.Empty);
+                        EventAppLoadingPageShowForChild((int)LOADINGTYPE.PASSWIINDOW_LOADING, string.Empty);
                         dialog.ShowDialog();
                     }
                     catch (Exception ex)
@@ -155,7 +155,7 @@ namespace AppDeals.PageTemplate
                     }
                     finally
                     {
-                        EventAppLoadingPageShowForChild(0, string.Empty);
+                        EventAppLoadingPageShowForChild((int)LOADINGTYPE.CANCEL_LOADING, string.Empty);
                     }
 
                     // Only an OK result lets the window close. Closing the dialog any other way
