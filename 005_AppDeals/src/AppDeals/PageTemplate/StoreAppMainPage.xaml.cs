@@ -249,7 +249,7 @@ namespace AppDeals.PageTemplate
             {
                 try
                 {
-                    MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new Uri(theme == 0
+                    MkThemeSelector.SetCurrentThemeDictionary(MainGrid, new Uri(theme == (int)UI_THEME.LIGHT
                         ? "pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioLightStyle.xaml"
                         : "pack://application:,,,/BriveriaAPPDeals;component/Styles/ZalreRioDarkStyle.xaml"));
                 }

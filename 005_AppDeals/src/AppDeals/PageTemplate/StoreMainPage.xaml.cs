@@ -389,7 +389,7 @@ namespace AppDeals.PageTemplate
                 this.m_ThemeDelegator.UIThemeChangeCallback(style, theme);
 
                 // Light
-                if (theme == 0)
+                if (theme == (int)UI_THEME.LIGHT)
                 {
                     // Dispatcher.Invoke is synchronous, so the new dictionary is in place before
                     // the child pages are updated below. A theme value of 0 means light, and every

@@ -207,7 +207,7 @@ namespace AppDeals.PageTemplate
 			Console.WriteLine("Style = {0}, theme = {1}", style, theme);
 			// Theme 0 selects the light dictionary and any other value the dark one; style is only
 			// printed.
-			if (theme == 0)
+			if (theme == (int)UI_THEME.LIGHT)
 			{
 				// Invoke marshals to the UI thread, since this callback may be called from another
 				// thread before navigation.
