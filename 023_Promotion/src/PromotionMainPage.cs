@@ -240,7 +240,6 @@ namespace Promotion
                 if (languageCode == "vi") { languageCode = "vi-VN"; }
 
                 if (languageCode == "el") { languageCode = "el-GR"; }
-                //bug1227564
                 if (languageCode == "zh-Hant") { languageCode = "zh-TW"; }
                 if (languageCode == "zh-Hant-HK") { languageCode = "zh-TW"; }
                 if (languageCode == "zh-Hans-CN") { languageCode = "zh-CN"; }
@@ -351,7 +350,7 @@ namespace Promotion
             try
             {
                 Console.WriteLine("Style = {0}, theme = {1}", style, theme);
-                if (theme == 0)
+                if (theme == Define.THEME_WINDOW.LIGHT)
                 {
                     this.Dispatcher.Invoke((Action)(() =>
                     {
@@ -649,7 +648,7 @@ namespace Promotion
                             {
                                 if (plugin.GetPluginID() == selectpluginID)
                                 {
-                                    #region BugID:127434: Some exceptions occurred in the SendMenuUnClickEvent().
+                                    #region Some exceptions occurred in the SendMenuUnClickEvent().
                                     // Unclick failures are logged and skipped so the switch to the
                                     // new child still happens.
                                     try
@@ -854,7 +853,7 @@ namespace Promotion
             while (bincrease ? startidx < this.PluginMenu.Items.Count : startidx >= 0)
             {
                 // Only Visible counts; both Hidden and Collapsed tabs are skipped.
-                if ((byte)(this.PluginMenu.Items[startidx] as TabItem).Visibility == (byte)Visibility.Visible)
+                if ((this.PluginMenu.Items[startidx] as TabItem).Visibility == Visibility.Visible)
                 {
                     newidx = startidx;
                     break;

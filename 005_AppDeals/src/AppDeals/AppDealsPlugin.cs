@@ -133,7 +133,7 @@ namespace AppDeals
                         // while ProductFeed stays non-null.
                         if (ZalreRioAdapter.Context.StorexAppList.ProductFeed == null && jsonArg["ProductFeed"] != null)
                         {
-                            ZalreRioAdapter.Context.StorexAppList.SetProductFeed(((object)jsonArg["ProductFeed"]).ToString(), language);
+                            ZalreRioAdapter.Context.StorexAppList.SetProductFeed(jsonArg["ProductFeed"].ToString(), language);
                             MiscUtils.WriteAppDealsLog("--Hello-- UpdateAppItemStatus -- SetProductFeed--SUCCESS", "GetPluginData", 133);
 
                         }
@@ -674,9 +674,9 @@ namespace AppDeals
                 {
                     // The path must contain PluginCOMMPath. Its "PluginCOMMPath:" prefix is
                     // stripped, leaving "", "Empty", "ResultPage:x" or a detail query.
-                    if (((object)receiveData["Parameters"][0]["PluginPath"]).ToString().Contains(PluginCOMMPath))
+                    if (receiveData["Parameters"][0]["PluginPath"].ToString().Contains(PluginCOMMPath))
                     {
-                        string Query = ((object)receiveData["Parameters"][0]["PluginPath"]).ToString().Replace(PluginCOMMPath + ":", "");
+                        string Query = receiveData["Parameters"][0]["PluginPath"].ToString().Replace(PluginCOMMPath + ":", "");
                         // "Empty" is the forward placeholder that SendBackwardButton sends, so it
                         // must not change the page or the search buffer.
                         if (Query == "Empty")
@@ -975,33 +975,33 @@ namespace AppDeals
         private TaldeNoDeviceStatus ConvertString2TaldeNoDeviceStatus(string device)
         {
             // Unknown or null device names fall back to BRIVERIA2018 and are logged.
-            TaldeNoDeviceStatus configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA2018;
+            TaldeNoDeviceStatus status = TaldeNoDeviceStatus.BRIVERIA2018;
             switch (device)
             {
                 case "NoService":
-                    configDeviceStatus = TaldeNoDeviceStatus.NoService;
+                    status = TaldeNoDeviceStatus.NoService;
                     break;
                 case "BRIVERIA1000":
-                    configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA1000;
+                    status = TaldeNoDeviceStatus.BRIVERIA1000;
                     break;
                 case "BRIVERIA2018":
-                    configDeviceStatus = TaldeNoDeviceStatus.BRIVERIA2018;
+                    status = TaldeNoDeviceStatus.BRIVERIA2018;
                     break;
                 case "MB":
-                    configDeviceStatus = TaldeNoDeviceStatus.MB;
+                    status = TaldeNoDeviceStatus.MB;
                     break;
                 case "SMode":
-                    configDeviceStatus = TaldeNoDeviceStatus.SMode;
+                    status = TaldeNoDeviceStatus.SMode;
                     break;
                 case "NonBRIVERIA":
-                    configDeviceStatus = TaldeNoDeviceStatus.NonBRIVERIA;
+                    status = TaldeNoDeviceStatus.NonBRIVERIA;
                     break;
                 default:
                     MiscUtils.WriteAppDealsLog("device type is not supported default is used:" + device, "ConvertString2TaldeNoDeviceStatus", 872); 
                     break;
             }
 
-            return configDeviceStatus;
+            return status;
         }
 
         public void SendBackwardButton(string SearchText="")
