@@ -51,14 +51,14 @@ namespace VelraLio.CustomControls.DropDownMenu
         }
         private void DropDownMenu_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            var PART_ComboBox = sender as ComboBox;
+            var comboBox = sender as ComboBox;
             // Enter or Space opens a closed menu; keys pressed while it is open go to the normal
             // ComboBox handling.
-            if (!PART_ComboBox.IsDropDownOpen)
+            if (!comboBox.IsDropDownOpen)
             {
                 if (e.Key == System.Windows.Input.Key.Return || e.Key == System.Windows.Input.Key.Space)
                 {
-                    PART_ComboBox.IsDropDownOpen = true;
+                    comboBox.IsDropDownOpen = true;
                 }
             }
         }
@@ -68,8 +68,8 @@ namespace VelraLio.CustomControls.DropDownMenu
         /// </summary>
         private void DropDownMenu_PreviewMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
         {
-            var PART_ComboBox = sender as ComboBox;
-            if (!PART_ComboBox.IsDropDownOpen)
+            var comboBox = sender as ComboBox;
+            if (!comboBox.IsDropDownOpen)
             {
                 // 當滑鼠滾輪觸發，且DropDownOpen為false時，將Handled為true，來阻止滾輪往下事件上傳。
                 e.Handled = true;

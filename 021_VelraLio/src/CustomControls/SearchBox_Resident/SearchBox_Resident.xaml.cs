@@ -17,7 +17,7 @@ namespace VelraLio.CustomControls.SearchBox_Resident
         /// Backing field for PlaceHolderVisibility; it defaults to Visible because
         /// Visibility.Visible is enum value 0, so the placeholder works unless a host collapses it.
         /// </summary>
-        private Visibility PlaceHolderVisibilityProperty;
+        private Visibility placeHolderVisibility;
 
         public event EventHandler SearchButton_Click;
         public event EventHandler ClearButton_Click;
@@ -114,7 +114,7 @@ namespace VelraLio.CustomControls.SearchBox_Resident
             {
                 // The placeholder visibility is read only here, so a host must set
                 // PlaceHolderVisibility before the control loads for it to take effect.
-                if (PlaceHolderVisibilityProperty == Visibility.Visible)
+                if (placeHolderVisibility == Visibility.Visible)
                     PlaceHolderText.Visibility = Visibility.Visible;
                 else
                     PlaceHolderText.Visibility = Visibility.Collapsed;
@@ -263,7 +263,7 @@ namespace VelraLio.CustomControls.SearchBox_Resident
             {
                 // With the placeholder collapsed, it stays hidden, but the suggestions are still
                 // hidden on empty text and InputTextBox_TextChanged is still raised.
-                bool showPlaceHolder = PlaceHolderVisibilityProperty != Visibility.Collapsed;
+                bool showPlaceHolder = placeHolderVisibility != Visibility.Collapsed;
 
                 // Whitespace-only text counts as empty: the placeholder comes back and the
                 // suggestion list is hidden.
@@ -358,8 +358,8 @@ namespace VelraLio.CustomControls.SearchBox_Resident
         /// </summary>
         public Visibility PlaceHolderVisibility
         {
-            get { return PlaceHolderVisibilityProperty; }
-            set { PlaceHolderVisibilityProperty = value; }
+            get { return placeHolderVisibility; }
+            set { placeHolderVisibility = value; }
         }
         #endregion
     }

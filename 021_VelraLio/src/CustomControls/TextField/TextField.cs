@@ -12,7 +12,7 @@ namespace VelraLio.CustomControls.TextField
         {
             // Looks up the default style keyed to TextField instead of the TextBox style.
             this.DefaultStyleKey = typeof(TextField);
-            this.Loaded += TextBoxInputWithPlaceholder_Loaded;
+            this.Loaded += TextField_Loaded;
         }
 
         public override void OnApplyTemplate()
@@ -24,7 +24,7 @@ namespace VelraLio.CustomControls.TextField
         /// Uses the placeholder as the accessible name once loaded, which covers values set from
         /// XAML that do not go through the property setter.
         /// </summary>
-        void TextBoxInputWithPlaceholder_Loaded(object sender, RoutedEventArgs e)
+        void TextField_Loaded(object sender, RoutedEventArgs e)
         {
             // Blank or whitespace placeholders leave any existing accessible name in place.
             if (!string.IsNullOrWhiteSpace(this.PlaceholderText))
