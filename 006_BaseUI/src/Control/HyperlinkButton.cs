@@ -86,7 +86,7 @@ namespace BaseUI.Control {
 
                 try {
 
-                    Process.Start(NavigateUri.ToString());
+                    Process.Start(NavigateUri);
 
                 }
 

@@ -208,7 +208,6 @@ namespace VelraLio.CustomControls.CSButton
 
         private void CSButton_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            System.Windows.Input.Key key = e.Key;
         }
 
         public override void OnApplyTemplate()

@@ -26,7 +26,7 @@ namespace VelraLio.CustomControls.HyperlinkButton
                 try
                 {
                     // .NET (Core) starts no shell by default, so ask for it as .NET Framework did.
-                    Process.Start(new ProcessStartInfo(NavigateUri.ToString()) { UseShellExecute = true });
+                    Process.Start(new ProcessStartInfo(NavigateUri) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {
