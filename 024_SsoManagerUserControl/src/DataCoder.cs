@@ -54,12 +54,12 @@ namespace SsoManagerUserControl
 
 
 
-        public static string Coder(byte[] data, string p, bool base64 = true)
+        public static string Coder(byte[] data, string keyGuid, bool base64 = true)
         {
             string str = string.Empty;
             using (AesCryptoServiceProvider aesAlg = new AesCryptoServiceProvider())
             {
-                var guid = new Guid(p);
+                var guid = new Guid(keyGuid);
                 aesAlg.Key = guid.ToByteArray();
                 aesAlg.GenerateIV();
                 var encrypted = EncryptBytesToBytes_Aes(data, aesAlg.Key, aesAlg.IV);
@@ -72,12 +72,12 @@ namespace SsoManagerUserControl
             return str;
         }
 
-        public static string Coder(string str, string p, bool base64 = true)
+        public static string Coder(string str, string keyGuid, bool base64 = true)
         {
             string encoded_str = string.Empty;
             if (!string.IsNullOrWhiteSpace(str))
             {
-                encoded_str = Coder(Encoding.UTF8.GetBytes(str), p, base64);
+                encoded_str = Coder(Encoding.UTF8.GetBytes(str), keyGuid, base64);
             }
             return encoded_str;
         }
@@ -114,13 +114,13 @@ namespace SsoManagerUserControl
 
         }
 
-        public static byte[] DecoderArray(string str, string p)
+        public static byte[] DecoderArray(string str, string keyGuid)
         {
             byte[] decoded_array = null;
             using (AesCryptoServiceProvider aesAlg = new AesCryptoServiceProvider())
             {
                 byte[] cipherBytes = Convert.FromBase64String(str);
-                var guid = new Guid(p);
+                var guid = new Guid(keyGuid);
                 aesAlg.Key = guid.ToByteArray();
                 aesAlg.GenerateIV();
                 decoded_array = DecryptBytesFromBytes_Aes(cipherBytes, aesAlg.Key, aesAlg.IV);
@@ -128,19 +128,19 @@ namespace SsoManagerUserControl
             return decoded_array;
         }
 
-        public static string Decoder(string str, string p)
+        public static string Decoder(string str, string keyGuid)
         {
-            return Encoding.UTF8.GetString(DecoderArray(str, p));
+            return Encoding.UTF8.GetString(DecoderArray(str, keyGuid));
         }
 
-        public static string SerializeJObject(JObject obj, string p)
+        public static string SerializeJObject(JObject obj, string keyGuid)
         {
-            return Coder(obj.ToString(), p);
+            return Coder(obj.ToString(), keyGuid);
         }
 
-        public static JObject DeserializeJObject(string str, string p)
+        public static JObject DeserializeJObject(string str, string keyGuid)
         {
-            return JObject.Parse(Decoder(str, p));
+            return JObject.Parse(Decoder(str, keyGuid));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace SsoManagerUserControl
             return hex.ToString();
         }
 
-        public static string Coder(byte[] bytes, string p, bool base64 = true)
+        public static string Coder(byte[] bytes, string keyGuid, bool base64 = true)
         {
             byte[] key;
             byte[] encrypted;
@@ -29,15 +29,15 @@ namespace SsoManagerUserControl
 
             using (RijndaelManaged aesAlg = new RijndaelManaged())
             {
-                var guid = new Guid(p);
+                var guid = new Guid(keyGuid);
                 key = guid.ToByteArray();
 
                 aesAlg.Mode = CipherMode.ECB;
                 aesAlg.Key = key;
                 aesAlg.Padding = PaddingMode.PKCS7;
 
-                ICryptoTransform decrypt = aesAlg.CreateEncryptor();
-                encrypted = decrypt.TransformFinalBlock(bytes, 0, bytes.Length);
+                ICryptoTransform encrypt = aesAlg.CreateEncryptor();
+                encrypted = encrypt.TransformFinalBlock(bytes, 0, bytes.Length);
             }
             if (base64)
                 return Convert.ToBase64String(encrypted, 0, encrypted.Length);
@@ -45,14 +45,14 @@ namespace SsoManagerUserControl
                 return ByteArrayToHexString(encrypted);
         }
 
-        public static string Coder(string str, string p, bool base64 = true)
+        public static string Coder(string str, string keyGuid, bool base64 = true)
         {
             if (string.IsNullOrEmpty(str))
                 return null;
-            return Coder(Encoding.UTF8.GetBytes(str), p, base64);
+            return Coder(Encoding.UTF8.GetBytes(str), keyGuid, base64);
         }
 
-        public static byte[] DecoderArray(string str, string p)
+        public static byte[] DecoderArray(string str, string keyGuid)
         {
             byte[] key;
             byte[] decrypted;
@@ -62,7 +62,7 @@ namespace SsoManagerUserControl
 
             using (RijndaelManaged aesAlg = new RijndaelManaged())
             {
-                var guid = new Guid(p);
+                var guid = new Guid(keyGuid);
                 key = guid.ToByteArray();
 
                 aesAlg.Mode = CipherMode.ECB;
@@ -74,19 +74,19 @@ namespace SsoManagerUserControl
             return decrypted;
         }
 
-        public static string Decoder(string str, string p)
+        public static string Decoder(string str, string keyGuid)
         {
-            return Encoding.UTF8.GetString(DecoderArray(str, p));
+            return Encoding.UTF8.GetString(DecoderArray(str, keyGuid));
         }
 
-        public static string SerializeJObject(JObject obj, string p)
+        public static string SerializeJObject(JObject obj, string keyGuid)
         {
-            return Coder(obj.ToString(), p);
+            return Coder(obj.ToString(), keyGuid);
         }
 
-        public static JObject DeserializeJObject(string str, string p)
+        public static JObject DeserializeJObject(string str, string keyGuid)
         {
-            return JObject.Parse(Decoder(str, p));
+            return JObject.Parse(Decoder(str, keyGuid));
         }
 
     }
