@@ -100,13 +100,13 @@ namespace BaseUI.Control
             UIElement chk = null;
             for (int loop = 0; loop < childrenCount; loop++)
             {
-                Visual split_childs = VisualTreeHelper.GetChild(container, loop) as Visual;
+                Visual childVisual = VisualTreeHelper.GetChild(container, loop) as Visual;
 
-                if (split_childs != null)
+                if (childVisual != null)
                 {
-                    if (split_childs is UIElement)
+                    if (childVisual is UIElement)
                     {
-                        UIElement vchild = split_childs as UIElement;
+                        UIElement vchild = childVisual as UIElement;
 
                         if (vchild.IsFocused)
                         {
@@ -114,7 +114,7 @@ namespace BaseUI.Control
                             break;
                         }
                     }
-                    UIElement rv = FindFocusChildElement(split_childs);
+                    UIElement rv = FindFocusChildElement(childVisual);
                     if (rv != null) chk = rv;
                 }
             }
@@ -180,7 +180,7 @@ namespace BaseUI.Control
         {
             //find TreeViewItem in the BriveriaGroupControl
             //no focusable used here, because TreeViewItem header in briveria selected color block
-            long superpos = 0;
+            long farthestDistance = 0;
             Rect curfocus = new Rect(-1, -1, 0, 0);
 
             if (focusitem != null)
@@ -192,14 +192,14 @@ namespace BaseUI.Control
                 int childrenCount = VisualTreeHelper.GetChildrenCount(container);
                 for (int loop = 0; loop < childrenCount; loop++)
                 {
-                    Visual split_childs = VisualTreeHelper.GetChild(container, loop) as Visual;
+                    Visual childVisual = VisualTreeHelper.GetChild(container, loop) as Visual;
                     // Non-UIElement visuals cannot take focus but are queued, so their children
                     // are still searched.
-                    if (!(split_childs is UIElement))
+                    if (!(childVisual is UIElement))
                     {
-                        containers.Enqueue(split_childs);
+                        containers.Enqueue(childVisual);
                     }
-                    UIElement child = split_childs as UIElement;
+                    UIElement child = childVisual as UIElement;
 
                     if (child != null)
                     {
@@ -226,12 +226,12 @@ namespace BaseUI.Control
                                     // give 240 - 80 = 160, a gap of 80 between centres.
                                     if (curfocus.Left + curfocus.Right - (targetFocus.Left + targetFocus.Right) > 0)
                                     {
-                                        if (curfocus.Left + curfocus.Right - (targetFocus.Left + targetFocus.Right) > superpos)
+                                        if (curfocus.Left + curfocus.Right - (targetFocus.Left + targetFocus.Right) > farthestDistance)
                                         {
-                                            // superpos starts at 0 and only grows, so the
+                                            // farthestDistance starts at 0 and only grows, so the
                                             // candidate farthest from the element in the chosen
                                             // direction wins.
-                                            superpos = (long)(curfocus.Left + curfocus.Right - (targetFocus.Left + targetFocus.Right));
+                                            farthestDistance = (long)(curfocus.Left + curfocus.Right - (targetFocus.Left + targetFocus.Right));
                                             result = child;
                                         }
                                     }
@@ -246,9 +246,9 @@ namespace BaseUI.Control
                                 {
                                     if (targetFocus.Left + targetFocus.Right - (curfocus.Left + curfocus.Right) > 0)
                                     {
-                                        if (targetFocus.Left + targetFocus.Right - (curfocus.Left + curfocus.Right) > superpos)
+                                        if (targetFocus.Left + targetFocus.Right - (curfocus.Left + curfocus.Right) > farthestDistance)
                                         {
-                                            superpos = (long)(targetFocus.Left + targetFocus.Right - (curfocus.Left + curfocus.Right));
+                                            farthestDistance = (long)(targetFocus.Left + targetFocus.Right - (curfocus.Left + curfocus.Right));
                                             result = child;
                                         }
                                     }
@@ -279,12 +279,12 @@ namespace BaseUI.Control
                 int childrenCount = VisualTreeHelper.GetChildrenCount(container);
                 for (int loop = 0; loop < childrenCount; loop++)
                 {
-                    Visual split_childs = VisualTreeHelper.GetChild(container, loop) as Visual;
-                    if (!(split_childs is UIElement))
+                    Visual childVisual = VisualTreeHelper.GetChild(container, loop) as Visual;
+                    if (!(childVisual is UIElement))
                     {
-                        containers.Enqueue(split_childs);
+                        containers.Enqueue(childVisual);
                     }
-                    UIElement child = split_childs as UIElement;
+                    UIElement child = childVisual as UIElement;
                     if (child != null)
                     {
                         bool IsLastItem = true;

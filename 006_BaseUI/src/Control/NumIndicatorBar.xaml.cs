@@ -272,8 +272,8 @@ namespace BaseUI.Control
             // right after it was checked.
             if (curIndex != preIndex && preIndex >= 0 && preIndex < this.IndicatorCount)
             {
-                NumIndicator origiSelectedIndicator = (NumIndicator)this.IndicatoreContainer.Children[preIndex * 2];
-                origiSelectedIndicator.IsChecked = false;
+                NumIndicator previousIndicator = (NumIndicator)this.IndicatoreContainer.Children[preIndex * 2];
+                previousIndicator.IsChecked = false;
             }
         }
 

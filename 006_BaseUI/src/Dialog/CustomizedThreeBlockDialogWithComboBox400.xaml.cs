@@ -473,18 +473,18 @@ namespace BaseUI.Dialog
             /// Starts at 0. The constructor replaces it with the matched index, or with -1 when the
             /// stored tag is not in the list.
             /// </summary>
-            private int _SeletedRegionIndex = 0;
+            private int _SelectedRegionIndex = 0;
 
             public int SelectedRegionIndex
             {
                 get
                 {
-                    return _SeletedRegionIndex;
+                    return _SelectedRegionIndex;
                 }
 
                 set
                 {
-                    _SeletedRegionIndex = value;
+                    _SelectedRegionIndex = value;
                     NotifyPropertyChanged("SelectedRegionIndex");
                 }
             }

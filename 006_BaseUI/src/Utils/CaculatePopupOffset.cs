@@ -12,11 +12,11 @@ namespace BaseUI.Utils
             string mode = (string)parameter;
             // Both values must be boxed doubles; other types make the cast throw.
             double distance = (double)value[0];
-            double SerialNamewidth = (double)value[1];
+            double availableWidth = (double)value[1];
             if (mode == "LocateAtRight")
             {
                 // Example: width 200 and distance 50 give an offset of 150.
-                offset = SerialNamewidth - distance;
+                offset = availableWidth - distance;
             }
             return offset;
         }

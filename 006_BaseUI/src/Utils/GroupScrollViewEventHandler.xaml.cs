@@ -218,15 +218,15 @@ namespace BaseUI.Utils
                 FrameworkElement item = (FrameworkElement)VisualTreeHelper.GetChild(container, i);
 
                 // if item is a nested scroll viewer or list, search inside it instead
-                bool flag = true;
+                bool isTarget = true;
                 // Scroll viewers and lists are searched inside rather than taken as targets, even
                 // when they are focusable.
                 if (item is ScrollViewer || item is ListView || item is ListBox)
                 {
-                    flag = false;
+                    isTarget = false;
                 }
 
-                if (flag && item.Focusable)
+                if (isTarget && item.Focusable)
                 {
                     Rect rect = item.TransformToVisual(container).TransformBounds(new Rect(item.RenderSize));
 
@@ -305,10 +305,10 @@ namespace BaseUI.Utils
                 {
                     // Non focusable elements and skipped containers are searched recursively with
                     // the same running distances.
-                    FrameworkElement tfocused = this.TaldeNoPredictFocus(item, curfocus, direction, ref vdist, ref hdist);
-                    if (tfocused != null)
+                    FrameworkElement nestedFocus = this.TaldeNoPredictFocus(item, curfocus, direction, ref vdist, ref hdist);
+                    if (nestedFocus != null)
                     {
-                        focused = tfocused;
+                        focused = nestedFocus;
                     }
                 }
             }
