@@ -123,13 +123,13 @@ namespace BaseUI
 
 
 
-                                ResourceDictionary t = Application.LoadComponent(newSourceUri) as ResourceDictionary;
+                                ResourceDictionary newDictionary = Application.LoadComponent(newSourceUri) as ResourceDictionary;
                                 // Source is set so that later theme changes can still find the tag
                                 // in this entry.
-                                t.Source = newSourceUri;
+                                newDictionary.Source = newSourceUri;
 
                                 MergedDictionaries.RemoveAt(iitem);
-                                MergedDictionaries.Insert(iitem, t);
+                                MergedDictionaries.Insert(iitem, newDictionary);
 
 
                                 MetroEventSource.Log.FunctionInner(ClassName, "replace with " + newSource, "ChangeMergedDictionariesTheme");//生产
