@@ -29,7 +29,7 @@ namespace CalbeLor
         internal int RTKMICMode { get { return g_nRTKMICMode; } }
         internal int RTKSPKMode { get { return g_nRTKSPKMode; } }
 
-        // Status of the last load, as the loaders in HWSettingPlugin.12.cs keep it.
+        // Status of the last load, as the loaders in HWSettingPlugin.DataLoad.cs keep it.
         private ServiceStatus serverState = ServiceStatus.NotSupport;
         private VersionStatus versionStatus = VersionStatus.Consistency;
         private ServiceStatus splendidServiceStatus = ServiceStatus.NotSupport;
