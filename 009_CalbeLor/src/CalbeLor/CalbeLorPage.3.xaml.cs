@@ -1127,7 +1127,7 @@ namespace CalbeLor
         /// <summary>
         /// Writes a noise-canceling (IGO) mode to the default microphone or speaker, asks for that
         /// device's status and waits (2 s at most) for the reply that carries the device's UUID
-        /// (OptimizationManager.3.cs, case 100); the mode then stands as the device's. The page
+        /// (OptimizationManager.Handler.cs, case 100); the mode then stands as the device's. The page
         /// shows the state the service holds afterwards.
         /// </summary>
         private async Task SetIGOStatusAsync(bool bMic, int nMode)
