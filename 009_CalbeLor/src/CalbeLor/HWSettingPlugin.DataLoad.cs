@@ -88,7 +88,7 @@ namespace CalbeLor
 			}
 		}
 
-		private async void GetPluginDataV1(object o)
+		private async void LoadV1Data(object o)
 		{
 			MetroEventSource.Log.FunctionInner(ClassName, "Be4 SystemInfoService IsAvailableAsync", "GetPluginData");
 			this.serverState = await SystemInfoService.Instance.IsAvailableAsync();
@@ -115,7 +115,7 @@ namespace CalbeLor
 			}));
 		}
 
-		private async void GetPluginData(object o)
+		private async void LoadV2AndIntelData(object o)
 		{
 			MetroEventSource.Log.FunctionInner("HWSettingPlugin", "bIntelDone action begin", "GetPluginData");
 			MetroEventSource.Log.FunctionInner("HWSettingPlugin", "bV2LoadDone action begin", "GetPluginData");
@@ -166,7 +166,7 @@ namespace CalbeLor
 			MetroEventSource.Log.FunctionInner("HWSettingPlugin", "bIntelDone set true", "GetPluginData");
 		}
 
-		private async void GetPluginData2(object o)
+		private async void LoadIntelCVFData(object o)
 		{
 			MetroEventSource.Log.FunctionInner("HWSettingPlugin", "bIntelCVFDone action begin", "GetPluginData");
 			if (HWSettingPlugin.g_bCVFModel)
