@@ -98,8 +98,8 @@ namespace CalbeLor
                 {
                     // Only the exact string "1" turns S mode on. Any other value, or a missing
                     // field, turns it off.
-                    string bSMode = (string)jsonRequest["Parameters"][0]["SMode"];
-                    if(bSMode == "1")
+                    string strSMode = (string)jsonRequest["Parameters"][0]["SMode"];
+                    if(strSMode == "1")
                         g_bSMode = true;
                     else
                         g_bSMode = false;
@@ -168,8 +168,8 @@ namespace CalbeLor
                     // "Device" is read a second time. "MB" and "BRIVERIA2018" cannot both match
                     // one message, so "MB" takes this path only. "MB" also sets the 2018 flag, but
                     // it skips the exclusive-panel probing above.
-                    string MB = (string)jsonRequest["Parameters"][0]["Device"];
-                    if (MB == "MB")
+                    string strDevice = (string)jsonRequest["Parameters"][0]["Device"];
+                    if (strDevice == "MB")
                     {
                         g_bBriveriaDeviceStatusMB = true;
                         g_bHWID2018 = true;

@@ -130,7 +130,7 @@ namespace LorneTor.Service
 
             // Each assignment overwrites the previous one, so after the loop this holds only the
             // code of the last character. It is used only for logging.
-            int array = 0;
+            int nCharCode = 0;
             // An empty string skips the per-character logging, but the RPC below is still called
             // with it. A null string is not checked and would throw at the Length access.
             if (RateString != "")
@@ -145,8 +145,8 @@ namespace LorneTor.Service
                 for (int i = 0; i < length; i++)
                 {
                     // The char is widened to its UTF-16 code, so "60" logs 54 and then 48.
-                    array = RateString[i];
-                    MetroEventSource.Log.FunctionInner(className, string.Format("RateString array[{0}] = [{1}][{2}]", i, RateString[i], array), "SetRefreshRate");
+                    nCharCode = RateString[i];
+                    MetroEventSource.Log.FunctionInner(className, string.Format("RateString array[{0}] = [{1}][{2}]", i, RateString[i], nCharCode), "SetRefreshRate");
                 }
             }
 
