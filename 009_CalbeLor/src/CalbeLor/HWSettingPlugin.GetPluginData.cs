@@ -167,7 +167,7 @@ namespace CalbeLor
 					if (iValue > -1)
 					{
 						string strRet = "1_";
-						if ((iValue & 0x02) == 0x02)
+						if ((iValue & STP_VIRTUAL) == STP_VIRTUAL)
 						{
 							strRet += "1_";
 						}
@@ -176,7 +176,7 @@ namespace CalbeLor
 							strRet += "0_";
 						}
 
-						if ((iValue & 0x01) == 0x01)
+						if ((iValue & STP_FLOATING) == STP_FLOATING)
 						{
 							strRet += "1";
 						}
