@@ -120,8 +120,8 @@ namespace ZenveBex
                             // The cast assumes this event carries a boxed bool; any other payload
                             // type throws InvalidCastException, which the catch below logs, and a
                             // null payload throws NullReferenceException.
-                            var msgType = (bool)eventPayload ? "connected" : "disconnected";
-                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - External Monitor " + msgType, "OnEvent");
+                            var monitorState = (bool)eventPayload ? "connected" : "disconnected";
+                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - External Monitor " + monitorState, "OnEvent");
                             break;
                         }
                     case EventType.LOCK:
@@ -136,8 +136,8 @@ namespace ZenveBex
                         {
                             // The cast requires a boxed float exactly; a boxed double or int
                             // throws InvalidCastException even when the value is numeric.
-                            var msgtxt = (float)eventPayload;
-                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - PROXIMITY - " + msgtxt, "OnEvent");
+                            var proximity = (float)eventPayload;
+                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - PROXIMITY - " + proximity, "OnEvent");
                             break;
                         }
 
@@ -149,15 +149,15 @@ namespace ZenveBex
                         {
                             // true maps to "detected" and false to "clear"; the bool cast has the
                             // same payload requirement as above.
-                            var comp3 = (bool)eventPayload ? "detected" : "clear";
-                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_ONLOOKER_DETECTED " + comp3, "OnEvent");
+                            var onlookerState = (bool)eventPayload ? "detected" : "clear";
+                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_ONLOOKER_DETECTED " + onlookerState, "OnEvent");
                             break;
                         }
                     case EventType.EVENT_ADAPTIVE_DIMMING:
                         {
                             // true maps to "started" and false to "stopped".
-                            var comp2 = (bool)eventPayload ? "started" : "stopped";
-                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_ADAPTIVE_DIMMING " + comp2, "OnEvent");
+                            var dimmingState = (bool)eventPayload ? "started" : "stopped";
+                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_ADAPTIVE_DIMMING " + dimmingState, "OnEvent");
                             break;
                         }
                     case EventType.EVENT_CST_CAPABILITY_CHANGED:
@@ -181,8 +181,8 @@ namespace ZenveBex
                     case EventType.EVENT_BIOMETRIC_SENSOR_STATUS_CHANGED:
                         {
                             // true maps to "ready" and false to "not ready".
-                            var comp1 = (bool)eventPayload ? "ready" : "not ready";
-                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_BIOMETRIC_SENSOR_STATUS_CHANGED " + comp1, "OnEvent");
+                            var sensorState = (bool)eventPayload ? "ready" : "not ready";
+                            MetroEventSource.Log.FunctionInner(ClassName, "OnEvent - EVENT_BIOMETRIC_SENSOR_STATUS_CHANGED " + sensorState, "OnEvent");
                             break;
                         }
                 }
