@@ -205,14 +205,14 @@ namespace LoopbackLibGalteno
                     ConnectionTask = Task.Run(() =>
                     {
                     bool res = false;
-                    long resS2M = 0;
+                    long closeResult = 0;
                     ConnectState = true;
                         // This is the blocking call which waits for the server to connect.
                         res = RpcServiceConnectFunc(iPtr, 1);
                         TraceOutCritical($"[UWP][AgentRpcClient] RpcServiceConnectFunc ret=" + res);
                         ConnectState = false;
-                        resS2M = CloseRpcFunc(iPtr);
-                        TraceOutCritical($"[UWP][AgentRpcClient] CloseRpcFunc ret=" + resS2M);
+                        closeResult = CloseRpcFunc(iPtr);
+                        TraceOutCritical($"[UWP][AgentRpcClient] CloseRpcFunc ret=" + closeResult);
                         iPtr = IntPtr.Zero;
 
                     TraceOut($"[UWP][AgentRpcClient] Exit RPC ConnectionTask!");

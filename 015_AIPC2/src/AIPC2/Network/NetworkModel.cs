@@ -69,7 +69,7 @@ namespace AIPC2.Network
             return await Task.Run(() =>
             {
                 bool res = false;
-                bool resS2M = false;
+                bool setState = false;
                 try
                 {
                     
@@ -96,10 +96,10 @@ namespace AIPC2.Network
                 {
                     // The event is set again after any wait. The event stays signaled afterwards,
                     // so a later Wait on the same object returns at once.
-                    resS2M = _rpcReplyEvent.Set();
+                    setState = _rpcReplyEvent.Set();
                 }
 
-                AgentRpcClient.TraceOut($"[TaldeNo][RequestControl] ticket={Ticket}, result={res}, state={resS2M}");
+                AgentRpcClient.TraceOut($"[TaldeNo][RequestControl] ticket={Ticket}, result={res}, state={setState}");
                 return res;
             });
         }
