@@ -266,7 +266,7 @@ namespace LoopbackLibGalteno
                 }
                 else
                 {
-                    ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, 0, (IntPtr)0);
+                    ret = SendRquestByRpcFunc(iPtr, target_id, ticket, cmd, 0, IntPtr.Zero);
                 }
             }
  
@@ -301,7 +301,7 @@ namespace LoopbackLibGalteno
                     else
                     {
                         TraceOut($"[UWP][AgentRpcClient] RpcSendRquestByRpcFuncEx cmd: 0x"+ cmd.ToString("X2") + " buflen: 0");
-                        ret = SendRquestByRpcFunc(iPtrEx, target_id, ticket, cmd, 0, (IntPtr)0);
+                        ret = SendRquestByRpcFunc(iPtrEx, target_id, ticket, cmd, 0, IntPtr.Zero);
                     }
                 }
                 else
@@ -361,7 +361,7 @@ namespace LoopbackLibGalteno
                             body = new byte[(len - 12)];
                             Array.Copy(data, 12, body, 0, (len - 12));
                         }
-                        ServiceMessageRpc message = new ServiceMessageRpc((PacketType)data[1], (byte)data[3], (uint)ticket, header, body);
+                        ServiceMessageRpc message = new ServiceMessageRpc((PacketType)data[1], data[3], (uint)ticket, header, body);
                         ServiceMessageReceived?.Invoke(this, message);
                     }
                 }
