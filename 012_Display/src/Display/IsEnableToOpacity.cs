@@ -13,10 +13,10 @@ namespace Display
             // which hides the element.
             if (value is bool)
             {
-                if ((bool)value) return (double)1.0;
-                else return (double)0.4;
+                if ((bool)value) return 1.0;
+                else return 0.4;
             }
-            return (double)0;
+            return 0.0;
         }
         object IValueConverter.ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
