@@ -201,37 +201,37 @@ namespace BusinessIntelligence.Collection
                     switch (typeId)
                     {
                         case ConfigType.Language:
-                            string tmp = UILanguage;
+                            string oldLanguage = UILanguage;
                             // A value that is not a string becomes null, which the setter turns
                             // into the current system language.
                             UILanguage = info as string;
-                            if (tmp != UILanguage)
+                            if (oldLanguage != UILanguage)
                             {
                                 isModified = true;
                             }
                             break;
                         case ConfigType.CallerAppVersion:
-                            string tmp0 = CallerAppVersion;
+                            string oldAppVersion = CallerAppVersion;
                             // A null or empty value is stored as "Unknown", so clearing the
                             // version still counts as a change.
                             CallerAppVersion = info as string;
-                            if (tmp0 != CallerAppVersion)
+                            if (oldAppVersion != CallerAppVersion)
                             {
                                 isModified = true;
                             }
                             break;
                         case ConfigType.CallerServiceVersion:
-                            string tmp1 = CallerServiceVersion;
+                            string oldServiceVersion = CallerServiceVersion;
                             CallerServiceVersion = info as string;
-                            if (tmp1 != CallerServiceVersion)
+                            if (oldServiceVersion != CallerServiceVersion)
                             {
                                 isModified = true;
                             }
                             break;
                         case ConfigType.DeviceID:
-                            string tmp3 = DeviceID;
+                            string oldDeviceID = DeviceID;
                             DeviceID = info as string;
-                            if (tmp3 != DeviceID)
+                            if (oldDeviceID != DeviceID)
                             {
                                 isModified = true;
                             }
