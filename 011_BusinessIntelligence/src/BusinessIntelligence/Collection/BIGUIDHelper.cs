@@ -9,9 +9,9 @@ namespace BusinessIntelligence.Collection
         public string BIGuidGenerator()
         {
 
-            double t_si = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds * 1000 + DateTime.Now.Millisecond;
+            double timestamp = DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds * 1000 + DateTime.Now.Millisecond;
 
-            return string.Format("G{0}{1}", Guid.NewGuid(), string.Format("{0:x}", (long)t_si));
+            return string.Format("G{0}{1}", Guid.NewGuid(), string.Format("{0:x}", (long)timestamp));
         }
     }
 }
