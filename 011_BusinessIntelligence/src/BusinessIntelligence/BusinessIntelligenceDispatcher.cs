@@ -71,8 +71,7 @@ namespace BusinessIntelligence
         /// <returns>The UUID string</returns>
         public string BIUUIDGenerator()
         {
-            var bb = new BIGUIDHelper();
-            return bb.BIGuidGenerator();
+            return new BIGUIDHelper().BIGuidGenerator();
         }
     }
 }
