@@ -34,7 +34,7 @@ namespace JalleMex.Collection.Recorder
             try
             {
                 // If the task throws, ret stays Success, so a failure reads as success.
-                ret = (BIErrorCode)await newDispatchingTask;
+                ret = await newDispatchingTask;
             }
             catch (Exception)
             {
