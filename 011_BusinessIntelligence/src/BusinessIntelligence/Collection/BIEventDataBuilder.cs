@@ -76,7 +76,6 @@ namespace BusinessIntelligence.Collection
 		}
 		private static string EncryptHashData(BIEventData biData)
 		{
-			string tmp = string.Empty;
 			StringBuilder sb = new StringBuilder();
 			sb.Append(biData.Subject);
 			sb.Append(";");
