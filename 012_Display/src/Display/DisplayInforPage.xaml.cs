@@ -427,7 +427,7 @@ namespace Display
                 {
                     MainWindow.g_MainWndInstance.SendBI(BI.Event.Defines.BI_SUBJECTS.TALDENO_ASUSONE, "CONTRAST_" + ThisValue.ToString(), BI.Event.Defines.BI_PAGES.TALDENO_ASUSONE_DISPLAY, BI.Event.Defines.BI_BEHAVIOR.Click, 1);
 
-                    var retValue = await SetContrastTask(ThisValue);
+                    await SetContrastTask(ThisValue);
                 }
             }
             catch (Exception err)
@@ -516,7 +516,7 @@ namespace Display
                     // Writes happen during a drag as well; the busy flag in SetBrightnessTask
                     // drops ticks that arrive while a write is still running, and the mouse-up
                     // handler writes the final value.
-                    var retValue = await SetBrightnessTask(ThisValue);
+                    await SetBrightnessTask(ThisValue);
                 }
             }
             catch (Exception err)
