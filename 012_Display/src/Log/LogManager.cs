@@ -55,9 +55,9 @@ namespace Log
 
                 // Relies on enum order: values between None and ErrorCode are Critical and
                 // Exception.
-                if (logLevel > 0 && logLevel < LogLevel.ErrorCode)
+                if (logLevel > LogLevel.None && logLevel < LogLevel.ErrorCode)
                     WriteCriticleLog(logFileNamePrefix, message);
-                else if (logLevel == 0 && isDebug)
+                else if (logLevel == LogLevel.None && isDebug)
                     WriteCriticleLog(logFileNamePrefix, "[Debug]" + message);
                 else if (logLevel == LogLevel.ErrorCode)
                     WriteCriticleLog(errorLogFileNamePrefix, message);
