@@ -111,28 +111,28 @@ namespace d
         /// </summary>
         public override string ToString()
         {
-            string str2;
-            string str3;
+            string nestedText;
+            string primaryText;
             if (base.InnerException != null)
             {
-                str3 = base.InnerException.ToString();
+                primaryText = base.InnerException.ToString();
             }
             else
             {
-                str3 = string.Empty;
+                primaryText = string.Empty;
             }
             if (this.NestedException != null)
             {
-                str2 = this.NestedException.ToString();
+                nestedText = this.NestedException.ToString();
             }
             else
             {
-                str2 = string.Empty;
+                nestedText = string.Empty;
             }
             object[] args = new object[] { base.GetType(), null, null, null };
             args[1] = (base.Message != null) ? base.Message : string.Empty;
-            args[2] = (str3 != null) ? str3 : string.Empty;
-            args[3] = (str2 != null) ? str2 : string.Empty;
+            args[2] = (primaryText != null) ? primaryText : string.Empty;
+            args[3] = (nestedText != null) ? nestedText : string.Empty;
             return string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", args);
         }
     }
