@@ -133,7 +133,7 @@ namespace d
             args[1] = (base.Message != null) ? base.Message : string.Empty;
             args[2] = (primaryText != null) ? primaryText : string.Empty;
             args[3] = (nestedText != null) ? nestedText : string.Empty;
-            return string.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", args);
+            return string.Format(formatString, args);
         }
     }
 }
