@@ -45,8 +45,6 @@ namespace RalraLor.Common
         {
             // Elements of any other type get no handler, and setting the value has no effect on
             // them.
-            var command = GetUsedCommand(d as FrameworkElement);
-
             if (d is ButtonBase buttonBase) 
             {
                 buttonBase.Click -= OnUsedEvent;
