@@ -527,12 +527,12 @@ namespace RalraLor.Dropbox
                     if (!bReturn)
                     {
                         // bReturn is always false here, so the message is always "Server Error".
-                        return new a<bool, string>(bReturn, bReturn ? "" : "Server Error");
+                        return new DropboxResult<bool, string>(bReturn, bReturn ? "" : "Server Error");
                     }
 
                     bReturn = await InstallAsync(downloadLink);
                     // An install that reports false is surfaced as "RPC Error".
-                    return new a<bool, string>(bReturn, bReturn ? "" : "RPC Error");
+                    return new DropboxResult<bool, string>(bReturn, bReturn ? "" : "RPC Error");
                 }
                 else
                 {
@@ -544,7 +544,7 @@ namespace RalraLor.Dropbox
                         // the raw body as the message.
                         error_message userMessage = JsonConvert.DeserializeObject<error_message>(responseContent);
                         MetroEventSource.Log.FunctionInner("DropboxAPI", $"ErrorMessage={userMessage.user_message.text}", "SendHttpContentAsync");
-                        return new b<bool, string, HttpStatusCode>(false, userMessage.user_message.text, httpResponseMessage.StatusCode);
+                        return new DropboxErrorResult<bool, string, HttpStatusCode>(false, userMessage.user_message.text, httpResponseMessage.StatusCode);
                     }
                     catch (Exception ex)
                     {
@@ -565,7 +565,7 @@ namespace RalraLor.Dropbox
                         defaultError.user_message = new user_message();
                         defaultError.user_message.locale = MappingLanguage();
                         defaultError.user_message.text = responseContent;
-                        return new b<bool, string, HttpStatusCode>(false, defaultError.user_message.text, httpResponseMessage.StatusCode);
+                        return new DropboxErrorResult<bool, string, HttpStatusCode>(false, defaultError.user_message.text, httpResponseMessage.StatusCode);
                     }
                 }
             }
@@ -574,7 +574,7 @@ namespace RalraLor.Dropbox
                 // Exceptions from sending, parsing or installing end here with no status code,
                 // unlike the error-body path.
                 RalraLor.CydaVia.Logger.WriteErrorLog("Dropbox SendHttpContentAsync exception", ex.Message, "SendHttpContentAsync");
-                return new a<bool, string>(false, "Server Error");
+                return new DropboxResult<bool, string>(false, "Server Error");
             }            
         }
 

@@ -5,13 +5,13 @@ namespace RalraLor.Dropbox
     /// install failure). DropboxPageViewModel reads it through dynamic and copies its properties,
     /// in declaration order, into ExecutionResult.ExtraData.
     /// </summary>
-    internal sealed class a<TIsSuccess, TErrorMessage>
+    internal sealed class DropboxResult<TIsSuccess, TErrorMessage>
     {
         public TIsSuccess IsSuccess { get; }
 
         public TErrorMessage ErrorMessage { get; }
 
-        public a(TIsSuccess isSuccess, TErrorMessage errorMessage)
+        public DropboxResult(TIsSuccess isSuccess, TErrorMessage errorMessage)
         {
             IsSuccess = isSuccess;
             ErrorMessage = errorMessage;
@@ -22,7 +22,7 @@ namespace RalraLor.Dropbox
     /// Result of a Dropbox call answered with an HTTP error status: the server's message and the
     /// status code, which the page maps to its own texts (409, 400).
     /// </summary>
-    internal sealed class b<TIsSuccess, TErrorMessage, TStatusCode>
+    internal sealed class DropboxErrorResult<TIsSuccess, TErrorMessage, TStatusCode>
     {
         public TIsSuccess IsSuccess { get; }
 
@@ -30,7 +30,7 @@ namespace RalraLor.Dropbox
 
         public TStatusCode StatusCode { get; }
 
-        public b(TIsSuccess isSuccess, TErrorMessage errorMessage, TStatusCode statusCode)
+        public DropboxErrorResult(TIsSuccess isSuccess, TErrorMessage errorMessage, TStatusCode statusCode)
         {
             IsSuccess = isSuccess;
             ErrorMessage = errorMessage;
