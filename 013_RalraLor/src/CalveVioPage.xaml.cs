@@ -28,24 +28,24 @@ namespace RalraLor
 			InitializeComponent();
 			// Marking BrowseBack handled swallows back navigation (Backspace, mouse back button)
 			// here, so the frame cannot leave the current wizard step by itself.
-			LayoutRoot.CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack, delegate (object s, ExecutedRoutedEventArgs e2)
+			LayoutRoot.CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack, delegate (object s, ExecutedRoutedEventArgs e)
 			{
-				e2.Handled = true;
+				e.Handled = true;
 			}));
 		}
 
 		public async void Tabcontrol_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			TabControl val = (TabControl)sender;
+			TabControl tabControl = (TabControl)sender;
 			// SelectedIndex is -1 when no tab is selected, and indexing Navigatables with it would
 			// throw.
-			if (val.SelectedIndex != -1)
+			if (tabControl.SelectedIndex != -1)
 			{
 				MetroEventSource.Log.FunctionInner("CalveVioPage", "write registry in Tabcontrol_SelectionChanged", "Tabcontrol_SelectionChanged");
 				await LoopbackManager.SetIsHelloAsync(2u);
 				// The tab index is used directly as an index into Navigatables, so tab order must
 				// match that collection.
-				CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable = CalveVioApp.Instance.MainPageViewModel.Navigatables[val.SelectedIndex];
+				CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable = CalveVioApp.Instance.MainPageViewModel.Navigatables[tabControl.SelectedIndex];
 				if (MainFrame.Content != CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable.PageType)
 				{
 					MainFrame.Navigate(CalveVioApp.Instance.MainPageViewModel.CurrentNavigatable.PageType);

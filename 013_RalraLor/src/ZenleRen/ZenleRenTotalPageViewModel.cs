@@ -470,19 +470,19 @@ namespace RalraLor.ZenleRen
         {
             // Newlines are removed and both brace characters become '$', so the placeholder can be
             // found with IndexOf.
-            string e = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_2"].Replace("\n", "");
-            e = e.Replace("{", "$");
-            e = e.Replace("}", "$");
+            string template = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_2"].Replace("\n", "");
+            template = template.Replace("{", "$");
+            template = template.Replace("}", "$");
             // The localized template must contain a placeholder in braces. If there is no brace,
             // IndexOf returns -1 and Substring(0, -1) throws. For example, "Get {x} today" becomes
             // firstLine "Get " and leaves "x$ today" for the next step.
-            string firstLine = e.Substring(0, e.IndexOf("$"));
-            e = e.Substring(e.IndexOf("$") + 1);
+            string firstLine = template.Substring(0, template.IndexOf("$"));
+            template = template.Substring(template.IndexOf("$") + 1);
             string description = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_1"];
             // The placeholder text is skipped, so " today" in the example is kept and the s_12_8_4
             // text is appended to it. The final result is "Get " + promotion text + " today" +
             // suffix.
-            string lastLine = e.Substring(e.IndexOf("$") + 1) + CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_4"];
+            string lastLine = template.Substring(template.IndexOf("$") + 1) + CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_4"];
 
             this.Description = firstLine + description + lastLine;
         }
@@ -499,17 +499,17 @@ namespace RalraLor.ZenleRen
             // same promotion key that the plain DESKTOP and NOTEBOOK tags use.
             string promotionSelecter = _SoftwareTagToPromotionMapping.ContainsKey(productCode) ? _SoftwareTagToPromotionMapping[productCode] : "s_12_8_1";
 
-            string e = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_2"].Replace("\n", "");
-            e = e.Replace("{", "$");
-            e = e.Replace("}", "$");
+            string template = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_12_8_2"].Replace("\n", "");
+            template = template.Replace("{", "$");
+            template = template.Replace("}", "$");
             // This uses the same brace-splitting rule as the Get description, and the template
             // must contain a placeholder. Here the three parts are kept separate so the view can
             // style the middle one.
-            string firstLine = e.Substring(0, e.IndexOf("$"));
-            e = e.Substring(e.IndexOf("$") +1);
+            string firstLine = template.Substring(0, template.IndexOf("$"));
+            template = template.Substring(template.IndexOf("$") +1);
             string description = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings[promotionSelecter];
             // Unlike the Get description, no suffix string is appended to the last part.
-            string lastLine = e.Substring(e.IndexOf("$")+1);
+            string lastLine = template.Substring(template.IndexOf("$")+1);
 
             // This method is async void, so Promotion is assigned only after the software tag
             // query completes. Callers continue before that happens and never see its exceptions.
@@ -688,8 +688,8 @@ namespace RalraLor.ZenleRen
                                 // This is a 10-second guard that races the registration. If the
                                 // guard wins, the page shows failure while the registration task
                                 // keeps running in the background.
-                                Task firstTask = Task.Delay(10000);
-                                Task masterTask;
+                                Task timeout = Task.Delay(10000);
+                                Task firstTask;
 
                                 registerTask = Task.Run(async () =>
                                 {
@@ -710,9 +710,9 @@ namespace RalraLor.ZenleRen
                                 });
                                 // The awaited result tells which task finished first. Only a
                                 // registration that finishes first is checked for success.
-                                masterTask = await Task.WhenAny(firstTask, registerTask);
+                                firstTask = await Task.WhenAny(timeout, registerTask);
 
-                                if (masterTask == registerTask)
+                                if (firstTask == registerTask)
                                 {
                                     if (bRegisterSuccess)
                                     {

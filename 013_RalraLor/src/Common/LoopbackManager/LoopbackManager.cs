@@ -229,12 +229,12 @@ namespace RalraLor.Common.LoopbackManager
             {
                 var getSWManager = Task.Run(() =>
                 {
-                    var WriteRegistryTask = (Task)CalveVioApp.Instance.LoopbackManagerInstance.GetType().GetMethod("GetBriveriaSwManagerRpcState").Invoke(CalveVioApp.Instance.LoopbackManagerInstance, null);
+                    var rpcStateTask = (Task)CalveVioApp.Instance.LoopbackManagerInstance.GetType().GetMethod("GetBriveriaSwManagerRpcState").Invoke(CalveVioApp.Instance.LoopbackManagerInstance, null);
                     // Reading Result through reflection blocks this worker thread until the
                     // returned task completes. That is why it runs inside Task.Run and is covered
                     // by the timeout.
-                    PropertyInfo prop = WriteRegistryTask.GetType().GetProperty("Result");
-                    bSwManagerRpcState = (bool)prop.GetValue(WriteRegistryTask);
+                    PropertyInfo prop = rpcStateTask.GetType().GetProperty("Result");
+                    bSwManagerRpcState = (bool)prop.GetValue(rpcStateTask);
                 });
 
                 // This blocks the calling thread for up to 60 seconds while waiting for the
