@@ -298,8 +298,7 @@ namespace RalraLor.Dropbox
                             // Persists Completed, then maps the status it returns. Only a
                             // Completed mapping enables the install listener; any other result is
                             // reported as an internal error.
-                            string e = await SetIsFinishedStatusAndGetVisualStateAsync(DropboxAPI.Status.Completed);
-                            VisualState = e;
+                            VisualState = await SetIsFinishedStatusAndGetVisualStateAsync(DropboxAPI.Status.Completed);
 
                             if (VisualState == VisualStates.Completed)
                             {
@@ -403,8 +402,7 @@ namespace RalraLor.Dropbox
 
                             DoSendDropboxOfferAPITask();
 
-                            string e = await SetIsFinishedStatusAndGetVisualStateAsync(DropboxAPI.Status.Completed);
-                            VisualState = e;
+                            VisualState = await SetIsFinishedStatusAndGetVisualStateAsync(DropboxAPI.Status.Completed);
 
                             if (VisualState == VisualStates.Completed)
                             {

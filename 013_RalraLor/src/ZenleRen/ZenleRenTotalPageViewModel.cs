@@ -282,8 +282,7 @@ namespace RalraLor.ZenleRen
                                     {
                                         if (_bLoopbackManagerRpcState == true)
                                         {
-                                            bool bFindZenleRenId = await ZenleRenAPI.CheckZenleRenIdExist();
-                                            _bFindZenleRenId = bFindZenleRenId;
+                                            _bFindZenleRenId = await ZenleRenAPI.CheckZenleRenIdExist();
                                         }
                                     }
                                 }
