@@ -302,7 +302,7 @@ namespace RalraLor.ZenleRen
 
             // After 60 seconds the caller gets Error_RPC while the task keeps running; its late
             // result is assigned but not returned.
-            if (await Task.WhenAny(installTaskZenleRen, Task.Delay(60000)) != installTaskZenleRen)
+            if (await Task.WhenAny(installTaskZenleRen, Task.Delay(LoopbackManager.TIMEOUT_MSEC)) != installTaskZenleRen)
             {
                 Logger.WriteLog("InstallZenleRenApp timeout");
             }

@@ -134,7 +134,7 @@ namespace RalraLor.ZenleRen
 
         public ZenleRenTotalPageViewModel()
         {
-            if (CalveVioApp.Instance.IsQuicktip && CalveVioApp.Instance._canAddDropbox != -1)
+            if (CalveVioApp.Instance.IsQuicktip && CalveVioApp.Instance._canAddDropbox != (int)Dropbox.DropboxAPI.CheckAvaliableResult.None)
             {
                 BackPage = CalveVioApp.Instance.MainPageViewModel.LocalizedStrings["s_7_14_1"];
             }
