@@ -528,16 +528,16 @@ namespace DraleRel
                     //check Registry availability
                     if (bulletinItem.AnnSupportInfo.AnnSupportRegistrys.RegistryCount != 0)
                     {
-                        bool IshwidExist = false;
-                        foreach (var hwidinfo in bulletinItem.AnnSupportInfo.AnnSupportRegistrys.Registrys)
+                        bool IsRegistryExist = false;
+                        foreach (var registryInfo in bulletinItem.AnnSupportInfo.AnnSupportRegistrys.Registrys)
                         {
-                            if (hwidinfo.CheckRegistry())
+                            if (registryInfo.CheckRegistry())
                             {
-                                IshwidExist = true;
+                                IsRegistryExist = true;
                                 break;
                             }
                         }
-                        if (!IshwidExist)
+                        if (!IsRegistryExist)
                         {
                             bulletinItem.SetFilterReason("for Check Register");
                             continue;
