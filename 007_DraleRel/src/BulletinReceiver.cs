@@ -356,7 +356,7 @@ namespace DraleRel
                     // before a "Windows" entry skips the S mode, version and edition checks.
                     foreach (var platform in bulletinItem.AnnSupportInfo.AnnSupportPlatforms)
                     {
-                        if (platform.Platform == "Don\'t care" || platform.Platform == "All")
+                        if (platform.Platform == DontCare || platform.Platform == "All")
                         {
                             supportPlatform = platform;
                             break;
@@ -473,7 +473,7 @@ namespace DraleRel
                     {
                         switch (bulletinItem.AnnSupportInfo.AnnSupportConnectObjects.ConnectObjectFilterType)
                         {
-                            case "Don\'t care":
+                            case DontCare:
                                 break;
                             case "Include":
                                 bool isMatch = false;

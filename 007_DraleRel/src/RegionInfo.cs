@@ -14,7 +14,7 @@ namespace DraleRel
         public List<string> Regions = new List<string>();
         public RegionInfo(JsonObject jo)
         {
-            RegionFilterType = jo.GetNamedString("RegionFilterType", "Don't care");
+            RegionFilterType = jo.GetNamedString("RegionFilterType", BulletinReceiver.DontCare);
             if (jo.ContainsKey("Regions"))
             {
                 JsonArray ja = jo.GetNamedArray("Regions");

@@ -31,7 +31,7 @@ namespace DraleRel.Data
                     CRegistrys r = new CRegistrys(regs.GetObjectAt(i2));
                     // The DontCare path is only logged here; the entry is still added and will
                     // evaluate to false.
-                    if (RegistryCount > 0 && r.RegistryPath == "Don't care")
+                    if (RegistryCount > 0 && r.RegistryPath == CRegistrys.DontCare)
                     {
                         UWPLog.WriteLog("Regiter Path does not meet the specification ", "DraleRel");
                     }
