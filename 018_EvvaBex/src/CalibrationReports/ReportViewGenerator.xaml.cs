@@ -47,7 +47,7 @@ namespace EvvaBex.CalibrationReports
             // trace of the failure.
             if (!File.Exists(reportDataPath))
             {
-                ErrorHandler.Error_Code = 65537;
+                ErrorHandler.Error_Code = ErrorHandler.REPORT_NOT_EXIST;
                 return;
             }
             // On any parse failure the constructor returns before labels, curves or images are
@@ -98,7 +98,7 @@ namespace EvvaBex.CalibrationReports
                     }
                     catch (Exception e)
                     {
-                        ErrorHandler.Error_Code = 65538;
+                        ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                         SummaryAvgDeltaE.Text = " ----";
                         LogManager.Log("parsed average ΔE Exception, Message = " + e.Message + ", StackTrace = " + e.StackTrace, LogManager.LogLevel.Exception);
                         return false;
@@ -106,7 +106,7 @@ namespace EvvaBex.CalibrationReports
                 }
                 else
                 {
-                    ErrorHandler.Error_Code = 65538;
+                    ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                     SummaryAvgDeltaE.Text = " ----";
                     LogManager.Log("parsed average ΔE Exception ", LogManager.LogLevel.Exception);
                     return false;
@@ -122,7 +122,7 @@ namespace EvvaBex.CalibrationReports
                     }
                     catch (Exception e)
                     {
-                        ErrorHandler.Error_Code = 65538;
+                        ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                         MeasuredGamma.Content = "---";
                         LogManager.Log("parsed Gamma Exception, Message = " + e.Message + ", StackTrace = " + e.StackTrace, LogManager.LogLevel.Exception);
                         return false;
@@ -130,7 +130,7 @@ namespace EvvaBex.CalibrationReports
                 }
                 else
                 {
-                    ErrorHandler.Error_Code = 65538;
+                    ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                     MeasuredGamma.Content = "---";
                     LogManager.Log("parsed Gamma Exception ", LogManager.LogLevel.Exception);
                     return false;
@@ -146,7 +146,7 @@ namespace EvvaBex.CalibrationReports
                 }
                 else
                 {
-                    ErrorHandler.Error_Code = 65538;
+                    ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                     ColorModeLabel.Content = "----";
                     LogManager.Log("Color Mode Exception ", LogManager.LogLevel.Exception);
                     return false;
@@ -176,7 +176,7 @@ namespace EvvaBex.CalibrationReports
                         }
                         else
                         {
-                            ErrorHandler.Error_Code = 65538;
+                            ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                             deltaErrorData.DeltaError2000 = -1.0;
                             LogManager.Log("parsed " + deltaErrorData.ColorName + " deltaE Exception ", LogManager.LogLevel.Exception);
                             return false;
@@ -189,7 +189,7 @@ namespace EvvaBex.CalibrationReports
                         }
                         else
                         {
-                            ErrorHandler.Error_Code = 65538;
+                            ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                             deltaErrorData.ColorTemperature = -1;
                             LogManager.Log("parsed " + deltaErrorData.ColorName + " CCT Exception ", LogManager.LogLevel.Exception);
                             return false;
@@ -198,7 +198,7 @@ namespace EvvaBex.CalibrationReports
                     }
                     catch (Exception e)
                     {
-                        ErrorHandler.Error_Code = 65538;
+                        ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                         LogManager.Log("parsed Raw data lines Exception, Message = " + e.Message + ", StackTrace = " + e.StackTrace, LogManager.LogLevel.Exception);
                         return false;
                     }
@@ -218,7 +218,7 @@ namespace EvvaBex.CalibrationReports
             // throws, the catch logs it, and false is returned.
             if (allDeltaErrorData.Count <= 0)
             {
-                ErrorHandler.Error_Code = 65538;
+                ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                 return false;
             }
             try
@@ -289,7 +289,7 @@ namespace EvvaBex.CalibrationReports
             }
             catch (Exception e)
             {
-                ErrorHandler.Error_Code = 65538;
+                ErrorHandler.Error_Code = ErrorHandler.REPORT_DATA_ERROR;
                 LogManager.Log("parsed GammaPoint Exception, Message = " + e.Message + ", StackTrace = " + e.StackTrace, LogManager.LogLevel.Exception);
                 return false;
             }
@@ -506,7 +506,7 @@ namespace EvvaBex.CalibrationReports
             {
                 // Render or save failures set the error code but are not rethrown. The second
                 // language is still attempted after the first fails.
-                ErrorHandler.Error_Code = 65539;
+                ErrorHandler.Error_Code = ErrorHandler.PNG_GENERATOR_FAIL;
                 LogManager.Log("Generator PNG Exception, Message = " + e.Message + ", StackTrace = " + e.StackTrace, LogManager.LogLevel.Exception);
             }
         }
