@@ -349,7 +349,7 @@ namespace EvvaBex.CalibrationReports
                 double rangeValue, rangeBrightness;
                 // For example, at i=128, 0.502^2.2 is about 0.220. That point sits 22% of the
                 // rectangle height above the bottom edge.
-                rangeValue = (double)i / 255.0;
+                rangeValue = i / 255.0;
                 rangeBrightness = Math.Pow(rangeValue, _gamma);
 
                 Line lineFragment = new Line
@@ -444,7 +444,7 @@ namespace EvvaBex.CalibrationReports
                 // These are fixed pixel scales within GrayTrackingCanvas. x = gray*1.5+1, so 255
                 // lands at 383.5. y = 200 - CCT/50, so 6500K lands at 70.
                 Canvas.SetLeft(ellipse, (point.grayLevel) * 1.5 + 1);
-                Canvas.SetTop(ellipse, 200 - (((double)point.CCT / 1000.0) * 20.0));
+                Canvas.SetTop(ellipse, 200 - ((point.CCT / 1000.0) * 20.0));
                 GrayTrackingCanvas.Children.Add(ellipse);
             }
         }

@@ -36,7 +36,7 @@ namespace EvvaBex.Helpers
                     log = $"===== [Exception] ===== : {log}";
 
                 // Only Critical and Exception are written; None-level messages are dropped.
-                if (((int)(LogLevel.None) < (int)logLevel) && ((int)logLevel <= (int)(LogLevel.Exception)))
+                if ((LogLevel.None < logLevel) && (logLevel <= LogLevel.Exception))
                     WriteCriticleLog(logFileNamePrefix, log);
             }
             catch (Exception e)
