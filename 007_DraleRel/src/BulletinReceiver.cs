@@ -356,7 +356,7 @@ namespace DraleRel
                     // before a "Windows" entry skips the S mode, version and edition checks.
                     foreach (var platform in bulletinItem.AnnSupportInfo.AnnSupportPlatforms)
                     {
-                        if (platform.Platform == "Don\'t care" || platform.Platform == "All")
+                        if (platform.Platform == DontCare || platform.Platform == "All")
                         {
                             supportPlatform = platform;
                             break;
@@ -473,7 +473,7 @@ namespace DraleRel
                     {
                         switch (bulletinItem.AnnSupportInfo.AnnSupportConnectObjects.ConnectObjectFilterType)
                         {
-                            case "Don\'t care":
+                            case DontCare:
                                 break;
                             case "Include":
                                 bool isMatch = false;
@@ -528,16 +528,16 @@ namespace DraleRel
                     //check Registry availability
                     if (bulletinItem.AnnSupportInfo.AnnSupportRegistrys.RegistryCount != 0)
                     {
-                        bool IshwidExist = false;
-                        foreach (var hwidinfo in bulletinItem.AnnSupportInfo.AnnSupportRegistrys.Registrys)
+                        bool IsRegistryExist = false;
+                        foreach (var registryInfo in bulletinItem.AnnSupportInfo.AnnSupportRegistrys.Registrys)
                         {
-                            if (hwidinfo.CheckRegistry())
+                            if (registryInfo.CheckRegistry())
                             {
-                                IshwidExist = true;
+                                IsRegistryExist = true;
                                 break;
                             }
                         }
-                        if (!IshwidExist)
+                        if (!IsRegistryExist)
                         {
                             bulletinItem.SetFilterReason("for Check Register");
                             continue;
