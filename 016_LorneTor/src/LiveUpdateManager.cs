@@ -185,7 +185,7 @@ namespace LorneTor
         /// ResetNavigateTab, which stay null. Init must be called on the UI thread because it
         /// captures that thread's dispatcher.
         /// </summary>
-        async public Task Init(LiveUpdateFrameChange luFrameCb = null, LiveUpdateFrameChange luFrameClearCB = null, PopupDialog ppD = null, CloseDialog ccd = null, FuncDelegateForBoolSwitch cnp = null, FuncDelegateForBoolSwitch rtb = null)
+        async public Task Init(LiveUpdateFrameChange luFrameCb = null, LiveUpdateFrameChange luFrameClearCB = null, PopupDialog popupDialog = null, CloseDialog closeDialog = null, FuncDelegateForBoolSwitch controlNavigatePivot = null, FuncDelegateForBoolSwitch resetNavigateTab = null)
         {
             try
             {
@@ -207,17 +207,17 @@ namespace LorneTor
                 {
                     this.frameClearCB = new LiveUpdateFrameChange(defaultLiveUpdateFrameChange);
                 }
-                if (ppD != null)
+                if (popupDialog != null)
                 {
-                    this.PopupDialogCB = ppD;
+                    this.PopupDialogCB = popupDialog;
                 }
                 else
                 {
                     this.PopupDialogCB = new PopupDialog(defaultPopupDialog);
                 }
-                this.CloseDialogCB = ccd;
-                this.ControlNavigatePivotCB = cnp;
-                this.ResetNavigateTab = rtb;
+                this.CloseDialogCB = closeDialog;
+                this.ControlNavigatePivotCB = controlNavigatePivot;
+                this.ResetNavigateTab = resetNavigateTab;
 
                 //配置WPF dispatcher
                 dispatcher = Dispatcher.CurrentDispatcher;
