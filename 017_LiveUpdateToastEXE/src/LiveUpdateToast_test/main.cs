@@ -94,16 +94,16 @@ namespace LiveUpdateToast_test
                     // The file is deleted first and then recreated, so it only ever holds the
                     // latest path. If the folder does not exist, the constructor throws and the
                     // outer catch handles it.
-                    StreamWriter MyASUSpath = new StreamWriter(@"C:\ProgramData\BRIVERIA\BRIVERIA System Control Interface\BriveriaSoftwareManager\Path.txt");
+                    StreamWriter pathFileWriter = new StreamWriter(@"C:\ProgramData\BRIVERIA\BRIVERIA System Control Interface\BriveriaSoftwareManager\Path.txt");
                     // The install root is taken as everything before "ModuleDll" in this
                     // assembly's path. If the path has no "ModuleDll", IndexOf returns -1 and
                     // Substring throws; the outer catch logs it and no path is written.
                     string assembly_path = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                    int interceptFloc = assembly_path.IndexOf("ModuleDll");
-                    string target_path = assembly_path.Substring(0, interceptFloc);
+                    int moduleDllIndex = assembly_path.IndexOf("ModuleDll");
+                    string target_path = assembly_path.Substring(0, moduleDllIndex);
 
-                    MyASUSpath.WriteLine(target_path);
-                    MyASUSpath.Close();
+                    pathFileWriter.WriteLine(target_path);
+                    pathFileWriter.Close();
                     return;
                 }
 
