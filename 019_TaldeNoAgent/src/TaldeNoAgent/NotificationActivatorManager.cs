@@ -44,9 +44,9 @@ namespace TaldeNoAgent
                         case "-Link":                           
                             // Keeps everything after "-Link", including the leading space, and
                             // passes it as the /i value.
-                            string appUserModelIdWithoutLink = invokedArgs.Substring("-Link".Length, invokedArgs.Length - "-Link".Length);
+                            string argsAfterLink = invokedArgs.Substring("-Link".Length, invokedArgs.Length - "-Link".Length);
                             string InputMessage = string.Empty;
-                            arguments = " /Activate /i \"" + EscapeQuotedArgument(appUserModelIdWithoutLink) + "\" ";
+                            arguments = " /Activate /i \"" + EscapeQuotedArgument(argsAfterLink) + "\" ";
                             try
                             {                                
                                 // A read failure only drops the typed reply; the notifier is still
