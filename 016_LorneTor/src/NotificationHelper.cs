@@ -77,8 +77,6 @@ namespace LorneTor
                 string id = (new Random()).Next(1000, 10000).ToString();
                 toast.Id = id;
 
-                //Get History
-                var notifications = ToastNotificationManager.History;
                 // Clears an already delivered toast with the same tag from the notification center
                 // before scheduling. History does not affect toasts that are still scheduled.
                 ToastNotificationManager.History.Remove(toast.Tag);
@@ -108,16 +106,14 @@ namespace LorneTor
 
                 // Set text values of toast
                 var textNodes = toastXml.GetElementsByTagName("text");
-                var text = message;
                 // ToastText01 has exactly one text element, so index 0 is the only slot.
-                textNodes[0].AppendChild(toastXml.CreateTextNode(text));
+                textNodes[0].AppendChild(toastXml.CreateTextNode(message));
 
                 // Create the toast notification
                 var toast = new ToastNotification(toastXml)
                 {
                     Tag = "MyASUSALU_Close"
                 };
-                var notifications = ToastNotificationManager.History;
                 ToastNotificationManager.History.Remove(toast.Tag);
 
                 // Show the toast notification

@@ -28,7 +28,6 @@ namespace LiveUpdateToastEXE.BackgroundTask
 
             try
             {
-                ResourceManager resManager = new ResourceManager("LiveUpdateToastEXE.Resources._ToastEXE_Resource", Assembly.GetExecutingAssembly());
                 string RemindMeIn_bg = LanguageManager.Instance.GetStringByCurrentCulture("RemindMeIn_bg");
                 string uid_10Minutes_Content = LanguageManager.Instance.GetStringByCurrentCulture("uid_10Minutes.Content");
                 string uid_1hour = LanguageManager.Instance.GetStringByCurrentCulture("uid_1hour.Content");
@@ -43,10 +42,6 @@ namespace LiveUpdateToastEXE.BackgroundTask
                 var doc = new XmlDocument();
                 doc.LoadXml(toastXmlString);
 
-                // deliveryTime is not used; the schedule time is computed again on the next
-                // statement.
-                var deliveryTime = DateTimeOffset.Now.AddSeconds(scheduleTime);
-
                 // Create the toast
                 var scheduledToast = new ScheduledToastNotification(doc, DateTime.Now.AddSeconds(scheduleTime));
 
@@ -57,7 +52,6 @@ namespace LiveUpdateToastEXE.BackgroundTask
                 // Ids are random in 1000–9999; duplicates are possible and are not checked.
                 var scheduledToastId = rnd.Next(1000, 10000).ToString();
                 scheduledToast.Id = scheduledToastId;
-                var scheduleToastHis = ToastNotificationManager.History;
                 // Only displayed history is cleared; an earlier toast still waiting in the
                 // schedule stays queued.
                 ToastNotificationManager.History.Remove(scheduledToast.Tag);
