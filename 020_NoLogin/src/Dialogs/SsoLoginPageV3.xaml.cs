@@ -70,17 +70,17 @@ namespace NoLogin.Dialogs
         }
 
         /// <summary>
-        /// Picks one of three layouts from the page width. ActualWidth takes precedence over w
-        /// unless it is NaN, and winw is not read. At exactly 816 or 960 the middle layout applies.
+        /// Picks one of three layouts from the page width. ActualWidth takes precedence over newWidth
+        /// unless it is NaN, and windowWidth is not read. At exactly 816 or 960 the middle layout applies.
         /// At 1200 the full layout applies.
         /// </summary>
-        private void ResetLayout(double winw, double w)
+        private void ResetLayout(double windowWidth, double newWidth)
         {
-            double myw = w;
+            double width = newWidth;
 
             if (!Double.IsNaN(this.ActualWidth))
             {
-                myw = ((double)ActualWidth);
+                width = ((double)ActualWidth);
             }
 
             int minWidthForImageAndAdviseRegion = 960;
@@ -88,7 +88,7 @@ namespace NoLogin.Dialogs
 
             // Below 816 the image and all panels collapse, leaving a fixed 48-pixel first column
             // as margin. LeftAdviseSpace keeps whatever width an earlier branch gave it.
-            if (myw < maxWidthForAdviseRegion)
+            if (width < maxWidthForAdviseRegion)
             {
                 this.LeftAdviseContainer.Visibility = System.Windows.Visibility.Collapsed;
                 this.advisingBoardSummary.Visibility = System.Windows.Visibility.Collapsed;
@@ -103,7 +103,7 @@ namespace NoLogin.Dialogs
                 this.LoginUserControl.ResetBottomRegion(false);
                 return;
             }
-            else if (myw >= maxWidthForAdviseRegion && myw <= minWidthForImageAndAdviseRegion)
+            else if (width >= maxWidthForAdviseRegion && width <= minWidthForImageAndAdviseRegion)
             {
                 this.LeftAdviseContainer.Visibility = System.Windows.Visibility.Visible;
                 this.advisingBoardSummary.Visibility = System.Windows.Visibility.Collapsed;
