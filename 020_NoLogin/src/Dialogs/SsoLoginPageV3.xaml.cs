@@ -80,7 +80,7 @@ namespace NoLogin.Dialogs
 
             if (!Double.IsNaN(this.ActualWidth))
             {
-                width = ((double)ActualWidth);
+                width = ActualWidth;
             }
 
             int minWidthForImageAndAdviseRegion = 960;
@@ -202,8 +202,8 @@ namespace NoLogin.Dialogs
                 // AdobeQualification unchanged.
                 if (command == "BriveriaAdobeStatus")
                 {
-                    int status = (int)parameter.Value<int>("status");
-                    string adobeQualification = (string)parameter.Value<string>("data");
+                    int status = parameter.Value<int>("status");
+                    string adobeQualification = parameter.Value<string>("data");
                     switch (status)
                     {
                         case 0:
