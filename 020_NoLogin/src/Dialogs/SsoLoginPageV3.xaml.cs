@@ -206,10 +206,10 @@ namespace NoLogin.Dialogs
                     string adobeQualification = parameter.Value<string>("data");
                     switch (status)
                     {
-                        case 0:
+                        case (int)Briveria_Adobe_Status.NextAvailable:
                             m_Model.AdobeQualification = adobeQualification;
                             break;
-                        case 1:
+                        case (int)Briveria_Adobe_Status.NotOfferd:
                         case 17:
                         case 39:
                             m_Model.AdobeQualification = string.Empty;
