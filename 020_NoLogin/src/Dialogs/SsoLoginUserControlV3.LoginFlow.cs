@@ -501,19 +501,19 @@ namespace NoLogin.Dialogs
         {
             BriveriaSsoLoginManager manager = BriveriaSsoLoginManager.GetInstance();
             bool fb = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Facebook);
-            bool gm = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Google);
+            bool google = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Google);
             bool line = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Line);
             bool apple = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_AppleID);
             bool qq = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_QQ);
             bool weibo = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Weibo);
             bool wechat = manager.CheckThirdParyLoginCanbeSupport(BriveriaSsoLoginManager.Platform_Weixin);
-            bool ww = !m_IsCN && (fb || gm || line || apple);
+            bool ww = !m_IsCN && (fb || google || line || apple);
             bool cn = m_IsCN && (qq || weibo || wechat);
 
             Ww3rdGrid.Visibility = ww ? Visibility.Visible : Visibility.Collapsed;
             Cn3rdGrid.Visibility = cn ? Visibility.Visible : Visibility.Collapsed;
             LoginFacebookButton.Visibility = fb ? Visibility.Visible : Visibility.Collapsed;
-            LoginGoogleButton.Visibility = gm ? Visibility.Visible : Visibility.Collapsed;
+            LoginGoogleButton.Visibility = google ? Visibility.Visible : Visibility.Collapsed;
             LoginLineButton.Visibility = line ? Visibility.Visible : Visibility.Collapsed;
             LoginAppleIDButton.Visibility = apple ? Visibility.Visible : Visibility.Collapsed;
             LoginLineGridColumnSpace.Width = line ? new GridLength(1, GridUnitType.Star) : new GridLength(0);
@@ -528,7 +528,7 @@ namespace NoLogin.Dialogs
 
             OtherRegisterWwGrid.Visibility = m_IsCN ? Visibility.Collapsed : Visibility.Visible;
             OtherRegisterCnGrid.Visibility = m_IsCN ? Visibility.Visible : Visibility.Collapsed;
-            OtherRegisterGoogleButton.Visibility = gm ? Visibility.Visible : Visibility.Collapsed;
+            OtherRegisterGoogleButton.Visibility = google ? Visibility.Visible : Visibility.Collapsed;
             OtherRegisterFacebookButton.Visibility = fb ? Visibility.Visible : Visibility.Collapsed;
             OtherRegisterLineButton.Visibility = line ? Visibility.Visible : Visibility.Collapsed;
             OtherRegisterAppleIDButton.Visibility = apple ? Visibility.Visible : Visibility.Collapsed;
