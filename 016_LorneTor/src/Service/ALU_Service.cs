@@ -347,13 +347,13 @@ namespace LorneTor.Service
                     string strVer = GetVersionStr();
                     // Contract comparison: a valid service version gives Consistency, any other
                     // gives UpdateService. OtherIssue is returned only when an exception occurs.
-                    ContractVersion ASUServiceCompareVer = new ContractVersion(strVer);
-                    ASUServiceCompareVer.GetIntVersionArray();
+                    ContractVersion serviceContractVersion = new ContractVersion(strVer);
+                    serviceContractVersion.GetIntVersionArray();
                     LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className,
-                        "Current service version: " + strVer + ", Contract service version: " + ASUServiceCompareVer.GetCurrentContractVer(), "GetVersionStatusAsync");
+                        "Current service version: " + strVer + ", Contract service version: " + serviceContractVersion.GetCurrentContractVer(), "GetVersionStatusAsync");
 
                     // Compare RPC Service version to LU version
-                    bool blIsAvailable = ASUServiceCompareVer.checkValidServiceVersion(strVer);
+                    bool blIsAvailable = serviceContractVersion.checkValidServiceVersion(strVer);
                     VersionStatus retVersCompareConsistency = VersionStatus.OtherIssue;
 
                     if (blIsAvailable)
