@@ -506,7 +506,7 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel
 
                     // The launch result is not checked; opening the store counts as success and is
                     // recorded in the download history.
-                    var bld = await Windows.System.Launcher.LaunchUriAsync(new Uri(this.Driver.Uri));
+                    await Windows.System.Launcher.LaunchUriAsync(new Uri(this.Driver.Uri));
 
                     Driver.IsShowButton = System.Windows.Visibility.Visible;
                     Driver.IsShowDownload = System.Windows.Visibility.Collapsed;
