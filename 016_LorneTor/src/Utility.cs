@@ -86,8 +86,8 @@ namespace LorneTor
 
                 // The file name uses the UTC date, so the daily file switches at UTC midnight,
                 // while line timestamps use local time.
-                DateTime uctDate = DateTime.UtcNow.Date; // per day
-                String LogFileFullPath = System.IO.Path.Combine(LogFolderFullPath, string.Format("{0}_{1}.log", fileName, uctDate.ToString(@"yyyyMMdd")));
+                DateTime utcDate = DateTime.UtcNow.Date; // per day
+                String LogFileFullPath = System.IO.Path.Combine(LogFolderFullPath, string.Format("{0}_{1}.log", fileName, utcDate.ToString(@"yyyyMMdd")));
                 using (FileStream fs = new FileStream(LogFileFullPath, System.IO.FileMode.Append))
                 {
                     using (StreamWriter sw = new StreamWriter(fs))
