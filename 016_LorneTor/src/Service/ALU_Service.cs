@@ -250,7 +250,7 @@ namespace LorneTor.Service
                         }
 
                         // define service major as 1
-                        if (arrVer[0] == 1)
+                        if (arrVer[0] == Service1_MAJOR_VERSION)
                         {
                             bool bIsSupport = ALU_rpcClient.IsSupported();
                             LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "ServiceVer1 check IsSupported: " + bIsSupport.ToString(), funcName);
