@@ -303,31 +303,31 @@ namespace LorneTor
                         // example, 1536 bytes becomes "1.50KB", and 5242880 becomes "5.00MB".
                         // Exactly 1024 bytes stays "1024.00B", because the first test is > while
                         // the later ones are >=.
-                        double wid = (double)p.dwSize;
-                        if (wid > 1024)
+                        double size = (double)p.dwSize;
+                        if (size > 1024)
                         {
-                            wid = wid / 1024;
-                            if (wid >= 1024)
+                            size = size / 1024;
+                            if (size >= 1024)
                             {
-                                wid = wid / 1024;
-                                if (wid >= 1024)
+                                size = size / 1024;
+                                if (size >= 1024)
                                 {
-                                    wid = wid / 1024;
-                                    item.Size = wid.ToString("F2") + "GB";
+                                    size = size / 1024;
+                                    item.Size = size.ToString("F2") + "GB";
                                 }
                                 else
                                 {
-                                    item.Size = wid.ToString("F2") + "MB";
+                                    item.Size = size.ToString("F2") + "MB";
                                 }
                             }
                             else
                             {
-                                item.Size = wid.ToString("F2") + "KB";
+                                item.Size = size.ToString("F2") + "KB";
                             }
                         }
                         else
                         {
-                            item.Size = wid.ToString("F2") + "B";
+                            item.Size = size.ToString("F2") + "B";
                         }
 
                         item.Title = p.wszTitle;
