@@ -51,7 +51,7 @@ namespace TaldeNoAgent
                                 Process.Start(System.IO.Path.GetFullPath(System.IO.Path.Combine(GetCurrentFolder(), @"..\ModuleDll\ToastClient\ToastClient.exe")), arguments);
                                 break;
                             case "-HWSettings":
-                                string m_strExePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(GetCurrentFolder(), @"..\HwAdjustPage\ATK Package\BriveriaKeyboardHost.exe"));
+                                string exePath = System.IO.Path.GetFullPath(System.IO.Path.Combine(GetCurrentFolder(), @"..\HwAdjustPage\ATK Package\BriveriaKeyboardHost.exe"));
                                 arguments = string.Empty;
                                 // Each argument is re-quoted separately, so values with spaces
                                 // survive; an embedded quote is not escaped here.
@@ -59,7 +59,7 @@ namespace TaldeNoAgent
                                 {
                                     arguments = arguments + "\"" + e.Args[i] + "\" ";
                                 }
-                                Process.Start(m_strExePath, arguments);
+                                Process.Start(exePath, arguments);
                                 break;
                             case "-Link":
                                 arguments = String.Empty;
