@@ -61,10 +61,10 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.View
         /// Each weight is a share of the row width for one column. At 1000 px the name gets 400 and
         /// type, version and size get 100 each.
         /// </summary>
-        private double r1 = 0.4;
-        private double r2 = 0.1;
-        private double r3 = 0.1;
-        private double r4 = 0.1;
+        private double nameColumnShare = 0.4;
+        private double typeColumnShare = 0.1;
+        private double versionColumnShare = 0.1;
+        private double sizeColumnShare = 0.1;
         private double r5 = 0.25;
         private void CanUpdateServiceView_SizeChanged(object sender, SizeChangedEventArgs e)
         {
@@ -88,10 +88,10 @@ namespace LorneTor.LiveUpdatePage_v2.UpdatePage.View
                     ServiceType.Visibility = Visibility.Visible;
                     ServiceVersion.Visibility = Visibility.Visible;
                     ServiceSize.Visibility = Visibility.Visible;
-                    ServiceNameArea.Width = CanUpdateServiceArea.ActualWidth * r1;
-                    ServiceType.Width = CanUpdateServiceArea.ActualWidth * r2;
-                    ServiceVersion.Width = CanUpdateServiceArea.ActualWidth * r3;
-                    ServiceSize.Width = CanUpdateServiceArea.ActualWidth * r4;
+                    ServiceNameArea.Width = CanUpdateServiceArea.ActualWidth * nameColumnShare;
+                    ServiceType.Width = CanUpdateServiceArea.ActualWidth * typeColumnShare;
+                    ServiceVersion.Width = CanUpdateServiceArea.ActualWidth * versionColumnShare;
+                    ServiceSize.Width = CanUpdateServiceArea.ActualWidth * sizeColumnShare;
                 }
 
             }
