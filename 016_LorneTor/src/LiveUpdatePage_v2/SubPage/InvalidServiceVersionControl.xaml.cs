@@ -390,10 +390,10 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
         /// </summary>
         private async void DownloadDriverBtn_Click(object sender, RoutedEventArgs e)
         {
-            string mn = nameof(DownloadDriverBtn_Click);
+            string methodName = nameof(DownloadDriverBtn_Click);
             try
             {
-                LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.In, mn);
+                LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.In, methodName);
                 if (LiveUpdateManager.Instance.CheckInternetStatusAsync() == false)
                 {
                     LiveUpdateManager.Instance.directToNextState(DIALGENUM.DLG_NOOINTERNETCONTROL);
@@ -406,12 +406,12 @@ namespace LorneTor.LiveUpdatePage_v2.SubPage
                  * prevent race condition issue due to click continuously during downloading
                  */
                 asciDownloader.InstallAsciPackage();
-                LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.Out, mn);
+                LiveUpdateManager.Instance.MetroInOutLogger(className, InAndOut.Out, methodName);
                 return;
             }
             catch (Exception ex)
             {
-                LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.ERROR, className, ex.Message, mn, ex.StackTrace);
+                LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.ERROR, className, ex.Message, methodName, ex.StackTrace);
                 return;
             }
             finally
