@@ -99,9 +99,8 @@ namespace NoLogin
             // and gets this layout change from the property-changed callback.
             set
             {
-                Orientation d = value;
-                SetValue(OrientationProperty, d);
-                if (d == Orientation.Horizontal)
+                SetValue(OrientationProperty, value);
+                if (value == Orientation.Horizontal)
                 {
                     LoadingTextName.Margin = new Thickness(32, 0, 0, 0);
                     LoadingTextName.HorizontalAlignment = HorizontalAlignment.Left;

@@ -57,9 +57,7 @@ namespace NoLogin.Utils
             MetroEventSource.Log.FunctionInAndOut(className, InAndOut.In, "ShowMessageDialog");
             var dialog = new CustomizedAlertDialog400(themeDelegator, "OneButton", title, message, OkBtnText);
             dialog.ResizeMode = ResizeMode.NoResize;
-            var t = dialog.ShowAsync();
-
-            return t;
+            return dialog.ShowAsync();
         }
         /// <summary>顯示訊息方塊
         /// </summary>
