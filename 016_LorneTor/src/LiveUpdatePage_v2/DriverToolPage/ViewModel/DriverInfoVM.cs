@@ -701,7 +701,6 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.ViewModel
         /// </summary>
         private void WebDownloader_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
-            var _object = e.UserState;
         }
         #endregion
 
