@@ -133,12 +133,12 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
                 {
                     var searchKeyword = DriverSearchBox.GetInputString();
                     LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "[UI][TextBox] Latest - Search [" + searchKeyword + "].", "Execute");
-                    var me = new SearchTextChangedEventArgs();
-                    me.Keyword = searchKeyword;
+                    var searchArgs = new SearchTextChangedEventArgs();
+                    searchArgs.Keyword = searchKeyword;
                     // The keyword is stored on the manager before filtering, in the same order as
                     // the search-button and clear paths.
                     LiveUpdateManager.Instance.utm.CurrentSearchString = searchKeyword;
-                    LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(me);
+                    LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(searchArgs);
                 }
             }
             catch (Exception ex)
@@ -155,10 +155,10 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
             try
             {
                 LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "[UI][Button] Latest - Clear SearchBox.", "Execute");
-                var me = new SearchTextChangedEventArgs();
-                me.Keyword = string.Empty;
-                LiveUpdateManager.Instance.utm.CurrentSearchString = me.Keyword;
-                LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(me);
+                var searchArgs = new SearchTextChangedEventArgs();
+                searchArgs.Keyword = string.Empty;
+                LiveUpdateManager.Instance.utm.CurrentSearchString = searchArgs.Keyword;
+                LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(searchArgs);
             }
             catch (Exception ex)
             {
@@ -172,10 +172,10 @@ namespace LorneTor.LiveUpdatePage_v2.DriverToolPage.View
             {
                 var searchKeyword = DriverSearchBox.GetInputString();
                 LiveUpdateManager.Instance.MetroEventLogger(LOG_LEVEL.INFO, className, "[UI][Button] Latest - Search [" + searchKeyword + "].", "Execute");
-                var me = new SearchTextChangedEventArgs();
-                me.Keyword = searchKeyword;
+                var searchArgs = new SearchTextChangedEventArgs();
+                searchArgs.Keyword = searchKeyword;
                 LiveUpdateManager.Instance.utm.CurrentSearchString = searchKeyword;
-                LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(me);
+                LiveUpdateManager.Instance.utm.SetItemsVisibileBySearchBox(searchArgs);
             }
             catch (Exception ex)
             {
