@@ -45,21 +45,21 @@ namespace CustomerSupport
 			{
 				return;
 			}
-			object localSettingValue3 = Win32Utils.MiscUtils.GetLocalSettingValue("GDPRPP21Years");
-			if (localSettingValue3 != null)
+			object gdprSettingValue = Win32Utils.MiscUtils.GetLocalSettingValue("GDPRPP21Years");
+			if (gdprSettingValue != null)
 			{
-				_ = (bool)localSettingValue3;
+				_ = (bool)gdprSettingValue;
 			}
-			localSettingValue3 = Win32Utils.MiscUtils.GetLocalSettingValue("GDPRPPResult");
-			if (localSettingValue3 != null)
+			gdprSettingValue = Win32Utils.MiscUtils.GetLocalSettingValue("GDPRPPResult");
+			if (gdprSettingValue != null)
 			{
-				_ = (bool)localSettingValue3;
+				_ = (bool)gdprSettingValue;
 			}
 			localSettingValue = Win32Utils.MiscUtils.GetLocalSettingValue("BRIVERIACscPrivacyPolicy");
-			bool flag2 = localSettingValue != null && (bool)localSettingValue;
+			bool cscPrivacyPolicyAccepted = localSettingValue != null && (bool)localSettingValue;
 			if (plugin == "SD")
 			{
-				if (flag2)
+				if (cscPrivacyPolicyAccepted)
 				{
 					return;
 				}
@@ -67,7 +67,7 @@ namespace CustomerSupport
 			}
 			else if (plugin == "ICR")
 			{
-				if (!flag2)
+				if (!cscPrivacyPolicyAccepted)
 				{
 					return;
 				}
@@ -85,15 +85,15 @@ namespace CustomerSupport
 				string old = "<%TaldeNo%>";
 				string appTitle = AppTitleName();
 				string ppcontent = text.Replace(old, appTitle);
-				string buttonYes = CustomerSupport.Resources.Strings.Strings.GotoSettings;
-				string buttonOk = CustomerSupport.Resources.Strings.Strings.NeverShowPPNoticeAgain;
-				CustomizedAlertDialogWithCheckBox modifiableDialog = Create2BtnDialogWithCheckBox(themeDelegator, ppcontent, buttonOk, understand, buttonYes);
-				modifiableDialog.ClickNoBtn += new CustomizedAlertDialogWithCheckBox.OnNoBtnClicked(OnPPNoBtnClicked);
-				modifiableDialog.CheckChange += new CustomizedAlertDialogWithCheckBox.OnCheckChanged(Dialog_CheckChange);
-				AutomationProperties.SetName(modifiableDialog, CustomerSupport.Resources.Strings.Strings.PopoutTitle);
-				SetLanguageDisplay(modifiableDialog);
+				string gotoSettingsText = CustomerSupport.Resources.Strings.Strings.GotoSettings;
+				string neverShowAgainText = CustomerSupport.Resources.Strings.Strings.NeverShowPPNoticeAgain;
+				CustomizedAlertDialogWithCheckBox ppDialog = Create2BtnDialogWithCheckBox(themeDelegator, ppcontent, neverShowAgainText, understand, gotoSettingsText);
+				ppDialog.ClickNoBtn += new CustomizedAlertDialogWithCheckBox.OnNoBtnClicked(OnPPNoBtnClicked);
+				ppDialog.CheckChange += new CustomizedAlertDialogWithCheckBox.OnCheckChanged(Dialog_CheckChange);
+				AutomationProperties.SetName(ppDialog, CustomerSupport.Resources.Strings.Strings.PopoutTitle);
+				SetLanguageDisplay(ppDialog);
 				EventAppLoadingPageShowForChild(2, string.Empty);
-				modifiableDialog.ShowDialog();
+				ppDialog.ShowDialog();
 				EventAppLoadingPageShowForChild(0, string.Empty);
 			}
 			catch (Exception ex)
@@ -132,11 +132,11 @@ namespace CustomerSupport
 			{
 				NoBtnTxt = StringGetter.GetString("SettingDialogButtonNo");
 			}
-			CustomizedAlertDialogWithCheckBox CustomizedAlertDialogWithSetBtn = new CustomizedAlertDialogWithCheckBox(theme, "TwoButton", title, message, YesBtnTxt, NoBtnTxt, nevershowpp, CustomizedAlertDialogWithCheckBox.DialogIconType.None, null);
-			CustomizedAlertDialogWithSetBtn.ResizeMode = ResizeMode.NoResize;
-			CustomizedAlertDialogWithSetBtn.Icon = null;
+			CustomizedAlertDialogWithCheckBox dialog = new CustomizedAlertDialogWithCheckBox(theme, "TwoButton", title, message, YesBtnTxt, NoBtnTxt, nevershowpp, CustomizedAlertDialogWithCheckBox.DialogIconType.None, null);
+			dialog.ResizeMode = ResizeMode.NoResize;
+			dialog.Icon = null;
 			CydaVia.MetroEventSource.Log.FunctionInAndOut(ClassName, CydaVia.InAndOut.Out, "Create2BtnDialogWithCheckBox");
-			return CustomizedAlertDialogWithSetBtn;
+			return dialog;
 		}
 
 		public async Task OpenLocalHotline()
@@ -206,8 +206,8 @@ namespace CustomerSupport
 					}
 					if (pluginTabIndex > Plugin.UIChildPlugins.Count - 1)
 					{
-						bool value = FAQBtn.Focus();
-						Log("Leave tab to FAQ " + (value ? "OK" : "Failed"));
+						bool focused = FAQBtn.Focus();
+						Log("Leave tab to FAQ " + (focused ? "OK" : "Failed"));
 					}
 					else
 					{
@@ -234,12 +234,12 @@ namespace CustomerSupport
 				return;
 			}
 			ResetPluginImage();
-			string item = (PluginMenu.SelectedItem as TabItem).Name;
-			Log("Switching to tab " + item);
+			string tabName = (PluginMenu.SelectedItem as TabItem).Name;
+			Log("Switching to tab " + tabName);
 			foreach (IASUSPlugin uIChildPlugin in Plugin.UIChildPlugins)
 			{
 				string pluginName = uIChildPlugin.GetPluginName();
-				if (pluginName == item)
+				if (pluginName == tabName)
 				{
 					ServicePromptAreaG.Visibility = Visibility.Hidden;
 					if (pluginName == "SystemDiagnosis")
@@ -255,7 +255,7 @@ namespace CustomerSupport
 					}
 					SendMenuClickEvent(uIChildPlugin);
 					SetPluginImage(uIChildPlugin);
-					Log("Switched to tab " + item);
+					Log("Switched to tab " + tabName);
 					break;
 				}
 			}
