@@ -1638,14 +1638,14 @@ namespace CustomerSupport
             {
                 dynamic userdata = Win32Utils.MiscUtils.GetUserData();
                 string cus_id = (string)userdata.CusId;
-                object object1 = Win32Utils.MiscUtils.GetLocalSettingValue("LegalAgeAgreement");
+                object legalAgeSetting = Win32Utils.MiscUtils.GetLocalSettingValue("LegalAgeAgreement");
                 // 99 is sent when there is no legal-age answer, or when the stored answer is
                 // anything other than 1 or 2. The cast to int throws if the setting holds another
                 // type, and that throw is caught below.
                 int isLegalAge = 99;
-                if (object1 != null)
+                if (legalAgeSetting != null)
                 {
-                    isLegalAge = (int)object1;
+                    isLegalAge = (int)legalAgeSetting;
                     if (isLegalAge != 1 && isLegalAge != 2)
                     {
                         isLegalAge = 99;

@@ -196,8 +196,8 @@ namespace CustomerSupport
                 case ("FAQ2PAGE"):
                 case ("FAQ2"):
                     ShowHeaderControlForFAQ2Welcome();
-                    var faqp2 = new FAQ2Page();
-                    ContentFrame.Navigate(faqp2);
+                    var faq2Page = new FAQ2Page();
+                    ContentFrame.Navigate(faq2Page);
                     break;
                 case ("FAQPAGE"):
                 case ("FAQ"):
@@ -211,8 +211,8 @@ namespace CustomerSupport
                         ShowCSButtonMenu(true);
                         SecondGridRow.SetValue(Panel.ZIndexProperty, 3);
                     }
-                    var faqp3 = new FAQWelcomePage();
-                    ContentFrame.Navigate(faqp3);
+                    var faqWelcomePage = new FAQWelcomePage();
+                    ContentFrame.Navigate(faqWelcomePage);
                     break;
                 case ("MYASUSFAQPAGE"):
                     ShowHeaderControlForFAQ2Welcome();

@@ -79,7 +79,7 @@ namespace CustomerSupport.MaintenanceService
         {
             int index = 0;
             PbLayout.Visibility = Visibility.Visible;
-            List<RepairCenterInforParameter> regionList2 = RepairCenterParameter.RepairCenterParameters.OrderBy(x => x.DisplayName).ToList();
+            List<RepairCenterInforParameter> localRegionList = RepairCenterParameter.RepairCenterParameters.OrderBy(x => x.DisplayName).ToList();
 
             // IP location is tried at most twice. A failure is only logged, and curLocation stays
             // "" unless a call reports CN.
@@ -105,8 +105,8 @@ namespace CustomerSupport.MaintenanceService
 				try
 				{
 					CSLog.Log("Get RC Region list");
-                    List<RepairCenterInforParameter> regionList1 = await ApiUtility.GetResults<List<RepairCenterInforParameter>>(new GetServiceCenterRegionsAndCountriesApi(null));
-                    if (regionList1 == null)
+                    List<RepairCenterInforParameter> serverRegionList = await ApiUtility.GetResults<List<RepairCenterInforParameter>>(new GetServiceCenterRegionsAndCountriesApi(null));
+                    if (serverRegionList == null)
                     {
                         CSLog.Log("Get RC region failed");
                         // A null result is retried once. On the second null the exception is
@@ -120,12 +120,12 @@ namespace CustomerSupport.MaintenanceService
                     }
 
                     this.SetNoData(0);
-                    foreach (RepairCenterInforParameter item in regionList1)
+                    foreach (RepairCenterInforParameter item in serverRegionList)
                     {
                         // The server list carries no BCP47 codes; they are copied from the local
                         // parameter table by matching CName, and server entries with no local
                         // match keep a null code.
-                        RepairCenterInforParameter repairCenterInforParameter = regionList2.Find(c => c.CName == item.CName);
+                        RepairCenterInforParameter repairCenterInforParameter = localRegionList.Find(c => c.CName == item.CName);
                         if (repairCenterInforParameter != null)
                         {
                             item.Bcp47Code = repairCenterInforParameter.Bcp47Code;
@@ -138,12 +138,12 @@ namespace CustomerSupport.MaintenanceService
                         // In China (by web API region or IP location) only the entry whose
                         // Bcp47Code is zh-Hans-CN is kept, so the country list shrinks to that
                         // single region.
-                        regionList1.RemoveAll(s => s.Bcp47Code != "zh-Hans-CN");
+                        serverRegionList.RemoveAll(s => s.Bcp47Code != "zh-Hans-CN");
                     }
 
                     // Entries with a null CountryName sort before all named entries; named entries
                     // compare with string.CompareTo, which is culture-sensitive.
-                    regionList1.Sort((x, y) =>
+                    serverRegionList.Sort((x, y) =>
                     {
                         if((x.CountryName==null) && (y.CountryName == null))
                         {
@@ -166,16 +166,16 @@ namespace CustomerSupport.MaintenanceService
 						}
 					});
 
-                    this.CountryFilterLV.ItemsSource = regionList1;
+                    this.CountryFilterLV.ItemsSource = serverRegionList;
                     // The first try matches the region by BCP47 code. If that fails, the fallback
                     // only considers entries with a null code, matches on CName, and writes the
                     // found code back onto the item so later lookups by code succeed.
-                    index = regionList1.FindIndex((RepairCenterInforParameter item) => item.Bcp47Code == CountryParams.RegionCode.Current);
+                    index = serverRegionList.FindIndex((RepairCenterInforParameter item) => item.Bcp47Code == CountryParams.RegionCode.Current);
                     CSLog.Log(string.Format("Find the Region by BCP47 {0}", index));
                     if (index == -1)
                     {
                         CountryParams.Region currentRegion = CountryParams.RegionCode.CurrentRegion;
-                        index = regionList1.FindIndex(delegate (RepairCenterInforParameter item)
+                        index = serverRegionList.FindIndex(delegate (RepairCenterInforParameter item)
                         {
                             if (item.Bcp47Code == null)
                             {
@@ -208,7 +208,7 @@ namespace CustomerSupport.MaintenanceService
                     
                     if (this.RootPlugin.WebApiRegion == "CN" || curLocation == "CN")
                     {
-                        regionList2.RemoveAll(s => s.Bcp47Code != "zh-Hans-CN");
+                        localRegionList.RemoveAll(s => s.Bcp47Code != "zh-Hans-CN");
                     }
                     else
                     {
@@ -217,17 +217,17 @@ namespace CustomerSupport.MaintenanceService
                         // with a link.
                         foreach (NoRepairCenterParameter parameter in NoRepairCenterParameter.RepairInformationParameters)
                         {
-                            regionList2.Add(new RepairCenterInforParameter(parameter));
+                            localRegionList.Add(new RepairCenterInforParameter(parameter));
                         }
                     }
-                    index = regionList2.FindIndex((RepairCenterInforParameter item) => item.Bcp47Code == CountryParams.RegionCode.Current);
+                    index = localRegionList.FindIndex((RepairCenterInforParameter item) => item.Bcp47Code == CountryParams.RegionCode.Current);
                     if (index == -1)
                     {
                         // This fallback compares CountryName, while the online path compares
                         // CName, against the same SupportParamCName.
-                        index = regionList2.FindIndex(c => c.CountryName == CountryParams.RegionCode.CurrentRegion.SupportParamCName);
+                        index = localRegionList.FindIndex(c => c.CountryName == CountryParams.RegionCode.CurrentRegion.SupportParamCName);
                     }
-                    this.CountryFilterLV.ItemsSource = regionList2;
+                    this.CountryFilterLV.ItemsSource = localRegionList;
                     RootPlugin.Log(string.Format("Load Region List {0}", TryCount));
                 }
 
@@ -398,16 +398,16 @@ namespace CustomerSupport.MaintenanceService
                     // hyperlink button is placed in between. If LinkString is absent, both halves
                     // stay empty, so only the button is shown.
                     int idx = str.IndexOf(NoServiceRegion.LinkString);
-                    string str1 = string.Empty;
-                    string str2 = string.Empty;
+                    string textBeforeLink = string.Empty;
+                    string textAfterLink = string.Empty;
                     if (idx >= 0)
                     {
-                        str1 = str.Substring(0, idx);
-                        str2 = str.Substring(idx + NoServiceRegion.LinkString.Length);
+                        textBeforeLink = str.Substring(0, idx);
+                        textAfterLink = str.Substring(idx + NoServiceRegion.LinkString.Length);
                     }          
 
                     Paragraph paragraph = new Paragraph();
-                    paragraph.Inlines.Add(new Run(str1));
+                    paragraph.Inlines.Add(new Run(textBeforeLink));
                     enabledFlowDocument.Blocks.Add(paragraph);
 
 
@@ -429,7 +429,7 @@ namespace CustomerSupport.MaintenanceService
                     };
 
                     paragraph.Inlines.Add(inlineUIContainer);
-                    paragraph.Inlines.Add(new Run(str2));
+                    paragraph.Inlines.Add(new Run(textAfterLink));
 
 
                     // A region without centres is shown only in list form, so list mode is forced
@@ -448,19 +448,19 @@ namespace CustomerSupport.MaintenanceService
                     // user to the location privacy settings.
                     this.LocationBtn.Visibility = ((location == null) ? Visibility.Visible : Visibility.Collapsed);
                     string bcp47Code = regionItem == null ? CountryParams.RegionCode.CurrentRegion.Bcp47LangCode : regionItem.Bcp47Code;
-                    string text;
-                    string text2;
+                    string latitude;
+                    string longitude;
                     if (location == null)
                     {
                         // Without a position, "0","0" is sent as latitude and longitude.
-                        text = (text2 = "0");
+                        latitude = (longitude = "0");
                     }
                     else
                     {
-                        text = location["Lat"];
-                        text2 = location["Lng"];
+                        latitude = location["Lat"];
+                        longitude = location["Lng"];
                     }
-                    List<RepairCenterItem> results = await ApiUtility.GetResults<List<RepairCenterItem>>(new GetRepairCenterInfoDirectApi(text, text2, regionItem, _FilterList));
+                    List<RepairCenterItem> results = await ApiUtility.GetResults<List<RepairCenterItem>>(new GetRepairCenterInfoDirectApi(latitude, longitude, regionItem, _FilterList));
                     this.ServiceCenterList.Clear();
                     this.ServiceCenterList.AddRange(results);
                     RepairInformationSP.Visibility = Visibility.Collapsed;

@@ -264,12 +264,12 @@ namespace CustomerSupport.Map
                         // Clearing the flag until NavigationCompleted fires stops RefreshMapView
                         // from calling into a page that is being replaced.
                         bnavigated = false;
-                        var stream2 = Assembly.GetExecutingAssembly().GetManifestResourceStream(mapengineurl);
+                        var htmlStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(mapengineurl);
 
                         bnavigated = false;
 
-                        byte[] buffer = new byte[stream2.Length];
-                        stream2.Read(buffer, 0, buffer.Length);
+                        byte[] buffer = new byte[htmlStream.Length];
+                        htmlStream.Read(buffer, 0, buffer.Length);
                         string html = System.Text.Encoding.UTF8.GetString(buffer, 0, buffer.Length);
                         html = insertResourceIntoHtml(html);
                         mapWebView.NavigateToString(html);

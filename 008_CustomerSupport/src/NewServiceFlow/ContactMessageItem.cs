@@ -600,17 +600,17 @@ namespace CustomerSupport.NewServiceFlow
                         // The file name is the itemid followed by the imagetype value, so
                         // imagetype must include the leading dot. For example, itemid "abc" and
                         // imagetype ".png" give "<path>\livechatfolder\abc.png".
-                        string path2 = path + "\\livechatfolder\\" + contactMessageItem._itemid + contactMessageItem._itemtype;
+                        string itemFilePath = path + "\\livechatfolder\\" + contactMessageItem._itemid + contactMessageItem._itemtype;
                         // This compares the fully resolved path, not the raw string. Case is
                         // ignored to match how Windows treats paths, so a differently cased prefix
                         // still counts as inside the folder.
-                        if (Path.GetFullPath(path2).StartsWith(chatFolder, StringComparison.OrdinalIgnoreCase) == false)
+                        if (Path.GetFullPath(itemFilePath).StartsWith(chatFolder, StringComparison.OrdinalIgnoreCase) == false)
                         {
                             throw new Exception("itemid: invalid file name");
                         }
                         // A missing file fails the whole item, so a message whose attachment was
                         // deleted does not appear at all.
-                        if (File.Exists(path2) == false)
+                        if (File.Exists(itemFilePath) == false)
                         {
                             throw new Exception("itemid: file not found");
                         }
@@ -621,8 +621,8 @@ namespace CustomerSupport.NewServiceFlow
                         {
                             case ".mp3":
                                 {
-                                    contactMessageItem.AudioFilePath = path2;
-                                    contactMessageItem.GeneralFilePath = path2;
+                                    contactMessageItem.AudioFilePath = itemFilePath;
+                                    contactMessageItem.GeneralFilePath = itemFilePath;
                                     contactMessageItem.AudioVisibility = Visibility.Visible;
                                     // Open starts loading the file before the handlers below are
                                     // attached. MediaOpened and MediaFailed are raised later
@@ -640,8 +640,8 @@ namespace CustomerSupport.NewServiceFlow
                             case ".jpg":
                             case ".png":
                                 {
-                                    contactMessageItem.ImageFilePath = path2;
-                                    contactMessageItem.GeneralFilePath = path2;
+                                    contactMessageItem.ImageFilePath = itemFilePath;
+                                    contactMessageItem.GeneralFilePath = itemFilePath;
                                     contactMessageItem.ImageVisibility = Visibility.Visible;
                                     break;
                                 }
@@ -654,12 +654,12 @@ namespace CustomerSupport.NewServiceFlow
                             case ".ppt":
                             case ".pptx":
                                 {
-                                    contactMessageItem.GeneralFilePath = path2;
+                                    contactMessageItem.GeneralFilePath = itemFilePath;
                                     // This thumbnail is the only preview for a document. When it
                                     // comes back empty, ImageVisibility keeps the value set by the
                                     // message type above, which is Visible for
                                     // AgentFileConversationProperty.
-                                    contactMessageItem.ImageFilePath = await MiscUtils.CreateThumbnailFile(path2);
+                                    contactMessageItem.ImageFilePath = await MiscUtils.CreateThumbnailFile(itemFilePath);
                                     if (string.IsNullOrWhiteSpace(contactMessageItem.ImageFilePath) == false)
                                     {
                                         contactMessageItem.ImageVisibility = Visibility.Visible;

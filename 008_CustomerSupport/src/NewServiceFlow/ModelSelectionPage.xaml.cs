@@ -273,11 +273,11 @@ namespace CustomerSupport.NewServiceFlow
         {
             // Either cast can give null when nothing is selected, for example after Next was
             // enabled by the single-series rule. Null is passed on as the series or product.
-            PDLevelItem szItem = this.ProducSerialList.SelectedItem as PDLevelItem;
-            ProductItem szItem2 = this.ProducSerialModelList.SelectedItem as ProductItem;
+            PDLevelItem selectedSeries = this.ProducSerialList.SelectedItem as PDLevelItem;
+            ProductItem selectedProduct = this.ProducSerialModelList.SelectedItem as ProductItem;
 
-            NewServiceInfor.Instance().Series = szItem;
-            NewServiceInfor.Instance().Product = szItem2;
+            NewServiceInfor.Instance().Series = selectedSeries;
+            NewServiceInfor.Instance().Product = selectedProduct;
             
             this.Root.NavigateToPageForChild(Root.ContactLorneTorCategoryPagePath, Root.ContactBriveriaModelSelectionPath,null);
         }

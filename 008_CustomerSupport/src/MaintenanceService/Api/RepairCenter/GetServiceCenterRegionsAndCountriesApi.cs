@@ -33,36 +33,36 @@ namespace CustomerSupport.MaintenanceService.Api.RepairCenter
 
         public override string GetApiUrl()
         {
-            string text = CustomerSupportRoot.Instance().LanuageRegion.WebsiteLangTwo;
-            string text2 = this.region.SupportURL;
+            string website = CustomerSupportRoot.Instance().LanuageRegion.WebsiteLangTwo;
+            string supportUrl = this.region.SupportURL;
             // When the current region is zh-Hans-CN, the host always comes from the current
             // region, even if another region was passed in. The website code below still follows
             // the chosen region.
             if (RegionCode.CurrentRegion.Bcp47LangCode == "zh-Hans-CN")
             {
-                text2 = RegionCode.CurrentRegion.SupportURL;
+                supportUrl = RegionCode.CurrentRegion.SupportURL;
             }
-            string text3 = text2 + "api/service.asmx/GetServiceCenterRegionsAndCountries?";
+            string apiUrl = supportUrl + "api/service.asmx/GetServiceCenterRegionsAndCountries?";
             // These overrides depend on the chosen region, not the current one; every other locale
             // keeps WebsiteLangTwo. For example, es-PE yields
             // "<SupportURL>api/service.asmx/GetServiceCenterRegionsAndCountries?website=latin".
             if (this.region.Bcp47LangCode == "es-PE" || this.region.Bcp47LangCode == "es-AR" || this.region.Bcp47LangCode == "es-CL")
             {
-                text = "latin";
+                website = "latin";
             }
             else if (this.region.Bcp47LangCode == "en-LT" || this.region.Bcp47LangCode == "en-BG" || this.region.Bcp47LangCode == "en-ML" || this.region.Bcp47LangCode == "en-EA" || this.region.Bcp47LangCode == "en-lv" || this.region.Bcp47LangCode == "en-EE")
             {
-                text = "global";
+                website = "global";
             }
             else if (this.region.Bcp47LangCode == "fr-naa")
             {
-                text = "ca-fr";
+                website = "ca-fr";
             }
             else if (this.region.Bcp47LangCode == "ar-naa")
             {
-                text = "me-ar";
+                website = "me-ar";
             }
-            return text3 + "website=" + text;
+            return apiUrl + "website=" + website;
         }
 
         public override object GetData()
