@@ -162,8 +162,7 @@ namespace CustomerSupport
 					{
 						url = CydaVia.Params.CountryParams.RegionCode.CurrentRegion.HotlineURL;
 					}
-					bool flag = await global::Windows.System.Launcher.LaunchUriAsync(new Uri(url));
-					if (!flag)
+					if (!(await global::Windows.System.Launcher.LaunchUriAsync(new Uri(url))))
 					{
 						await MsgDialogCreator.ShowServerNoRespDialog();
 					}
