@@ -72,7 +72,7 @@ namespace CustomerSupport
 					return;
 				}
 				ToSettingPath = ContactBriveriaICRLobbyPagePath;
-				localSettingValue = Win32Utils.MiscUtils.GetLocalSettingValue("IcrTransferChatId");
+				localSettingValue = Win32Utils.MiscUtils.GetLocalSettingValue(SETTING_ICR_KEY);
 				if (localSettingValue != null && (bool)localSettingValue)
 				{
 					return;

@@ -427,7 +427,7 @@ namespace CustomerSupport.NewServiceFlow
                         }
                         Root.BISendEvent(BI_SUBJECTS.TALDENO_CUSTOMER_SUPPORT, "Customer_contactBRIVERIA_callus_web", BI_BEHAVIOR.Click, BI_PAGES.TALDENO_CUSTOMER_CONTACTASUS, "3", string.Empty, 1);
                     }
-                    else if ("OneOnOne".Equals(selectedService.GlobalName))
+                    else if (OneOnOne.Equals(selectedService.GlobalName))
                     {
                         if (!await Windows.System.Launcher.LaunchUriAsync(new Uri(selectedService.Url)))
                         {
