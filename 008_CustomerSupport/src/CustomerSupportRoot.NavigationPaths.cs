@@ -50,19 +50,19 @@ namespace CustomerSupport
             data.RelativePath = string.Empty;
             data.Params = new JArray();
 
-            int s1 = commPath.IndexOf("/");
-            if (s1 != -1)
+            int pathDivider = commPath.IndexOf("/");
+            if (pathDivider != -1)
             {
-                data.BasePath = commPath.Substring(0, s1);
-                string relativePath = commPath.Substring(s1 + 1);
+                data.BasePath = commPath.Substring(0, pathDivider);
+                string relativePath = commPath.Substring(pathDivider + 1);
                 data.RelativePath = relativePath;
-                int s2 = relativePath.IndexOf("?");
-                if (s2 != -1)
+                int paramsDivider = relativePath.IndexOf("?");
+                if (paramsDivider != -1)
                 {
-                    data.RelativePath = relativePath.Substring(0, s2);
+                    data.RelativePath = relativePath.Substring(0, paramsDivider);
                     // ParseQueryString drops the leading "?" and URL-decodes values. A repeated
                     // key comes back as one comma-joined value.
-                    NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(s2));
+                    NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(paramsDivider));
                     foreach (var query in queryList.AllKeys)
                     {
                         if (query == null) continue;
@@ -103,20 +103,20 @@ namespace CustomerSupport
             data.RelativePath = string.Empty;
             data.Params = new JArray();
 
-            int p1 = commPath.IndexOf("://");
+            int basePathDivider = commPath.IndexOf("://");
             // Skipping past "://" keeps the scheme's slashes from being taken as the split point.
             // With no "://", IndexOf returns -1 and the search starts at index 2.
-            int s1 = commPath.IndexOf("/", p1 + 3);
-            if (s1 != -1)
+            int pathDivider = commPath.IndexOf("/", basePathDivider + 3);
+            if (pathDivider != -1)
             {
-                data.BasePath = commPath.Substring(0, s1);
-                string relativePath = commPath.Substring(s1 + 1);
+                data.BasePath = commPath.Substring(0, pathDivider);
+                string relativePath = commPath.Substring(pathDivider + 1);
                 data.RelativePath = relativePath;
-                int s2 = relativePath.IndexOf("?");
-                if (s2 != -1)
+                int paramsDivider = relativePath.IndexOf("?");
+                if (paramsDivider != -1)
                 {
-                    data.RelativePath = relativePath.Substring(0, s2);
-                    NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(s2));
+                    data.RelativePath = relativePath.Substring(0, paramsDivider);
+                    NameValueCollection queryList = HttpUtility.ParseQueryString(relativePath.Substring(paramsDivider));
                     foreach (var query in queryList.AllKeys)
                     {
                         if (query == null) continue;
