@@ -304,16 +304,16 @@ namespace CustomerSupport
                 dynamic param = new JArray();
                 obj.Parameters = param;
 
-                dynamic subcat = new JObject();
-                subcat.Subject = (int)subject;
-                subcat.Category = category;
-                subcat.Page = (int)page;
-                subcat.Action = (int)action;
-                subcat.Count = count;
+                dynamic biEvent = new JObject();
+                biEvent.Subject = (int)subject;
+                biEvent.Category = category;
+                biEvent.Page = (int)page;
+                biEvent.Action = (int)action;
+                biEvent.Count = count;
 
                 Log(string.Format("BI: {0} {1}", subject, category));
 
-                param.Add(subcat);
+                param.Add(biEvent);
                 // Any failure while building or sending the event is logged and swallowed, so
                 // analytics never interrupts the caller.
                 Plugin.EventRequestPluginDataInvoke(PluginID, "MainWindow", obj, EventReceivePluginData);
@@ -336,16 +336,16 @@ namespace CustomerSupport
                 dynamic param = new JArray();
                 obj.Parameters = param;
 
-                dynamic subcat = new JObject();
-                subcat.Subject = (int)subject;
-                subcat.Category = category;
-                subcat.Page = (int)page;
-                subcat.Action = (int)action;
-                subcat.Count = count;
+                dynamic biEvent = new JObject();
+                biEvent.Subject = (int)subject;
+                biEvent.Category = category;
+                biEvent.Page = (int)page;
+                biEvent.Action = (int)action;
+                biEvent.Count = count;
 
                 Log(string.Format("BI: {0} {1}", subject, category));
 
-                param.Add(subcat);
+                param.Add(biEvent);
                 Plugin.EventRequestPluginDataInvoke(PluginID, "MainWindow", obj, EventReceivePluginData);
 
             }
