@@ -176,11 +176,11 @@ namespace CustomerSupport
             }
             try
             {
-                var tt = PluginMenu.Template;
+                var tabTemplate = PluginMenu.Template;
                 PluginMenu.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
                 // HeaderPanel lives in the TabControl template, so it can only be found once the
                 // template is applied; until then it is null and only a log line is written.
-                var headerpanel = (TabPanel)tt.FindName("HeaderPanel", PluginMenu);
+                var headerpanel = (TabPanel)tabTemplate.FindName("HeaderPanel", PluginMenu);
                 if (headerpanel != null)
                 {
                     headerpanel.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
@@ -482,11 +482,11 @@ namespace CustomerSupport
                     ShowCSTitle(false);
                     try
                     {
-                        var tt = PluginMenu.Template;
+                        var tabTemplate = PluginMenu.Template;
                         // In the hide branch the TabControl stays visible so the child's content
                         // keeps showing; only its header panel is collapsed.
                         PluginMenu.Visibility = System.Windows.Visibility.Visible;
-                        var headerpanel = (TabPanel)tt.FindName("HeaderPanel", PluginMenu);
+                        var headerpanel = (TabPanel)tabTemplate.FindName("HeaderPanel", PluginMenu);
                         if (headerpanel != null)
                         {
                             headerpanel.Visibility = Visibility.Collapsed;

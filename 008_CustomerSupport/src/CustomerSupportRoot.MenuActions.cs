@@ -81,10 +81,10 @@ namespace CustomerSupport
 			try
 			{
 				string understand = CustomerSupport.Resources.Strings.Strings.UnderStand;
-				string text = CustomerSupport.Resources.Strings.Strings.OnlineChatPPNotice;
-				string old = "<%TaldeNo%>";
+				string noticeTemplate = CustomerSupport.Resources.Strings.Strings.OnlineChatPPNotice;
+				string appTitlePlaceholder = "<%TaldeNo%>";
 				string appTitle = AppTitleName();
-				string ppcontent = text.Replace(old, appTitle);
+				string ppcontent = noticeTemplate.Replace(appTitlePlaceholder, appTitle);
 				string gotoSettingsText = CustomerSupport.Resources.Strings.Strings.GotoSettings;
 				string neverShowAgainText = CustomerSupport.Resources.Strings.Strings.NeverShowPPNoticeAgain;
 				CustomizedAlertDialogWithCheckBox ppDialog = Create2BtnDialogWithCheckBox(themeDelegator, ppcontent, neverShowAgainText, understand, gotoSettingsText);

@@ -22,8 +22,8 @@ namespace CustomerSupport.Api.Products
 
         static GetModelBySN()
         {
-            string j = cacheFile.Load();
-            if (string.IsNullOrEmpty(j))
+            string cachedJson = cacheFile.Load();
+            if (string.IsNullOrEmpty(cachedJson))
             {
                 try
                 {
@@ -38,7 +38,7 @@ namespace CustomerSupport.Api.Products
             {
                 try
                 {
-                    jsonMap = JObject.Parse(j);
+                    jsonMap = JObject.Parse(cachedJson);
                     foreach (JObject jo in (JArray)jsonMap[SumName])
                     {
                         string key = (string)jo["SN"];
