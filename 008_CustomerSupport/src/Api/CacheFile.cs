@@ -42,8 +42,7 @@ namespace CustomerSupport.Api
             {
                 return "";
             }
-            string rc = File.ReadAllText(CacheFileName);
-            return rc;
+            return File.ReadAllText(CacheFileName);
         }
 
         /// <summary>

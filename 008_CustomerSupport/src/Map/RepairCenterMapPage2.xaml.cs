@@ -116,11 +116,10 @@ namespace CustomerSupport.Map
 
             for (int i = 0; i < RcInfoCollection.Count; i++)
             {
-                dynamic RcInfo = (dynamic)ConvertRcInfo2JSON(RcInfoCollection[i]);
+                dynamic RcInfo = ConvertRcInfo2JSON(RcInfoCollection[i]);
                 RcInfosInJson.RcInfos.Add(RcInfo);
             }
-            string RcInfosInJsonJson = RcInfosInJson.ToString();
-            return RcInfosInJsonJson;
+            return RcInfosInJson.ToString();
         }
 
         private async void RefreshMapView()

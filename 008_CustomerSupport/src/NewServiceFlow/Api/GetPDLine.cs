@@ -47,8 +47,7 @@ namespace CustomerSupport.NewServiceFlow.Api
                 web_site = "ca-fr";
             else if (region.Bcp47LangCode == "ar-naa")
                 web_site = "me-ar";
-            var api_str = api_url + "website=" + web_site;
-            return api_str;
+            return api_url + "website=" + web_site;
         }
 
         public override object GetData()
