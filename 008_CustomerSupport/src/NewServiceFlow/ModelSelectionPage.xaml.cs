@@ -661,7 +661,7 @@ namespace CustomerSupport.NewServiceFlow
         /// <summary>
         /// singleton
         /// </summary>
-        private static NewServiceInfor singletonA = new NewServiceInfor();
+        private static NewServiceInfor instance = new NewServiceInfor();
 
         private NewServiceInfor()
         {
@@ -669,7 +669,7 @@ namespace CustomerSupport.NewServiceFlow
 
         public static NewServiceInfor Instance()
         {
-            return singletonA;
+            return instance;
         }
     }
 }
