@@ -643,8 +643,7 @@ namespace CustomerSupport
                         JArray jparameters = new JArray();
                         jparameters.Add(new JObject { { "Status", "OK" } });
                         jStopPlugin.Add("Parameters", jparameters);
-                        JObject _jsonStopPlugin = jStopPlugin;
-                        Plugin.EventRequestPluginDataInvoke(PluginID, "MainWindow", _jsonStopPlugin);
+                        Plugin.EventRequestPluginDataInvoke(PluginID, "MainWindow", jStopPlugin);
 
                         break;
                 }
