@@ -1,5 +1,5 @@
 // Stand-in for Intel's Context Sensing client SDK (namespace ContextSensingClient), the older client of the
-// Intel context-sensing service (walk-away lock / wake on approach) that 009_CalbeLor uses. Only the members
+// Intel context-sensing service (walk-away lock / wake on approach) that CalbeLor uses. Only the members
 // 009 calls. There is no service behind it: the client is created, but every request fails with
 // ErrorException(ServiceNotAvailable), as the real client does when the service does not answer.
 using System;

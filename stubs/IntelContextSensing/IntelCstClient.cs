@@ -1,5 +1,5 @@
 // Stand-in for Intel's CST client SDK (namespace Intel.Cst.Client), the newer client of the Intel context-sensing
-// service that 002_ZenveBex's FeatureCallback implements. Only the types and members 002 uses: the callback
+// service that ZenveBex's FeatureCallback implements. Only the types and members 002 uses: the callback
 // interface and the values it is given. There is no service behind it, so nothing calls the callback but its
 // owner.
 namespace Intel.Cst.Client
