@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Security;
 using Windows.UI.Notifications;
 
 namespace AppDeals.Utility
@@ -46,7 +47,7 @@ namespace AppDeals.Utility
                 string remindMeInStr = AppDeals.Resources.Resource.RemindMeIn_bg;
                 // The toast text is escaped before it is spliced into XML, so a title, content,
                 // label or argument may contain '<', '&' or '"'.
-                string toastStr = $"<toast launch=\"ALU_toast_taldeno\"><visual><binding template=\"ToastGeneric\"><text>{EscapeXml(_title)}</text><text>{EscapeXml(_content)}</text></binding></visual><actions><input id=\"snoozeTime\" type=\"selection\" defaultInput=\"10\" title=\"{EscapeXml(remindMeInStr)}\"><selection id=\"10\" content=\"10 minutes\" /><selection id=\"60\" content=\"1 hour\" /><selection id=\"240\" content=\"4 hours\" /></input><action content=\"{EscapeXml(_leftButton)}\" arguments=\"{EscapeXml(_leftButtonParam)}\" activationType=\"background\" /><action content=\"{EscapeXml(_rightButton)}\" arguments=\"{EscapeXml(_rightButtonParam)}\" hint-inputId=\"snoozeTime\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";
+                string toastStr = $"<toast launch=\"ALU_toast_taldeno\"><visual><binding template=\"ToastGeneric\"><text>{SecurityElement.Escape(_title)}</text><text>{SecurityElement.Escape(_content)}</text></binding></visual><actions><input id=\"snoozeTime\" type=\"selection\" defaultInput=\"10\" title=\"{SecurityElement.Escape(remindMeInStr)}\"><selection id=\"10\" content=\"10 minutes\" /><selection id=\"60\" content=\"1 hour\" /><selection id=\"240\" content=\"4 hours\" /></input><action content=\"{SecurityElement.Escape(_leftButton)}\" arguments=\"{SecurityElement.Escape(_leftButtonParam)}\" activationType=\"background\" /><action content=\"{SecurityElement.Escape(_rightButton)}\" arguments=\"{SecurityElement.Escape(_rightButtonParam)}\" hint-inputId=\"snoozeTime\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";
 
                 var xml = new Windows.Data.Xml.Dom.XmlDocument();
                 xml.LoadXml(toastStr);
@@ -71,11 +72,6 @@ namespace AppDeals.Utility
             catch (Exception){}
         }
 
-
-        private static string EscapeXml(string s)
-        {
-            return (s ?? string.Empty).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("'", "&apos;");
-        }
 
         private bool findRedundantToast(ScheduledToastNotification currentToast, List<ToastNotification> toastHistory)
         {
@@ -132,7 +128,7 @@ namespace AppDeals.Utility
             try
             {
                 //Write toast string
-                string toastStr = $"<toast launch=\"app-defined-string\"><visual><binding template=\"ToastGeneric\"><text>{EscapeXml(_title)}</text><text>{EscapeXml(_content)}</text></binding></visual><actions><action content=\"{EscapeXml(_leftButton)}\" arguments=\"{EscapeXml(_leftButtonParam)}\" /><action content=\"{EscapeXml(_rightButton)}\" arguments=\"{EscapeXml(_rightButtonParam)}\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";              
+                string toastStr = $"<toast launch=\"app-defined-string\"><visual><binding template=\"ToastGeneric\"><text>{SecurityElement.Escape(_title)}</text><text>{SecurityElement.Escape(_content)}</text></binding></visual><actions><action content=\"{SecurityElement.Escape(_leftButton)}\" arguments=\"{SecurityElement.Escape(_leftButtonParam)}\" /><action content=\"{SecurityElement.Escape(_rightButton)}\" arguments=\"{SecurityElement.Escape(_rightButtonParam)}\" activationType=\"background\" /></actions><audio src=\"ms-winsoundevent:Notification.Reminder\"/></toast>";              
 
                 var xml = new Windows.Data.Xml.Dom.XmlDocument();
                 xml.LoadXml(toastStr);
