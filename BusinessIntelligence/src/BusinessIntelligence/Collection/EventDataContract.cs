@@ -17,9 +17,9 @@ namespace BusinessIntelligence.Collection
 			this.m_action = (int)action;
 			this.m_page = (int)page;
 			this.m_count = count;
-			this.m_category = (string.IsNullOrEmpty(category) ? "\"\"" : "\"" + EscapeJson(category) + "\"");
+			this.m_category = (string.IsNullOrEmpty(category) ? "\"\"" : Newtonsoft.Json.JsonConvert.ToString(category));
 			this.m_appid = string.IsNullOrEmpty(appId) ? "3" : appId;
-			this.m_label = (string.IsNullOrEmpty(label) ? "\"\"" : "\"" + EscapeJson(label) + "\"");
+			this.m_label = (string.IsNullOrEmpty(label) ? "\"\"" : Newtonsoft.Json.JsonConvert.ToString(label));
 		}
 		public EventDataContract(int subject, string category, int action, int page, string appId, string label, uint count)
 		{
@@ -27,20 +27,9 @@ namespace BusinessIntelligence.Collection
 			this.m_action = action;
 			this.m_page = page;
 			this.m_count = count;
-			this.m_category = (string.IsNullOrEmpty(category) ? "\"\"" : "\"" + EscapeJson(category) + "\"");
+			this.m_category = (string.IsNullOrEmpty(category) ? "\"\"" : Newtonsoft.Json.JsonConvert.ToString(category));
 			this.m_appid = string.IsNullOrEmpty(appId) ? "3" : appId;
-			this.m_label = (string.IsNullOrEmpty(label) ? "\"\"" : "\"" + EscapeJson(label) + "\"");
-		}
-		private static string EscapeJson(string s)
-		{
-			var sb = new System.Text.StringBuilder(s.Length);
-			foreach (char c in s)
-			{
-				if (c == '"' || c == '\\') sb.Append('\\').Append(c);
-				else if (c < ' ') sb.AppendFormat("\\u{0:x4}", (int)c);
-				else sb.Append(c);
-			}
-			return sb.ToString();
+			this.m_label = (string.IsNullOrEmpty(label) ? "\"\"" : Newtonsoft.Json.JsonConvert.ToString(label));
 		}
 		internal string Serializer()
 		{
