@@ -20,7 +20,9 @@ namespace CalbeLorTests
     {
         private static HWSettingPlugin NewPlugin()
         {
-            return (HWSettingPlugin)RuntimeHelpers.GetUninitializedObject(typeof(HWSettingPlugin));
+            var plugin = (HWSettingPlugin)RuntimeHelpers.GetUninitializedObject(typeof(HWSettingPlugin));
+            GC.SuppressFinalize(plugin); // its finalizer needs WPF, which Linux lacks
+            return plugin;
         }
 
         [Fact]
