@@ -68,6 +68,7 @@ namespace AppDeals.Control
 			{
                 StoreSearchResultPage _new = new StoreSearchResultPage();
                 _new.SetUpNavigationHandler(LorneTor.ZalreRio.ZalreRioAdapter.Context.AppMainFrame.NavigationService);
+                LorneTor.ZalreRio.ZalreRioAdapter.Context.AppMainFrame.Navigate(_new, this.SearchCategoryAndAppName(this.StoreSearchBox.textBox.Text));
             }
 		}
 
