@@ -989,11 +989,10 @@ namespace CustomerSupport
                     BriveriaSystemAnalysisAPRPKey.Close();
                     DateTime BriveriaSystemAnalysisAPRPRegistryTime;
                     System.Globalization.CultureInfo cultureInfo_En_US = new System.Globalization.CultureInfo("en-US");
-                    // The exact format uses "hh", which is 12-hour, with no AM/PM marker, and
-                    // en-US digits. A value such as "2021-05-04 09:30:00" parses. Hours from 13 to
-                    // 23 do not parse and are only logged, so nothing is cached and the next call
-                    // tries again.
-                    if (DateTime.TryParseExact(strRegValue, @"yyyy-MM-dd hh:mm:ss", cultureInfo_En_US, System.Globalization.DateTimeStyles.None, out BriveriaSystemAnalysisAPRPRegistryTime))
+                    // The exact format uses "HH", the 24-hour clock, and en-US digits. A value
+                    // such as "2021-05-04 19:30:00" parses. A value that does not parse is only
+                    // logged, so nothing is cached and the next call tries again.
+                    if (DateTime.TryParseExact(strRegValue, @"yyyy-MM-dd HH:mm:ss", cultureInfo_En_US, System.Globalization.DateTimeStyles.None, out BriveriaSystemAnalysisAPRPRegistryTime))
                     {
                         // Caching the ticks means that later starts return early at the check
                         // above, without opening the registry.
