@@ -29,10 +29,11 @@ namespace TaldeNoAgent
             DesktopNotificationManagerCompat.RegisterActivator<NotificationActivatorManager>();
 
             // Launched by the platform for a notification click; the work happens in the
-            // activator's OnActivated callback.
+            // activator's OnActivated callback, which shuts the app down when it is done.
             if (e.Args.Contains("-ToastActivated"))
             {
                 new MainWindow();
+                return;
             }
             else
             {
@@ -82,7 +83,8 @@ namespace TaldeNoAgent
                     // ignored
                 }
             }
-            // Runs on every path, including a failed start, so the helper never stays resident.
+            // Runs on every command path, including a failed start, so the helper never stays
+            // resident.
             Application.Current.Shutdown();
         }
 
