@@ -260,4 +260,32 @@ namespace BusinessIntelligenceTests
             }
         }
     }
+
+    public class BIRecorderDispatchTests
+    {
+        // A strategy that only hands a task to the shared dispatch run, as RecorderStrategyV1.EnqueueJobs does.
+        private sealed class Dispatcher : AbstractRecorderStrategy
+        {
+            public Dispatcher(RecoderIOStaff ioStaff) : base(ioStaff) { }
+            public Task<BIErrorCode> Run(Task<BIErrorCode> task) => RunDispatchingTask(task);
+            public override Task<BIErrorCode> BISendEvent(BI_SUBJECTS subject, string category, BI_BEHAVIOR action, BI_PAGES page, string appId, string label, uint count = 1) => throw new NotSupportedException();
+            public override Task<BIErrorCode> EnqueueJobs(string @params, string fileName) => throw new NotSupportedException();
+            public override Task InitTimer() => Task.CompletedTask;
+        }
+
+        [Fact]
+        public async Task DispatchedTaskThatThrowsIsNotReportedAsSuccess()
+        {
+            // RecoderIOStaff's constructor reads UserConfiguration (WinRT), so the staff is the
+            // object without it, given the dispatch list the constructor would have made.
+            var staff = (RecoderIOStaff)RuntimeHelpers.GetUninitializedObject(typeof(RecoderIOStaff));
+            typeof(RecoderIOStaff).GetField("_dispatchingTasks", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(staff, new List<Task>());
+            var dispatcher = new Dispatcher(staff);
+
+            var result = await dispatcher.Run(Task.FromException<BIErrorCode>(new IOException("disk full")));
+
+            Assert.NotEqual(BIErrorCode.Success, result);
+            Assert.Empty(staff.DispatchingTasks);
+        }
+    }
 }

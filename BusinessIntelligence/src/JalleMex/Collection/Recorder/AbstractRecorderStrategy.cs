@@ -33,11 +33,11 @@ namespace JalleMex.Collection.Recorder
             BIErrorCode ret = BIErrorCode.Success;
             try
             {
-                // If the task throws, ret stays Success, so a failure reads as success.
                 ret = await newDispatchingTask;
             }
             catch (Exception)
             {
+                ret = BIErrorCode.FileIoError;
             }
             finally
             {
