@@ -288,4 +288,16 @@ namespace BusinessIntelligenceTests
             Assert.Empty(staff.DispatchingTasks);
         }
     }
+
+    public class GiftBoxDriverListTests
+    {
+        [Fact]
+        public void CpuNameReplyKeepsItsFaqLink()
+        {
+            string reply = "{\"Result\":{\"Obj\":[{\"Name\":\"Intel Core i7-1165G7\"}],\"FaqLink\":\"https://support.example/faq/cpu\"},\"Status\":\"SUCCESS\",\"Message\":\"\"}";
+            dynamic result = GiftBox.Common.JsonSerializer.DeserializeJSon<GiftBox.Common.DriverDownloadList.CpuNameV2>(reply).Result;
+            Assert.Equal("https://support.example/faq/cpu", (string)result.FaqLink);
+            Assert.Equal("Intel Core i7-1165G7", (string)result.Obj[0].Name);
+        }
+    }
 }

@@ -56,6 +56,15 @@ namespace Tests.LiveUpdate
         }
 
         [Fact]
+        public void SupportApiCpuNameReplyKeepsItsFaqLink()
+        {
+            string reply = "{\"Result\":{\"Obj\":[{\"Name\":\"Intel Core i7-1165G7\"}],\"FaqLink\":\"https://support.example/faq/cpu\"},\"Status\":\"SUCCESS\",\"Message\":\"\"}";
+            dynamic result = JsonSerializer.DeserializeJSon<CpuNameV2>(reply).Result;
+            Assert.Equal("https://support.example/faq/cpu", (string)result.FaqLink);
+            Assert.Equal("Intel Core i7-1165G7", (string)result.Obj[0].Name);
+        }
+
+        [Fact]
         public void UnreadableSupportApiReplyGivesNull()
         {
             Assert.Null(JsonSerializer.DeserializeJSon<DriverDownloadListV2>("<html>busy</html>"));

@@ -259,12 +259,12 @@ namespace GiftBox.Common.DriverDownloadList
     }
     /// <summary>
     /// This type has no DataContract attribute, so the serializer does not read its DataMember
-    /// attributes. Result is typed as ResultData, not ResultCpuData.
+    /// attributes.
     /// </summary>
     public class CpuNameV2
     {
         [DataMemberAttribute(Order = 1, EmitDefaultValue = false)]
-        public ResultData Result { get; set; }
+        public ResultCpuData Result { get; set; }
 
         [DataMemberAttribute(Order = 2, EmitDefaultValue = false)]
         public string Status { get; set; }

@@ -460,11 +460,8 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
     /// </summary>
     public class CpuNameV2
     {
-        /// <summary>
-        /// Result reuses the driver ResultData type, not ResultCpuData.
-        /// </summary>
         [DataMember(Order = 1, EmitDefaultValue = false)]
-        public ResultData Result { get; set; }
+        public ResultCpuData Result { get; set; }
         [DataMember(Order = 2, EmitDefaultValue = false)]
         public string Status { get; set; }
         [DataMember(Order = 3, EmitDefaultValue = false)]

@@ -1610,7 +1610,7 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                     }
                     else if (info.Result != null && info.Result.Obj != null)
                     {
-                        foreach (FileObject obj in info.Result.Obj)
+                        foreach (CpuObject obj in info.Result.Obj)
                         {
                             if (obj.Name.ToUpper() == requestInfo.modelname.ToUpper())
                             {
