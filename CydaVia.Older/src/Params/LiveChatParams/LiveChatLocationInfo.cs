@@ -24,9 +24,9 @@ namespace CydaVia.Params.LiveChatParams
             Lang = lang;
             Region = region;
             Server = server;            
-            // WithService is true exactly when tenantid is the empty string. A null tenantid
+            // WithService is true exactly when tenantid is not the empty string. A null tenantid
             // throws here.
-            WithService = tenantid.Equals("");
+            WithService = !tenantid.Equals("");
             TenantId = tenantid;
             LiveChatLang = liveChatLang;
             WebUrl = webUrl;

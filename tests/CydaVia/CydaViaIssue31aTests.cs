@@ -1,0 +1,15 @@
+using CydaVia.Params.LiveChatParams;
+using Xunit;
+
+namespace Tests.Part004
+{
+    public class CydaVia31aTests
+    {
+        [Fact]
+        public void LiveChatLocationInfo_WithTenant_HasService()
+        {
+            Assert.True(new LiveChatLocationInfo("ja", LiveChatRegion.APACRegion, LiveChatServer.APACServer, "JP", "ja-jp").WithService);
+            Assert.False(new LiveChatLocationInfo("en", LiveChatRegion.GlobalRegion, LiveChatServer.NoService, "", "").WithService);
+        }
+    }
+}
