@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace CydaVia.Params.CountryParams
 {
     /// <summary>
-    /// Bulgaria market. It uses the AEU repair server but the Australia RMA endpoint and survey id
-    /// 18.
+    /// Bulgaria market. It uses the AEU repair server, the Europe RMA endpoint and survey id 18.
     /// </summary>
     public class EN_BG : Region
     {
@@ -46,7 +45,7 @@ namespace CydaVia.Params.CountryParams
             };
             _PremiumCarePolicyURL = string.Format(URLGetter.GetURL("URL_PremiumCarePolicyURL"), "bg/");
             _RepairSurveyURL = "https://esurvey.vendor.example/?id=18&code=e930b50e-b2ff-41e5-ba23-5a56d14742b8&lang=en_US";
-            _RmaURL = URLGetter.GetURL("URL_AustraliaRmaApiURL");
+            _RmaURL = URLGetter.GetURL("URL_EuropeRmaApiURL");
         }
 
     }
