@@ -1,3 +1,4 @@
+using CydaVia.Api.MDB;
 using CydaVia.Params.LiveChatParams;
 using Xunit;
 
@@ -10,6 +11,15 @@ namespace Tests.Part004
         {
             Assert.True(new LiveChatLocationInfo("ja", LiveChatRegion.APACRegion, LiveChatServer.APACServer, "JP", "ja-jp").WithService);
             Assert.False(new LiveChatLocationInfo("en", LiveChatRegion.GlobalRegion, LiveChatServer.NoService, "", "").WithService);
+        }
+
+        [Fact]
+        public void ReplyCase_CanBeBuiltByACaller()
+        {
+            // Built through its public constructors only, as another class would.
+            var request = (ReplyCase)System.Activator.CreateInstance(typeof(ReplyCase), new object[] { null });
+
+            Assert.Null(request.GetData());
         }
     }
 }

@@ -30,7 +30,7 @@ namespace CydaVia.Api.MDB
         /// 建構式
         /// </summary>
         /// <param name="requestOjb">上傳的ｊｓｏｎｏｂｊ</param>
-        ReplyCase(JsonObject requestOjb)
+        public ReplyCase(JsonObject requestOjb)
         {
             // The caller's object is kept, not copied; Start later adds PassCode to it in place.
             RequestOjb = requestOjb;

@@ -13,7 +13,7 @@ namespace CydaVia.Api.MDB
         private const string ClassName = "ReplyCase";
 
         private string PassCode;
-        private ReplyCase(JsonObject requestOjb)
+        public ReplyCase(JsonObject requestOjb)
         {
             RequestOjb = requestOjb;
         }
