@@ -3,6 +3,7 @@ using CydaVia;
 using CydaVia.Api;
 using CydaVia.Api.MemberCenter;
 using CydaVia.Params.CountryParams;
+using CydaVia.Params.LiveChatParams;
 using CydaVia.Utils;
 using CydaVia.Utils.BasicParameter;
 using Newtonsoft.Json.Linq;
@@ -133,6 +134,13 @@ namespace Tests.Part004
             target.AddRange(new System.Collections.ObjectModel.ObservableCollection<int> { 1, 2, 3, 4, 5 }, 1, 3);
 
             Assert.Equal(new[] { 2, 3, 4 }, target);
+        }
+
+        [Fact]
+        public void LiveChatLocationInfo_WithTenant_HasService()
+        {
+            Assert.True(new LiveChatLocationInfo("ja", LiveChatRegion.APACRegion, LiveChatServer.APACServer, "JP", "ja-jp").WithService);
+            Assert.False(new LiveChatLocationInfo("en", LiveChatRegion.GlobalRegion, LiveChatServer.NoService, "", "").WithService);
         }
     }
 }
