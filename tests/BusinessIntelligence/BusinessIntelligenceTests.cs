@@ -295,9 +295,9 @@ namespace BusinessIntelligenceTests
         public void CpuNameReplyKeepsItsFaqLink()
         {
             string reply = "{\"Result\":{\"Obj\":[{\"Name\":\"Intel Core i7-1165G7\"}],\"FaqLink\":\"https://support.example/faq/cpu\"},\"Status\":\"SUCCESS\",\"Message\":\"\"}";
-            dynamic result = GiftBox.Common.JsonSerializer.DeserializeJSon<GiftBox.Common.DriverDownloadList.CpuNameV2>(reply).Result;
-            Assert.Equal("https://support.example/faq/cpu", (string)result.FaqLink);
-            Assert.Equal("Intel Core i7-1165G7", (string)result.Obj[0].Name);
+            var result = GiftBox.Common.JsonSerializer.DeserializeJSon<GiftBox.Common.DriverDownloadList.CpuNameV2>(reply).Result;
+            Assert.Equal("https://support.example/faq/cpu", result.FaqLink);
+            Assert.Equal("Intel Core i7-1165G7", result.Obj[0].Name);
         }
     }
 }

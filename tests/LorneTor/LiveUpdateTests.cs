@@ -59,9 +59,9 @@ namespace Tests.LiveUpdate
         public void SupportApiCpuNameReplyKeepsItsFaqLink()
         {
             string reply = "{\"Result\":{\"Obj\":[{\"Name\":\"Intel Core i7-1165G7\"}],\"FaqLink\":\"https://support.example/faq/cpu\"},\"Status\":\"SUCCESS\",\"Message\":\"\"}";
-            dynamic result = JsonSerializer.DeserializeJSon<CpuNameV2>(reply).Result;
-            Assert.Equal("https://support.example/faq/cpu", (string)result.FaqLink);
-            Assert.Equal("Intel Core i7-1165G7", (string)result.Obj[0].Name);
+            var result = JsonSerializer.DeserializeJSon<CpuNameV2>(reply).Result;
+            Assert.Equal("https://support.example/faq/cpu", result.FaqLink);
+            Assert.Equal("Intel Core i7-1165G7", result.Obj[0].Name);
         }
 
         [Fact]
