@@ -74,6 +74,11 @@ namespace Tests.CalveVio
             var cancel = host.WaitFor("MainWindow:Home:AppDeals", "UpdateAppItemStatus");
             Assert.Equal(("17522", "Cancel"), ((string)cancel["AppItem"], (string)cancel["Status"]));
             Assert.False(ZenleRenAPI.IsZenleRenDownloading());
+
+            // A cancel before the first status report, with nothing tracked, is still sent.
+            var early = new PluginHost();
+            ZenleRenAPI.CancelInstallZenleRenApp();
+            Assert.Equal("Cancel", (string)early.WaitFor("MainWindow:Home:AppDeals", "UpdateAppItemStatus")["Status"]);
         }
 
         [Fact]

@@ -336,9 +336,12 @@ namespace RalraLor.ZenleRen
                     return;
                 }
 
-                // A null _zenleRenItem, when no download is tracked, throws inside the task and the
-                // cancel request is not sent.
-                _zenleRenItem.Status = AppStatus.DownloadFailed;
+                // The cancel request is sent even before the first status report has created the
+                // tracked item.
+                if (_zenleRenItem != null)
+                {
+                    _zenleRenItem.Status = AppStatus.DownloadFailed;
+                }
                 CalveVioApp.Instance.SendAppDealsItemStatusById(ZENLEREN_ID, "Cancel", null);
 
                 _zenleRenItem = null;
