@@ -523,7 +523,7 @@ namespace AppDeals.PageTemplate
                         key2 = key.OpenSubKey(s);
                         if (key2 != null)
                         {
-                            if (((string)key2.GetValue("MatchingDeviceId")).ToUpper() == briveriaACPI_1000)
+                            if (((string)key2.GetValue("MatchingDeviceId"))?.ToUpper() == briveriaACPI_1000)
                             {
                                 asciVersion = (string)key2.GetValue("DriverVersion");
                                 break;
