@@ -1014,8 +1014,6 @@ namespace LiveUpdate.LiveUpdatePage_v2.Managers
                         InternalErrorCodeLog(TaldeNoErrorCode.liveupdate_lastest_03, classname, "[" + webapiName + "] Parse Exception: [" + e1.Message + "]", funcName);
                     }
 
-                    FilterBIOSCategory(driver_list_v2);
-
                     if (requestInfo.enable_update_fileter)
                     {
                         // The device list is fetched and its result discarded. Only the BIOS
