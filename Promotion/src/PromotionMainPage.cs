@@ -322,9 +322,8 @@ namespace Promotion
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(languageCode);
 
 
-                // Reloads the XAML so that bindings and static texts are re-read under the new
-                // culture. The code-set texts below must come after it, or the reload would
-                // overwrite them.
+                // The page is already loaded, so this call returns at once. The XAML holds no
+                // text of its own: every shown text is set below under the new culture.
                 this.InitializeComponent();
 
                 this.ServicePromptArea.WarningBarString = Resource.IDS_FuncErrInform_Reboot;
